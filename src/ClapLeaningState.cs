@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Loopable state that can run on a timer.
+/// </summary>
+public class ClapLeaningState : LoopableAnimationStateBehaviour
+{
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// A tap outside quits the application.
+/// </summary>
+public class DiskFullPopup : BasePopup
+{
+    public override void OnOutsideClick()
+    {
+        QuitHelper.QuitGame();
+    }
+}

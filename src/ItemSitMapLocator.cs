@@ -1,0 +1,6 @@
+/// <summary>
+/// Marker type with no extra behaviour; it is looked up by component type.
+/// </summary>
+public class ItemSitMapLocator : ReservableMapLocator
+{
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace Match3
+{
+	/// <summary>
+	/// Damaged by matches on it or next to it.
+	/// </summary>
+	public class BoxObstacleModel : ObstacleModel 
+	{
+		public override bool CheckTriggerSource(TriggerSource source)
+		{
+			return source == TriggerSource.Match || source == TriggerSource.Neighbor;
+		}
+	}
+}

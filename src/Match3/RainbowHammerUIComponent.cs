@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace Match3
+{
+    public class RainbowHammerUIComponent : MonoBehaviour
+    {
+        public Match3BoosterItem boosterItem;
+
+        /// <summary>
+        /// Sets the booster type in Start, so the item's type is not yet set during Awake.
+        /// </summary>
+        void Start()
+        {
+            boosterItem.SetType(BoosterType.RainbowHammer);
+        }
+    }
+}

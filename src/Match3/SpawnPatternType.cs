@@ -1,0 +1,11 @@
+using System;
+
+namespace Match3 {
+	[Serializable]
+	public enum SpawnPatternType {
+		Loop,
+		Shuffle,
+		Once,
+		ShuffleFirst,
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Match3 {
+    [Serializable]
+    public enum SquareType
+    {
+        None,
+        Base
+    }
+}

@@ -1,0 +1,15 @@
+/// <summary>
+/// Notification built from caller-supplied title and body text used as given; shares the support
+/// channel.
+/// </summary>
+public class NotificationDataCheat : com.calnero.notification.NotificationData
+{
+    public NotificationDataCheat(string title, string body, int delay)
+    {
+        Id = 1000;
+        Profile = "support";
+        Delay = delay;
+        TitleText = title;
+        BodyText = body;
+    }
+}

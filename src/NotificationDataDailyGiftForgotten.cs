@@ -1,0 +1,14 @@
+public class NotificationDataDailyGiftForgotten : com.calnero.notification.NotificationData
+{
+    /// <summary>
+    /// Reminder for an unclaimed daily gift; id 1008 is the id DailyGiftNotificationSetter ends.
+    /// </summary>
+    public NotificationDataDailyGiftForgotten(int delay)
+    {
+        Id = 1008;
+        Profile = "daily_gift";
+        Delay = delay;
+        TitleText = "localnotification.ingame.dailygiftforgotten.title";
+        BodyText = "localnotification.ingame.dailygiftforgotten.message";
+    }
+}

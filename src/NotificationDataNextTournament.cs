@@ -1,0 +1,14 @@
+public class NotificationDataNextTournament : com.calnero.notification.NotificationData
+{
+    /// <summary>
+    /// Next tournament announcement on events_updates; delay in seconds comes from the caller.
+    /// </summary>
+    public NotificationDataNextTournament(int delay)
+    {
+        Id = 1014;
+        Profile = "events_updates";
+        Delay = delay;
+        TitleText = "localnotification.ingame.nexttournament.title";
+        BodyText = "localnotification.ingame.nexttournament.message";
+    }
+}

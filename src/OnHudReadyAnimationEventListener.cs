@@ -1,0 +1,15 @@
+using System;
+using UnityEngine;
+using Utilities;
+using Zenject;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Target for the animation event that calls OnHudReady.
+/// </summary>
+public class OnHudReadyAnimationEventListener : MonoBehaviour
+{
+	public void OnHudReady()
+	{
+	}
+}

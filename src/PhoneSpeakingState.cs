@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Loopable state timed by PhoneCallThenSpeakState.
+/// </summary>
+public class PhoneSpeakingState : LoopableAnimationStateBehaviour
+{
+}

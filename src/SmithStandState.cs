@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Animator state with default prop handling.
+/// </summary>
+public class SmithStandState : GenericAnimationStateBehaviour
+{
+}
