@@ -5,7 +5,6 @@ using Zenject;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using com.calnero.managers.cheatManager;
-using I2.Loc;
 using System;
 using Random = UnityEngine.Random;
 

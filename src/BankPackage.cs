@@ -5,12 +5,8 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Backend;
-using Ext;
-using PowerUp;
 using com.calnero.localization.ui;
 using com.calnero.managers.exchangeManager;
-using com.ordermanager;
 
 
 public class BankPackage : BankPackageBase

@@ -11,7 +11,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.U2D;
 using FluxCore.Adaptors;
-using Utils;
 
 /// <summary>
 /// Shop popup: builds special and coin package cards from the payment manager, picks which ones are

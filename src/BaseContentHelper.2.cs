@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using FluxCore;
 using FluxCore.Adaptors;
-using FluxJson;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Zenject;
-using PuzzleCafe.MonoObjects;
 using static CharacterAI;
 
 /// <summary>

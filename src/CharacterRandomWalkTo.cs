@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GGMatch3.Data;
 using UnityEngine;
 using Zenject;
 

@@ -1,4 +1,3 @@
-using PuzzleCafe.MonoObjects;
 using UnityEngine;
 using Zenject;
 using com.calnero.puzzlecafe;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using com.calnero.managers.cheatManager;
-using Deftly.Analytics;
 using FluxCore;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,7 +4,6 @@ using com.calnero.localization.ui;
 using RSG;
 using UnityEngine;
 using UnityEngine.UI;
-using com.calnero.saveManager;
 using Zenject;
 
 public class ContactBio : MonoBehaviour

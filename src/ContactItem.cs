@@ -4,7 +4,6 @@ using DG.Tweening;
 using RSG;
 using UnityEngine;
 using UnityEngine.UI;
-using com.calnero.saveManager;
 using Newtonsoft.Json;
 using Zenject;
 

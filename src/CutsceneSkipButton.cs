@@ -1,7 +1,6 @@
 using System;
 using com.calnero.quests;
 using Core.Manager;
-using core.managers;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

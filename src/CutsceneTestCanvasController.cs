@@ -7,8 +7,6 @@ using UnityEngine.UI;
 using System;
 using com.calnero.puzzlecafe;
 using com.calnero.quests;
-using com.calnero.core.analytics;
-using com.calnero.puzzlecafe.util;
 using DG.Tweening;
 using Newtonsoft.Json;
 using UnityEngine.EventSystems;

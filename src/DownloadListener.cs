@@ -1,7 +1,6 @@
 using Calnero.AssetBundles.ConditionalLoader;
 using Zenject;
 using System;
-using com.calnero.request;
 
 public class DownloadListener : IInitializable, IDisposable
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using com.calnero.unity.utils;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -7,14 +7,12 @@ using com.calnero.managers.inventoryManager;
 using DG.Tweening;
 using Match3;
 using RSG;
-using Shared;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Zenject;
-using EventType = Match3.EventType;
 
 /// <summary>
 /// Popup shown after a level is won. It flies coins, stars and event items to their counters, books

@@ -1,7 +1,6 @@
 using System.Collections;
 using com.calnero.quests;
 using Core.Manager.Concrete;
-using core.managers;
 using FluxCore;
 using UnityEngine;
 using Zenject;

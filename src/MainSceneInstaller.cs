@@ -3,7 +3,6 @@ using Zenject;
 using FluxCore;
 using com.calnero.puzzlecafe;
 using PuzzleCafe.Installer;
-using com.calnero.puzzlecafe.skins;
 using com.calnero.core.objective;
 
 /// <summary>

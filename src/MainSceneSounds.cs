@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using com.calnero.sounds;
-using core.managers;
 using FluxCore;
 using UnityEngine;
 using Zenject;

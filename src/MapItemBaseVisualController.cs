@@ -4,7 +4,6 @@ using DG.Tweening;
 using FluxCore;
 using FluxCore.Game;
 using FluxCore.Game.Controllers;
-using Gameplay;
 using RSG;
 using UnityEngine;
 using UnityEngine.Serialization;

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
 using FluxCore;
-using FluxCore.Services.Logger;
-using Gameplay;
 using RSG;
 using UnityEngine;
 using Zenject;

@@ -2,11 +2,9 @@ using System.Collections.Generic;
 using DG.Tweening;
 using FluxCore;
 using FluxCore.Game.Controllers;
-using Gameplay;
 using UnityEngine;
 using RSG;
 using com.calnero.core.objective;
-using GosSaveLib.Tools;
 
 /// <summary>
 /// Root of a map item; routes visual changes to its base, repair and skin controllers.

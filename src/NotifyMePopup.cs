@@ -1,8 +1,6 @@
-using Utilities;
 using com.calnero.managers.exchangeManager;
 using com.calnero.notification;
 using TMPro;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

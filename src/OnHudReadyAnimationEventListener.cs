@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Utilities;
 using Zenject;
 using Object = UnityEngine.Object;
 

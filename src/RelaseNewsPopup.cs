@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using Data;
 using DG.Tweening;
 using com.calnero.localization.ui;
 using com.calnero.managers.exchangeManager;
 using TMPro;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

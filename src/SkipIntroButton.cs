@@ -1,7 +1,6 @@
 using com.calnero.managers.cheatManager;
 using com.calnero.managers.exchangeManager;
 using com.calnero.managers.inventoryManager;
-using core.managers;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

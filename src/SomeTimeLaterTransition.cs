@@ -1,5 +1,3 @@
-using AV;
-using PathologicalGames;
 using UnityEngine;
 
 

@@ -1,6 +1,5 @@
 using System;
 using com.calnero.localization.ui;
-using FluxCore.DistributionData;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using com.calnero.logger;
 using UnityEngine;
 using Zenject;
 

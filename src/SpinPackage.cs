@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Core.Model;
-using Core.Utils;
 using UnityEngine;
 
 [Serializable]

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Zenject;
-using EasyButtons;
 
 /// <summary>
 /// Runs another cutscene named by the TaskGroupId parameter and completes when it finishes.

@@ -1,4 +1,3 @@
-using com.calnero.exchange;
 using com.calnero.localization;
 using com.calnero.localization.ui;
 using com.calnero.managers.exchangeManager;

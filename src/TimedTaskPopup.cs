@@ -1,11 +1,8 @@
 using System;
 using System.Collections;
 using DG.Tweening;
-using Calnero.Managers;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
-using UnityEngine.UI.Extensions.CurvedText;
 using Zenject;
 using FluxCore.Adaptors;
 using TMPro;

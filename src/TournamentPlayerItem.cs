@@ -3,7 +3,6 @@ using FluxCore;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 using Zenject;
 using TMPro;
 

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Match3.Match;
-using Match3.Wall;
 
 namespace Match3
 {
@@ -308,7 +306,7 @@ namespace Match3
 			var positions = new List<SquarePosition>();
 			foreach (var p in potentialPositions)
 			{
-				if (BoardManager.Instance.ValidatePosition(p) && BoardManager.Instance.GetSquare(p).type != EmptyTargetType.None)
+				if (BoardManager.Instance.ValidatePosition(p) && BoardManager.Instance.GetSquare(p).type != SquareType.None)
 				{
 					positions.Add(p);
 				}
@@ -341,7 +339,7 @@ namespace Match3
 			var positions = new List<SquarePosition>();
 			foreach (var p in potentialPositions)
 			{
-				if (BoardManager.Instance.ValidatePosition(p) && BoardManager.Instance.GetSquare(p).type != EmptyTargetType.None)
+				if (BoardManager.Instance.ValidatePosition(p) && BoardManager.Instance.GetSquare(p).type != SquareType.None)
 				{
 					positions.Add(p);
 				}
@@ -382,7 +380,7 @@ namespace Match3
 			var positions = new List<SquarePosition>();
 			foreach (var p in potentialPositions)
 			{
-				if (BoardManager.Instance.ValidatePosition(p) && BoardManager.Instance.GetSquare(p).type != EmptyTargetType.None)
+				if (BoardManager.Instance.ValidatePosition(p) && BoardManager.Instance.GetSquare(p).type != SquareType.None)
 				{
 					positions.Add(p);
 				}
@@ -426,7 +424,7 @@ namespace Match3
 			var positions = new List<SquarePosition>();
 			foreach (var p in potentialPositions)
 			{
-				if (BoardManager.Instance.ValidatePosition(p) && BoardManager.Instance.GetSquare(p).type != EmptyTargetType.None)
+				if (BoardManager.Instance.ValidatePosition(p) && BoardManager.Instance.GetSquare(p).type != SquareType.None)
 				{
 					positions.Add(p);
 				}

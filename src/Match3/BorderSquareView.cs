@@ -57,15 +57,15 @@ namespace Match3
                 // For three base squares, the rotation points toward the empty one.
                 SpriteRef.sprite = CornerOuter;
 
-                if (current == SquareType.Empty)
+                if (current == SquareType.None)
                 {
                     transform.rotation = Quaternion.Euler(0f, 0f, 0f);
                 }
-                else if (right == SquareType.Empty)
+                else if (right == SquareType.None)
                 {
                     transform.rotation = Quaternion.Euler(0f, 0f, 90f);
                 }
-                else if (topRight == SquareType.Empty)
+                else if (topRight == SquareType.None)
                 {
                     transform.rotation = Quaternion.Euler(0f, 0f, 180f);
                 }

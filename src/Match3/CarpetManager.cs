@@ -90,7 +90,7 @@ namespace Match3
 			if (!HasCarpet(position) && BoardManager.Instance.ValidatePosition(position) && CheckSquare(position))
 			{
 				SquareModel square = BoardManager.Instance.GetSquare(position);
-				if (square != null && square.type != SquareType.Hole)
+				if (square != null && square.type != SquareType.None)
 				{
 					if (!square.HasObstacle() || square.container.AllowCarpetSpread())
 					{

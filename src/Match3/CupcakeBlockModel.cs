@@ -8,7 +8,7 @@ namespace Match3
         {
             // The cupcake is hit by main, neighbor and hammer triggers, with no per-id
             // deduplication.
-            if (source == TriggerSource.Main)
+            if (source == TriggerSource.PowerUp)
             {
                 return true;
             }

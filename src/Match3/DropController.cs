@@ -1,6 +1,5 @@
 using DG.Tweening;
 using System;
-using TrashDash.Audio;
 using UnityEngine;
 
 namespace Match3

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TrashDash;
 using UnityEngine;
 
 namespace Match3

@@ -407,7 +407,7 @@ namespace Match3 {
 			}
 			List<SquarePosition> result = new List<SquarePosition> ();
             foreach (SquarePosition positionRemove in positionsToRemove) {
-                if (BoardManager.Instance.ValidatePosition(positionRemove) && BoardManager.Instance.GetSquare(positionRemove).type != SquareType.Blank) {
+                if (BoardManager.Instance.ValidatePosition(positionRemove) && BoardManager.Instance.GetSquare(positionRemove).type != SquareType.None) {
 					result.Add (positionRemove);
 				}
 			}
@@ -431,7 +431,7 @@ namespace Match3 {
 
 			List<SquarePosition> result = new List<SquarePosition> ();
 			foreach (SquarePosition positionRemove in positionsToRemove) {
-                if (BoardManager.Instance.ValidatePosition(positionRemove) && BoardManager.Instance.GetSquare(positionRemove).type != SquareType.Blank) {
+                if (BoardManager.Instance.ValidatePosition(positionRemove) && BoardManager.Instance.GetSquare(positionRemove).type != SquareType.None) {
 					result.Add (positionRemove);
 				}
 			}

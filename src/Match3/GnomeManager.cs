@@ -1,9 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
-using DG.DOTweenPro.Core;
-using DG.DOTweenPro;
 using System.Collections.Generic;
-using TrashPooling;
 
 namespace Match3
 {

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using DG.DOTweenPro;
-using DG.DOTweenPro.Core;
-using TrashPooling;
 
 namespace Match3
 {

@@ -6,7 +6,6 @@ using DG.Tweening;
 using Firebase;
 using FluxCore.Collections;
 using FluxCore.DataGenerator;
-using Match3.Excel;
 using Newtonsoft.Json;
 using TMPro;
 using UnityEngine;

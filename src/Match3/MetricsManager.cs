@@ -477,17 +477,17 @@ namespace Match3
                             else
                             {
                                 if ((tempPos + SquarePosition.Down).squareModel != null &&
-                                    (tempPos + SquarePosition.Down).squareModel.type != SquareType.NONE)
+                                    (tempPos + SquarePosition.Down).squareModel.type != SquareType.None)
                                 {
                                     tempPos += SquarePosition.Down;
                                 }
                                 else if ((tempPos + SquarePosition.BottomLeft).squareModel != null &&
-                                         (tempPos + SquarePosition.BottomLeft).squareModel.type != SquareType.NONE)
+                                         (tempPos + SquarePosition.BottomLeft).squareModel.type != SquareType.None)
                                 {
                                     tempPos += SquarePosition.BottomLeft;
                                 }
                                 else if ((tempPos + SquarePosition.BottomRight).squareModel != null &&
-                                         (tempPos + SquarePosition.BottomRight).squareModel.type != SquareType.NONE)
+                                         (tempPos + SquarePosition.BottomRight).squareModel.type != SquareType.None)
                                 {
                                     tempPos += SquarePosition.BottomRight;
                                 }

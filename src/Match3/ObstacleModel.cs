@@ -1,4 +1,3 @@
-using Match3.Factories;
 using UnityEngine;
 
 namespace Match3

@@ -15,7 +15,7 @@ namespace Match3
         {
             if(!triggerIds.Contains(sourceId))
             {
-                if (source == TriggerSource.Main)
+                if (source == TriggerSource.PowerUp)
                 {
                     triggerIds.Add(sourceId);
                     return true;

@@ -50,7 +50,7 @@ namespace Match3
 		/// </summary>
 		public void OnClick(SquarePosition pos)
 		{
-			if (DebugManager.Instance.actionMode != ActionMode.NONE)
+			if (DebugManager.Instance.actionMode != DebugActionMode.Swap)
 				return;
 
 			if (StateManager.Instance.IsUserActionsLocked() == true
@@ -174,7 +174,7 @@ namespace Match3
 		/// </summary>
 		public void OnSwap(SquarePosition basePos, SquarePosition directionPos)
 		{
-			if (DebugManager.Instance.actionMode != ActionMode.NONE)
+			if (DebugManager.Instance.actionMode != DebugActionMode.Swap)
 				return;
 
             if (StateManager.Instance.IsUserActionsLocked() == true 
@@ -220,7 +220,7 @@ namespace Match3
                     && BoardManager.Instance.IsLocked(swapPos) == false
                     && GravityManager.Instance.IsStable(currentPos) == true
                     && GravityManager.Instance.IsStable(swapPos) == true
-					&& swapSquare.type != SquareType.EMPTY
+					&& swapSquare.type != SquareType.None
 					&& ContainerManager.Instance.HasContainerAt(currentPos) == true)
                 {
                     // Locks input for the setup below. Each branch unlocks again, either straight
@@ -472,7 +472,7 @@ namespace Match3
         {
 			// Clears the saved template every time, so a later rainbow animation never builds a
 			// power-up from an old swap.
-			if (rainbowCaseTemplate != null && rainbowCaseTemplate.template.powerUp != PowerUpType.None)
+			if (rainbowCaseTemplate != null && rainbowCaseTemplate.template.powerUp != DropType.None)
 			{
 				StartCoroutine(WaitAndCreatePowerup(rainbowCasePosition, rainbowCaseTemplate));
 			}

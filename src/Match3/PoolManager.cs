@@ -50,7 +50,7 @@ namespace Match3
             // pools below look up the level-1 types.
             foreach (var data in levelData.squares)
             {
-                if (data.squareType != SquareType.EMPTY)
+                if (data.squareType != SquareType.None)
                 {
                     cellCount++;
                     if (data.obstacles != null)

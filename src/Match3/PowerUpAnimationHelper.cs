@@ -5,7 +5,6 @@ namespace Match3
 
 	using DG.Tweening;
 
-	using Event;
 
 	using UnityEngine;
 

@@ -34,7 +34,7 @@ namespace Match3
         {
             while (LimitManager.Instance.GetRemainingMoves() > 0 &&
                    (StateManager.Instance.state == BoardState.Unlocked ||
-                    StateManager.Instance.state == BoardState.Hint))
+                    StateManager.Instance.state == BoardState.Unlocked))
             {
                 // Polls every 0.5 s until board animations finish, so moves are scored on a
                 // settled board.
@@ -146,7 +146,7 @@ namespace Match3
                 }
 
                 // Swaps that create a power-up get a 1.25 boost.
-                if (swapHint.template.powerUp != PowerUpCreationType.None)
+                if (swapHint.template.powerUp != DropType.None)
                 {
                     tuple.score *= 1.25f;
                 }

@@ -546,7 +546,7 @@ namespace Match3
             
             foreach (SquareModel model in BoardManager.Instance)
             {
-                if (model.type == SquareType.NONE)
+                if (model.type == SquareType.None)
                 {
                     continue;
                 }
@@ -559,7 +559,7 @@ namespace Match3
                 if (BoardManager.Instance.ValidatePosition(position))
                 {
                     var model = BoardManager.Instance.GetSquare(position);
-                    if (model.type == SquareType.NONE) continue;
+                    if (model.type == SquareType.None) continue;
                     newList.Add(position);
                 }
             }

@@ -55,7 +55,7 @@ namespace Match3
         /// </summary>
         public bool IsSwapable()
         {
-            if (type == SquareType.Inactive)
+            if (type == SquareType.None)
             {
                 return false;
             }

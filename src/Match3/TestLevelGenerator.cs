@@ -74,7 +74,7 @@ namespace Match3
 
                     // emptySquareProbability is a percentage from 0 to 100. Values of 100 or more
                     // make every square None.
-                    SquareType squareType = Random.Range(0, 100) >= DebugManager.Instance.emptySquareProbability ? SquareType.Slot : SquareType.None;
+                    SquareType squareType = Random.Range(0, 100) >= DebugManager.Instance.emptySquareProbability ? SquareType.Base : SquareType.None;
 
                     levelData.squares.Add(new SquareData(c, r, squareType));
 
@@ -88,7 +88,7 @@ namespace Match3
                 {
                     SquarePosition centerPosition = SquarePosition.New(levelData.width / 2, r);
 
-                    SquareType squareType = Random.Range(0, 100) >= DebugManager.Instance.emptySquareProbability ? SquareType.Slot : SquareType.None;
+                    SquareType squareType = Random.Range(0, 100) >= DebugManager.Instance.emptySquareProbability ? SquareType.Base : SquareType.None;
 
                     levelData.squares.Add(new SquareData(levelData.width / 2, r, squareType));
                 }

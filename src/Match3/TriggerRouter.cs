@@ -20,11 +20,11 @@ namespace Match3 {
 			// A hit stops at the first layer that reacts: any result other than NotBroken means a
 			// block absorbed it, so obstacles and ice underneath are untouched.
 			var blockManagerResult = BlockManager.Instance.DecreaseBlockDurability(position, source, sourceId, sourceType);
-			if (blockManagerResult != BreakResult.NotBroken)
+			if (blockManagerResult != TriggerResult.Pass)
 				return;
 
 			var obstacleManagerResult = ObstacleManager.Instance.DecreaseObstacleDurability(position, source, sourceId, sourceType);
-			if (obstacleManagerResult != BreakResult.NotBroken)
+			if (obstacleManagerResult != TriggerResult.Pass)
 				return;
 
 			// Ice is reached only when neither a block nor an obstacle reacted to the hit.

@@ -1,4 +1,3 @@
-using ApiEntity;
 using Match3;
 using System.Collections.Generic;
 using UnityEngine;

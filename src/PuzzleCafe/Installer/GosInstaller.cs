@@ -11,7 +11,6 @@ using com.calnero.localization;
 using com.calnero.notification;
 using com.calnero.quests;
 using com.calnero.core.objective;
-using PuzzleCafe.Settings;
 using com.calnero.tracer;
 using com.calnero.requirements;
 

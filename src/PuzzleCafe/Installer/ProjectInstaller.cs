@@ -5,7 +5,6 @@ using ManorCafe.VersionPatch;
 using PuzzleCafe;
 using Match3;
 using Zenject;
-using Calnero.Purchasing;
 using com.calnero.managers.cheatManager;
 using com.calnero.RateApp;
 using UnityEngine;

@@ -1,0 +1,34 @@
+using UnityEngine;
+using Zenject;
+
+/// <summary>
+/// Scene bindings for dialogs: the manager, its window factory, the canvas the window goes on and
+/// the dialog signal.
+/// </summary>
+public class DialogInstaller : Installer<DialogInstaller>
+{
+    public const string DialogCanvasName = "DialogCanvas";
+
+    public override void InstallBindings()
+    {
+        Container.DeclareSignal<DialogSignal>();
+        Container.Bind<Canvas>().WithId(DialogCanvasName).FromInstance(FindDialogCanvas());
+        Container.Bind<DialogWindow.Factory>().AsSingle();
+        Container.Bind<DialogManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+    }
+
+    /// <summary>
+    /// The scene's canvas named DialogCanvas; one is made when the scene has none.
+    /// </summary>
+    private static Canvas FindDialogCanvas()
+    {
+        var canvasObject = GameObject.Find(DialogCanvasName);
+        if (canvasObject == null)
+        {
+            canvasObject = new GameObject(DialogCanvasName);
+        }
+
+        var canvas = canvasObject.GetComponent<Canvas>();
+        return canvas != null ? canvas : canvasObject.AddComponent<Canvas>();
+    }
+}

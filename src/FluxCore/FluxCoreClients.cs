@@ -1,0 +1,10 @@
+namespace FluxCore
+{
+    /// <summary>
+    /// Which client connection a batch goes through.
+    /// </summary>
+    public enum FluxCoreClients
+    {
+        Default
+    }
+}

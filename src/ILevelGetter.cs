@@ -1,0 +1,7 @@
+/// <summary>
+/// Gives the player's current level.
+/// </summary>
+public interface ILevelGetter
+{
+    int GetLevel();
+}

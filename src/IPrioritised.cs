@@ -1,0 +1,7 @@
+/// <summary>
+/// An entry that competes by priority; the highest priority wins.
+/// </summary>
+public interface IPrioritised
+{
+    int GetPriority();
+}

@@ -1,0 +1,6 @@
+public enum Match3ResultType
+{
+    Win,
+    Lose,
+    Quit
+}

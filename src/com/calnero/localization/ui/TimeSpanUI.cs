@@ -1,0 +1,104 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace com.calnero.localization.ui
+{
+    /// <summary>
+    /// Shows a length of time in words of the active language ("3 hours", "2 days", "30 minutes").
+    /// With a LocalizedLabelUI on the same GameObject the value fills its "[[Time]]" placeholder,
+    /// otherwise it is written to the text itself. Redrawn when the language changes.
+    /// </summary>
+    public class TimeSpanUI : MonoBehaviour, ILocalizationSubscriber
+    {
+        private TimeSpan _timeSpan;
+        private bool _hasTimeSpan;
+        private bool _isSubscribed;
+
+        protected virtual void Start()
+        {
+            Subscribe();
+        }
+
+        protected virtual void OnDestroy()
+        {
+            CancelSubscription();
+        }
+
+        public void SetTimeSpan(TimeSpan timeSpan)
+        {
+            _timeSpan = timeSpan;
+            _hasTimeSpan = true;
+            OnTimeSpanSet();
+            Show(FormatSpan(timeSpan));
+        }
+
+        /// <summary>
+        /// Lets a countdown stop when a fixed length is shown instead.
+        /// </summary>
+        protected virtual void OnTimeSpanSet()
+        {
+        }
+
+        public void Subscribe()
+        {
+            if (!_isSubscribed)
+            {
+                LocalizationManager.Instance.AddDelegate(this);
+                _isSubscribed = true;
+            }
+        }
+
+        public void CancelSubscription()
+        {
+            if (_isSubscribed && LocalizationManager.IsManagerActive())
+            {
+                LocalizationManager.Instance.RemoveDelegate(this);
+            }
+            _isSubscribed = false;
+        }
+
+        public virtual void LanguageChanged(LanguageChangedSignal languageChangedSignal)
+        {
+            if (_hasTimeSpan)
+            {
+                Show(FormatSpan(_timeSpan));
+            }
+        }
+
+        protected static string FormatSpan(TimeSpan timeSpan)
+        {
+            var localization = LocalizationManager.Instance;
+            if (timeSpan.TotalDays >= 1)
+            {
+                return (int)timeSpan.TotalDays + " " + localization.GetLocalizedString("ui.time.day.plural");
+            }
+            if (timeSpan.TotalHours >= 1)
+            {
+                return (int)timeSpan.TotalHours + " " + localization.GetLocalizedString("ui.time.hour.plural");
+            }
+            return (int)Math.Ceiling(Math.Max(0, timeSpan.TotalMinutes)) + " " + localization.GetLocalizedString("ui.time.single.minute.plural");
+        }
+
+        protected void Show(string value)
+        {
+            var label = GetComponent<LocalizedLabelUI>();
+            if (label != null)
+            {
+                label.SetReplacementList("Time", value);
+                return;
+            }
+            var tmpText = GetComponent<TMPro.TMP_Text>();
+            if (tmpText != null)
+            {
+                tmpText.text = value;
+                return;
+            }
+            var uiText = GetComponent<Text>();
+            if (uiText != null)
+            {
+                uiText.text = value;
+            }
+        }
+    }
+}
