@@ -220,7 +220,12 @@ public class PopupManager : MonoBehaviour
             var prefab = _popupPrefabManager.GetPrefab(BlockerPrefabName);
             if (prefab != null)
             {
-                _blocker = _container.InstantiatePrefab(prefab, _defaultContainer).GetComponent<BackgroundBlocker>();
+                var blockerObject = _container.InstantiatePrefab(prefab, _defaultContainer);
+                _blocker = blockerObject.GetComponent<BackgroundBlocker>();
+                if (_blocker == null)
+                {
+                    Destroy(blockerObject);
+                }
             }
         }
 
@@ -253,15 +258,27 @@ public class PopupManager : MonoBehaviour
     {
         UpdatePopupCanvas(false);
 
+        // The copy is made inactive so that the popup has its manager and data before its Awake
+        // and OnEnable run.
         var prefab = _popupPrefabManager.GetPrefab(type.Name);
         GameObject instance;
         if (prefab != null)
         {
-            instance = _container.InstantiatePrefab(prefab, _defaultContainer);
+            bool prefabActive = prefab.activeSelf;
+            prefab.SetActive(false);
+            try
+            {
+                instance = _container.InstantiatePrefab(prefab, _defaultContainer);
+            }
+            finally
+            {
+                prefab.SetActive(prefabActive);
+            }
         }
         else
         {
             instance = new GameObject(type.Name);
+            instance.SetActive(false);
             instance.transform.SetParent(_defaultContainer, false);
         }
 
@@ -277,6 +294,7 @@ public class PopupManager : MonoBehaviour
         popup.SoundManager = _soundManager;
         popup.Data = data ?? new PopupData();
         popup.Data.Name = type.Name;
+        instance.SetActive(true);
 
         _openPopups.Add(popup);
         UpdateBlocker();

@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Match3 {
 	public class FireworkConsumer: IPowerUpConsumer {
-        public void ConsumeFireworkPowerUp(SquarePosition position, DropType fireworkType, bool fromCombo, bool checkGravity = true,
+        public void ConsumeFireworkPowerUp(SquarePosition position, DropType fireworkType, bool fromCombo = false, bool checkGravity = true,
             System.Action boardComplete = null, System.Action triggerComplete = null) {
 
 			PowerUpManager.Instance.powerUpAnimationHelper.AnimateFireworkPowerUpEffect(fireworkType, position);

@@ -234,7 +234,7 @@ namespace Match3
         {
             HintPositions hintPositions = new HintPositions();
             CacheHintSquares();
-            foreach (var square in BoardManager.Instance)
+            foreach (SquareModel square in BoardManager.Instance)
             {
                 FittedHintTemplate fittedTemplate = FitHintTemplate(square.pos, templates);
                 if (fittedTemplate != null)
@@ -341,7 +341,7 @@ namespace Match3
             HintPositions hintPositions = new HintPositions();
             List<FittedHintTemplate> result = new List<FittedHintTemplate>();
             CacheHintSquares();
-            foreach (var square in BoardManager.Instance)
+            foreach (SquareModel square in BoardManager.Instance)
             {
                 FittedHintTemplate primitiveFittedTemplate =
                     FitHintTemplate(square.pos, MatchManager.Instance.primitiveTemplates);
@@ -381,7 +381,7 @@ namespace Match3
         public List<ComboHint> FindAllComboHints()
         {
             List<ComboHint> result = new List<ComboHint>();
-            foreach (var square in BoardManager.Instance)
+            foreach (SquareModel square in BoardManager.Instance)
             {
                 // One side must be an unobstructed power-up. The other side must also be a
                 // power-up, unless the first is a Rainbow, which may pair with any drop.
@@ -450,7 +450,7 @@ namespace Match3
         public List<SquarePosition> FindAllPowerUpHints()
         {
             List<SquarePosition> result = new List<SquarePosition>();
-            foreach (var square in BoardManager.Instance)
+            foreach (SquareModel square in BoardManager.Instance)
             {
                 if (square.HasDrop() && !square.HasObstacle() && PowerUpManager.Instance.IsPowerUp(square.container.drop))
                 {
@@ -468,7 +468,7 @@ namespace Match3
         void CacheHintSquares()
         {
             squareValidityCache.Clear();
-            foreach (var square in BoardManager.Instance)
+            foreach (SquareModel square in BoardManager.Instance)
             {
                 bool result = !BoardManager.Instance.IsLocked(square.pos) && !square.IsEmpty() &&
                               (!square.container.HasObstacle() ||

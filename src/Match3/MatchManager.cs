@@ -495,7 +495,7 @@ namespace Match3
         /// Returns the first template, in list order, that fits with position on any of its cells,
         /// or null; the list's order sets which match wins.
         /// </summary>
-        public FittedTemplate FitTemplates(SquarePosition position, List<MatchTemplate> searchTemplates, bool enablePreCheck)
+        public FittedTemplate FitTemplates(SquarePosition position, List<MatchTemplate> searchTemplates, bool enablePreCheck = false)
         {
             var square = BoardManager.Instance.GetSquare(position);
 

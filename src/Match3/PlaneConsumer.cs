@@ -482,7 +482,7 @@ namespace Match3
 		/// always outrank non-goal squares. For example, a goal Stone1 scores 6002 * 1000 =
 		/// 6,002,000 against 114 for a non-goal Box1.
 		/// </summary>
-		public int GetTargetScoreForSquare(SquareModel square, bool hasCarpet)
+		public int GetTargetScoreForSquare(SquareModel square, bool hasCarpet = false)
 		{
 			int score = 0;
 			#region Obstacle

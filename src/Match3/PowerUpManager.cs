@@ -390,12 +390,12 @@ namespace Match3
             }
      
             
-            TriggerRouter.Trigger(position, TriggerSource.PowerUp, sourceId);
+            TriggerRouter.Trigger(position, TriggerSource.PowerUp, sourceId, DropType.None);
             BoardManager.Instance.AnimateSquareView(position);
             return canceledShake;
         }
 
-        public void ShakeAllClose(SquarePosition center, ContainerShakeAwayParameters parameters, Vector3 offset)
+        public void ShakeAllClose(SquarePosition center, ContainerShakeAwayParameters parameters, Vector3 offset = default(Vector3))
         {
             // Every base square gets a delayed shake, whatever its distance.
             foreach (SquareModel square in  BoardManager.Instance)

@@ -1,4 +1,5 @@
-// Stand-in for Unity's legacy Text (UnityEngine.UI): keeps its string and font size.
+// Stand-in for Unity's legacy Text (UnityEngine.UI): keeps its string and font size and hands a
+// TextGenerator the settings to measure it with.
 namespace UnityEngine.UI
 {
     public class Text : MaskableGraphic

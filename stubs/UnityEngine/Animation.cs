@@ -1,165 +1,227 @@
-// Stand-in for the Unity engine's animation types: Animator keeps its parameters (SetTrigger/SetBool/SetFloat/
-// SetInteger and their getters) and its current state (Play/CrossFade); a state's normalizedTime runs with game time
-// over a one-second length (no clips are played). AnimationCurve evaluates its keys (Hermite) for real.
+// Stand-in for the Unity engine's animation types. No clips are played: an Animator runs a plain state machine.
+// A RuntimeAnimatorController lists states (name, length in seconds, loop, the trigger that enters it from any
+// state, the state that follows when it ends, its StateMachineBehaviours); the start may describe one with AddState.
+// An Animator without one uses an implicit controller whose states are made when played (half a second long, then
+// back to the looping default state "Idle"); GetBehaviour<T> there makes the behaviour, and it is bound to the state
+// whose name matches its type name (PopupEnterState to "Popup_Enter"). Behaviours receive OnStateEnter/Update/Exit.
+// States advance with game time in the PlayerLoop (after Update) or through Animator.Update(deltaTime).
+// AnimationCurve evaluates its keys (Hermite) for real.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
-    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
-    public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
-
-    public class AnimatorControllerParameter
+    public class AnimationClip : Object
     {
-        public string name { get; set; }
-        public AnimatorControllerParameterType type { get; set; }
-        public int nameHash => Animator.StringToHash(name);
-        public float defaultFloat { get; set; }
-        public int defaultInt { get; set; }
-        public bool defaultBool { get; set; }
+        public float length { get; set; } = 1f;
     }
 
     public class RuntimeAnimatorController : Object
     {
-        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
-    }
+        internal sealed class State
+        {
+            public string name, trigger, next;
+            public float length = 0.5f;
+            public bool loop;
+            public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
+        }
 
-    public class AnimatorOverrideController : RuntimeAnimatorController
-    {
-        readonly Dictionary<string, AnimationClip> m_Overrides = new Dictionary<string, AnimationClip>();
-        public AnimatorOverrideController() { }
-        public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public AnimationClip this[string name] { get => m_Overrides.TryGetValue(name, out var c) ? c : null; set => m_Overrides[name] = value; }
-    }
+        internal readonly List<State> m_States = new List<State>();
+        internal readonly bool m_Implicit;
 
-    public class AnimationClip : Object
-    {
-        public float length { get; set; } = 1f;
-        public float frameRate { get; set; } = 60f;
-        public bool isLooping { get; set; }
-        public WrapMode wrapMode { get; set; }
-        public void SampleAnimation(GameObject go, float time) { }
-    }
+        public RuntimeAnimatorController() { }
+        internal RuntimeAnimatorController(bool implicitController) { m_Implicit = implicitController; }
 
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+        /// <summary>Stand-in: the state the animator starts in and goes back to (the first one added).</summary>
+        public string defaultState { get; set; } = "Idle";
+
+        /// <summary>Stand-in: describes a state of this controller.</summary>
+        public void AddState(string name, float length = 0.5f, bool loop = false, string enterTrigger = null, string next = null,
+            params StateMachineBehaviour[] behaviours)
+        {
+            if (m_States.Count == 0) defaultState = name;
+            var s = new State { name = name, length = length, loop = loop, trigger = enterTrigger, next = next };
+            s.behaviours.AddRange(behaviours);
+            m_States.Add(s);
+        }
+    }
 
     public struct AnimatorStateInfo
     {
-        internal int m_Name, m_FullPath;
-        internal float m_NormalizedTime, m_Length, m_Speed;
+        internal string m_Name;
+        internal float m_NormalizedTime, m_Length;
         internal bool m_Loop;
-        public bool IsName(string name) => Animator.StringToHash(name) == m_Name || Animator.StringToHash(name) == m_FullPath;
-        public int shortNameHash => m_Name;
-        public int fullPathHash => m_FullPath;
-        public int nameHash => m_FullPath;
+        public bool IsName(string name) => name == m_Name || name == "Base Layer." + m_Name;
         public float normalizedTime => m_NormalizedTime;
         public float length => m_Length;
-        public float speed => m_Speed;
-        public float speedMultiplier => 1f;
         public bool loop => m_Loop;
-        public bool IsTag(string tag) => false;
-    }
-
-    public struct AnimatorClipInfo
-    {
-        public AnimationClip clip { get; internal set; }
-        public float weight { get; internal set; }
     }
 
     public class Animator : Behaviour
     {
-        readonly Dictionary<int, object> m_Params = new Dictionary<int, object>();
-        readonly Dictionary<int, string> m_ParamNames = new Dictionary<int, string>();
-        string m_State = "Entry";
-        float m_StateStart;
-        float m_StateOffset;
-
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
-        public AnimatorUpdateMode updateMode { get; set; }
-        public AnimatorCullingMode cullingMode { get; set; }
-        public bool keepAnimatorControllerStateOnDisable { get; set; }
-        public bool isInitialized => true;
-        public bool hasBoundPlayables => runtimeAnimatorController is object;
-        public int layerCount => 1;
-        public float playbackTime => Elapsed;
-
-        float Elapsed => ((updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledTime : Time.time) - m_StateStart) * speed + m_StateOffset;
-
-        public static int StringToHash(string name) => name == null ? 0 : Hash(name);
-        static int Hash(string s) { unchecked { int h = (int)2166136261; foreach (char c in s) h = (h ^ c) * 16777619; return h; } }
-
-        public AnimatorControllerParameter[] parameters => m_ParamNames.Select(p => new AnimatorControllerParameter
-        {
-            name = p.Value,
-            type = m_Params[p.Key] is bool ? AnimatorControllerParameterType.Bool : m_Params[p.Key] is int ? AnimatorControllerParameterType.Int
-                : m_Params[p.Key] is float ? AnimatorControllerParameterType.Float : AnimatorControllerParameterType.Trigger
-        }).ToArray();
-        public int parameterCount => m_Params.Count;
-
-        void Set(string name, object v) { int h = StringToHash(name); m_ParamNames[h] = name; m_Params[h] = v; }
-        void Set(int id, object v) => m_Params[id] = v;
-        T Get<T>(int id) => m_Params.TryGetValue(id, out var v) && v is T t ? t : default;
         sealed class Trigger { public bool on; }
 
-        public void SetTrigger(string name) => Set(name, new Trigger { on = true });
-        public void SetTrigger(int id) => Set(id, new Trigger { on = true });
-        public void ResetTrigger(string name) => Set(name, new Trigger());
-        public void ResetTrigger(int id) => Set(id, new Trigger());
-        public void SetBool(string name, bool v) => Set(name, v);
-        public void SetBool(int id, bool v) => Set(id, v);
-        public bool GetBool(string name) => GetBool(StringToHash(name));
-        public bool GetBool(int id) => m_Params.TryGetValue(id, out var v) && (v is bool b ? b : v is Trigger t && t.on);
-        public void SetFloat(string name, float v) => Set(name, v);
-        public void SetFloat(int id, float v) => Set(id, v);
-        public void SetFloat(string name, float v, float dampTime, float deltaTime) => Set(name, v);
-        public float GetFloat(string name) => Get<float>(StringToHash(name));
-        public float GetFloat(int id) => Get<float>(id);
-        public void SetInteger(string name, int v) => Set(name, v);
-        public void SetInteger(int id, int v) => Set(id, v);
-        public int GetInteger(string name) => Get<int>(StringToHash(name));
-        public int GetInteger(int id) => Get<int>(id);
-        /// <summary>Stand-in helper: whether a trigger is set and not yet reset.</summary>
-        public bool IsTriggerSet(string name) => m_Params.TryGetValue(StringToHash(name), out var v) && v is Trigger t && t.on;
+        static readonly List<Animator> s_All = new List<Animator>();
+        readonly Dictionary<string, object> m_Params = new Dictionary<string, object>();
+        RuntimeAnimatorController m_Controller;
+        [NonSerialized] List<RuntimeAnimatorController.State> m_States;
+        readonly List<StateMachineBehaviour> m_Unbound = new List<StateMachineBehaviour>();
+        [NonSerialized] RuntimeAnimatorController.State m_Current, m_Pending;
+        [NonSerialized] float m_Time, m_PendingTime;
 
-        /// <summary>Stand-in helper: the name of the state that Play/CrossFade last entered.</summary>
-        public string CurrentStateName => m_State;
+        public Animator() { s_All.Add(this); }
 
-        public void Play(string stateName) => Play(stateName, -1, 0f);
-        public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
+        public float speed { get; set; } = 1f;
+        public bool isInitialized => m_States != null;
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get => m_Controller is object && m_Controller.m_Implicit ? null : m_Controller;
+            set { m_Controller = value; m_States = null; m_Current = m_Pending = null; m_Unbound.Clear(); }
+        }
+
+        // Each animator has its own copies of its controller's states and behaviours, as in Unity.
+        List<RuntimeAnimatorController.State> States
+        {
+            get
+            {
+                if (m_States != null) return m_States;
+                if (m_Controller is null) m_Controller = new RuntimeAnimatorController(true);
+                m_States = m_Controller.m_States.Select(s => new RuntimeAnimatorController.State
+                {
+                    name = s.name, trigger = s.trigger, next = s.next, length = s.length, loop = s.loop,
+                    behaviours = s.behaviours.Select(b => Instantiate(b)).ToList()
+                }).ToList();
+                m_Current = FindOrMake(m_Controller.defaultState, true);
+                m_Time = 0f;
+                return m_States;
+            }
+        }
+
+        RuntimeAnimatorController.State FindOrMake(string name, bool isDefault = false)
+        {
+            var s = States.FirstOrDefault(x => x.name == name);
+            if (s != null) return s;
+            s = new RuntimeAnimatorController.State { name = name, loop = isDefault };
+            m_States.Add(s);
+            return s;
+        }
+
+        static string Key(string s)
+        {
+            s = s.Replace("_", "").Replace(" ", "").ToLowerInvariant();
+            foreach (var suffix in new[] { "statemachinebehaviour", "statebehaviour", "behaviour", "state" })
+                if (s.EndsWith(suffix) && s.Length > suffix.Length) return s.Substring(0, s.Length - suffix.Length);
+            return s;
+        }
+
+        // --- parameters ---
+        public void SetTrigger(string name) => m_Params[name] = new Trigger { on = true };
+        public void SetBool(string name, bool v) => m_Params[name] = v;
+        public void SetFloat(string name, float v) => m_Params[name] = v;
+        public float GetFloat(string name) => m_Params.TryGetValue(name, out var v) && v is float f ? f : 0f;
+        public void SetInteger(string name, int v) => m_Params[name] = v;
+
+        // --- states ---
+        public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
+        public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
         public void Play(string stateName, int layer, float normalizedTime)
         {
-            m_State = stateName.Contains(".") ? stateName.Substring(stateName.LastIndexOf('.') + 1) : stateName;
-            m_StateStart = updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledTime : Time.time;
-            m_StateOffset = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
+            if (stateName.StartsWith("Base Layer.")) stateName = stateName.Substring(11);
+            m_Pending = FindOrMake(stateName);
+            m_PendingTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
         }
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) => Play(stateNameHash.ToString(), layer, normalizedTime);
-        public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = 0f) => Play(stateName, layer, fixedTime);
-        public void CrossFade(string stateName, float transitionDuration) => Play(stateName);
-        public void CrossFade(string stateName, float transitionDuration, int layer) => Play(stateName, layer);
-        public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) => Play(stateName, layer, normalizedTime);
-        public void CrossFadeInFixedTime(string stateName, float transitionDuration, int layer = -1, float fixedTime = 0f) => Play(stateName, layer);
-        public bool HasState(int layerIndex, int stateID) => true;
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            m_Name = StringToHash(m_State), m_FullPath = StringToHash("Base Layer." + m_State),
-            m_NormalizedTime = Elapsed, m_Length = 1f, m_Speed = speed
-        };
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default;
+            EnsureStates();
+            var s = m_Current;
+            return new AnimatorStateInfo { m_Name = s.name, m_Length = s.length, m_Loop = s.loop, m_NormalizedTime = s.length > 0f ? m_Time / s.length : 1f };
+        }
         public bool IsInTransition(int layerIndex) => false;
-        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) => new AnimatorClipInfo[0];
-        public float GetLayerWeight(int layerIndex) => 1f;
-        public void SetLayerWeight(int layerIndex, float weight) { }
-        public int GetLayerIndex(string layerName) => layerName == "Base Layer" ? 0 : -1;
-        public void Rebind() { m_State = "Entry"; m_StateStart = Time.time; m_StateOffset = 0f; }
-        public void Update(float deltaTime) => m_StateStart -= deltaTime;
-        public T GetBehaviour<T>() where T : StateMachineBehaviour => null;
-        public T[] GetBehaviours<T>() where T : StateMachineBehaviour => new T[0];
+
+        public void Rebind()
+        {
+            EnsureStates();
+            m_Current = FindOrMake(m_Controller.defaultState, true);
+            m_Time = 0f;
+            m_Pending = null;
+            m_Params.Clear();
+        }
+
+        /// <summary>Stand-in helper: the name of the current state.</summary>
+        public string CurrentStateName { get { EnsureStates(); return m_Current.name; } }
+
+        void EnsureStates() { if (m_States == null) _ = States; }
+
+        public T GetBehaviour<T>() where T : StateMachineBehaviour
+        {
+            EnsureStates();
+            var found = GetBehaviours<T>().FirstOrDefault();
+            if (found != null || typeof(T).IsAbstract || !m_Controller.m_Implicit) return found;
+            var b = ScriptableObject.CreateInstance<T>();
+            var state = States.FirstOrDefault(s => Key(s.name) == Key(typeof(T).Name));
+            if (state != null) state.behaviours.Add(b);
+            else m_Unbound.Add(b);
+            return b;
+        }
+        public T[] GetBehaviours<T>() where T : StateMachineBehaviour =>
+            States.SelectMany(s => s.behaviours).Concat(m_Unbound).OfType<T>().Distinct().ToArray();
+
+        public void Update(float deltaTime)
+        {
+            if (m_Destroyed) return;
+            var states = States;
+            foreach (var p in m_Params.ToArray())
+            {
+                if (!(p.Value is Trigger t) || !t.on) continue;
+                var target = states.FirstOrDefault(s => s.trigger == p.Key);
+                if (target == null) continue;
+                t.on = false;
+                m_Pending = target;
+                m_PendingTime = 0f;
+            }
+            if (m_Pending != null)
+            {
+                var next = m_Pending;
+                m_Pending = null;
+                Enter(next, m_PendingTime * next.length);
+            }
+            m_Time += deltaTime * speed;
+            Send(m_Current, b => b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0));
+            if (!m_Current.loop && m_Time >= m_Current.length && m_Pending == null)
+            {
+                string after = m_Current.next ?? m_Controller.defaultState;
+                if (after != m_Current.name) Enter(FindOrMake(after, after == m_Controller.defaultState), 0f);
+            }
+        }
+
+        void Enter(RuntimeAnimatorController.State state, float time)
+        {
+            if (m_Current != null) Send(m_Current, b => b.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0));
+            foreach (var b in m_Unbound.ToArray())
+                if (Key(b.GetType().Name) == Key(state.name)) { m_Unbound.Remove(b); state.behaviours.Add(b); }
+            m_Current = state;
+            m_Time = time;
+            Send(state, b => b.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0));
+        }
+
+        void Send(RuntimeAnimatorController.State state, Action<StateMachineBehaviour> call)
+        {
+            foreach (var b in state.behaviours.ToArray())
+            {
+                try { call(b); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
+        }
+
+        // Called by the PlayerLoop once a frame, after Update.
+        internal static void TickAll()
+        {
+            s_All.RemoveAll(a => a.m_Destroyed);
+            foreach (var a in s_All.ToArray())
+                if (a.isActiveAndEnabled && a.m_GameObject is object && !a.m_Destroyed) a.Update(Time.deltaTime);
+        }
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
@@ -167,10 +229,6 @@ namespace UnityEngine
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
-        public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
     }
 
     [Serializable]
@@ -190,11 +248,8 @@ namespace UnityEngine
         [SerializeField] List<Keyframe> m_Keys = new List<Keyframe>();
         public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { if (keys != null) m_Keys.AddRange(keys.OrderBy(k => k.time)); }
-        public WrapMode preWrapMode { get; set; }
-        public WrapMode postWrapMode { get; set; }
         public Keyframe[] keys { get => m_Keys.ToArray(); set => m_Keys = (value ?? new Keyframe[0]).OrderBy(k => k.time).ToList(); }
         public int length => m_Keys.Count;
-        public Keyframe this[int index] => m_Keys[index];
 
         public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
         public int AddKey(Keyframe key)
@@ -204,8 +259,6 @@ namespace UnityEngine
             m_Keys.Sort((a, b) => a.time.CompareTo(b.time));
             return m_Keys.IndexOf(key);
         }
-        public int MoveKey(int index, Keyframe key) { m_Keys.RemoveAt(index); return AddKey(key); }
-        public void RemoveKey(int index) => m_Keys.RemoveAt(index);
 
         public float Evaluate(float time)
         {
@@ -221,26 +274,5 @@ namespace UnityEngine
             return (2 * t3 - 3 * t2 + 1) * a.value + (t3 - 2 * t2 + t) * dt * a.outTangent
                 + (-2 * t3 + 3 * t2) * b.value + (t3 - t2) * dt * b.inTangent;
         }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float s = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, s), new Keyframe(timeEnd, valueEnd, s, 0f));
-        }
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
-            new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) =>
-            new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
-    }
-
-    public sealed class Animation : Behaviour
-    {
-        public AnimationClip clip { get; set; }
-        public bool isPlaying { get; private set; }
-        public bool playAutomatically { get; set; } = true;
-        public bool Play() { isPlaying = true; return true; }
-        public bool Play(string animation) { isPlaying = true; return true; }
-        public void Stop() => isPlaying = false;
-        public bool IsPlaying(string name) => isPlaying;
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's GameObject: a named, tagged object with a Transform and components; active flags
 // (activeSelf / activeInHierarchy) whose changes send Awake/OnEnable/OnDisable; AddComponent, GetComponent(s)
-// (also InChildren / InParent), Find by name or path, SendMessage; destroying sends OnDisable and OnDestroy.
+// (also InChildren / InParent), Find by name or path; destroying sends OnDisable and OnDestroy.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,7 +9,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public sealed class GameObject : Object
     {
@@ -62,26 +61,28 @@ namespace UnityEngine
             {
                 if (!m_ActiveSelf || m_Destroyed) return false;
                 Transform p = m_Transform.m_Parent;
-                return p is null ? !m_IsAsset : p.m_GameObject.activeInHierarchy;
+                return p is null || p.m_GameObject.activeInHierarchy;
             }
         }
+        // Active and in a scene (not a prefab asset): what receives messages.
+        internal bool IsLive => activeInHierarchy && !IsAsset;
         public Scene scene => IsAsset ? default : new Scene(RootSceneHandle);
 
         public void SetActive(bool value)
         {
             if (m_ActiveSelf == value || m_Destroyed) return;
-            bool was = activeInHierarchy;
+            bool was = IsLive;
             m_ActiveSelf = value;
-            bool now = activeInHierarchy;
+            bool now = IsLive;
             if (!was && now) ActivateTree(this);
             else if (was && !now) DeactivateTree(this);
         }
 
         internal static void ActivateTree(GameObject go)
         {
-            if (!go.activeInHierarchy) return;
+            if (!go.IsLive) return;
             foreach (var c in go.m_Components.ToArray())
-                if (c is MonoBehaviour mb && Alive(mb) && go.activeInHierarchy) mb.OnBecameActive();
+                if (c is MonoBehaviour mb && Alive(mb) && go.IsLive) mb.OnBecameActive();
             foreach (var child in go.m_Transform.m_Children.ToArray())
                 if (child.m_GameObject.m_ActiveSelf) ActivateTree(child.m_GameObject);
         }
@@ -135,7 +136,7 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 PlayerLoop.Register(mb);
-                if (sendMessages && activeInHierarchy) mb.OnBecameActive();
+                if (sendMessages && IsLive) mb.OnBecameActive();
             }
         }
 
@@ -149,7 +150,7 @@ namespace UnityEngine
         internal void DestroyTree()
         {
             if (m_Destroyed) return;
-            if (activeInHierarchy) DeactivateTree(this);
+            if (IsLive) DeactivateTree(this);
             DestroyTreeInner();
             m_Transform.DetachFromParent();
         }
@@ -234,26 +235,6 @@ namespace UnityEngine
         public Component GetComponentInParent(Type type) => Ancestors(false).Select(g => g.GetComponent(type)).FirstOrDefault(c => c is object);
         public T[] GetComponentsInParent<T>(bool includeInactive = false) => Ancestors(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
 
-        // --- messages ---
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool any = false;
-            foreach (var c in m_Components.ToArray())
-                if (c is MonoBehaviour && Alive(c)) any |= PlayerLoop.SendMessage(c, methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError($"SendMessage {methodName} has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var go in Descendants(false)) go.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var go in Ancestors(false)) go.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
 
         // --- find ---
         public static GameObject Find(string name)
@@ -278,11 +259,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            s_All.Where(g => g.activeInHierarchy && !g.IsAsset && g.tag == tag).ToArray();
     }
 
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 }

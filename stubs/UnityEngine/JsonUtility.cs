@@ -68,6 +68,8 @@ namespace UnityEngine
         public static string ToJson(object obj, bool prettyPrint)
         {
             if (obj == null) return "";
+            // A text asset here stands for a serialized asset: its JSON is its text.
+            if (obj is TextAsset t) return t.text;
             return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, s_Settings);
         }
 

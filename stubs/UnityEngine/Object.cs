@@ -38,10 +38,11 @@ namespace UnityEngine
 
         internal static bool Alive(Object o) => o is object && !o.m_Destroyed;
         public static implicit operator bool(Object o) => Alive(o);
+        // As in Unity: a destroyed object equals null; two objects are equal only when they are the same object.
         public static bool operator ==(Object a, Object b)
         {
-            bool an = !Alive(a), bn = !Alive(b);
-            if (an || bn) return an && bn;
+            if (a is null) return b is null || b.m_Destroyed;
+            if (b is null) return a.m_Destroyed;
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
@@ -65,6 +66,14 @@ namespace UnityEngine
         {
             if (!Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original as Component)?.m_GameObject;
+            if (original is ScriptableObject so)
+            {
+                var copySo = ScriptableObject.Create(so.GetType());
+                CopyFields(so, copySo, new Dictionary<Object, Object>());
+                copySo.m_Name = so.m_Name + "(Clone)";
+                ScriptableObject.Enable(copySo);
+                return copySo;
+            }
             if (srcGo is null)
             {
                 var copy = (Object)original.MemberwiseClone();
@@ -94,7 +103,7 @@ namespace UnityEngine
             if (rotation.HasValue) t.rotation = rotation.Value;
             clone.m_IsAsset = false;
             clone.m_SceneHandle = parent is object ? parent.gameObject.RootSceneHandle : SceneManager.s_ActiveHandle;
-            if (clone.activeInHierarchy) GameObject.ActivateTree(clone);
+            if (clone.IsLive) GameObject.ActivateTree(clone);
             return map[original];
         }
 
@@ -126,6 +135,7 @@ namespace UnityEngine
 
         static readonly Assembly s_EngineAssembly = typeof(Object).Assembly;
 
+        // Game types: the fields Unity serializes. Engine stand-in types: every field but [NonSerialized] and readonly ones.
         internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
         {
             for (Type t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour)
@@ -135,6 +145,7 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
                     if (f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    if (engine && f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     if (!engine && !IsSerialized(f)) continue;
                     f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
                 }
@@ -145,12 +156,12 @@ namespace UnityEngine
         // of a type that Unity serializes (no dictionaries, delegates or interfaces).
         internal static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsStatic || f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0) return false;
-            if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null && f.GetCustomAttribute<SerializeReference>() == null) return false;
+            if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
+            if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null ) return false;
             Type ft = f.FieldType;
             if (typeof(Delegate).IsAssignableFrom(ft)) return false;
             if (ft.IsGenericType && ft.GetGenericTypeDefinition() != typeof(List<>)) return false;
-            if (ft.IsInterface && f.GetCustomAttribute<SerializeReference>() == null) return false;
+            if (ft.IsInterface) return false;
             return true;
         }
 
@@ -173,7 +184,7 @@ namespace UnityEngine
                 foreach (var e in (IList)v) nl.Add(CopyValue(e, map, depth + 1));
                 return nl;
             }
-            if (t.IsClass && (t.Attributes & TypeAttributes.Serializable) != 0 && t.Assembly != s_EngineAssembly && t.GetConstructor(Type.EmptyTypes) != null)
+            if (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != s_EngineAssembly && t.GetConstructor(Type.EmptyTypes) != null)
             {
                 object n = Activator.CreateInstance(t);
                 for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
@@ -253,12 +264,23 @@ namespace UnityEngine
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
         public static ScriptableObject CreateInstance(Type type)
         {
+            var so = Create(type);
+            Enable(so);
+            return so;
+        }
+
+        // Loading an asset fills its fields between these two steps, so Awake and OnEnable see them, as in Unity.
+        internal static ScriptableObject Create(Type type)
+        {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
-            so.m_Name = "";
             s_Live.Add(so);
+            return so;
+        }
+
+        internal static void Enable(ScriptableObject so)
+        {
             PlayerLoop.SendMessage(so, "Awake");
             PlayerLoop.SendMessage(so, "OnEnable");
-            return so;
         }
         public static ScriptableObject CreateInstance(string className)
         {

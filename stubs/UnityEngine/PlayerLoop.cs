@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop: PlayerLoop.Step(deltaTime) runs one frame as Unity orders it
-// (Time advanced, Start, FixedUpdate, Update, Invokes, coroutines, scene loads, LateUpdate, end of frame,
+// (Time advanced, scene loads, Start, FixedUpdate, Update, Invokes, coroutines, animators, LateUpdate, end of frame,
 // destroys). Messages are found by reflection on public and private methods, as Unity does; an exception in a
 // message is logged and the frame goes on.
 using System;
@@ -39,6 +39,7 @@ namespace UnityEngine
             SendToAll("Update");
             RunInvokes();
             RunCoroutines(false);
+            Animator.TickAll();
             SendToAll("LateUpdate");
             RunCoroutines(true);
             RunDestroys();
@@ -50,7 +51,7 @@ namespace UnityEngine
             for (int i = 0; i < count; i++) Step(deltaTime);
         }
 
-        /// <summary>Runs frames until the given game time has passed.</summary>
+        /// <summary>Runs frames until the given unscaled time has passed.</summary>
         public static void RunSeconds(float seconds, float deltaTime = 1f / 60f)
         {
             float end = Time.unscaledTime + seconds;
@@ -90,7 +91,7 @@ namespace UnityEngine
         {
             var m = FindMethod(target.GetType(), name, 0);
             object[] args = null;
-            if (arg != null || m == null)
+            if (arg != null)
             {
                 var m1 = FindMethod(target.GetType(), name, 1);
                 if (m1 != null) { m = m1; args = new[] { arg }; }
@@ -201,9 +202,6 @@ namespace UnityEngine
 
         internal static void CancelInvokes(MonoBehaviour owner, string method) =>
             s_Invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            s_Invokes.Any(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
 
         static void RunInvokes()
         {

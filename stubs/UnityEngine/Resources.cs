@@ -27,7 +27,6 @@ namespace UnityEngine
             }
         }
         public byte[] bytes => m_Bytes;
-        public long dataSize => m_Bytes.Length;
         public override string ToString() => text;
     }
 
@@ -81,9 +80,10 @@ namespace UnityEngine
             if (typeof(ScriptableObject).IsAssignableFrom(type))
             {
                 if (!text || type.IsAbstract) return null;
-                var so = ScriptableObject.CreateInstance(type);
+                var so = ScriptableObject.Create(type);
                 so.name = name;
                 JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so);
+                ScriptableObject.Enable(so);
                 return so;
             }
             var o = Placeholder(type, name);
@@ -102,7 +102,7 @@ namespace UnityEngine
                 var go = GameObject.CreateAsset(name, type == typeof(RectTransform));
                 return go.AddComponent(type);
             }
-            if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(4, 4) { name = name }, new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f), 100f).Named(name);
+            if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(4, 4) { name = name }, new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f), 100f);
             if (typeof(ScriptableObject).IsAssignableFrom(type)) { var so = ScriptableObject.CreateInstance(type); so.name = name; return so; }
             var o = (Object)Activator.CreateInstance(type, true);
             o.name = name;
@@ -137,7 +137,6 @@ namespace UnityEngine
         }
 
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
         public static Object[] LoadAll(string path, Type type)
         {
             string dir = Root.Length > 0 ? Path.Combine(Root, path) : null;
@@ -152,7 +151,6 @@ namespace UnityEngine
         }
 
         public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
         public static ResourceRequest LoadAsync(string path, Type type)
         {
             var r = new ResourceRequest { m_Asset = Load(path, type) };
@@ -165,7 +163,6 @@ namespace UnityEngine
             foreach (var k in s_Cache.Where(p => ReferenceEquals(p.Value, asset)).Select(p => p.Key).ToList()) s_Cache.Remove(k);
         }
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object => Object.FindObjectsOfType<T>(true);
         public static Object[] FindObjectsOfTypeAll(Type type) => Object.FindObjectsOfType(type, true);
     }
 
@@ -173,12 +170,6 @@ namespace UnityEngine
     {
         internal AssetBundle m_Bundle;
         public AssetBundle assetBundle => m_Bundle;
-    }
-
-    public class AssetBundleRequest : ResourceRequest
-    {
-        internal Object[] m_All;
-        public Object[] allAssets => m_All;
     }
 
     public class AssetBundle : Object
@@ -201,16 +192,12 @@ namespace UnityEngine
             }
         }
 
-        public bool isStreamedSceneAssetBundle => false;
-
-        public static AssetBundle LoadFromFile(string path) => LoadFromFile(path, 0u, 0ul);
-        public static AssetBundle LoadFromFile(string path, uint crc) => LoadFromFile(path, crc, 0ul);
-        public static AssetBundle LoadFromFile(string path, uint crc, ulong offset)
+        // The bundle is the folder named after the file that the path names; a missing one is null, as in Unity.
+        public static AssetBundle LoadFromFile(string path)
         {
             string name = Path.GetFileName(path ?? "");
             if (Root.Length > 0 && !Directory.Exists(Path.Combine(Root, name))) name = Path.GetFileNameWithoutExtension(name);
-            var open = s_Loaded.FirstOrDefault(b => b.m_Name == name);
-            if (open is object)
+            if (s_Loaded.Any(b => b.m_Name == name))
             {
                 Debug.LogError($"The AssetBundle '{path}' can't be loaded because another AssetBundle with the same files is already loaded.");
                 return null;
@@ -225,31 +212,18 @@ namespace UnityEngine
             s_Loaded.Add(bundle);
             return bundle;
         }
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path) => LoadFromFileAsync(path, 0u, 0ul);
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc) => LoadFromFileAsync(path, crc, 0ul);
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc, ulong offset)
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
         {
-            var r = new AssetBundleCreateRequest { m_Bundle = LoadFromFile(path, crc, offset) };
+            var r = new AssetBundleCreateRequest { m_Bundle = LoadFromFile(path) };
             r.Complete();
             return r;
         }
         public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles() => s_Loaded.ToArray();
-        public static void UnloadAllAssetBundles(bool unloadAllObjects)
-        {
-            foreach (var b in s_Loaded.ToArray()) b.Unload(unloadAllObjects);
-        }
 
-        string[] Files => Directory.GetFiles(m_Dir, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".meta")).OrderBy(f => f, StringComparer.Ordinal).ToArray();
-
-        string FindFile(string assetName)
-        {
-            string stem = Path.GetFileNameWithoutExtension(assetName.Replace('\\', '/'));
-            return Files.OrderBy(f => IsTextFirst(f)).FirstOrDefault(f => string.Equals(Path.GetFileNameWithoutExtension(f), stem, StringComparison.OrdinalIgnoreCase));
-        }
-        static int IsTextFirst(string f) => Resources.IsText(f) ? 0 : 1;
+        string[] Files => Directory.GetFiles(m_Dir, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".meta"))
+            .OrderBy(f => Resources.IsText(f) ? 0 : 1).ThenBy(f => f, StringComparer.Ordinal).ToArray();
 
         public string[] GetAllAssetNames() => Files.Select(f => Path.GetRelativePath(m_Dir, f).Replace('\\', '/').ToLowerInvariant()).ToArray();
-        public bool Contains(string name) => FindFile(name) != null;
 
         public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
         public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
@@ -258,8 +232,9 @@ namespace UnityEngine
             if (m_Destroyed) return null;
             string key = type.FullName + "|" + name;
             if (m_Cache.TryGetValue(key, out var c) && Alive(c)) return c;
-            string file = FindFile(name);
-            Object o = Resources.AssetProvider?.Invoke(m_Name + "/" + name, type) ?? Resources.Make(file, Path.GetFileNameWithoutExtension(name), type);
+            string stem = Path.GetFileNameWithoutExtension(name.Replace('\\', '/'));
+            string file = Files.FirstOrDefault(f => string.Equals(Path.GetFileNameWithoutExtension(f), stem, StringComparison.OrdinalIgnoreCase));
+            Object o = Resources.AssetProvider?.Invoke(m_Name + "/" + name, type) ?? Resources.Make(file, stem, type);
             if (o is object) m_Cache[key] = o;
             return o;
         }
@@ -267,24 +242,6 @@ namespace UnityEngine
         public Object[] LoadAllAssets() => LoadAllAssets(typeof(Object));
         public Object[] LoadAllAssets(Type type) =>
             m_Destroyed ? new Object[0] : Files.Select(f => LoadAsset(Path.GetFileNameWithoutExtension(f), type)).Where(x => x is object).ToArray();
-
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => LoadAssetAsync(name, typeof(T));
-        public AssetBundleRequest LoadAssetAsync(string name) => LoadAssetAsync(name, typeof(Object));
-        public AssetBundleRequest LoadAssetAsync(string name, Type type)
-        {
-            var o = LoadAsset(name, type);
-            var r = new AssetBundleRequest { m_Asset = o, m_All = o is object ? new[] { o } : new Object[0] };
-            r.Complete();
-            return r;
-        }
-        public AssetBundleRequest LoadAllAssetsAsync<T>() => LoadAllAssetsAsync(typeof(T));
-        public AssetBundleRequest LoadAllAssetsAsync(Type type)
-        {
-            var all = LoadAllAssets(type);
-            var r = new AssetBundleRequest { m_Asset = all.FirstOrDefault(), m_All = all };
-            r.Complete();
-            return r;
-        }
 
         public void Unload(bool unloadAllLoadedObjects)
         {

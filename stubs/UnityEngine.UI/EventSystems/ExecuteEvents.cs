@@ -99,13 +99,15 @@ namespace UnityEngine.EventSystems
             return result;
         }
 
-        // A touch is over the object it presses until it is lifted; a hover from enter to exit.
+        // As the input module does: a touch is over the object it presses until it is lifted, a hover
+        // from enter to exit, and a press elsewhere ends the current selection (an input field's edit).
         private static void TrackPointer(GameObject target, BaseEventData eventData, System.Type handlerType)
         {
             if (!(eventData is PointerEventData pointer))
             {
                 return;
             }
+            EventSystem eventSystem = pointer.eventSystem;
             if (handlerType == typeof(IPointerEnterHandler))
             {
                 pointer.pointerEnter = target;
@@ -114,6 +116,10 @@ namespace UnityEngine.EventSystems
             {
                 pointer.pointerEnter = target;
                 pointer.pointerPress = target;
+                if (eventSystem != null && GetEventHandler<ISelectHandler>(target) != eventSystem.currentSelectedGameObject)
+                {
+                    eventSystem.SetSelectedGameObject(null, pointer);
+                }
             }
             else if (handlerType == typeof(IPointerUpHandler))
             {
@@ -128,9 +134,9 @@ namespace UnityEngine.EventSystems
             {
                 return;
             }
-            if (pointer.eventSystem != null)
+            if (eventSystem != null)
             {
-                pointer.eventSystem.SetPointer(pointer);
+                eventSystem.SetPointer(pointer);
             }
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using Calnero.AssetBundles.ConditionalLoader;
+using FluxCore;
 using UnityEngine;
 using Zenject;
 
@@ -13,7 +14,7 @@ namespace com.calnero.managers
     /// used. Loads started with ReadCollection, LoadAsset or GetAssetBundleLocked are counted, and
     /// WaitForAssets holds until every one of them has called back.
     /// </summary>
-    public abstract class BaseManager<T> : MonoBehaviour, IDisposable where T : BaseManager<T>
+    public abstract class BaseManager<T> : MonoBehaviour, IManager, IDisposable where T : BaseManager<T>
     {
         public const string CollectionBundle = "collections";
 
@@ -127,21 +128,8 @@ namespace com.calnero.managers
                 callback(FromJson<TCollection>(File.ReadAllText(path)));
                 return;
             }
-            if (_assetBundleManager == null)
+            OpenBundle(CollectionBundle, bundle =>
             {
-                var asset = Resources.Load<TCollection>(name);
-                if (asset == null)
-                {
-                    var text = Resources.Load<TextAsset>(name);
-                    asset = text != null ? FromJson<TCollection>(text.text) : null;
-                }
-                callback(asset);
-                return;
-            }
-            _pendingAssets++;
-            _assetBundleManager.GetAssetBundle(CollectionBundle, bundle =>
-            {
-                _pendingAssets--;
                 TCollection asset = null;
                 if (bundle != null)
                 {
@@ -151,6 +139,10 @@ namespace com.calnero.managers
                         var text = bundle.LoadAsset<TextAsset>(name + ".json");
                         asset = text != null ? FromJson<TCollection>(text.text) : null;
                     }
+                }
+                if (asset == null)
+                {
+                    asset = Resources.Load<TCollection>(name);
                 }
                 if (asset == null)
                 {
@@ -169,37 +161,67 @@ namespace com.calnero.managers
 
         protected void LoadAsset<TAsset>(string bundleName, string assetName, Action<TAsset> callback) where TAsset : UnityEngine.Object
         {
-            if (_assetBundleManager == null)
+            OpenBundle(bundleName, bundle =>
             {
-                callback(Resources.Load<TAsset>(assetName));
-                return;
-            }
-            _pendingAssets++;
-            _assetBundleManager.LoadAsset<TAsset>(bundleName, assetName, asset =>
+                var asset = bundle != null ? bundle.LoadAsset<TAsset>(assetName) : null;
+                callback(asset != null ? asset : Resources.Load<TAsset>(assetName));
+            });
+        }
+
+        /// <summary>
+        /// The asset's sub-assets (e.g. an atlas's sprites); the engine keeps one asset per name,
+        /// so that asset alone, or none.
+        /// </summary>
+        protected void LoadAssetWithSubAssets<TAsset>(string bundleName, string assetName, Action<TAsset[]> callback) where TAsset : UnityEngine.Object
+        {
+            LoadAsset<TAsset>(bundleName, assetName, asset =>
             {
-                _pendingAssets--;
-                callback(asset);
+                callback(asset != null ? new[] { asset } : new TAsset[0]);
             });
         }
 
         /// <summary>
         /// Fetches a bundle the manager keeps for its whole life; the identifier names the holder
-        /// in the log.
+        /// in the log when the bundle is missing.
         /// </summary>
         protected void GetAssetBundleLocked(string service, string identifier, Action<AssetBundle> completeCallback)
         {
-            if (_assetBundleManager == null)
+            OpenBundle(service, bundle =>
             {
-                Debug.LogWarning(identifier + ": no bundle loader for " + service);
-                completeCallback(null);
-                return;
-            }
-            _pendingAssets++;
-            _assetBundleManager.GetAssetBundle(service, bundle =>
-            {
-                _pendingAssets--;
+                if (bundle == null)
+                {
+                    Debug.LogWarning(identifier + ": asset bundle " + service + " is missing");
+                }
                 completeCallback(bundle);
             });
+        }
+
+        /// <summary>
+        /// Opens a bundle through the bundle loader, or straight from the engine when there is
+        /// none; counted until it calls back, for WaitForAssets.
+        /// </summary>
+        private void OpenBundle(string bundleName, Action<AssetBundle> callback)
+        {
+            _pendingAssets++;
+            Action<AssetBundle> done = bundle =>
+            {
+                _pendingAssets--;
+                callback(bundle);
+            };
+            if (_assetBundleManager != null)
+            {
+                _assetBundleManager.GetAssetBundle(bundleName, done);
+                return;
+            }
+            AssetBundle found = null;
+            foreach (var loaded in AssetBundle.GetAllLoadedAssetBundles())
+            {
+                if (loaded.name == bundleName)
+                {
+                    found = loaded;
+                }
+            }
+            done(found != null ? found : AssetBundle.LoadFromFile(bundleName));
         }
 
         /// <summary>
@@ -234,8 +256,15 @@ namespace com.calnero.managers
             }
         }
 
+        /// <summary>
+        /// Writes the state once more when the container shuts down.
+        /// </summary>
         public virtual void Dispose()
         {
+            if (_isReady)
+            {
+                Save(true);
+            }
             if (_readyInstance == this)
             {
                 _readyInstance = null;

@@ -21,8 +21,7 @@ namespace com.calnero.sounds
 
         private Dictionary<string, SoundAsset> _soundAssets;
         private readonly Dictionary<string, AudioSource> _sources = new Dictionary<string, AudioSource>();
-        private readonly Dictionary<string, float> _startTimes = new Dictionary<string, float>();
-        private readonly List<string> _pausedSounds = new List<string>();
+        private readonly List<AudioSource> _pausedMusic = new List<AudioSource>();
         private bool _isSfxMuted;
 
         public bool IsReady()
@@ -91,12 +90,11 @@ namespace com.calnero.sounds
 
             var source = GetSource(soundId, asset);
             if (source.clip == null) return;
-            if (!restartIfPlaying && IsPlaying(soundId, source)) return;
+            if (!restartIfPlaying && source.isPlaying) return;
 
             source.Stop();
             source.volume = _isSfxMuted ? 0f : 1f;
             source.Play();
-            _startTimes[soundId] = Time.realtimeSinceStartup;
         }
 
         public void StopSound(string soundId)
@@ -106,32 +104,35 @@ namespace com.calnero.sounds
             {
                 source.Stop();
             }
-            _startTimes.Remove(soundId);
-            _pausedSounds.Remove(soundId);
         }
 
         /// <summary>
-        /// Stops the sounds that are running and remembers them for ResumeBg.
+        /// Pauses the background music: every playing source in the scene that is not one of this
+        /// manager's effect sources. ResumeBg lets the same sources go on.
         /// </summary>
         public void PauseBg()
         {
-            foreach (var pair in _sources)
+            var ownSources = new HashSet<AudioSource>(_sources.Values);
+            foreach (var source in FindObjectsOfType<AudioSource>())
             {
-                if (IsPlaying(pair.Key, pair.Value) && !_pausedSounds.Contains(pair.Key))
+                if (!ownSources.Contains(source) && source.isPlaying)
                 {
-                    pair.Value.Stop();
-                    _pausedSounds.Add(pair.Key);
+                    source.Pause();
+                    _pausedMusic.Add(source);
                 }
             }
         }
 
         public void ResumeBg()
         {
-            foreach (var soundId in _pausedSounds.ToArray())
+            foreach (var source in _pausedMusic)
             {
-                _pausedSounds.Remove(soundId);
-                PlaySound(soundId);
+                if (source != null)
+                {
+                    source.UnPause();
+                }
             }
+            _pausedMusic.Clear();
         }
 
         public void MuteSfx()
@@ -150,13 +151,6 @@ namespace com.calnero.sounds
             {
                 source.volume = 1f;
             }
-        }
-
-        private bool IsPlaying(string soundId, AudioSource source)
-        {
-            float startTime;
-            return source.clip != null && _startTimes.TryGetValue(soundId, out startTime)
-                && Time.realtimeSinceStartup < startTime + source.clip.length;
         }
 
         private AudioSource GetSource(string soundId, SoundAsset asset)

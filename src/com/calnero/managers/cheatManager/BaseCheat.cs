@@ -5,8 +5,9 @@ namespace com.calnero.managers.cheatManager
     /// <summary>
     /// One entry of the cheat menu. Prepare fills the arguments shown for it (through
     /// CheatArgumentHelper) each time it is picked; ApplyCheat runs it with the values entered.
+    /// An engine Object, so cheats can look up scene objects (FindObjectsOfType).
     /// </summary>
-    public abstract class BaseCheat
+    public abstract class BaseCheat : UnityEngine.Object
     {
         public readonly Dictionary<string, CheatArgumentBase> argumentDictionary = new Dictionary<string, CheatArgumentBase>();
 

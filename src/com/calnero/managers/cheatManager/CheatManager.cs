@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Zenject;
 
@@ -28,7 +29,16 @@ namespace com.calnero.managers.cheatManager
 
         protected override IEnumerator InitializeManager()
         {
-            var cheatTypes = typeof(BaseCheat).Assembly.GetTypes()
+            Type[] types;
+            try
+            {
+                types = typeof(BaseCheat).Assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                types = e.Types.Where(t => t != null).ToArray();
+            }
+            var cheatTypes = types
                 .Where(t => typeof(BaseCheat).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
                 .OrderBy(t => t.Name, StringComparer.Ordinal);
             foreach (var type in cheatTypes)

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using UnityEngine;
 using Zenject;
@@ -21,6 +22,7 @@ namespace com.calnero.managers.exchangeManager
 
         private readonly Dictionary<ExchangeType, IExchangeHandler> _handlers = new Dictionary<ExchangeType, IExchangeHandler>();
         private readonly List<PendingExchange> _pending = new List<PendingExchange>();
+        private readonly ConditionalWeakTable<ExchangeData, object> _submitted = new ConditionalWeakTable<ExchangeData, object>();
 
         private class PendingExchange
         {
@@ -104,17 +106,32 @@ namespace com.calnero.managers.exchangeManager
         }
 
         /// <summary>
-        /// Applies a committed exchange (once); an exchange never committed is applied directly.
+        /// Applies a committed exchange once; an exchange never committed is applied directly, and
+        /// submitting the same exchange again without a new commit does nothing.
         /// </summary>
         public bool SubmitExchange(ExchangeData exchange, int reasonId = 0, int reasonItemId = 0)
         {
+            if (exchange == null)
+            {
+                return false;
+            }
             var pending = _pending.Find(p => ReferenceEquals(p.Exchange, exchange));
             if (pending != null)
             {
                 _pending.Remove(pending);
                 SaveData();
-                return Apply(exchange, pending.ReasonId, pending.ReasonItemId);
+                reasonId = pending.ReasonId;
+                reasonItemId = pending.ReasonItemId;
             }
+            else
+            {
+                object submitted;
+                if (_submitted.TryGetValue(exchange, out submitted))
+                {
+                    return false;
+                }
+            }
+            _submitted.AddOrUpdate(exchange, null);
             return Apply(exchange, reasonId, reasonItemId);
         }
 

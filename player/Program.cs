@@ -1,0 +1,199 @@
+using System;
+using System.Collections;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The start: `Player [SceneName]` boots the project and the scene (MainScene when none is named), then
+/// takes the user's input as lines on stdin, running the player loop between them. It exits 0 when its
+/// input ends or on quit.
+/// </summary>
+public static class Program
+{
+    private const float Frame = 1f / 60f;
+
+    private const string Usage = "commands: tap NAME | drag NAME DX DY [X Y] | key KEY | wait SECONDS | tree [NAME] | quit\n"
+        + "  NAME is an active object's name or the end of its path (Parent/Child); the newest match is used.";
+
+    public static int Main(string[] args)
+    {
+        string scene = args.Length > 0 ? args[0] : "MainScene";
+        if (!SceneTable.Scenes.ContainsKey(scene))
+        {
+            Console.Error.WriteLine("unknown scene " + scene + "; scenes: " + string.Join(", ", SceneTable.Scenes.Keys));
+            return 2;
+        }
+        Boot.Start(scene);
+        PlayerLoop.Step(Frame);
+        string line;
+        while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+        {
+            try
+            {
+                Execute(line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+        PlayerLoop.Broadcast("OnApplicationQuit");
+        PlayerPrefs.Save();
+        Boot.ContentServer?.Dispose();
+        return 0;
+    }
+
+    private static void Execute(string[] words)
+    {
+        if (words.Length == 0)
+        {
+            return;
+        }
+        string command = words[0];
+        bool named = words.Length > 1 && (command == "tap" || command == "drag" || command == "tree");
+        GameObject target = named ? Find(words[1]) : null;
+        if (named && target == null)
+        {
+            Console.WriteLine("[player] no active object named " + words[1]);
+        }
+        else if (command == "tap" && target != null)
+        {
+            var data = new PointerEventData(EventSystem.current);
+            Press(target, Screen(target.transform.position), data);
+            Release(target, data, true);
+        }
+        else if (command == "drag" && target != null && words.Length >= 4)
+        {
+            Vector3 start = words.Length >= 6 ? new Vector3(Number(words[4]), Number(words[5]), target.transform.position.z) : target.transform.position;
+            Vector3 move = new Vector3(Number(words[2]), Number(words[3]), 0f);
+            var data = new PointerEventData(EventSystem.current);
+            Press(target, Screen(start), data);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.beginDragHandler);
+            const int steps = 12;
+            for (int i = 1; i <= steps; i++)
+            {
+                Vector3 at = Screen(start + move * i / steps);
+                data.delta = (Vector2)at - data.position;
+                data.position = at;
+                Input.SetMouse(at);
+                ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dragHandler);
+                Send(target, "OnMouseDrag");
+                PlayerLoop.Step(Frame);
+            }
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.endDragHandler);
+            Release(target, data, false);
+        }
+        else if (command == "key" && words.Length == 2)
+        {
+            var key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);
+            Input.PressKey(key);
+            PlayerLoop.Step(Frame);
+            Input.ReleaseKey(key);
+            PlayerLoop.Step(Frame);
+        }
+        else if (command == "wait" && words.Length == 2)
+        {
+            PlayerLoop.RunSeconds(Number(words[1]), Frame);
+        }
+        else if (command == "tree")
+        {
+            foreach (Transform root in target != null ? new[] { target.transform } : Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+            {
+                Print(root, 0);
+            }
+        }
+        else
+        {
+            Console.WriteLine(Usage);
+        }
+    }
+
+    /// <summary>The newest active object whose name, or the end of whose path, is name.</summary>
+    private static GameObject Find(string name)
+    {
+        return Object.FindObjectsOfType<Transform>().Where(t => Path(t) == name || Path(t).EndsWith("/" + name)).Select(t => t.gameObject).LastOrDefault();
+    }
+
+    private static string Path(Transform t)
+    {
+        return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+    }
+
+    private static float Number(string s)
+    {
+        return float.Parse(s, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>A world position in screen pixels (through the main camera); UI objects are in pixels already.</summary>
+    private static Vector3 Screen(Vector3 position)
+    {
+        return Camera.main == null ? position : Camera.main.WorldToScreenPoint(position);
+    }
+
+    /// <summary>The mouse goes down over the object: its pointer-down handlers and OnMouseDown, then a frame.</summary>
+    private static void Press(GameObject target, Vector3 at, PointerEventData data)
+    {
+        data.position = at;
+        data.pointerPress = target;
+        Input.SetMouse(at, 0, true);
+        ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+        Send(target, "OnMouseDown");
+        PlayerLoop.Step(Frame);
+    }
+
+    /// <summary>The mouse goes up: pointer-up handlers and OnMouseUp; a click (Button, Toggle, ...) when tapped; then a frame.</summary>
+    private static void Release(GameObject target, PointerEventData data, bool click)
+    {
+        Input.SetMouse(data.position, 0, false);
+        ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
+        Send(target, "OnMouseUp");
+        if (click)
+        {
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
+            Send(target, "OnMouseUpAsButton");
+        }
+        PlayerLoop.Step(Frame);
+    }
+
+    /// <summary>Sends a mouse message (OnMouseDown, ...) to the object's active MonoBehaviours, as the engine does for the object under the mouse.</summary>
+    private static void Send(GameObject target, string message)
+    {
+        foreach (MonoBehaviour behaviour in target.GetComponents<MonoBehaviour>().Where(b => b.isActiveAndEnabled))
+        {
+            for (Type t = behaviour.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                MethodInfo method = t.GetMethod(message, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+                if (method != null)
+                {
+                    if (method.Invoke(behaviour, null) is IEnumerator routine)
+                    {
+                        behaviour.StartCoroutine(routine);
+                    }
+                    break;
+                }
+            }
+        }
+    }
+
+    /// <summary>Prints an active object and its active children: name, components and texts.</summary>
+    private static void Print(Transform t, int depth)
+    {
+        var components = t.GetComponents<Component>().Where(c => !(c is Transform)).Select(c => c.GetType().Name);
+        var texts = t.GetComponents<UnityEngine.UI.Text>().Select(c => c.text)
+            .Concat(t.GetComponents<TMPro.TMP_Text>().Select(c => c.text))
+            .Concat(t.GetComponents<UnityEngine.UI.InputField>().Select(c => c.text))
+            .Where(s => !string.IsNullOrEmpty(s)).Select(s => " \"" + s + "\"");
+        Console.WriteLine(new string(' ', 2 * depth) + t.name + " [" + string.Join(", ", components) + "]" + string.Concat(texts));
+        for (int i = 0; i < t.childCount; i++)
+        {
+            if (t.GetChild(i).gameObject.activeSelf)
+            {
+                Print(t.GetChild(i), depth + 1);
+            }
+        }
+    }
+}
