@@ -13,8 +13,8 @@ using Object = UnityEngine.Object;
 /// The engine's part at start-up, as Zenject's contexts do it in Unity: the project container from
 /// ProjectInstaller when the first scene loads (NonLazy bindings made, IInitializables run), and for each
 /// scene that is loaded (through SceneManager.SceneBuilder) a scene container under it with the scene's
-/// installer and the scene's objects from SceneTable: built inactive, their scene fields filled, injected,
-/// then woken (Awake, OnEnable) root by root in table order.
+/// installer and the scene's objects from SceneTable: their game components added while the objects are
+/// inactive, their scene fields filled, injected, then woken (Awake, OnEnable) root by root in table order.
 /// </summary>
 public static class Boot
 {
@@ -60,7 +60,8 @@ public static class Boot
         Type found;
         if (!_types.TryGetValue(fullName, out found))
         {
-            Debug.LogWarning("[player] " + fullName + " is not in the build; the scene holds none");
+            Debug.LogWarning("[player] " + fullName + " is not in the build; left out");
+            _types[fullName] = null;
         }
         return found;
     }
@@ -76,15 +77,37 @@ public static class Boot
 
     private static void BuildScene(string name)
     {
-        if (Project == null)
-        {
-            BootProject();
-        }
         SceneTable.SceneSpec spec;
         if (!SceneTable.Scenes.TryGetValue(name, out spec))
         {
             Debug.LogError("[player] no scene named " + name + " in the scene table");
             return;
+        }
+        // As in a loaded scene, the objects (with their engine components) are there, and found by name,
+        // while the contexts install; the game components come after, so that none wakes before it is injected.
+        var objects = new Dictionary<string, GameObject>();
+        foreach (SceneTable.SceneObject o in spec.Objects)
+        {
+            int slash = o.Path.LastIndexOf('/');
+            var go = new GameObject(o.Path.Substring(slash + 1));
+            if (slash >= 0)
+            {
+                go.transform.SetParent(objects[o.Path.Substring(0, slash)].transform, false);
+            }
+            go.tag = o.Tag ?? go.tag;
+            foreach (Type type in Types(o).Where(t => t.Assembly != GameAssembly))
+            {
+                go.AddComponent(type);
+            }
+            if (go.GetComponentInParent<Canvas>() != null)
+            {
+                go.AddComponent<RectTransform>();
+            }
+            objects[o.Path] = go;
+        }
+        if (Project == null)
+        {
+            BootProject();
         }
         var container = new DiContainer(Project);
         Scene = container;
@@ -92,31 +115,14 @@ public static class Boot
         context.SetActive(false);
         Install(container, context, spec.Installer);
 
-        var objects = new Dictionary<string, GameObject>();
-        var roots = new List<GameObject>();
-        var linkable = new List<Component>();
+        List<GameObject> roots = objects.Values.Where(g => g.transform.parent == null).ToList();
+        roots.ForEach(g => g.SetActive(false));
+        var linkable = roots.SelectMany(g => g.GetComponents<Component>()).Where(c => !(c is Transform)).ToList();
         foreach (SceneTable.SceneObject o in spec.Objects)
         {
-            int slash = o.Path.LastIndexOf('/');
-            var go = new GameObject(o.Path.Substring(slash + 1));
-            if (slash < 0)
-            {
-                go.SetActive(false);
-                roots.Add(go);
-            }
-            else
-            {
-                go.transform.SetParent(objects[o.Path.Substring(0, slash)].transform, false);
-            }
-            objects[o.Path] = go;
-            go.tag = o.Tag ?? go.tag;
-            var components = o.Components.Select(FindType).Where(t => t != null).Select(t => go.GetComponent(t) ?? go.AddComponent(t)).ToList();
-            if (go.GetComponentInParent<Canvas>(true) != null)
-            {
-                go.AddComponent<RectTransform>();
-            }
-            linkable.AddRange(components.Where(c => c.GetType().Assembly == GameAssembly || slash < 0));
-            Component target = components.LastOrDefault(c => o.Click != null && c.GetType().GetMethod(o.Click) != null);
+            GameObject go = objects[o.Path];
+            linkable.AddRange(Types(o).Where(t => t.Assembly == GameAssembly).Select(go.AddComponent));
+            MonoBehaviour target = go.GetComponents<MonoBehaviour>().LastOrDefault(c => o.Click != null && c.GetType().GetMethod(o.Click) != null);
             if (target != null)
             {
                 go.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => target.GetType().GetMethod(o.Click).Invoke(target, null));
@@ -131,6 +137,11 @@ public static class Boot
         Run(container.ResolveRoots);
         context.AddComponent<ContextKernel>().Container = container;
         context.SetActive(true);
+    }
+
+    private static IEnumerable<Type> Types(SceneTable.SceneObject o)
+    {
+        return o.Components.Select(FindType).Where(t => t != null);
     }
 
     /// <summary>Runs the context's MonoInstaller (by name; none when null or not in the build) into the container.</summary>
@@ -163,7 +174,8 @@ public static class Boot
                         && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null);
                     if (serialized && typeof(Component).IsAssignableFrom(f.FieldType) && (Object)f.GetValue(component) == null)
                     {
-                        Component match = linkable.FirstOrDefault(c => c != component && f.FieldType.IsInstanceOfType(c));
+                        Component match = linkable.FirstOrDefault(c => c != component
+                            && (f.FieldType.Assembly == GameAssembly ? f.FieldType.IsInstanceOfType(c) : f.FieldType == c.GetType()));
                         if (match != null)
                         {
                             f.SetValue(component, match);

@@ -1,16 +1,17 @@
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Object = UnityEngine.Object;
 
 /// <summary>
 /// The start: `Player [SceneName]` boots the project and the scene (MainScene when none is named), then
-/// takes the user's input as lines on stdin, running the player loop between them. It exits 0 when its
-/// input ends or on quit.
+/// runs the player loop and takes the user's input as lines on stdin. It exits 0 when its input ends or on quit.
 /// </summary>
 public static class Program
 {
@@ -29,22 +30,51 @@ public static class Program
         }
         Boot.Start(scene);
         PlayerLoop.Step(Frame);
-        string line;
-        while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+        // Typed at a terminal, the game runs in real time between lines; piped input runs only the frames
+        // that its commands take (wait, tap, drag, key), so that a script plays the same each time.
+        var lines = new BlockingCollection<string>();
+        new Thread(() =>
         {
-            try
+            string read;
+            while ((read = Console.ReadLine()) != null)
             {
-                Execute(line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                lines.Add(read);
             }
-            catch (Exception e)
+            lines.CompleteAdding();
+        }) { IsBackground = true }.Start();
+        string line;
+        while (!lines.IsCompleted && !Application.QuitRequested)
+        {
+            if (lines.TryTake(out line, Console.IsInputRedirected ? Timeout.Infinite : (int)(Frame * 1000)))
             {
-                Debug.LogException(e);
+                if (line.Trim() == "quit")
+                {
+                    break;
+                }
+                Execute(line);
+            }
+            else if (!Console.IsInputRedirected)
+            {
+                PlayerLoop.Step(Frame);
             }
         }
         PlayerLoop.Broadcast("OnApplicationQuit");
         PlayerPrefs.Save();
         Boot.ContentServer?.Dispose();
         return 0;
+    }
+
+    /// <summary>Runs one line of input (a command; see Usage); an exception is logged.</summary>
+    public static void Execute(string line)
+    {
+        try
+        {
+            Execute(line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+        }
+        catch (Exception e)
+        {
+            Debug.LogException(e);
+        }
     }
 
     private static void Execute(string[] words)

@@ -342,6 +342,24 @@ public sealed class AtlasManager : ZenjectBaseManager<AtlasManager>
         return null;
     }
 
+    public void SetSprite(SpriteRenderer renderer, SpritePath spritePath)
+    {
+        FillAtlasName(ref spritePath);
+        AtlasInfo loadedAtlas = GetAtlasInfo(spritePath);
+        if (loadedAtlas != null)
+        {
+            loadedAtlas.AddReferences(renderer);
+            if (loadedAtlas.atlasMaterial != null)
+                renderer.sharedMaterial = loadedAtlas.atlasMaterial;
+            renderer.sprite = GetFromCache(spritePath);
+            return;
+        }
+
+        // Queued before loading starts, because a Resources atlas completes inside the call.
+        _requestQueue.Add(new SpriteRequest { renderer = renderer, spritePath = spritePath });
+        CheckAndStartAtlasLoading(spritePath);
+    }
+
     public void ReleaseReference(Component comp)
     {
         SpriteRenderer renderer = comp as SpriteRenderer;

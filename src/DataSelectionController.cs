@@ -75,8 +75,8 @@ public class DataSelectionController : MonoBehaviour, IDataSelectionController, 
             _popupManager.Show<ConfirmationPopup>(new ConfirmationPopupData(
                         "ui.popup.confirmation.appuid.conflict.restart.title", 
                         "ui.popup.confirmation.appuid.conflict.restart.definition", 
-                        confirm: QuitHelper.QuitGame, 
-                        confirmText: "ui.popup.confirmation.appuid.conflict.button.ok"));
+                        new string[0], QuitHelper.QuitGame,
+                        "ui.popup.confirmation.appuid.conflict.button.ok"));
         }));
     }
 

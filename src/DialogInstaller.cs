@@ -12,13 +12,14 @@ public class DialogInstaller : Installer<DialogInstaller>
     public override void InstallBindings()
     {
         Container.DeclareSignal<DialogSignal>();
-        Container.Bind<Canvas>().WithId(DialogCanvasName).FromInstance(FindDialogCanvas());
+        Container.Bind<Canvas>().WithId(DialogCanvasName).FromMethod(context => FindDialogCanvas());
         Container.Bind<DialogWindow.Factory>().AsSingle();
         Container.Bind<DialogManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
     }
 
     /// <summary>
-    /// The scene's canvas named DialogCanvas; one is made when the scene has none.
+    /// The scene's canvas named DialogCanvas, looked up when first injected (the scene's objects
+    /// exist by then); one is made when the scene has none.
     /// </summary>
     private static Canvas FindDialogCanvas()
     {

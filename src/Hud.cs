@@ -291,7 +291,7 @@ public class Hud : MonoBehaviour
                 var confirmationPopupData = new ConfirmationPopupData("ui.popup.confirmation.quit.title",
                     "ui.popup.confirmation.quit.definition", new string[] { }, () => { },
                     "ui.popup.confirmation.quit.button.cancel", QuitHelper.QuitGame,
-                    acceptButtonText: "ui.popup.confirmation.quit.button.accept");
+                    declineText: "ui.popup.confirmation.quit.button.accept");
 
                 _popupManager.Show<ConfirmationPopup>(confirmationPopupData);
             }

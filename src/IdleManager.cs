@@ -66,7 +66,7 @@ public sealed class IdleManager : ZenjectBaseManager<IdleManager>
     {
         var candidateIdles = from idleData in _idleCollection.Idles
                              where idleData.CharacterId == characterId
-                             && idleData.IdleMode == IdleMode.FirstTimeMap
+                             && idleData.IdleMode == IdleMode.Spawn
                              && idleData.GetWeight() > 0
                              && !idleData.QuestRequirements.Except(CompletedQuests).Any()
                              && !idleData.QuestNotCompleteRequirements.Intersect(CompletedQuests).Any()
@@ -80,7 +80,7 @@ public sealed class IdleManager : ZenjectBaseManager<IdleManager>
 
         var candidateIdles = from idleData in _idleCollection.Idles
                              where idleData.CharacterId == characterId
-                             && idleData.IdleMode == IdleMode.FirstTimeMap
+                             && idleData.IdleMode == IdleMode.Spawn
                              && idleData.GetWeight() > 0
                              && !idleData.QuestRequirements.Except(CompletedQuests).Any()
                              && !idleData.QuestNotCompleteRequirements.Intersect(CompletedQuests).Any()
@@ -106,7 +106,7 @@ public sealed class IdleManager : ZenjectBaseManager<IdleManager>
 
         var candidateIdles = from idleData in _idleCollection.Idles
                              where idleData.CharacterId == characterId
-                             && idleData.IdleMode != IdleMode.FirstTimeMap
+                             && idleData.IdleMode != IdleMode.Spawn
                              && idleData.IdleMode != IdleMode.UserClick
                              && idleData != lastPlayed
                              && !(currentCutscene == null && idleData.IdleMode == IdleMode.NotFirstLoop)

@@ -141,7 +141,7 @@ public class LevelEnterPopup : BasePopup
         if (_weeklyEventManager.IsEventActive(WeeklyEventType.DeliveryEvent))
         {
             deliveryEventArea.gameObject.SetActive(true);
-            deliveryEventArea.SetView();
+            deliveryEventArea.SetView(false);
         }
         else
         {

@@ -136,7 +136,7 @@ public class MainSceneLoader : MonoBehaviour
 
 		_customerManager.StartWorking();
 
-		isometricCameraController.MoveTo(_characterManager.CreateOrGetCharacter("Meg").transform.position);
+		isometricCameraController.MoveTo(_characterManager.CreateOrGetCharacter("Meg").transform.position, 0);
 		isometricCameraController.SetUserInteraction(true);
 	}
 

@@ -32,9 +32,12 @@ public class ProgressTracker
         _parts[key] = new Part { Weight = weight };
     }
 
+    /// <summary>
+    /// A missing child counts as no progress.
+    /// </summary>
     public void AddProgress(ProgressTracker child, float weight)
     {
-        AddProgress(child.GetProgress, weight);
+        AddProgress(() => child != null ? child.GetProgress() : 0f, weight);
     }
 
     public void AddProgress(Func<float> getter, float weight)

@@ -17,6 +17,11 @@ public class RewardPackManager : ZenjectBaseManager<RewardPackManager>
     {
         ReadCollection<RewardPackCollection>(CollectionPath, collection =>
         {
+            if (collection == null)
+            {
+                return;
+            }
+
             foreach (var pack in collection.RewardPacks)
             {
                 _packs[pack.Id] = pack;

@@ -43,7 +43,7 @@ public class SpeakerEmotion : BaseDialogElement
         speakerEmotion.transform.localEulerAngles = Vector3.zero;
         // Sides after Left_ph are mirrored; the item is mirrored back too, except Character and
         // Area sprites, which stay flipped.
-        if (owner.side > Side.Left_ph)
+        if (owner.side > Side.Center)
             speakerEmotion.transform.Rotate(0, 180, 0);
 
         if (speakerEmotion.Item != null)
@@ -51,7 +51,7 @@ public class SpeakerEmotion : BaseDialogElement
             speakerEmotion.Item.sprite = currentEmotion.Sprite;
             speakerEmotion.Item.transform.localEulerAngles = Vector3.zero;
 
-            if (owner.side > Side.Left_ph
+            if (owner.side > Side.Center
             && currentEmotion.Type != EmotionType.Character
             && currentEmotion.Type != EmotionType.Area)
                 speakerEmotion.Item.transform.Rotate(0, 180, 0);

@@ -46,7 +46,7 @@ public class SpeakerImage : BaseDialogElement
         {
             // Reading this property also toggles the main image visibility, so each read has a
             // side effect.
-            if (isPhoneActive && side > Side.Left_ph)
+            if (isPhoneActive && side > Side.Center)
             {
                 image.gameObject.SetActive(false);
                 return phoneImage;
@@ -101,7 +101,7 @@ public class SpeakerImage : BaseDialogElement
         }
         ActiveImage.transform.localEulerAngles = Vector3.zero;
 
-        if (side > Side.Left_ph)
+        if (side > Side.Center)
             ActiveImage.transform.Rotate(0, 180, 0);
 
         // Native size is applied only to the main image, so the phone image keeps its layout size.

@@ -47,6 +47,8 @@ namespace UnityEngine
         }
     }
 
+    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+
     public struct AnimatorStateInfo
     {
         internal string m_Name;
@@ -73,6 +75,8 @@ namespace UnityEngine
         public Animator() { s_All.Add(this); }
 
         public float speed { get; set; } = 1f;
+        /// <summary>UnscaledTime keeps the states running while Time.timeScale is 0 (as a popup in a paused game needs).</summary>
+        public AnimatorUpdateMode updateMode { get; set; }
         public bool isInitialized => m_States != null;
         public RuntimeAnimatorController runtimeAnimatorController
         {
@@ -220,7 +224,8 @@ namespace UnityEngine
         {
             s_All.RemoveAll(a => a.m_Destroyed);
             foreach (var a in s_All.ToArray())
-                if (a.isActiveAndEnabled && a.m_GameObject is object && !a.m_Destroyed) a.Update(Time.deltaTime);
+                if (a.isActiveAndEnabled && a.m_GameObject is object && !a.m_Destroyed)
+                    a.Update(a.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
         }
     }
 

@@ -282,14 +282,5 @@ namespace UnityEngine
             PlayerLoop.SendMessage(so, "Awake");
             PlayerLoop.SendMessage(so, "OnEnable");
         }
-        public static ScriptableObject CreateInstance(string className)
-        {
-            foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type t = a.GetTypes().FirstOrDefault(x => x.Name == className && typeof(ScriptableObject).IsAssignableFrom(x));
-                if (t != null) return CreateInstance(t);
-            }
-            return null;
-        }
     }
 }
