@@ -3,7 +3,7 @@ using Zenject;
 
 /// <summary>
 /// Scene bindings for dialogs: the manager, its window factory, the canvas the window goes on and
-/// the dialog signal.
+/// the dialog signal; and the scene's container handed to PopupManager for the scene's popups.
 /// </summary>
 public class DialogInstaller : Installer<DialogInstaller>
 {
@@ -15,6 +15,7 @@ public class DialogInstaller : Installer<DialogInstaller>
         Container.Bind<Canvas>().WithId(DialogCanvasName).FromMethod(context => FindDialogCanvas());
         Container.Bind<DialogWindow.Factory>().AsSingle();
         Container.Bind<DialogManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+        Container.BindInterfacesAndSelfTo<PopupSceneContainer>().AsSingle().NonLazy();
     }
 
     /// <summary>

@@ -33,6 +33,12 @@ public class PopupManager : MonoBehaviour
     [Inject] private SoundManager _soundManager;
     [Inject] private DiContainer _container;
 
+    /// <summary>
+    /// The current scene's container, which popups are made from when set (see
+    /// PopupSceneContainer); else the app-wide one.
+    /// </summary>
+    private DiContainer _sceneContainer;
+
     private readonly List<BasePopup> _openPopups = new List<BasePopup>();
     private readonly List<QueuedPopup> _queue = new List<QueuedPopup>();
     private readonly HashSet<string> _queueLocks = new HashSet<string>();
@@ -66,6 +72,19 @@ public class PopupManager : MonoBehaviour
         {
             RemoveDestroyed();
             return _openPopups.Count > 0 ? _openPopups[_openPopups.Count - 1] : null;
+        }
+    }
+
+    public void SetSceneContainer(DiContainer container)
+    {
+        _sceneContainer = container;
+    }
+
+    public void ClearSceneContainer(DiContainer container)
+    {
+        if (_sceneContainer == container)
+        {
+            _sceneContainer = null;
         }
     }
 
@@ -257,6 +276,7 @@ public class PopupManager : MonoBehaviour
     private BasePopup Show(Type type, PopupData data)
     {
         UpdatePopupCanvas(false);
+        var container = _sceneContainer ?? _container;
 
         // The copy is made inactive so that the popup has its manager and data before its Awake
         // and OnEnable run.
@@ -268,7 +288,7 @@ public class PopupManager : MonoBehaviour
             prefab.SetActive(false);
             try
             {
-                instance = _container.InstantiatePrefab(prefab, _defaultContainer);
+                instance = container.InstantiatePrefab(prefab, _defaultContainer);
             }
             finally
             {
@@ -287,7 +307,7 @@ public class PopupManager : MonoBehaviour
         if (popup == null)
         {
             popup = (BasePopup)instance.AddComponent(type);
-            _container.Inject(popup);
+            container.Inject(popup);
         }
 
         popup.PopupManager = this;

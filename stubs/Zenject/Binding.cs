@@ -1,6 +1,6 @@
 // Stand-in for Zenject's binding records: what one Bind statement says (contract types, concrete
 // type, how instances are made, scope, id, condition, arguments, NonLazy) and the instance that
-// AsSingle/AsCached keeps.
+// AsSingle keeps.
 using System;
 using System.Collections.Generic;
 

@@ -29,6 +29,7 @@ namespace Zenject
         private readonly SignalBus _parent;
         private readonly Dictionary<Type, List<Subscription>> _declarations = new Dictionary<Type, List<Subscription>>();
         private readonly List<Subscription> _subscriptions = new List<Subscription>();
+        private bool _disposed;
 
         internal SignalBus(SignalBus parent)
         {
@@ -162,7 +163,8 @@ namespace Zenject
             Subscription subscription = Find(signalType, token);
             if (subscription == null)
             {
-                if (throwIfMissing)
+                // Once the container is disposed every subscription is already gone.
+                if (throwIfMissing && !_disposed)
                 {
                     throw new ZenjectException("Called Unsubscribe for signal '" + signalType
                         + "' with a callback that is not subscribed");
@@ -181,6 +183,7 @@ namespace Zenject
                 subscription.Declaration.Remove(subscription);
             }
             _subscriptions.Clear();
+            _disposed = true;
         }
     }
 }

@@ -74,13 +74,21 @@ namespace com.calnero.localization.ui
                 ? string.Empty
                 : LocalizationManager.Instance.GetLocalizedString(localizationKey, _replacementList);
 
-            var tmpText = GetComponent<TMPro.TMP_Text>();
+            WriteText(this, value);
+        }
+
+        /// <summary>
+        /// Writes to the TextMeshPro text of the component's GameObject, or else to its Text.
+        /// </summary>
+        internal static void WriteText(Component target, string value)
+        {
+            var tmpText = target.GetComponent<TMPro.TMP_Text>();
             if (tmpText != null)
             {
                 tmpText.text = value;
                 return;
             }
-            var uiText = GetComponent<Text>();
+            var uiText = target.GetComponent<Text>();
             if (uiText != null)
             {
                 uiText.text = value;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace com.calnero.localization.ui
 {
@@ -18,6 +17,8 @@ namespace com.calnero.localization.ui
         protected virtual void Start()
         {
             Subscribe();
+            // Redrawn here as well, in case the language changed before this subscribed.
+            LanguageChanged(null);
         }
 
         protected virtual void OnDestroy()
@@ -88,17 +89,7 @@ namespace com.calnero.localization.ui
                 label.SetReplacementList("Time", value);
                 return;
             }
-            var tmpText = GetComponent<TMPro.TMP_Text>();
-            if (tmpText != null)
-            {
-                tmpText.text = value;
-                return;
-            }
-            var uiText = GetComponent<Text>();
-            if (uiText != null)
-            {
-                uiText.text = value;
-            }
+            LocalizedLabelUI.WriteText(this, value);
         }
     }
 }

@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+using Zenject;
+
+// The engine stand-in keeps its state in statics, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// The program as the start boots it: the project container and a scene, through the player's own
+/// Boot code, with saved data in a folder of this test run.
+/// </summary>
+public static class GameFixture
+{
+    [ModuleInitializer]
+    internal static void UseOwnDataFolder()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
+    }
+
+    public static DiContainer Project => Boot.Project;
+    public static DiContainer Scene => Boot.Scene;
+
+    /// <summary>Loads the scene as the start does and runs the player loop for the given seconds.</summary>
+    public static void Load(string sceneName, float seconds = 5f)
+    {
+        Boot.Start(sceneName);
+        RunSeconds(seconds);
+    }
+
+    public static void RunSeconds(float seconds) => Program.Execute("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
+
+    /// <summary>A user's input line, as the start takes it from stdin (tap NAME, drag NAME DX DY, key K, wait S).</summary>
+    public static void Input(string line) => Program.Execute(line);
+
+    public static T Resolve<T>() => (Scene ?? Project).Resolve<T>();
+}
