@@ -1,8 +1,10 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using ContentServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -18,10 +20,21 @@ using Object = UnityEngine.Object;
 /// </summary>
 public static class Boot
 {
-    public const string ProjectInstallerName = "PuzzleCafe.Installer.ProjectInstaller";
+    private static readonly Assembly GameAssembly = typeof(PuzzleCafe.Installer.ProjectInstaller).Assembly;
+    private static Dictionary<string, Type> _prefabComponents;
+    private static readonly Regex ListenerName = new Regex(@"^(On)?(\w*Button)Click(ed)?$");
 
-    private static readonly Assembly GameAssembly = Assembly.Load("Game");
-    private static Dictionary<string, Type> _types;
+    /// <summary>The game's components by name (any case), for prefabs named after the component they hold.</summary>
+    private static Dictionary<string, Type> PrefabComponents
+    {
+        get
+        {
+            return _prefabComponents = _prefabComponents ?? GameAssembly.GetTypes()
+                .Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition)
+                .GroupBy(t => t.Name.ToLowerInvariant()).Where(g => g.Count() == 1)
+                .ToDictionary(g => g.Key, g => g.First(), StringComparer.OrdinalIgnoreCase);
+        }
+    }
 
     public static DiContainer Project { get; private set; }
     public static DiContainer Scene { get; private set; }
@@ -41,36 +54,221 @@ public static class Boot
                 Environment.SetEnvironmentVariable(LocalContentServer.UrlVariable, ContentServer.Url);
             }
             SceneManager.SceneBuilder = BuildScene;
+            Resources.AssetProvider = Resources.AssetProvider ?? Prefab;
         }
         SceneManager.LoadScene(sceneName);
         SceneManager.FinishPendingLoads();
     }
 
-    /// <summary>A type of the game or of the engine stand-in by full name; null (and a warning) when it is not in the build.</summary>
-    public static Type FindType(string fullName)
+    /// <summary>
+    /// A prefab resource in a folder of SceneTable.Prefabs holds the components that the table names; one loaded as a
+    /// game component, or named after one (Prefabs/Popups/SettingsPopup, ...), holds that component (with the values
+    /// of its JSON file when there is one); their serialized fields blank placeholders, as the project's prefab would.
+    /// Null for any other asset.
+    /// </summary>
+    private static Object Prefab(string path, Type type)
     {
-        if (_types == null)
+        Type component;
+        Type[] components;
+        string name = Path.GetFileName(path);
+        bool prefab = type == typeof(GameObject) || type == typeof(Object);
+        if ((SceneTable.Prefabs.TryGetValue(path, out components) || SceneTable.Prefabs.TryGetValue(Path.GetDirectoryName(path) ?? "", out components))
+            && (prefab || components.Contains(type)))
         {
-            _types = new Dictionary<string, Type>();
-            foreach (Type type in GameAssembly.GetTypes().Concat(typeof(GameObject).Assembly.GetTypes()))
+            GameObject asset = GameObject.CreateAsset(name);
+            List<Component> made = components.Select(t => asset.GetComponent(t) ?? asset.AddComponent(t)).ToList();
+            FillSceneFields(made);
+            TextAsset values = Resources.Load<TextAsset>(path);
+            if (values != null)
             {
-                _types[type.FullName] = type;
+                JsonUtility.FromJsonOverwrite(values.text, made.First(c => c.GetType().Assembly == GameAssembly));
+            }
+            return prefab ? asset : asset.GetComponent(type);
+        }
+        if (prefab && Path.GetDirectoryName(path) == "Prefabs/Rooms")
+        {
+            return AreaPrefab(name);
+        }
+        if (prefab && Path.GetDirectoryName(path) == "Prefabs/Rooms/Locators")
+        {
+            // An area's locators: the cutscene locators (none that the data names) and the locator groups.
+            GameObject locators = GameObject.CreateAsset(name);
+            new GameObject("CutsceneLocators").transform.SetParent(locators.transform, false);
+            locators.AddComponent<MapAreaLocatorController>();
+            return locators;
+        }
+        if (!prefab && type.Assembly == GameAssembly && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+        {
+            component = type;
+        }
+        else if (!prefab || !PrefabComponents.TryGetValue(name, out component))
+        {
+            return null;
+        }
+        GameObject held = PrefabHolding(component, name, path.Contains("UI") || path.Contains("Popups/"));
+        Component main = held.GetComponentInChildren(component, true);
+        TextAsset json = Resources.Load<TextAsset>(path);
+        if (json != null)
+        {
+            // A JSON file standing for the prefab holds the serialized fields of its component.
+            JsonUtility.FromJsonOverwrite(json.text, main);
+        }
+        return prefab ? (Object)held : main;
+    }
+
+    /// <summary>
+    /// An area's prefab (Prefabs/Rooms/Cafe_processed), made from the game's area and item data as the project's
+    /// processed prefab was: the area, and for each of its items an object named after the item's template with
+    /// the item's visual and base look under it, wired by the items' own edit-time PreProcess; injected when made
+    /// (as by Zenject's auto-injecter on the prefab).
+    /// </summary>
+    private static GameObject AreaPrefab(string name)
+    {
+        AreaData data = Scene.Resolve<AreaDataManager>().GetAreaByTemplateName(name.Substring(0, name.LastIndexOf('_')));
+        GameObject asset = GameObject.CreateAsset(name);
+        asset.AddComponent<AutoInjecter>();
+        var area = asset.AddComponent<MapAreaComponent>();
+        area.AreaNo = data.areaNo;
+        var items = new List<MapItemBase>();
+        foreach (ItemData item in Scene.Resolve<ItemDataManager>().GetAllItems().Where(i => i.areaNo == data.areaNo))
+        {
+            var itemObject = new GameObject(item.templateName, typeof(MapItemBase));
+            var visual = new GameObject("Visual", typeof(MapItemVisualController));
+            var look = new GameObject("Base", typeof(MapItemBaseVisualController));
+            itemObject.transform.SetParent(asset.transform, false);
+            visual.transform.SetParent(itemObject.transform, false);
+            look.transform.SetParent(visual.transform, false);
+            items.Add(itemObject.GetComponent<MapItemBase>());
+            items.Last().PreProcess();
+        }
+        SetField(area, "_items", items);
+        SetField(area, "_itemNames", items.Select(i => i.name).ToList());
+        area.OnAfterDeserialize();
+        return asset;
+    }
+
+    private static void SetField(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+    }
+
+    /// <summary>
+    /// A blank prefab that holds the component (a UI object when it is one or the component shows UI), its serialized fields blank
+    /// placeholders, injected when made (by the container that makes it, else by its auto-injecter).
+    /// </summary>
+    private static GameObject PrefabHolding(Type component, string name, bool ui = false)
+    {
+        for (Type t = component; t != null && t.Assembly == GameAssembly; t = t.BaseType)
+        {
+            ui |= t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .Any(f => f.FieldType == typeof(RectTransform) || f.FieldType.Namespace == "UnityEngine.UI" || f.FieldType.Namespace == "TMPro");
+        }
+        GameObject asset;
+        if (Building.TryGetValue(component, out asset))
+        {
+            // A prefab that (through its placeholders) names a prefab of its own type refers to the one being made.
+            return asset;
+        }
+        asset = GameObject.CreateAsset(name, ui);
+        Building[component] = asset;
+        asset.AddComponent<AutoInjecter>();
+        GameObject holder = asset;
+        Type[] root;
+        if (SceneTable.PrefabRoots.TryGetValue(component, out root))
+        {
+            foreach (Type engine in root)
+            {
+                asset.AddComponent(engine);
+            }
+            holder = new GameObject(component.Name, typeof(RectTransform));
+            holder.transform.SetParent(asset.transform, false);
+        }
+        var made = new List<Component> { holder.AddComponent(component) };
+        (string Field, Type[] Items) list;
+        if (SceneTable.PrefabLists.TryGetValue(component, out list))
+        {
+            FieldInfo field = component.GetField(list.Field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            var items = (IList)Activator.CreateInstance(field.FieldType);
+            for (int i = 0; i < list.Items.Length; i++)
+            {
+                Type item = list.Items[i];
+                string childName = list.Items.Count(t => t == item) > 1 ? item.Name + (i + 1) : item.Name;
+                var child = new GameObject(childName, ui ? typeof(RectTransform) : typeof(Transform));
+                child.transform.SetParent(asset.transform, false);
+                made.Add(child.AddComponent(item));
+                items.Add(made.Last());
+            }
+            field.SetValue(made[0], items);
+        }
+        FillSceneFields(made);
+        Building.Remove(component);
+        Action<Component> layout;
+        if (SceneTable.PrefabLayouts.TryGetValue(component, out layout))
+        {
+            layout(made[0]);
+        }
+        AddButtonListeners(asset);
+        return asset;
+    }
+
+    private static readonly Dictionary<Type, GameObject> Building = new Dictionary<Type, GameObject>();
+
+    /// <summary>
+    /// Runs the player loop, as the game's loading screen stays up before its first scene, until the project's
+    /// managers are ready (at most a minute of game time); a manager that is still not ready is logged.
+    /// </summary>
+    private static void WaitForProjectManagers()
+    {
+        List<FluxCore.IManager> managers = Object.FindObjectsOfType<MonoBehaviour>().OfType<FluxCore.IManager>().ToList();
+        for (int frame = 0; frame < 3600 && managers.Any(m => !m.IsReady()); frame++)
+        {
+            PlayerLoop.Step(1f / 60f);
+        }
+        foreach (FluxCore.IManager manager in managers.Where(m => !m.IsReady()))
+        {
+            Debug.LogWarning("[player] " + manager.GetType().Name + " is not ready after the loading screen");
+        }
+    }
+
+    /// <summary>
+    /// The listeners that a prefab's buttons hold (set in the editor, so not in the code): a public method
+    /// [On]NameButtonClick[ed] of a component with no field NameButton is called by its button field of that name in
+    /// another case (button), else by a new button NameButton under it.
+    /// </summary>
+    private static void AddButtonListeners(GameObject asset)
+    {
+        foreach (MonoBehaviour behaviour in asset.GetComponentsInChildren<MonoBehaviour>(true).Where(b => b.GetType().Assembly == GameAssembly).ToList())
+        {
+            foreach (MethodInfo method in behaviour.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
+            {
+                Match name = ListenerName.Match(method.Name);
+                string button = name.Groups[2].Value;
+                const BindingFlags fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+                if (!name.Success || method.GetParameters().Length > 0 || behaviour.transform.Find(button) != null
+                    || behaviour.GetType().GetField(button, fields) != null)
+                {
+                    continue;
+                }
+                // The component's button field of that name in another case (button for OnButtonClick), else a new button.
+                var field = behaviour.GetType().GetField(button, fields | BindingFlags.IgnoreCase);
+                GameObject go = (field?.GetValue(behaviour) as UnityEngine.UI.Button)?.gameObject;
+                if (go == null)
+                {
+                    go = new GameObject(button, typeof(RectTransform), typeof(UnityEngine.UI.Button));
+                    go.transform.SetParent(behaviour.transform, false);
+                }
+                go.AddComponent<ButtonListener>();
+                go.GetComponent<ButtonListener>().Target = behaviour;
+                go.GetComponent<ButtonListener>().Method = method.Name;
             }
         }
-        Type found;
-        if (!_types.TryGetValue(fullName, out found))
-        {
-            Debug.LogWarning("[player] " + fullName + " is not in the build; left out");
-            _types[fullName] = null;
-        }
-        return found;
     }
 
     private static void BootProject()
     {
         Project = new DiContainer();
         GameObject context = Project.DefaultParent.gameObject;
-        Install(Project, context, ProjectInstallerName);
+        Install(Project, context, typeof(PuzzleCafe.Installer.ProjectInstaller));
         Run(Project.ResolveRoots);
         context.AddComponent<ContextKernel>().Container = Project;
     }
@@ -95,7 +293,7 @@ public static class Boot
                 go.transform.SetParent(objects[o.Path.Substring(0, slash)].transform, false);
             }
             go.tag = o.Tag ?? go.tag;
-            foreach (Type type in Types(o).Where(t => t.Assembly != GameAssembly))
+            foreach (Type type in o.Components.Where(t => t.Assembly != GameAssembly))
             {
                 go.AddComponent(type);
             }
@@ -108,6 +306,7 @@ public static class Boot
         if (Project == null)
         {
             BootProject();
+            WaitForProjectManagers();
         }
         var container = new DiContainer(Project);
         Scene = container;
@@ -117,18 +316,37 @@ public static class Boot
 
         List<GameObject> roots = objects.Values.Where(g => g.transform.parent == null).ToList();
         roots.ForEach(g => g.SetActive(false));
-        var linkable = roots.SelectMany(g => g.GetComponents<Component>()).Where(c => !(c is Transform)).ToList();
+        var linkable = objects.Values.SelectMany(g => g.GetComponents<Component>()).Where(c => !(c is Transform)).ToList();
         foreach (SceneTable.SceneObject o in spec.Objects)
         {
             GameObject go = objects[o.Path];
-            linkable.AddRange(Types(o).Where(t => t.Assembly == GameAssembly).Select(go.AddComponent));
+            linkable.AddRange(o.Components.Where(t => t.Assembly == GameAssembly).Select(go.AddComponent));
             MonoBehaviour target = go.GetComponents<MonoBehaviour>().LastOrDefault(c => o.Click != null && c.GetType().GetMethod(o.Click) != null);
             if (target != null)
             {
                 go.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => target.GetType().GetMethod(o.Click).Invoke(target, null));
             }
         }
+        foreach (SceneTable.SceneObject o in spec.Objects.Where(o => o.Bind != null))
+        {
+            o.Bind(container, objects[o.Path]);
+        }
         FillSceneFields(linkable);
+        foreach (SceneTable.SceneObject o in spec.Objects.Where(o => o.Values != null))
+        {
+            foreach (string value in o.Values)
+            {
+                Run(() => SetValue(objects[o.Path], value, roots));
+            }
+        }
+        foreach (SceneTable.SceneObject o in spec.Objects.Where(o => o.Setup != null))
+        {
+            o.Setup(objects[o.Path]);
+        }
+        foreach (SceneTable.SceneObject o in spec.Objects.Where(o => o.Inactive))
+        {
+            objects[o.Path].SetActive(false);
+        }
         foreach (GameObject root in roots)
         {
             Run(() => container.InjectGameObject(root));
@@ -139,25 +357,20 @@ public static class Boot
         context.SetActive(true);
     }
 
-    private static IEnumerable<Type> Types(SceneTable.SceneObject o)
+    /// <summary>Runs the context's MonoInstaller (none when null) into the container.</summary>
+    private static void Install(DiContainer container, GameObject context, Type installer)
     {
-        return o.Components.Select(FindType).Where(t => t != null);
-    }
-
-    /// <summary>Runs the context's MonoInstaller (by name; none when null or not in the build) into the container.</summary>
-    private static void Install(DiContainer container, GameObject context, string installer)
-    {
-        Type type = installer == null ? null : FindType(installer);
-        if (type != null)
+        if (installer != null)
         {
-            Run(() => container.Install((IInstaller)context.AddComponent(type)));
+            Run(() => container.Install((IInstaller)context.AddComponent(installer)));
         }
     }
 
     /// <summary>
     /// Fills the empty serialized fields of the scene's game components, and of the components made for
     /// them: a component field with the scene's component of that type (a game component, or an engine
-    /// component of a root object such as the camera or a canvas), anything else with a blank placeholder.
+    /// component of a root object such as the camera or a canvas, or of an object named after the field), anything else (and an empty list of art) with
+    /// a blank placeholder.
     /// </summary>
     private static void FillSceneFields(List<Component> linkable)
     {
@@ -166,24 +379,119 @@ public static class Boot
         while (queue.Count > 0 && seen.Count < 20000)
         {
             Component component = queue.Dequeue();
+            Type[] beside;
+            if (SceneTable.Beside.TryGetValue(component.GetType(), out beside))
+            {
+                foreach (Type engine in beside.Where(b => component.GetComponent(b) == null))
+                {
+                    component.gameObject.AddComponent(engine);
+                }
+            }
             for (Type t = component.GetType(); t != null && t.Assembly == GameAssembly; t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
-                    bool serialized = !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized
+                    bool serialized = !f.IsStatic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)
                         && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null);
+                    if (serialized && typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.IsAbstract && f.FieldType.Assembly != GameAssembly
+                        && (Object)f.GetValue(component) == null)
+                    {
+                        // An engine component of an abstract type (LayoutGroup, TMP_Text, ...) is one of its kinds.
+                        Type kind = f.FieldType.Assembly.GetTypes().Where(k => f.FieldType.IsAssignableFrom(k) && !k.IsAbstract).OrderBy(k => k.Name).FirstOrDefault();
+                        if (kind != null)
+                        {
+                            var holder = new GameObject(f.Name, component.transform is RectTransform ? typeof(RectTransform) : typeof(Transform));
+                            holder.transform.SetParent(component.transform, false);
+                            f.SetValue(component, holder.AddComponent(kind));
+                        }
+                    }
+                    if (serialized && typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.Assembly == GameAssembly
+                        && !f.FieldType.IsAbstract && f.Name.EndsWith("Prefab") && (Object)f.GetValue(component) == null)
+                    {
+                        // A prefab of a game component (BankPackagePrefab, ...) is an asset of its own.
+                        f.SetValue(component, PrefabHolding(f.FieldType, f.Name).GetComponentInChildren(f.FieldType, true));
+                    }
                     if (serialized && typeof(Component).IsAssignableFrom(f.FieldType) && (Object)f.GetValue(component) == null)
                     {
-                        Component match = linkable.FirstOrDefault(c => c != component
-                            && (f.FieldType.Assembly == GameAssembly ? f.FieldType.IsInstanceOfType(c) : f.FieldType == c.GetType()));
+                        // The scene's component of the field's type: the one on an object named after the field, else one
+                        // on an object named after no other field of the component.
+                        List<Component> matches = linkable.Where(c => c != component
+                            && (f.FieldType.Assembly == GameAssembly ? f.FieldType.IsInstanceOfType(c)
+                                : f.FieldType == c.GetType() && (c.transform.parent == null || c.name == f.Name))).ToList();
+                        // An engine component on the component's own object, for its one field of that type or the field named after
+                        // the type (its Animator, ...).
+                        bool own = f.FieldType.Assembly != GameAssembly && !typeof(Transform).IsAssignableFrom(f.FieldType)
+                            && t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Count(g => g.FieldType == f.FieldType) == 1
+                            || f.Name == f.FieldType.Name;
+                        Component match = (own ? component.GetComponent(f.FieldType) : null)
+                            ?? matches.FirstOrDefault(c => c.name == f.Name)
+                            ?? matches.FirstOrDefault(c => component.GetType().GetField(c.name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null);
                         if (match != null)
                         {
                             f.SetValue(component, match);
                         }
                     }
+                    Type held;
+                    if (serialized && f.FieldType == typeof(GameObject) && f.Name.EndsWith("Prefab") && (Object)f.GetValue(component) == null
+                        && PrefabComponents.TryGetValue(f.Name.Substring(0, f.Name.Length - "Prefab".Length), out held))
+                    {
+                        // A prefab field named after the component that its prefab holds (SpeechBalloonPrefab, ...).
+                        f.SetValue(component, PrefabHolding(held, f.Name));
+                    }
+                    Type art = f.FieldType.IsArray ? f.FieldType.GetElementType()
+                        : f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) ? f.FieldType.GetGenericArguments()[0] : null;
+                    if (serialized && art != null && typeof(Object).IsAssignableFrom(art) && !typeof(Component).IsAssignableFrom(art)
+                        && art != typeof(GameObject) && ((IList)f.GetValue(component) ?? new object[0]).Count == 0)
+                    {
+                        // A list of art (music clips, sprites, ...) that the scene holds: one blank placeholder.
+                        IList list = f.FieldType.IsArray ? Array.CreateInstance(art, 1) : (IList)Activator.CreateInstance(f.FieldType);
+                        Object placeholder = Resources.Placeholder(art, f.Name);
+                        if (f.FieldType.IsArray)
+                        {
+                            list[0] = placeholder;
+                        }
+                        else
+                        {
+                            list.Add(placeholder);
+                        }
+                        f.SetValue(component, list);
+                    }
                 }
             }
             SceneObjects.FillPlaceholders(component);
+            string[] inactive;
+            if (SceneTable.Inactive.TryGetValue(component.GetType(), out inactive))
+            {
+                foreach (string field in inactive)
+                {
+                    object held = component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(component);
+                    ((held as Component)?.gameObject ?? (GameObject)held).SetActive(false);
+                }
+            }
+            if (component is AnimationControl control && control.animator != null && control.animator.runtimeAnimatorController == null)
+            {
+                control.animator.runtimeAnimatorController = SceneTable.AnimationControlClips();
+            }
+            foreach (UnityEngine.UI.Selectable selectable in component.GetComponentsInChildren<UnityEngine.UI.Selectable>(true).Where(b => b.targetGraphic == null))
+            {
+                // A button as the editor makes it: with its image as the graphic it tints.
+                selectable.targetGraphic = selectable.GetComponent<UnityEngine.UI.Image>() ?? selectable.gameObject.AddComponent<UnityEngine.UI.Image>();
+            }
+            foreach (AudioSource source in component.GetComponentsInChildren<AudioSource>(true).Where(a => a.clip == null))
+            {
+                // The clip that an audio source of the scene or prefab plays: blank art.
+                source.clip = (AudioClip)Resources.Placeholder(typeof(AudioClip), source.name);
+            }
+            foreach (UnityEngine.UI.ScrollRect scroll in component.GetComponentsInChildren<UnityEngine.UI.ScrollRect>(true).Where(s => s.viewport == null))
+            {
+                // A scroll view as the editor makes it: a viewport with the content in it.
+                var viewport = new GameObject("Viewport", typeof(RectTransform));
+                var content = new GameObject("Content", typeof(RectTransform));
+                viewport.transform.SetParent(scroll.transform, false);
+                content.transform.SetParent(viewport.transform, false);
+                scroll.viewport = (RectTransform)viewport.transform;
+                scroll.content = (RectTransform)content.transform;
+            }
             foreach (Component made in component.GetComponentsInChildren<Component>(true))
             {
                 if (seen.Add(made) && made.GetType().Assembly == GameAssembly)
@@ -193,6 +501,109 @@ public static class Boot
                 }
             }
         }
+    }
+
+    /// <summary>
+    /// Sets a value that the scene file holds, "Component.field[.member]=value": an enum, number, bool, text or
+    /// "x,y" vector; for a reference, the scene path of an object (its component of the field's type), or several
+    /// paths joined by commas for a list.
+    /// </summary>
+    private static void SetValue(GameObject go, string value, List<GameObject> roots)
+    {
+        int eq = value.IndexOf('=');
+        string[] names = value.Substring(0, eq).Split('.');
+        string text = value.Substring(eq + 1);
+        object target = go.GetComponents<Component>().First(c => c.GetType().Name == names[0]);
+        for (int i = 1; i < names.Length; i++)
+        {
+            const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            Type t = target.GetType();
+            FieldInfo field = null;
+            for (Type b = t; field == null && b != null; b = b.BaseType)
+            {
+                field = b.GetField(names[i], all | BindingFlags.DeclaredOnly);
+            }
+            PropertyInfo property = field == null ? t.GetProperty(names[i], all) : null;
+            Type type = field != null ? field.FieldType : property.PropertyType;
+            if (i < names.Length - 1)
+            {
+                target = field != null ? field.GetValue(target) : property.GetValue(target);
+                continue;
+            }
+            object v = Parse(type, text, roots);
+            if (field != null)
+            {
+                // An empty reference ("field=") is none in the scene: the placeholder made for it goes.
+                if (v == null && field.GetValue(target) is Component made && target is Component owner && made.transform.parent == owner.transform)
+                {
+                    Object.DestroyImmediate(made.gameObject);
+                }
+                field.SetValue(target, v);
+            }
+            else
+            {
+                property.SetValue(target, v);
+            }
+            (target as ISerializationCallbackReceiver)?.OnAfterDeserialize();
+        }
+    }
+
+    private static object Parse(Type type, string text, List<GameObject> roots)
+    {
+        if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
+        {
+            Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+            var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+            foreach (string item in text.Split(','))
+            {
+                list.Add(Parse(element, item, roots));
+            }
+            if (type.IsArray)
+            {
+                Array array = Array.CreateInstance(element, list.Count);
+                list.CopyTo(array, 0);
+                return array;
+            }
+            return list;
+        }
+        if (typeof(Object).IsAssignableFrom(type))
+        {
+            if (text.Length == 0)
+            {
+                return null;
+            }
+            int slash = text.IndexOf('/');
+            GameObject root = roots.First(r => r.name == (slash < 0 ? text : text.Substring(0, slash)));
+            GameObject found = slash < 0 ? root : root.transform.Find(text.Substring(slash + 1)).gameObject;
+            return type == typeof(GameObject) ? (object)found : found.GetComponent(type);
+        }
+        if (type.IsEnum)
+        {
+            return Enum.Parse(type, text);
+        }
+        if (text.Contains(':'))
+        {
+            // A [Serializable] object given by one of its fields: "field:value".
+            object made = Activator.CreateInstance(type);
+            string member = text.Substring(0, text.IndexOf(':'));
+            string given = text.Substring(text.IndexOf(':') + 1);
+            FieldInfo field = type.GetField(member);
+            if (field != null)
+            {
+                field.SetValue(made, Parse(field.FieldType, given, roots));
+            }
+            else
+            {
+                type.GetProperty(member).SetValue(made, Parse(type.GetProperty(member).PropertyType, given, roots));
+            }
+            return made;
+        }
+        if (type == typeof(Vector2))
+        {
+            string[] xy = text.Split(',');
+            return new Vector2(float.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture));
+        }
+        return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     /// <summary>Runs a step of the start; an exception is logged, as the engine does, and the start goes on.</summary>
@@ -205,6 +616,69 @@ public static class Boot
         catch (Exception e)
         {
             Debug.LogException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e);
+        }
+    }
+}
+
+/// <summary>
+/// Zenject's ZenjectAutoInjecter, that a prefab made with plain Instantiate holds: injects its object from the
+/// scene's container when it wakes (first on its object, so before the other components' Awake), unless a
+/// container injected it already.
+/// </summary>
+public class AutoInjecter : MonoBehaviour
+{
+    private bool _injected;
+
+    /// <summary>Called when a container injects the object (InstantiatePrefab), which then needs no more.</summary>
+    [Inject]
+    public void Construct()
+    {
+        _injected = true;
+    }
+
+    private void Awake()
+    {
+        if (!_injected)
+        {
+            _injected = true;
+            (Boot.Scene ?? Boot.Project).InjectGameObject(gameObject);
+        }
+    }
+}
+
+/// <summary>A listener that a button holds, set in the editor: its click calls the target's method.</summary>
+public class ButtonListener : MonoBehaviour
+{
+    public MonoBehaviour Target;
+    public string Method;
+
+    private void Awake()
+    {
+        GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => Target.GetType().GetMethod(Method).Invoke(Target, null));
+    }
+}
+
+/// <summary>The animation events of an animator state (set in its clip): methods of the animator's object's components.</summary>
+public class AnimationEvents : StateMachineBehaviour
+{
+    public string AtStart;
+    public string AtEnd;
+
+    public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        Send(animator, AtStart);
+    }
+
+    public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        Send(animator, AtEnd);
+    }
+
+    private static void Send(Animator animator, string name)
+    {
+        foreach (MonoBehaviour behaviour in animator.GetComponents<MonoBehaviour>())
+        {
+            behaviour.GetType().GetMethod(name ?? "", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(behaviour, null);
         }
     }
 }

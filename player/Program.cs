@@ -17,8 +17,9 @@ public static class Program
 {
     private const float Frame = 1f / 60f;
 
-    private const string Usage = "commands: tap NAME | drag NAME DX DY [X Y] | key KEY | wait SECONDS | tree [NAME] | quit\n"
-        + "  NAME is an active object's name or the end of its path (Parent/Child); the newest match is used.";
+    private const string Usage = "commands: tap NAME | tap X Y | drag NAME DX DY [X Y] | key KEY | wait SECONDS | tree [NAME] | quit\n"
+        + "  NAME is an active object's name or the end of its path (Parent/Child), else (or \"quoted\") a text\n"
+        + "  shown (its button); the newest match is used. X Y are screen pixels.";
 
     public static int Main(string[] args)
     {
@@ -84,11 +85,24 @@ public static class Program
             return;
         }
         string command = words[0];
+        float x, y;
+        if (command == "tap" && words.Length == 3 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+            && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+        {
+            // A tap on the screen at a pixel, over no named object (a gesture that the game reads from the input).
+            Input.SetMouse(new Vector3(x, y, 0f), 0, true);
+            PlayerLoop.Step(Frame);
+            Input.SetMouse(new Vector3(x, y, 0f), 0, false);
+            PlayerLoop.Step(Frame);
+            return;
+        }
         bool named = words.Length > 1 && (command == "tap" || command == "drag" || command == "tree");
-        GameObject target = named ? Find(words[1]) : null;
+        // A name with spaces ("Square 3,3") is the rest of a tap or tree line.
+        string name = named && command != "drag" ? string.Join(" ", words.Skip(1)) : named ? words[1] : null;
+        GameObject target = named ? Find(name) : null;
         if (named && target == null)
         {
-            Console.WriteLine("[player] no active object named " + words[1]);
+            Console.WriteLine("[player] no active object named " + name);
         }
         else if (command == "tap" && target != null)
         {
@@ -145,7 +159,26 @@ public static class Program
     /// <summary>The newest active object whose name, or the end of whose path, is name.</summary>
     private static GameObject Find(string name)
     {
-        return Object.FindObjectsOfType<Transform>().Where(t => Path(t) == name || Path(t).EndsWith("/" + name)).Select(t => t.gameObject).LastOrDefault();
+        bool quoted = name.Length > 1 && name.StartsWith("\"") && name.EndsWith("\"");
+        GameObject found = quoted ? null
+            : Object.FindObjectsOfType<Transform>().Where(t => Path(t) == name || Path(t).EndsWith("/" + name)).Select(t => t.gameObject).LastOrDefault();
+        if (found != null)
+        {
+            return found;
+        }
+        // Else (or when "quoted") the label that shows the name: its button (on it or a parent, or beside it in its item).
+        name = quoted ? name.Substring(1, name.Length - 2) : name;
+        found = Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(c => c.text == name).Select(c => c.gameObject)
+            .Concat(Object.FindObjectsOfType<TMPro.TMP_Text>().Where(c => c.text == name).Select(c => c.gameObject)).LastOrDefault();
+        for (Transform t = found == null ? null : found.transform; t != null; t = t.parent)
+        {
+            var button = t.GetComponent<UnityEngine.UI.Selectable>() ?? t.GetComponentsInChildren<UnityEngine.UI.Selectable>().FirstOrDefault();
+            if (button != null)
+            {
+                return button.gameObject;
+            }
+        }
+        return found;
     }
 
     private static string Path(Transform t)
@@ -164,7 +197,7 @@ public static class Program
         return Camera.main == null ? position : Camera.main.WorldToScreenPoint(position);
     }
 
-    /// <summary>The mouse goes down over the object: its pointer-down handlers and OnMouseDown, then a frame.</summary>
+    /// <summary>The mouse goes down over the object: its pointer-down handlers, OnMouseDown and OnMouseOver, then a frame.</summary>
     private static void Press(GameObject target, Vector3 at, PointerEventData data)
     {
         data.position = at;
@@ -172,6 +205,7 @@ public static class Program
         Input.SetMouse(at, 0, true);
         ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
         Send(target, "OnMouseDown");
+        Send(target, "OnMouseOver");
         PlayerLoop.Step(Frame);
     }
 

@@ -1,12 +1,15 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Zenject;
 
 /// <summary>
 /// What each scene holds, as its scene file would: the installer of its SceneContext (null: none) and its
-/// objects in order ("Parent/Name" for a child), each with its components. Game types are named (full
-/// name), since not every file of src is in the build yet; engine types carry their UnityEngine namespace.
-/// A field that the scene would fill is filled by Boot: with the scene's component of its type, or a blank
-/// placeholder. Click names a component method that the object's Button calls (a listener the scene
-/// file would hold).
+/// objects in order ("Parent/Name" for a child), each with its components. A field that the scene would fill
+/// is filled by Boot: with the scene's component of its type, or a blank placeholder. Click names a component
+/// method that the object's Button calls (a listener the scene file would hold); Bind puts one of the object's
+/// components in the scene container, as a ZenjectBinding component on the object does.
 /// </summary>
 public static class SceneTable
 {
@@ -15,107 +18,517 @@ public static class SceneTable
         public string Path;
         public string Tag;
         public string Click;
-        public string[] Components;
+        public Type[] Components;
+        public Action<DiContainer, GameObject> Bind;
+        public Action<GameObject> Setup;
+        public string[] Values;
+        public bool Inactive;
     }
 
     public class SceneSpec
     {
-        public string Installer;
+        public Type Installer;
         public SceneObject[] Objects;
     }
 
-    private static SceneObject O(string path, params string[] components)
+    private static SceneObject O(string path, params Type[] components)
     {
         return new SceneObject { Path = path, Components = components };
     }
 
-    private static SceneObject Button(string path, string component, string click)
+    /// <summary>An object with the values its scene file holds ("Component.field[.member]=value"; see Boot).</summary>
+    private static SceneObject V(string path, Type[] components, params string[] values)
     {
-        return new SceneObject { Path = path, Components = new[] { "UnityEngine.UI.Button", component }, Click = click };
+        return new SceneObject { Path = path, Components = components, Values = values };
     }
 
-    private static SceneObject MainCamera(params string[] components)
+    /// <summary>An object that the scene holds inactive (a panel opened later).</summary>
+    private static SceneObject Off(string path, params Type[] components)
     {
-        var all = new List<string> { "UnityEngine.Camera" };
+        return Hidden(O(path, components));
+    }
+
+    private static SceneObject Hidden(SceneObject o)
+    {
+        o.Inactive = true;
+        return o;
+    }
+
+    private static SceneObject Button(string path, Type component, string click)
+    {
+        return new SceneObject { Path = path, Components = new[] { typeof(UnityEngine.UI.Button), component }, Click = click };
+    }
+
+    /// <summary>The object with its component T bound in the scene container (under the id when given).</summary>
+    private static SceneObject Bound<T>(SceneObject o, string id = null) where T : Component
+    {
+        o.Bind = (container, go) =>
+        {
+            ConcreteIdBinderGeneric<T> binder = container.Bind<T>();
+            (id == null ? binder : binder.WithId(id)).FromInstance(go.GetComponent<T>());
+        };
+        return o;
+    }
+
+    /// <summary>The camera tagged MainCamera, bound in the scene container.</summary>
+    private static SceneObject MainCamera(params Type[] components)
+    {
+        var all = new List<Type> { typeof(Camera) };
         all.AddRange(components);
-        return new SceneObject { Path = "Main Camera", Tag = "MainCamera", Components = all.ToArray() };
+        return Bound<Camera>(new SceneObject { Path = "Main Camera", Tag = "MainCamera", Components = all.ToArray() });
     }
 
-    private static SceneSpec Scene(string installer, params SceneObject[] objects)
+    /// <summary>A tool button of the level editor under Canvas/Tools, with its tool's values.</summary>
+    private static SceneObject Tool(string path, params string[] toolData)
+    {
+        var values = new List<string> { "ToolButton.Button=Canvas/Tools/" + path };
+        foreach (string value in toolData)
+        {
+            values.Add("ToolButton.ToolData." + value);
+        }
+        return V("Canvas/Tools/" + path, new[] { typeof(UnityEngine.UI.Button), typeof(Match3Editor.ToolButton) }, values.ToArray());
+    }
+
+    /// <summary>
+    /// The object with an animator whose states (each the given seconds long, then back to "Idle") send their
+    /// animation events to the object: one when the state starts, one when it ends.
+    /// </summary>
+    private static SceneObject Animated(SceneObject o, float length, string startEvent, string endEvent, params string[] states)
+    {
+        o.Components = new[] { typeof(Animator) }.Concat(o.Components).ToArray();
+        o.Setup = go =>
+        {
+            var controller = new RuntimeAnimatorController();
+            controller.AddState("Idle", loop: true);
+            foreach (string state in states)
+            {
+                var events = ScriptableObject.CreateInstance<AnimationEvents>();
+                events.AtStart = startEvent;
+                events.AtEnd = endEvent;
+                controller.AddState(state, length, false, null, "Idle", events);
+            }
+            go.GetComponent<Animator>().runtimeAnimatorController = controller;
+        };
+        return o;
+    }
+
+    /// <summary>
+    /// The controller of an AnimationControl's animator: each clip it plays ends with the AnimationControl's
+    /// OnAnimationCompleteWithName event, as the project's clips do.
+    /// </summary>
+    public static RuntimeAnimatorController AnimationControlClips()
+    {
+        var controller = new RuntimeAnimatorController();
+        controller.AddLayerBehaviour(ScriptableObject.CreateInstance<ClipEndEvent>());
+        return controller;
+    }
+
+    /// <summary>The animation event at the end of a clip that an AnimationControl plays.</summary>
+    public class ClipEndEvent : StateMachineBehaviour
+    {
+        private bool _sent;
+
+        public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+            _sent = false;
+        }
+
+        public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+            if (!_sent && !stateInfo.loop && stateInfo.normalizedTime >= 1f)
+            {
+                _sent = true;
+                animator.GetComponentInParent<AnimationControl>()?.OnAnimationCompleteWithName(string.Empty);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Match3Scene's scene resources (no HUD), bound in the scene container as a ZenjectBinding does, with the
+    /// scene's popups (level entry, out of moves, success) made from that container.
+    /// </summary>
+    private static SceneObject Match3Resources()
+    {
+        SceneObject o = Bound<SceneResourceHolder>(V("SceneResourceHolder", new[] { typeof(SceneResourceHolder) }, "SceneResourceHolder.Hud="));
+        Action<DiContainer, GameObject> bind = o.Bind;
+        o.Bind = (container, go) =>
+        {
+            bind(container, go);
+            container.BindInterfacesAndSelfTo<PopupSceneContainer>().AsSingle().NonLazy();
+        };
+        return o;
+    }
+
+    /// <summary>The prefabs that Match3Scene's PoolManager pools (its poolTuples), by name.</summary>
+    private static readonly string[] Match3Pools = { "ColorDrop", "Container", "SquareHighlightAnimation", "IceParticle", "BoxParticle",
+        "ChainParticle", "CoconutParticle", "HoneyParticle", "IceCreamParticle", "JellyParticle", "JamParticle", "GarlandParticle",
+        "WallParticlesHorizontal", "WallParticlesVertical" };
+
+    /// <summary>The board art set of Match3Scene's DebugManager (border, square and highlight sprites): blank sprites.</summary>
+    private static SceneObject BoardArt(SceneObject o)
+    {
+        o.Bind = (container, go) =>
+        {
+            var sprites = Enumerable.Range(0, 7).Select(i => (Sprite)Resources.Placeholder(typeof(Sprite), "board" + i)).ToList();
+            go.GetComponent<Match3.DebugManager>().boardSets = new List<Match3.BoardSet> { new Match3.BoardSet { sprites = sprites } };
+        };
+        return o;
+    }
+
+    /// <summary>A drop prefab of Match3Scene: its controller, view, animation events and animator on one object.</summary>
+    private static SceneObject Drop(string name, Type controller, Type view)
+    {
+        string path = "Prefabs/" + name;
+        return BoardClips(V(path, new[] { controller, view, typeof(Match3.DropAnimationComponent), typeof(Animator) },
+            controller.Name + ".view=" + path, controller.Name + ".animationComponent=" + path, controller.Name + ".animator=" + path,
+            controller.Name + ".dropDestroyParticle=Prefabs/DropParticle", controller.Name + ".dropRainbowDestroyParticle=Prefabs/DropParticle",
+            controller.Name + ".dropMergeParticle=Prefabs/MergeParticle"));
+    }
+
+    /// <summary>The object's animator plays the board's clips (drops, obstacles, containers; see ClipEvents).</summary>
+    private static SceneObject BoardClips(SceneObject o)
+    {
+        return Clips(o, "OnStartMove", "OnChangeSprite", "OnStartFall", "OnAnimationComplete");
+    }
+
+    /// <summary>The object's animator plays clips with these animation events (see ClipEvents).</summary>
+    private static SceneObject Clips(SceneObject o, params string[] events)
+    {
+        Action<DiContainer, GameObject> before = o.Bind;
+        o.Bind = (container, go) =>
+        {
+            before?.Invoke(container, go);
+            var controller = new RuntimeAnimatorController();
+            var clipEvents = ScriptableObject.CreateInstance<ClipEvents>();
+            clipEvents.Events = events;
+            controller.AddLayerBehaviour(clipEvents);
+            go.GetComponent<Animator>().runtimeAnimatorController = controller;
+        };
+        return o;
+    }
+
+    /// <summary>
+    /// The container's fall curve: distance fallen (0.25 of a square per key, 81 keys as ContainerController reads)
+    /// against time, under a constant acceleration of 40 squares/s².
+    /// </summary>
+    private static SceneObject FallCurve(SceneObject o)
+    {
+        Action<DiContainer, GameObject> before = o.Bind;
+        o.Bind = (container, go) =>
+        {
+            before?.Invoke(container, go);
+            const float acceleration = 40f;
+            go.GetComponent<Match3.ContainerController>().fallCurve = new AnimationCurve(Enumerable.Range(0, 81).Select(i =>
+            {
+                float time = Mathf.Sqrt(2f * 0.25f * i / acceleration);
+                return new Keyframe(time, 0.25f * i, acceleration * time, acceleration * time);
+            }).ToArray());
+        };
+        return o;
+    }
+
+    /// <summary>
+    /// The animation events of a prefab's clips, as the project's clips hold them: each clip that plays once sends
+    /// these events in order, spread evenly over it (the last at its end), to the methods of that name on its
+    /// object's components, as Unity's animation events do; an event method's GameObject parameter gets none. For
+    /// the board's clips: a merging drop sets off (OnStartMove), a hit obstacle shows its next stage
+    /// (OnChangeSprite), a cleared square lets the drops above fall (OnStartFall), the clip ends (OnAnimationComplete).
+    /// </summary>
+    public class ClipEvents : StateMachineBehaviour
+    {
+        public string[] Events;
+        // Per animator: copies of a prefab may share this behaviour.
+        private readonly Dictionary<Animator, int> _sent = new Dictionary<Animator, int>();
+
+        public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+            _sent[animator] = 0;
+        }
+
+        public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+            int sent;
+            _sent.TryGetValue(animator, out sent);
+            while (!stateInfo.loop && sent < Events.Length && stateInfo.normalizedTime >= (sent + 1f) / Events.Length)
+            {
+                string name = Events[sent++];
+                _sent[animator] = sent;
+                foreach (MonoBehaviour behaviour in animator.GetComponents<MonoBehaviour>())
+                {
+                    System.Reflection.MethodInfo method = behaviour.GetType().GetMethod(name);
+                    if (method != null)
+                    {
+                        method.Invoke(behaviour, method.GetParameters().Length == 0 ? null : new object[] { null });
+                    }
+                }
+            }
+        }
+    }
+
+    private static SceneSpec Scene(Type installer, params SceneObject[] objects)
     {
         return new SceneSpec { Installer = installer, Objects = objects };
     }
 
-    private static readonly SceneObject Events = O("EventSystem", "UnityEngine.EventSystems.EventSystem");
+    private static readonly SceneObject Events = O("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
+
+    /// <summary>
+    /// The Resources folders (or prefab paths) whose prefabs hold several components on one object: a prefab loaded from the folder
+    /// has these (their fields linked to each other, the rest blank placeholders) and the values of its JSON file for
+    /// its first game component.
+    /// </summary>
+    public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>
+    {
+        ["Prefabs/Tween/UIBoosterTween"] = new[] { typeof(AutoInjecter), typeof(BoosterTweenComponent) },
+        ["Characters"] = new[] { typeof(AutoInjecter), typeof(Character), typeof(CharacterAI), typeof(CharacterAnimateOnDialog), typeof(CharacterRendererController), typeof(Animator) },
+    };
+
+    /// <summary>
+    /// The objects that a prefab holds in a list field of its component, one child per type, named after it (and
+    /// numbered when the type comes again): the tabs of the tasks popup, the item rows of a bank package, ...
+    /// </summary>
+    public static readonly Dictionary<Type, (string Field, Type[] Items)> PrefabLists = new Dictionary<Type, (string, Type[])>
+    {
+        [typeof(TasksPopup)] = ("Tabs", new[] { typeof(TasksTab), typeof(InboxTab), typeof(FriendsTab) }),
+        [typeof(BankSpecialPackage)] = ("PackageItems", new[] { typeof(BankPackageItem), typeof(BankPackageItem), typeof(BankPackageItem), typeof(BankPackageItem) }),
+    };
+
+    /// <summary>How a prefab of a game component is laid out beyond its fields (done once its placeholders are made).</summary>
+    public static readonly Dictionary<Type, Action<Component>> PrefabLayouts = new Dictionary<Type, Action<Component>>
+    {
+        // The tasks popup's tab buttons sit in its tab button group (not in the tabs they show), named after their tab.
+        [typeof(TasksPopup)] = popup =>
+        {
+            var group = popup.GetComponentInChildren<UnityEngine.UI.ToggleGroup>(true);
+            foreach (BaseTab tab in popup.GetComponentsInChildren<BaseTab>(true))
+            {
+                tab.Toggle.name = tab.name + "Button";
+                tab.Toggle.transform.SetParent(group.transform, false);
+                tab.Toggle.group = group;
+            }
+        },
+    };
+
+    /// <summary>
+    /// The components of the root of a game component's prefab, which holds the game component on a child (a speech
+    /// balloon on its world canvas, found with GetComponentInChildren).
+    /// </summary>
+    public static readonly Dictionary<Type, Type[]> PrefabRoots = new Dictionary<Type, Type[]>
+    {
+        [typeof(SpeechBalloon)] = new[] { typeof(Canvas) },
+    };
+
+    /// <summary>The components that a game component's object holds beside it (that its code, or its user's, gets with GetComponent).</summary>
+    public static readonly Dictionary<Type, Type[]> Beside = new Dictionary<Type, Type[]>
+    {
+        [typeof(BankSpecialPackage)] = new[] { typeof(Animator) },
+        [typeof(Match3.Match3SoundComponent)] = new[] { typeof(AudioSource) },
+        [typeof(Match3.LevelRemainItem)] = new[] { typeof(Match3.TargetItemViewUI) },
+    };
+
+    /// <summary>The objects (in GameObject or component fields of a component) that a scene or prefab holds inactive until the code shows them.</summary>
+    public static readonly Dictionary<Type, string[]> Inactive = new Dictionary<Type, string[]>
+    {
+        [typeof(TasksTab)] = new[] { "SliderParticles" },
+        [typeof(AutoPlayer)] = new[] { "StopButton" },
+    };
 
     public static readonly Dictionary<string, SceneSpec> Scenes = new Dictionary<string, SceneSpec>
     {
-        ["MainScene"] = Scene("MainSceneInstaller",
-            O("SceneResourceHolder", "SceneResourceHolder"),
-            MainCamera("com.calnero.puzzlecafe.IsometricCameraController"),
-            O("MainCanvas", "UnityEngine.Canvas"),
-            O("MainCanvas/Hud", "HudController", "Hud", "UnityEngine.CanvasGroup"),
-            O("MainCanvas/TaskProgressCanvas", "TaskProgressCanvasController"),
+        ["MainScene"] = Scene(typeof(MainSceneInstaller),
+            O("SceneResourceHolder", typeof(SceneResourceHolder)),
+            MainCamera(typeof(com.calnero.puzzlecafe.IsometricCameraController), typeof(com.calnero.puzzlecafe.IsometricCamera)),
+            Bound<Canvas>(O("MainCanvas", typeof(Canvas)), "MainUI"),
+            Bound<HudController>(O("MainCanvas/Hud", typeof(HudController), typeof(Hud), typeof(CanvasGroup))),
+            O("MainCanvas/Hud/Time", typeof(TMPro.TextMeshProUGUI), typeof(com.calnero.localization.ui.TimeDifferenceUI), typeof(com.calnero.localization.ui.LocalizedLabelUI)),
+            O("MainCanvas/Hud/PlayButton", typeof(UnityEngine.UI.Button), typeof(Animator)),
+            V("MainCanvas/Hud/CoinTerminal", new[] { typeof(DropFloatTerminal) }, "DropFloatTerminal.Type=Coin"),
+            V("MainCanvas/Hud/StarTerminal", new[] { typeof(DropFloatTerminal) }, "DropFloatTerminal.Type=Star"),
+            V("MainCanvas/Hud/LevelTerminal", new[] { typeof(DropFloatTerminal) }, "DropFloatTerminal.Type=Level"),
+            V("MainCanvas/Hud/LifeTerminal", new[] { typeof(DropFloatTerminal) }, "DropFloatTerminal.Type=Life"),
+            O("MainCanvas/TaskProgressCanvas", typeof(TaskProgressCanvasController)),
+            Animated(V("MainCanvas/TaskIntroduceArea", new[] { typeof(TaskIntroduceArea) }, "TaskIntroduceArea.TaskIntroduceItems="
+                + "MainCanvas/TaskIntroduceArea/Item1,MainCanvas/TaskIntroduceArea/Item2,MainCanvas/TaskIntroduceArea/Item3"),
+                1f, "OnOpen", "OnAnimationFinish", "Task_Open1", "Task_Open2", "Task_Open3"),
+            O("MainCanvas/TaskIntroduceArea/Item1", typeof(TaskIntroduceItem)),
+            O("MainCanvas/TaskIntroduceArea/Item2", typeof(TaskIntroduceItem)),
+            O("MainCanvas/TaskIntroduceArea/Item3", typeof(TaskIntroduceItem)),
+            O("MainCanvas/AfterCutsceneRewardGiver", typeof(AfterCutsceneRewardGiver)),
+            O("MainCanvas/AutoPlayer", typeof(AutoPlayer)),
+            Bound<SafeAreaManager>(O("MainCanvas/SafeAreaManager", typeof(SafeAreaManager))),
             O("MainCanvas/LeftPanel"),
             O("MainCanvas/SettingsPanel"),
-            O("WorldCanvas", "UnityEngine.Canvas"),
+            O("WorldCanvas", typeof(Canvas)),
             O("Area_1"),
-            O("MainSceneLoader", "MainSceneLoader", "MainSceneEventListener", "MainSceneSounds"),
+            O("MainObject", typeof(MainSceneLoader), typeof(MainSceneEventListener), typeof(MainSceneSounds)),
+            O("TargetSprites", typeof(Match3.TargetSprites)),
             Events),
         ["Match3Scene"] = Scene(null,
             MainCamera(),
-            O("Managers", "Match3.StateManager", "Match3.HintManager", "Match3.LimitManager", "Match3.BoosterManager",
-                "Match3.PowerUpManager", "Match3.ObstacleManager", "Match3.CarpetManager", "Match3.ContainerManager",
-                "Match3.MatchManager", "Match3.BlockManager", "Match3.JamManager", "Match3.GravityManager",
-                "Match3.SpawnManager", "Match3.WallManager", "Match3.DebugManager", "Match3.AutoPlayManager",
-                "Match3.ShuffleManager", "Match3.DropManager", "Match3.PlayerControlManager", "Match3.GnomeManager",
-                "Match3.TargetManager", "Match3.PoolManager", "Match3.MetricsManager", "Match3.AnimationTracker",
-                "Match3.AudioPool", "Match3.Match3SoundManager", "Match3.Match3TutorialManager", "Match3.TargetSprites"),
-            O("Board", "Match3.BoardManager", "Match3.SwapDetector"),
-            O("Background", "Match3.Match3BackgroundComponent"),
-            O("MainCanvas", "UnityEngine.Canvas"),
-            O("MainCanvas/LevelName", "Match3.LevelNameView"),
-            O("MainCanvas/Hammer", "Match3.HammerUIComponent"),
-            O("MainCanvas/RainbowHammer", "Match3.RainbowHammerUIComponent"),
-            Button("MainCanvas/ReturnButton", "Match3.ReturnButton", "ReturnToMainScene"),
-            Button("MainCanvas/ReturnToEditorButton", "Match3.ReturnButton", "ReturnToEditor"),
+            Match3Resources(),
+            BoardArt(V("Managers", new[] { typeof(Match3.StateManager), typeof(Match3.HintManager), typeof(Match3.LimitManager), typeof(Match3.BoosterManager),
+                typeof(Match3.PowerUpManager), typeof(Match3.ObstacleManager), typeof(Match3.CarpetManager), typeof(Match3.ContainerManager),
+                typeof(Match3.MatchManager), typeof(Match3.BlockManager), typeof(Match3.JamManager), typeof(Match3.GravityManager),
+                typeof(Match3.SpawnManager), typeof(Match3.WallManager), typeof(Match3.DebugManager), typeof(Match3.AutoPlayManager),
+                typeof(Match3.ShuffleManager), typeof(Match3.DropManager), typeof(Match3.PlayerControlManager), typeof(Match3.GnomeManager),
+                typeof(Match3.TargetManager), typeof(Match3.PoolManager), typeof(Match3.MetricsManager), typeof(Match3.AnimationTracker),
+                typeof(Match3.AudioPool), typeof(Match3.Match3SoundManager), typeof(Match3.Match3TutorialManager), typeof(Match3.TargetSprites) },
+                "StateManager.goalsCompletePanel=MainCanvas/GoalsCompletePanel", "StateManager.goalsStartPanel=MainCanvas/GoalsStartPanel",
+                "TargetManager.targetsView.coinItemPrefab=Prefabs/CoinItem", "TargetManager.targetsView.targetViewPrefab=Prefabs/Target",
+                "Match3SoundManager.audioSourcePrefab=Prefabs/AudioSource",
+                "Match3TutorialManager.tutorialFadeController.maskItemPrefab=Prefabs/MaskItem",
+                "TargetManager.dropTweenUIPrefab=MainCanvas/UIPrefabs/DropTween",
+                "ContainerManager.containerPrefab=Prefabs/Container", "DropManager.dropColorPrefab=Prefabs/ColorDrop",
+                "DropManager.dropBombPrefab=Prefabs/Bomb", "DropManager.dropFireworkPrefab=Prefabs/Firework",
+                "DropManager.dropRainbowPrefab=Prefabs/Rainbow", "DropManager.dropPlanePrefab=Prefabs/Plane",
+                "DropManager.dropDoublePlanePrefab=Prefabs/Plane", "ObstacleManager.boxObstaclePrefab=Prefabs/Box",
+                "PowerUpManager.powerUpAnimationHelper.bombAnimationPrefab=Prefabs/BombAnimation",
+                "HintManager.squareHintAnimationPrefab=Prefabs/SquareHint",
+                "PoolManager.poolTuples.keys=" + string.Join(",", Match3Pools.Select(n => "Prefabs/" + n)),
+                "PoolManager.poolTuples.values=" + string.Join(",", Match3Pools.Select(n => "initialCount:0")))),
+            Off("Prefabs"),
+            O("Prefabs/CoinItem", typeof(Match3.CoinItemView)),
+            O("Prefabs/Target", typeof(Match3.TargetView)),
+            O("Prefabs/AudioSource", typeof(AudioSource), typeof(Match3.Match3SoundDestroyer)),
+            FallCurve(BoardClips(V("Prefabs/Container", new[] { typeof(Match3.ContainerController), typeof(Match3.ContainerView), typeof(Match3.ContainerAnimationComponent), typeof(Animator) },
+                "ContainerController.containerView=Prefabs/Container", "ContainerController.containerAnimationComponent=Prefabs/Container",
+                "ContainerController.animator=Prefabs/Container", "ContainerController.contentRoot=Prefabs/Container/Content",
+                "ContainerView.controller=Prefabs/Container", "ContainerController.swapParticlePrefab=Prefabs/SwapParticle",
+                "ContainerController.singleSwapParticlePrefab=Prefabs/SwapParticle"))),
+            O("Prefabs/SwapParticle", typeof(Match3.DropSwapParticleComponent)),
+            O("Prefabs/DropParticle", typeof(Match3.DropColorParticleComponent)),
+            O("Prefabs/MergeParticle", typeof(Match3.DropMergeAnimationComponent)),
+            O("Prefabs/Container/Content"),
+            Drop("ColorDrop", typeof(Match3.ColorDropController), typeof(Match3.ColorDropView)),
+            Drop("Bomb", typeof(Match3.PowerUpDropController), typeof(Match3.PowerUpDropView)),
+            Drop("Firework", typeof(Match3.PowerUpDropController), typeof(Match3.PowerUpDropView)),
+            Drop("Rainbow", typeof(Match3.PowerUpDropController), typeof(Match3.PowerUpDropView)),
+            Drop("Plane", typeof(Match3.PowerUpDropController), typeof(Match3.PowerUpDropView)),
+            O("Prefabs/SquareHighlightAnimation"),
+            O("Prefabs/MaskItem", typeof(SpriteMask)),
+            O("Prefabs/Border", typeof(SpriteRenderer), typeof(Match3.BorderSquareView)),
+            V("Prefabs/Square", new[] { typeof(BoxCollider), typeof(Match3.SquareView), typeof(Match3.SquareDebugActionComponent) },
+                "SquareView.squareDebugView=Prefabs/Square/Debug", "SquareView.boxCollider=Prefabs/Square",
+                "SquareView.highlightAnimationPrefab=Prefabs/SquareHighlightAnimation"),
+            O("Prefabs/Square/Debug", typeof(Match3.SquareDebugView)),
+            BoardClips(V("Prefabs/Box", new[] { typeof(Match3.BoxObstacleController), typeof(Match3.BoxObstacleView), typeof(Match3.ObstacleAnimationComponent), typeof(Animator) },
+                "BoxObstacleController.obstacleView=Prefabs/Box", "BoxObstacleController.animationComponent=Prefabs/Box",
+                "BoxObstacleController.animator=Prefabs/Box", "BoxObstacleController.boxParticlePrefab=Prefabs/BoxParticle",
+                "BoxObstacleView.animator=Prefabs/Box")),
+            Clips(O("Prefabs/BombAnimation", typeof(Match3.BombAnimationComponent), typeof(Animator)), "OnStartWave", "OnStartSelfSquareShine",
+                "OnFirstDestroyPhase", "OnSecondDestroyPhase", "OnThirdPhase", "OnStartFall", "OnAnimationComplete"),
+            O("Prefabs/SquareHint", typeof(Animator)),
+            O("Prefabs/IceParticle"), O("Prefabs/BoxParticle", typeof(Animator)), O("Prefabs/ChainParticle"), O("Prefabs/CoconutParticle"),
+            O("Prefabs/HoneyParticle"), O("Prefabs/IceCreamParticle"), O("Prefabs/JellyParticle"), O("Prefabs/JamParticle"),
+            O("Prefabs/GarlandParticle"), O("Prefabs/WallParticlesHorizontal"), O("Prefabs/WallParticlesVertical"),
+            V("Board", new[] { typeof(Match3.BoardManager), typeof(Match3.SwapDetector) },
+                "BoardManager.boardBordersController.boardBordersView.borderPrefab=Prefabs/Border",
+                "BoardManager.boardSquaresController.boardSquaresView.squarePrefab=Prefabs/Square"),
+            O("Background", typeof(Match3.Match3BackgroundComponent)),
+            O("MainCanvas", typeof(Canvas)),
+            O("MainCanvas/LevelName", typeof(Match3.LevelNameView)),
+            Off("MainCanvas/GoalsCompletePanel"),
+            Off("MainCanvas/UIPrefabs"),
+            O("MainCanvas/UIPrefabs/DropTween", typeof(Match3.TargetItemViewUI)),
+            O("MainCanvas/tutorialBubbleController", typeof(Match3.TutorialBubbleController)),
+            O("MainCanvas/tutorialArrowController", typeof(Match3.TutorialArrowController)),
+            O("MainCanvas/tutorialSwapHandController", typeof(Match3.TutorialSwapHandController)),
+            O("MainCanvas/tutorialDoubleClickHandController", typeof(Match3.TutorialDoubleClickHandController)),
+            Hidden(V("MainCanvas/GoalsStartPanel", new[] { typeof(LevelGoalsStartPanel) }, "LevelGoalsStartPanel.layout=MainCanvas/GoalsStartPanel/Goals")),
+            O("MainCanvas/GoalsStartPanel/Goals", typeof(UnityEngine.UI.GridLayoutGroup)),
+            O("MainCanvas/Hammer", typeof(Match3.HammerUIComponent)),
+            O("MainCanvas/RainbowHammer", typeof(Match3.RainbowHammerUIComponent)),
+            Button("MainCanvas/ReturnButton", typeof(Match3.ReturnButton), "ReturnToMainScene"),
+            Button("MainCanvas/ReturnToEditorButton", typeof(Match3.ReturnButton), "ReturnToEditor"),
+            O("Match3SceneLoader", typeof(Match3SceneLoader)),
             Events),
-        ["Match3EditorScene"] = Scene("Match3EditorSceneInstaller",
+        ["Match3EditorScene"] = Scene(typeof(Match3EditorSceneInstaller),
             MainCamera(),
-            O("Canvas", "UnityEngine.Canvas"),
-            O("Canvas/ServiceLocator", "Match3Editor.ServiceLocator"),
-            O("Canvas/LevelButtons", "Match3Editor.LevelButtons"),
-            O("Canvas/SelectionManager", "Match3Editor.SelectionManager"),
-            O("Canvas/Edits", "Match3Editor.SmoothieButton", "Match3Editor.CupcakeAmountEdit", "Match3Editor.PortalIndexEdit",
-                "Match3Editor.TableClothSizeEdit", "Match3Editor.VisibilitySlider", "Match3Editor.LayerSlider",
-                "Match3Editor.TableClothTargetDropdown"),
+            O("Canvas", typeof(UnityEngine.Canvas)),
+            O("Canvas/ServiceLocator", typeof(Match3Editor.ServiceLocator)),
+            V("Canvas/Pointers", new[] { typeof(Match3Editor.PointerButton), typeof(UnityEngine.UI.Button) },
+                "PointerButton.PointerType=Pen", "PointerButton.Button=Canvas/Pointers"),
+            O("Canvas/Tools", typeof(Match3Editor.ToolButtons)),
+            V("Canvas/Tools/Squares", new[] { typeof(Match3Editor.ToolButtonGroup) }, "ToolButtonGroup.Key=Q",
+                "ToolButtonGroup.Buttons=Canvas/Tools/Squares/Base,Canvas/Tools/Squares/Empty"),
+            Tool("Squares/Base", "TargetLayer=Grid", "SquareType=Base"),
+            Tool("Squares/Empty", "TargetLayer=Grid", "SquareType=None"),
+            V("Canvas/Tools/Drops", new[] { typeof(Match3Editor.ToolButtonGroup) }, "ToolButtonGroup.Key=W",
+                "ToolButtonGroup.Buttons=Canvas/Tools/Drops/Color1,Canvas/Tools/Drops/Color2,Canvas/Tools/Drops/Color3"),
+            Tool("Drops/Color1", "TargetLayer=Drop", "DropType=Color1"),
+            Tool("Drops/Color2", "TargetLayer=Drop", "DropType=Color2"),
+            Tool("Drops/Color3", "TargetLayer=Drop", "DropType=Color3"),
+            V("Canvas/Tools/Obstacles", new[] { typeof(Match3Editor.ToolButtonGroup) }, "ToolButtonGroup.Key=E",
+                "ToolButtonGroup.Buttons=Canvas/Tools/Obstacles/Box1,Canvas/Tools/Obstacles/Biscuit1"),
+            Tool("Obstacles/Box1", "TargetLayer=Top", "ObstacleType=Box1"),
+            Tool("Obstacles/Biscuit1", "TargetLayer=Floor", "ObstacleType=Biscuit1"),
+            V("Canvas/Board", new[] { typeof(Match3Editor.Board) }, "Board.Viewport.sizeDelta=2000,2000"),
+            O("Canvas/BoardBackground", typeof(Match3Editor.BoardBackground)),
+            V("Canvas/Targets", new[] { typeof(Match3Editor.TargetArea) }, "TargetArea.Dropdowns=Canvas/Targets/Target1,Canvas/Targets/Target2",
+                "TargetArea.Sprites=" + string.Join(",", Enum.GetNames(typeof(Match3.TargetType)).Select(t => "Type:" + t))),
+            O("Canvas/Targets/Target1", typeof(Match3Editor.TargetDropdown)),
+            O("Canvas/Targets/Target2", typeof(Match3Editor.TargetDropdown)),
+            V("Canvas/DropSets", new[] { typeof(Match3Editor.DropSets) },
+                "DropSets.DropSet.dropTypes=Color1,Color2,Color3,Color4,Color5", "DropSets.DropSet.dropProbabilities=10,10,10,10,10"),
+            V("Canvas/DropSets/Color1", new[] { typeof(Match3Editor.DropSetMenu) }, "DropSetMenu.DropType=Color1"),
+            V("Canvas/DropSets/Color2", new[] { typeof(Match3Editor.DropSetMenu) }, "DropSetMenu.DropType=Color2"),
+            V("Canvas/DropSets/Color3", new[] { typeof(Match3Editor.DropSetMenu) }, "DropSetMenu.DropType=Color3"),
+            V("Canvas/DropSets/Color4", new[] { typeof(Match3Editor.DropSetMenu) }, "DropSetMenu.DropType=Color4"),
+            V("Canvas/DropSets/Color5", new[] { typeof(Match3Editor.DropSetMenu) }, "DropSetMenu.DropType=Color5"),
+            O("Canvas/Background", typeof(Match3Editor.BackgroundDropdown)),
+            O("Canvas/Edits", typeof(Match3Editor.CupcakeAmountEdit), typeof(Match3Editor.PortalIndexEdit), typeof(Match3Editor.TableClothSizeEdit)),
+            V("Canvas/Managers", new[] { typeof(Match3Editor.ToolManager), typeof(Match3Editor.ShortcutManager), typeof(Match3Editor.ObstacleCountService),
+                    typeof(Match3Editor.DropCountService), typeof(Match3Editor.EditorLevelManager) },
+                "ToolManager.DefaultButton=Canvas/Pointers", "ToolManager.DefaultToolButton=Canvas/Tools/Squares/Base",
+                "ShortcutManager.ToolGroupParents=Canvas/Tools", "ShortcutManager.PointerButtons=Canvas/Pointers"),
+            O("Canvas/LevelButtons", typeof(Match3Editor.LevelButtons)),
+            Hidden(V("Canvas/ServerLoadPanel", new[] { typeof(Match3Editor.ServerLoadPanel) },
+                "ServerLoadPanel.LevelDifficultyDropdown.options=text:None,text:NormalLevel,text:HardLevel,text:SuperHardLevel")),
+            Hidden(V("Canvas/NewLevelPanel", new[] { typeof(Match3Editor.NewLevelPanel) }, "NewLevelPanel.WidthSlider.maxValue=12",
+                "NewLevelPanel.WidthSlider.value=9", "NewLevelPanel.HeightSlider.maxValue=12", "NewLevelPanel.HeightSlider.value=9")),
+            Off("Canvas/LimitArea", typeof(Match3Editor.LimitArea)),
+            Off("Canvas/TutorialPanel", typeof(Match3Editor.TutorialDataEnteryPanel)),
+            Off("Canvas/MultiBoardPanel", typeof(Match3Editor.MultiBoardPanel)),
+            Hidden(V("Canvas/PromtOverlay", new[] { typeof(Match3Editor.PromtOverlay) },
+                "PromtOverlay.Buttons=Canvas/PromtOverlay/Button1,Canvas/PromtOverlay/Button2,Canvas/PromtOverlay/Button3",
+                "PromtOverlay.ButtonTexts=Canvas/PromtOverlay/Button1,Canvas/PromtOverlay/Button2,Canvas/PromtOverlay/Button3")),
+            O("Canvas/PromtOverlay/Button1", typeof(UnityEngine.UI.Button), typeof(UnityEngine.UI.Text)),
+            O("Canvas/PromtOverlay/Button2", typeof(UnityEngine.UI.Button), typeof(UnityEngine.UI.Text)),
+            O("Canvas/PromtOverlay/Button3", typeof(UnityEngine.UI.Button), typeof(UnityEngine.UI.Text)),
             Events),
-        ["CutsceneTestScene"] = Scene("CutsceneTestSceneInstaller",
-            O("SceneResourceHolder", "SceneResourceHolder"),
-            MainCamera("com.calnero.puzzlecafe.IsometricCameraController"),
-            O("MainCanvas", "UnityEngine.Canvas"),
-            O("MainCanvas/CutsceneTestCanvas", "CutsceneTestCanvasController"),
-            O("MainCanvas/ItemHint", "CutsceneTestSceneItemHint"),
-            O("WorldCanvas", "UnityEngine.Canvas"),
+        ["CutsceneTestScene"] = Scene(typeof(CutsceneTestSceneInstaller),
+            O("SceneResourceHolder", typeof(SceneResourceHolder)),
+            MainCamera(typeof(com.calnero.puzzlecafe.IsometricCameraController)),
+            Bound<Canvas>(O("MainCanvas", typeof(Canvas)), "MainUI"),
+            Bound<HudController>(O("MainCanvas/Hud", typeof(HudController), typeof(Hud), typeof(CanvasGroup))),
+            O("MainCanvas/Hud/Time", typeof(TMPro.TextMeshProUGUI), typeof(com.calnero.localization.ui.TimeDifferenceUI), typeof(com.calnero.localization.ui.LocalizedLabelUI)),
+            O("MainCanvas/CutsceneTestCanvas", typeof(CutsceneTestCanvasController)),
+            O("MainCanvas/ItemHint", typeof(CutsceneTestSceneItemHint)),
+            O("WorldCanvas", typeof(Canvas)),
             O("Area_1"),
-            O("CutsceneTestSceneLoader", "CutsceneTestSceneLoader"),
+            O("CutsceneTestSceneLoader", typeof(CutsceneTestSceneLoader)),
             Events),
-        ["CutsceneEditorSceneFixed"] = Scene(null,
-            MainCamera("com.calnero.puzzlecafe.IsometricCameraController"),
-            O("MainCanvas", "UnityEngine.Canvas"),
-            O("MainCanvas/UpdatePanel", "CutseneEditor.CSEUpdatePanelAssets"),
-            O("MainCanvas/LocatorSelection", "CSELocatorSelectionController"),
-            O("WorldCanvas", "UnityEngine.Canvas"),
+        // No installer of its own in src: the cutscene test scene's installer (the test scene opens this one) binds what
+        // its loader and panels inject (AreaLoader, LocatorLoader, DialogManager, the cutscene and character managers).
+        ["CutsceneEditorSceneFixed"] = Scene(typeof(CutsceneTestSceneInstaller),
+            O("SceneResourceHolder", typeof(SceneResourceHolder)),
+            MainCamera(typeof(com.calnero.puzzlecafe.IsometricCameraController)),
+            Bound<Canvas>(O("MainCanvas", typeof(Canvas)), "MainUI"),
+            Bound<HudController>(O("MainCanvas/Hud", typeof(HudController), typeof(Hud), typeof(CanvasGroup))),
+            O("MainCanvas/Hud/Time", typeof(TMPro.TextMeshProUGUI), typeof(com.calnero.localization.ui.TimeDifferenceUI), typeof(com.calnero.localization.ui.LocalizedLabelUI)),
+            O("MainCanvas/UpdatePanel", typeof(CutseneEditor.CSEUpdatePanelAssets)),
+            O("MainCanvas/LocatorSelection", typeof(CSELocatorSelectionController)),
+            O("WorldCanvas", typeof(Canvas)),
             O("Area_1"),
-            O("CutsceneEditorSceneLoader", "CutsceneEditorSceneLoader"),
+            O("CutsceneEditorSceneLoader", typeof(CutsceneEditorSceneLoader)),
             Events),
-        ["LevelTestMapScene"] = Scene("LevelTestMapSceneInstaller",
-            O("SceneResourceHolder", "SceneResourceHolder"),
-            MainCamera("com.calnero.puzzlecafe.IsometricCameraController"),
-            O("MainCanvas", "UnityEngine.Canvas"),
-            Button("MainCanvas/PlayButton", "LevelTestPlayButton", "StartLevel"),
+        ["LevelTestMapScene"] = Scene(typeof(LevelTestMapSceneInstaller),
+            V("SceneResourceHolder", new[] { typeof(SceneResourceHolder) }, "SceneResourceHolder.Hud="),
+            MainCamera(typeof(com.calnero.puzzlecafe.IsometricCameraController)),
+            O("MainCanvas", typeof(Canvas)),
+            Button("MainCanvas/PlayButton", typeof(LevelTestPlayButton), "StartLevel"),
             O("Area_1"),
-            O("LevelTestMapSceneLoader", "LevelTestMapSceneLoader"),
+            O("LevelTestMapSceneLoader", typeof(LevelTestMapSceneLoader)),
             Events),
     };
 }

@@ -171,15 +171,11 @@ public static class CheatArgumentHelper
         return argument.GetSelected();
     }
 
-    /// <summary>
-    /// The new entry is stored under the info prefix, but the exists check and update use the
-    /// button prefix.
-    /// </summary>
     public static void SetButtonArgument(this BaseCheat self, string key, Action callback)
     {
         if (!self.argumentDictionary.ContainsKey(PrefixButton + key))
         {
-            self.argumentDictionary[PrefixInfo + key] = new CheatArgumentButton() { Key = key, Callback = callback };
+            self.argumentDictionary[PrefixButton + key] = new CheatArgumentButton() { Key = key, Callback = callback };
         }
         else
         {

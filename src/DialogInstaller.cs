@@ -3,7 +3,7 @@ using Zenject;
 
 /// <summary>
 /// Scene bindings for dialogs: the manager, its window factory, the canvas the window goes on and
-/// the dialog signal; and the scene's container handed to PopupManager for the scene's popups.
+/// the dialog and speech signals; and the scene's container handed to PopupManager for the scene's popups.
 /// </summary>
 public class DialogInstaller : Installer<DialogInstaller>
 {
@@ -12,6 +12,7 @@ public class DialogInstaller : Installer<DialogInstaller>
     public override void InstallBindings()
     {
         Container.DeclareSignal<DialogSignal>();
+        Container.DeclareSignal<SpeechSignal>();
         Container.Bind<Canvas>().WithId(DialogCanvasName).FromMethod(context => FindDialogCanvas());
         Container.Bind<DialogWindow.Factory>().AsSingle();
         Container.Bind<DialogManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();

@@ -141,12 +141,12 @@ public class LifeManager : ZenjectBaseManager<LifeManager>, ITimeRegister
             var currentLife = _inventoryManager.GetValue(ExchangeType.SCORE, ScoreType.LIFE);
             if (currentLife >= amount)
             {
-                _inventoryManager.Process(new ExchangeData(ExchangeType.SCORE, (int)ScoreType.LIFE, -1 * amount), reasonId, reasonItemId);
                 if (!_timeManager.activeEntryExists(gameObject, TimerKey))
                 {
                     _lastKnownTimerStart = Timestamp.GetServerDateTime();
                     _timeManager.startTimeEntry(gameObject, TimerKey, (float)LifeAddPeriod);
                 }
+                _inventoryManager.Process(new ExchangeData(ExchangeType.SCORE, (int)ScoreType.LIFE, -1 * amount), reasonId, reasonItemId);
             }
             else
             {

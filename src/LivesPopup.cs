@@ -247,8 +247,9 @@ public class LivesPopup : BasePopup
         {
             //Set Size Of Popup. Due to there is Full bank image.
             RefillButton.gameObject.SetActive(true);
-            // Runs on every life update, so the listener can be added several times, and one tap
-            // then calls RefillLives more than once.
+            // Runs on every life update, so the listener is taken off before it is added, and one
+            // tap calls RefillLives once.
+            RefillButton.onClick.RemoveAllListeners();
             RefillButton.onClick.AddListener(RefillLives);
             RefillCost.text = (-1 * _refillCost.Value).ToString();
 

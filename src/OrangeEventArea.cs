@@ -68,16 +68,19 @@ public class OrangeEventArea : MonoBehaviour
                 }));
             }
 
-            slider.DOValue(fill, 1f);
+            if (slider != null) slider.DOValue(fill, 1f);
         }
         else
         {
             ShowAmount(_currentValue);
             SetRewardObjects(false);
-            slider.value = fill;
+            if (slider != null) slider.value = fill;
         }
 
-        slider.fillRect.gameObject.SetActive(fill > 0);
+        if (slider != null && slider.fillRect != null)
+        {
+            slider.fillRect.gameObject.SetActive(fill > 0);
+        }
 
         if (fillAreaTransform != null && _eventInfo.goldRewardAt > 0)
         {

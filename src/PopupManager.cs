@@ -42,6 +42,7 @@ public class PopupManager : MonoBehaviour
     private readonly List<BasePopup> _openPopups = new List<BasePopup>();
     private readonly List<QueuedPopup> _queue = new List<QueuedPopup>();
     private readonly HashSet<string> _queueLocks = new HashSet<string>();
+    private readonly HashSet<BasePopup> _hiding = new HashSet<BasePopup>();
     private int _queueOrder;
 
     private Transform _defaultCanvas;
@@ -66,12 +67,15 @@ public class PopupManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The top popup that is not closing.
+    /// </summary>
     public BasePopup CurrentPopup
     {
         get
         {
             RemoveDestroyed();
-            return _openPopups.Count > 0 ? _openPopups[_openPopups.Count - 1] : null;
+            return _openPopups.LastOrDefault(p => !p.IsClosing);
         }
     }
 
@@ -150,16 +154,21 @@ public class PopupManager : MonoBehaviour
             return;
         }
 
+        // A closing popup no longer counts as open: the blocker and the queue move on while it
+        // plays its hide animation.
+        _hiding.Add(popup);
         popup.OnClose();
+        UpdateBlocker();
+        ShowNextInQueue();
+
         popup.PlayHideAnimation(() =>
         {
+            _hiding.Remove(popup);
             _openPopups.Remove(popup);
             Destroy(popup.gameObject);
             UpdateBlocker();
 
             if (callback != null) callback();
-
-            ShowNextInQueue();
         });
     }
 
@@ -170,8 +179,7 @@ public class PopupManager : MonoBehaviour
 
     public bool IsAnyPopupOpen()
     {
-        RemoveDestroyed();
-        return _openPopups.Count > 0;
+        return CurrentPopup != null;
     }
 
     public T GetActivePopup<T>() where T : BasePopup
@@ -202,6 +210,8 @@ public class PopupManager : MonoBehaviour
     /// </summary>
     public void RestoreState()
     {
+        // A popup destroyed without Hide has closed itself in its OnDestroy but is not being hidden.
+        _openPopups.RemoveAll(p => p != null && p.IsClosing && !_hiding.Contains(p));
         RemoveDestroyed();
         UpdateBlocker();
         ShowNextInQueue();
@@ -240,6 +250,7 @@ public class PopupManager : MonoBehaviour
             if (prefab != null)
             {
                 var blockerObject = _container.InstantiatePrefab(prefab, _defaultContainer);
+                blockerObject.name = BlockerPrefabName;
                 _blocker = blockerObject.GetComponent<BackgroundBlocker>();
                 if (_blocker == null)
                 {

@@ -1,8 +1,11 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Hands out popup prefabs by name, loaded once from Resources/Prefabs/Popups and kept.
+/// Hands out popup prefabs by name, loaded once from Resources/Prefabs/Popups and kept. A prefab
+/// named after a component class of the game (a popup, the background blocker) is loaded as that
+/// component, so the prefab is known to carry it.
 /// </summary>
 public class PopupPrefabManager : MonoBehaviour
 {
@@ -15,7 +18,13 @@ public class PopupPrefabManager : MonoBehaviour
         GameObject prefab;
         if (!_prefabs.TryGetValue(popupName, out prefab) || prefab == null)
         {
-            prefab = Resources.Load<GameObject>(PrefabFolder + popupName);
+            var componentType = typeof(PopupPrefabManager).Assembly.GetType(popupName);
+            UnityEngine.Object asset = componentType != null && typeof(Component).IsAssignableFrom(componentType)
+                ? Resources.Load(PrefabFolder + popupName, componentType)
+                : Resources.Load<GameObject>(PrefabFolder + popupName);
+
+            var component = asset as Component;
+            prefab = component != null ? component.gameObject : asset as GameObject;
             if (prefab == null)
             {
                 Debug.LogError("Popup prefab not found: " + popupName);
@@ -26,10 +35,5 @@ public class PopupPrefabManager : MonoBehaviour
         }
 
         return prefab;
-    }
-
-    public bool IsLoaded(string popupName)
-    {
-        return _prefabs.ContainsKey(popupName);
     }
 }

@@ -52,6 +52,18 @@ public class RateAppPopup : BasePopup
         Answer(false);
     }
 
+    /// <summary>
+    /// Closed without an answer (hidden from outside, or gone with its scene): a no.
+    /// </summary>
+    public override void OnClose()
+    {
+        base.OnClose();
+        if (_isAnswered) return;
+        _isAnswered = true;
+        var data = Data as RateAppPopupData;
+        if (data != null && data.NoAction != null) data.NoAction();
+    }
+
     private void Answer(bool isYes)
     {
         if (_isAnswered) return;

@@ -5,7 +5,8 @@ using Zenject;
 
 /// <summary>
 /// Shows a popup's rewards, large for one, medium for two or three, small for more. When the
-/// popup goes away, each reward flies off as a tween logged under the reason given to Init.
+/// popup goes away, each reward flies off as a tween that hands it to the player (submits the
+/// committed exchange) under the reason given to Init.
 /// </summary>
 public class RewardsArea : MonoBehaviour
 {

@@ -3,7 +3,9 @@ using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
-/// A reward flying off the screen after its popup closed: it rises, then removes itself.
+/// A reward flying off after its popup closed: it rises and, on arrival, hands the reward (which
+/// the popup committed) to the player by submitting it under the popup's reason, then removes
+/// itself.
 /// </summary>
 public class RewardsAreaItemTween : MonoBehaviour
 {
@@ -12,6 +14,16 @@ public class RewardsAreaItemTween : MonoBehaviour
 
     public void Init(ExchangeData rewardData, int reasonId)
     {
-        transform.DOMoveY(transform.position.y + Rise, Duration).OnComplete(() => Destroy(gameObject));
+        transform.DOMoveY(transform.position.y + Rise, Duration).OnComplete(() =>
+        {
+            // Made by a plain Instantiate, so the manager is looked up rather than injected.
+            var exchangeManager = FindObjectOfType<ExchangeManager>();
+            if (exchangeManager != null)
+            {
+                exchangeManager.SubmitExchange(rewardData, reasonId);
+            }
+
+            Destroy(gameObject);
+        });
     }
 }

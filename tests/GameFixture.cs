@@ -20,7 +20,13 @@ public static class GameFixture
         string folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
+        // The test binaries may be built outside the tree (BUILD_SLOT), so the game's data folders are named.
+        string src = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(ThisFile()), "..", "src"));
+        Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", Path.Combine(src, "Resources"));
+        Environment.SetEnvironmentVariable("UNITY_ASSETBUNDLES_PATH", Path.Combine(src, "AssetBundles"));
     }
+
+    private static string ThisFile([CallerFilePath] string path = null) => path;
 
     public static DiContainer Project => Boot.Project;
     public static DiContainer Scene => Boot.Scene;

@@ -5,8 +5,8 @@ namespace FluxCore
 {
     /// <summary>
     /// Binds the framework's services: the backend connection and logger (shared singletons),
-    /// network state, the saved data with its conflict handling and periodic sync, and the user
-    /// id conflict signal. The signal bus must be installed first.
+    /// network state, the saved data with its conflict handling and periodic sync, the user
+    /// id conflict signal, and the asset bundle loader. The signal bus must be installed first.
     /// </summary>
     public class FluxInstaller : Installer<FluxInstaller>
     {
@@ -22,6 +22,12 @@ namespace FluxCore
             Container.BindInterfacesAndSelfTo<DataSelectionController>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<DataManager>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<DataSyncChecker>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+
+            // The asset bundle loader that the managers read their collections and levels through, its
+            // status signal and the listener that shows the download popup.
+            Container.BindInterfacesAndSelfTo<Calnero.AssetBundles.ConditionalLoader.AssetBundleManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+            Container.DeclareSignal<Calnero.AssetBundles.ConditionalLoader.AssetBundleManager.StatusInfo>();
+            Container.BindInterfacesAndSelfTo<DownloadListener>().AsSingle().NonLazy();
         }
     }
 }

@@ -184,10 +184,13 @@ namespace FluxCore
             return _cache.Staff;
         }
 
+        /// <summary>
+        /// The user's test group name from the server; "None" (no group) while the server never sent one.
+        /// </summary>
         public string getTestGroup()
         {
             LoadCache();
-            return _cache.TestGroup ?? string.Empty;
+            return string.IsNullOrEmpty(_cache.TestGroup) ? "None" : _cache.TestGroup;
         }
 
         /// <summary>

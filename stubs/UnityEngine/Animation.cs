@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's animation types. No clips are played: an Animator runs a plain state machine.
 // A RuntimeAnimatorController lists states (name, length in seconds, loop, the trigger that enters it from any
-// state, the state that follows when it ends, its StateMachineBehaviours); the start may describe one with AddState.
+// state, the state that follows when it ends, its StateMachineBehaviours) and the behaviours of its layer (called for
+// every state); the start may describe one with AddState and AddLayerBehaviour.
 // An Animator without one uses an implicit controller whose states are made when played (half a second long, then
 // back to the looping default state "Idle"); GetBehaviour<T> there makes the behaviour, and it is bound to the state
 // whose name matches its type name (PopupEnterState to "Popup_Enter"). Behaviours receive OnStateEnter/Update/Exit.
@@ -28,6 +29,7 @@ namespace UnityEngine
         }
 
         internal readonly List<State> m_States = new List<State>();
+        internal readonly List<StateMachineBehaviour> m_LayerBehaviours = new List<StateMachineBehaviour>();
         internal readonly bool m_Implicit;
 
         public RuntimeAnimatorController() { }
@@ -45,6 +47,9 @@ namespace UnityEngine
             s.behaviours.AddRange(behaviours);
             m_States.Add(s);
         }
+
+        /// <summary>Stand-in: a behaviour on the layer's state machine, which gets the enter, update and exit of every state.</summary>
+        public void AddLayerBehaviour(StateMachineBehaviour behaviour) => m_LayerBehaviours.Add(behaviour);
     }
 
     public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
@@ -68,6 +73,7 @@ namespace UnityEngine
         readonly Dictionary<string, object> m_Params = new Dictionary<string, object>();
         RuntimeAnimatorController m_Controller;
         [NonSerialized] List<RuntimeAnimatorController.State> m_States;
+        [NonSerialized] List<StateMachineBehaviour> m_Layer;
         readonly List<StateMachineBehaviour> m_Unbound = new List<StateMachineBehaviour>();
         [NonSerialized] RuntimeAnimatorController.State m_Current, m_Pending;
         [NonSerialized] float m_Time, m_PendingTime;
@@ -96,6 +102,7 @@ namespace UnityEngine
                     name = s.name, trigger = s.trigger, next = s.next, length = s.length, loop = s.loop,
                     behaviours = s.behaviours.Select(b => Instantiate(b)).ToList()
                 }).ToList();
+                m_Layer = m_Controller.m_LayerBehaviours.Select(b => Instantiate(b)).ToList();
                 m_Current = FindOrMake(m_Controller.defaultState, true);
                 m_Time = 0f;
                 return m_States;
@@ -212,7 +219,7 @@ namespace UnityEngine
 
         void Send(RuntimeAnimatorController.State state, Action<StateMachineBehaviour> call)
         {
-            foreach (var b in state.behaviours.ToArray())
+            foreach (var b in state.behaviours.Concat(m_Layer ?? new List<StateMachineBehaviour>()).ToArray())
             {
                 try { call(b); }
                 catch (Exception e) { Debug.LogException(e); }

@@ -86,6 +86,9 @@ namespace UnityEngine
             foreach (var pair in map)
                 if (pair.Key is Component sc && !(sc is Transform))
                     CopyFields(sc, (Component)pair.Value, map);
+            // The copy is deserialized, as Unity's Instantiate does: its serialization callbacks run.
+            foreach (var copied in map.Values)
+                if (copied is ISerializationCallbackReceiver receiver) receiver.OnAfterDeserialize();
             clone.m_Name = srcGo.m_Name + "(Clone)";
             Transform t = clone.m_Transform;
             Transform st = srcGo.m_Transform;

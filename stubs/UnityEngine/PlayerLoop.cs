@@ -166,7 +166,7 @@ namespace UnityEngine
                 if (c.m_Done) return;
                 if (!moved) { c.m_Stack.Pop(); continue; }
                 object cur = top.Current;
-                if (cur is IEnumerator nested && !(cur is Coroutine)) { c.m_Stack.Push(nested); continue; }
+                if (cur is IEnumerator nested && !(cur is Coroutine) && !(cur is CustomYieldInstruction)) { c.m_Stack.Push(nested); continue; }
                 if (cur is WaitForSeconds ws) c.m_Until = Time.time + ws.m_Seconds;
                 c.m_Wait = cur;
                 return;
@@ -182,6 +182,7 @@ namespace UnityEngine
                 case WaitForSeconds _: return Time.time >= c.m_Until;
                 case Coroutine other: return other.m_Done;
                 case AsyncOperation op: return op.isDone;
+                case CustomYieldInstruction y: return !y.keepWaiting;
                 default: return true;
             }
         }

@@ -3,7 +3,8 @@
 // an asset bundle reads src/AssetBundles/<bundle>/ (env var UNITY_ASSETBUNDLES_PATH). A text file (.json .txt
 // .bytes .xml .csv) is a TextAsset, or a ScriptableObject (or a prefab's component) filled from its JSON; a missing text is null; art that
 // is not here (Sprite, Texture, prefab GameObject or component, Material, AudioClip, ...) is a blank placeholder of
-// that type with that name. The start or a test may supply assets through Resources.AssetProvider.
+// that type with that name (a prefab's component with its serialized fields blank placeholders too). The start or a
+// test may supply assets through Resources.AssetProvider.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -100,8 +101,11 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type))
             {
                 var go = GameObject.CreateAsset(name, type == typeof(RectTransform));
-                return go.AddComponent(type);
+                var c = go.AddComponent(type);
+                SceneObjects.FillPlaceholders(c);
+                return c;
             }
+            if (type == typeof(Texture2D)) return new Texture2D(4, 4) { name = name };
             if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(4, 4) { name = name }, new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f), 100f);
             if (typeof(ScriptableObject).IsAssignableFrom(type)) { var so = ScriptableObject.CreateInstance(type); so.name = name; return so; }
             var o = (Object)Activator.CreateInstance(type, true);

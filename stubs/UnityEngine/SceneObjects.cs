@@ -1,6 +1,7 @@
 // Stand-in helper for what a Unity scene or prefab file would hold: FillPlaceholders gives each null public or
 // [SerializeField] field of an engine type (GameObject, Transform, components, Sprite, Material, ...) a blank
-// placeholder, as the start does for the components it puts in a scene.
+// placeholder, as the start does for the components it puts in a scene; a null serialized list or [Serializable] class
+// field a new instance, as Unity's deserialization gives.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,7 +18,16 @@ namespace UnityEngine
             for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
-                    if (!Object.IsSerialized(f) || !typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+                    if (!Object.IsSerialized(f)) continue;
+                    if (!typeof(Object).IsAssignableFrom(f.FieldType))
+                    {
+                        // Unity's deserialization never leaves a serialized list or [Serializable] class null.
+                        Type ft = f.FieldType;
+                        bool made = (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                            || (ft.IsClass && ft.IsSerializable && !ft.IsArray && ft != typeof(string) && ft.GetConstructor(Type.EmptyTypes) != null);
+                        if (made && f.GetValue(c) == null) f.SetValue(c, Activator.CreateInstance(ft));
+                        continue;
+                    }
                     if (f.GetValue(c) is Object current && current) continue;
                     object v = Make(f.FieldType, f.Name, c);
                     if (v != null) f.SetValue(c, v);

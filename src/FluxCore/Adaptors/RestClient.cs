@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using RestSharp;
+using UnityEngine;
 
 namespace FluxCore.Adaptors
 {
@@ -24,11 +26,14 @@ namespace FluxCore.Adaptors
         }
 
         /// <summary>
-        /// Sends the request and hands the response to callback when it arrives.
+        /// Sends the request and hands the response to callback on the next frame, on the player
+        /// loop's thread (game code is not thread-safe), as Unity's main-thread context would.
         /// </summary>
         public RestRequestAsyncHandle ExecuteAsync(IRestRequest request, Action<IRestResponse> callback)
         {
-            return ExecuteAsync(request, (response, handle) => callback(response));
+            IRestResponse response = Execute(request);
+            Callbacks.Queue(() => callback(response));
+            return new RestRequestAsyncHandle();
         }
 
         /// <summary>
@@ -38,6 +43,32 @@ namespace FluxCore.Adaptors
         {
             request.Timeout = timeout;
             return ExecuteAsync(request, callback);
+        }
+
+        /// <summary>Runs the queued response callbacks in its next Update.</summary>
+        private class Callbacks : MonoBehaviour
+        {
+            private static Callbacks _instance;
+            private readonly Queue<Action> _queue = new Queue<Action>();
+
+            public static void Queue(Action action)
+            {
+                if (_instance == null)
+                {
+                    var go = new GameObject("RestClientCallbacks");
+                    DontDestroyOnLoad(go);
+                    _instance = go.AddComponent<Callbacks>();
+                }
+                _instance._queue.Enqueue(action);
+            }
+
+            private void Update()
+            {
+                for (int n = _queue.Count; n > 0; n--)
+                {
+                    _queue.Dequeue()();
+                }
+            }
         }
     }
 }

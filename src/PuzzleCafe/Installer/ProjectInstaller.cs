@@ -88,6 +88,7 @@ namespace PuzzleCafe.Installer
             Container.Bind<OrangeEventNotificationSetter>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
             Container.Bind<DeliveryEventNotificationSetter>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
             Container.Bind<DailyGiftManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+            SpinInstaller.Install(Container);
             Container.DeclareSignal<DailyGiftClaimedSignal>();
             Container.DeclareSignal<DailyGiftReadySignal>();
             Container.Bind<GlobalExceptionHandler>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();

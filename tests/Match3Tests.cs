@@ -1,0 +1,328 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Match3;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The Match3 board: its level generator, its rules through the game's own managers, and a level won and lost.</summary>
+public class Match3Tests
+{
+    [Fact]
+    public void GeneratedRandomLevelFollowsTheGeneratorsRules()
+    {
+        if (DebugManager.Instance == null)
+        {
+            new GameObject("DebugManager").AddComponent<DebugManager>();
+        }
+        for (int seed = 1; seed <= 20; seed++)
+        {
+            UnityEngine.Random.InitState(seed);
+            LevelData level = TestLevelGenerator.GenerateRandomLevel();
+
+            Assert.InRange(level.width, 5, 12);
+            Assert.InRange(level.height, 5, 8);
+            Assert.Equal(level.width * level.height, level.squares.Count);
+            Assert.Equal(level.squares.Count, level.squares.Select(s => (s.x, s.y)).Distinct().Count());
+            var byPosition = level.squares.ToDictionary(s => (s.x, s.y));
+            foreach (SquareData square in level.squares)
+            {
+                Assert.InRange(square.x, 0, level.width - 1);
+                Assert.InRange(square.y, 0, level.height - 1);
+                Assert.Equal(square.squareType, byPosition[(level.width - 1 - square.x, square.y)].squareType);
+                Assert.Equal(square.squareType != SquareType.None, square.drop != null);
+                Assert.Equal(square.squareType != SquareType.None && square.y == level.height - 1, square.spawn);
+            }
+            Assert.All(level.squares.Where(s => s.drop != null), s => Assert.Equal(DropType.RandomColor, s.drop.dropType));
+
+            Assert.InRange(level.targets.Count, 1, 2);
+            Assert.Equal(level.targets.Count, level.targets.Select(t => t.type).Distinct().Count());
+            var allowed = level.dropSet.dropTypes.Select(d => (TargetType)d)
+                .Concat(new[] { TargetType.Bomb, TargetType.Firework, TargetType.Rainbow, TargetType.AnyPowerUp, TargetType.Box, TargetType.Biscuit });
+            Assert.All(level.targets, t => Assert.Contains(t.type, allowed));
+            Assert.All(level.targets, t => Assert.InRange(t.goal, 10, 30));
+            Assert.InRange(level.moveLimit, 15, 30);
+        }
+    }
+
+    /// <summary>
+    /// A level of fixed drops, rows given top first: a digit is that colour, 'X' a bomb, 'B' a box, '.' a square with no board.
+    /// The rest of the board is a checker of colours 4 and 5, so that only the drawn shape matches.
+    /// </summary>
+    private static LevelData Level(int moveLimit, TargetData[] targets, params string[] rows)
+    {
+        var level = new LevelData { width = rows[0].Length, height = rows.Length, dropSet = DropSet.RandomSet(), moveLimit = moveLimit };
+        level.targets.AddRange(targets);
+        for (int y = 0; y < level.height; y++)
+        {
+            for (int x = 0; x < level.width; x++)
+            {
+                char c = rows[level.height - 1 - y][x];
+                var square = new SquareData(x, y, c == '.' ? SquareType.None : SquareType.Base);
+                if (c == 'B')
+                {
+                    square.obstacles.Add(new ObstacleData(ObstacleType.Box1));
+                }
+                else if (c != '.')
+                {
+                    square.drop = new DropData(c == '-' ? ((x + y) % 2 == 0 ? DropType.Color4 : DropType.Color5) : c == 'X' ? DropType.Bomb : (DropType)(c - '0'));
+                    square.spawn = y == level.height - 1;
+                }
+                level.squares.Add(square);
+            }
+        }
+        return level;
+    }
+
+    /// <summary>The board model of a level, as LevelManager.PrepareLevelModel builds it (the pools aside).</summary>
+    private static LevelModel Board(LevelData level)
+    {
+        if (MatchManager.Instance == null)
+        {
+            GameFixture.Load("Match3Scene", 1f);
+        }
+        Assert.True(GameFixture.Resolve<LevelManager>().IsReady());
+        TargetManager.Instance.Clear();
+        StateManager.Instance.Clear();
+        LevelModel model = LevelModelFactory.Create(level, false);
+        BoardManager.Instance.UpdateLevelModel(model);
+        LevelModelFactory.CreateDrops(model, level);
+        LevelModelFactory.CreateObstacles(model, level);
+        LevelManager levels = GameFixture.Resolve<LevelManager>();
+        levels.currentLevelData = level;
+        levels.currentLevel = model;
+        BoosterManager.Instance.InitLevel(model, new BoosterSelections());
+        LimitManager.Instance.InitLevel(model);
+        return model;
+    }
+
+    [Theory]
+    [InlineData(DropType.None, 3, "111---", "------", "------")]
+    [InlineData(DropType.FireworkVertical, 4, "1111--", "------", "------")]
+    [InlineData(DropType.FireworkHorizontal, 4, "1-----", "1-----", "1-----", "1-----")]
+    [InlineData(DropType.Rainbow, 5, "11111-", "------", "------")]
+    [InlineData(DropType.Bomb, 5, "1-----", "1-----", "111---")]
+    [InlineData(DropType.Bomb, 5, "111---", "-1----", "-1----")]
+    [InlineData(DropType.Plane, 4, "11----", "11----", "------")]
+    public void MatchShapesGiveTheirPowerUps(DropType powerUp, int size, params string[] rows)
+    {
+        Board(Level(20, new TargetData[0], rows));
+        int top = rows.Length - 1;
+        FittedTemplate match = MatchManager.Instance.FindFittedTemplate(SquarePosition.New(0, top));
+        Assert.NotNull(match);
+        Assert.Equal(powerUp, match.template.powerUp);
+        Assert.Equal(size, match.template.positions.Count);
+        // Every other square of the checker is no match.
+        Assert.Null(MatchManager.Instance.FindFittedTemplate(SquarePosition.New(5, 0)));
+    }
+
+    [Fact]
+    public void TargetsCountTowardsTheirGoalsAndThePiecesInFlight()
+    {
+        Board(Level(20, new[] { new TargetData(TargetType.Color1, 3), new TargetData(TargetType.AnyPowerUp, 1) }, "------", "------", "------"));
+        TargetManager targets = TargetManager.Instance;
+
+        // Pieces in flight are reserved against the goal; a cancelled reservation frees its room.
+        int flying = targets.CommitTarget(TargetType.Color1, 2);
+        Assert.True(targets.CanAdd(DropType.Color1));
+        targets.CommitTarget(TargetType.Color1, 1);
+        Assert.False(targets.CanAdd(DropType.Color1));
+        Assert.True(targets.AreTargetsCompleteWithCommits() == false);
+        targets.CancelCommit(flying);
+        Assert.True(targets.CanAdd(DropType.Color1));
+        Assert.False(targets.CanAdd(DropType.Color2));
+
+        // Credits clamp to the goal; any power-up counts for AnyPowerUp.
+        targets.AddToTarget(DropType.Color1, 5);
+        Assert.Equal(3, targets.currentTargets[0].current);
+        Assert.True(targets.IsTarget(DropType.Bomb));
+        Assert.False(targets.IsTarget(DropType.Color2));
+        targets.AddToTarget(DropType.FireworkHorizontal);
+        Assert.Equal(1, targets.currentTargets[1].current);
+        Assert.True(targets.AreAllTargetsComplete());
+        // The level is not won while a piece is still in flight.
+        Assert.NotEqual(BoardState.Complete, StateManager.Instance.state);
+    }
+
+    [Fact]
+    public void TheFirstMoveSpendsALifeAndTheLastMoveFailsTheLevel()
+    {
+        Board(Level(2, new[] { new TargetData(TargetType.Color1, 30) }, "------", "------", "------"));
+        var lives = GameFixture.Resolve<LifeManager>();
+        var tracker = GameFixture.Resolve<Match3ResultTracker>();
+        int life = lives.GetLife();
+        int tries = tracker.GetTryCount();
+
+        LimitManager.Instance.TriggerMove();
+        Assert.Equal(life - 1, lives.GetLife());
+        Assert.Equal(tries + 1, tracker.GetTryCount());
+        Assert.True(LimitManager.Instance.CanMove());
+        LimitManager.Instance.TriggerMove();
+        Assert.False(LimitManager.Instance.CanMove());
+        Assert.Equal(life - 1, lives.GetLife());
+
+        GameFixture.RunSeconds(2f);
+        Assert.Equal(BoardState.Fail, StateManager.Instance.state);
+        Assert.True(GameFixture.Resolve<PopupManager>().IsOpen<LevelOutOfMovesPopup>());
+        StateManager.Instance.Clear();
+    }
+
+    [Fact]
+    public void AMatchClearsItsDropsHitsTheBoxBesideItAndTheDropsAboveFallAndRefill()
+    {
+        // The level handed over as the editor does, played in Match3Scene (Match3SceneLoader loads it).
+        LevelManager levels = PlayFromEditor(Level(10, new[] { new TargetData(TargetType.Color1, 10), new TargetData(TargetType.Box, 1) },
+            "534425", "552535", "245344", "415234", "131B35"));
+        try
+        {
+            SquarePosition above = SquarePosition.New(0, 1);
+            DropModel falling = above.squareModel.container.drop;
+            Vector2 from = BoardManager.Instance.SquarePositionToRealGlobalPosition(SquarePosition.New(1, 1));
+            Vector2 to = BoardManager.Instance.SquarePositionToRealGlobalPosition(SquarePosition.New(1, 0));
+            GameFixture.Input(FormattableString.Invariant($"drag Board {to.x - from.x} {to.y - from.y} {from.x} {from.y}"));
+            WaitForBoard();
+
+            Assert.Equal(9, LimitManager.Instance.GetRemainingMoves());
+            Assert.Equal(new[] { 3, 1 }, TargetManager.Instance.currentTargets.Select(t => t.current));
+            Assert.False(SquarePosition.New(3, 0).squareModel.HasObstacle());
+            Assert.Same(falling, SquarePosition.New(0, 0).squareModel.container.drop);
+            Assert.All(levels.currentLevel.squares.Values.Where(square => square.type == SquareType.Base),
+                square => Assert.True(square.HasDrop() && square.container.stable));
+        }
+        finally
+        {
+            levels.editorLevelData = null;
+        }
+    }
+
+    [Fact]
+    public void ADoubleTappedBombClearsTwoRingsAroundIt()
+    {
+        LevelManager levels = PlayFromEditor(Level(10, new[] { new TargetData(TargetType.Color1, 10), new TargetData(TargetType.Box, 1) },
+            "4324454", "4435542", "5242153", "421X412", "2553542", "445B343", "2325455"));
+        try
+        {
+            // Two taps on the bomb within half a second, as SwapDetector reads a double tap.
+            DropModel used = SquarePosition.New(3, 3).squareModel.container.drop;
+            Vector2 bomb = BoardManager.Instance.SquarePositionToRealGlobalPosition(SquarePosition.New(3, 3));
+            GameFixture.Input(FormattableString.Invariant($"drag Board 0 0 {bomb.x} {bomb.y}"));
+            GameFixture.Input(FormattableString.Invariant($"drag Board 0 0 {bomb.x} {bomb.y}"));
+            WaitForBoard();
+            Assert.Equal(9, LimitManager.Instance.GetRemainingMoves());
+            // The three red drops in its two rings and the box two squares below are hit; nothing outside them is.
+            Assert.InRange(TargetManager.Instance.currentTargets[0].current, 3, 10);
+            Assert.False(SquarePosition.New(3, 1).squareModel.HasObstacle());
+            Assert.Equal(1, TargetManager.Instance.currentTargets[1].current);
+            Assert.DoesNotContain(levels.currentLevel.squares.Values, square => square.HasDrop() && square.container.drop == used);
+            Assert.All(levels.currentLevel.squares.Values.Where(square => square.type == SquareType.Base),
+                square => Assert.True(square.HasDrop() && square.container.stable));
+        }
+        finally
+        {
+            levels.editorLevelData = null;
+        }
+    }
+
+    /// <summary>Plays the level in Match3Scene as the level editor hands it over (LevelManager.editorLevelData).</summary>
+    private static LevelManager PlayFromEditor(LevelData level)
+    {
+        if (GameFixture.Project == null)
+        {
+            GameFixture.Load("Match3Scene", 1f);
+        }
+        LevelManager levels = GameFixture.Resolve<LevelManager>();
+        levels.editorLevelData = level;
+        GameFixture.Load("Match3Scene", 2f);
+        return levels;
+    }
+
+    /// <summary>
+    /// Runs the game until the board is still (no animation tracked, the player's input open, no square locked or
+    /// container moving, twice in a row), or the level is over.
+    /// </summary>
+    private static void WaitForBoard()
+    {
+        GameFixture.RunSeconds(1f);
+        Func<bool> still = () => AnimationTracker.Instance.GetRegisteredAnimaitonCount() == 0 && !StateManager.Instance.IsUserActionsLocked()
+            && GameFixture.Resolve<LevelManager>().currentLevel.squares.Values.All(q => !BoardManager.Instance.IsLocked(q.pos) && (q.IsEmpty() || q.container.stable));
+        for (int i = 0, stillFor = 0; i < 60 && stillFor < 2 && StateManager.Instance.state != BoardState.Fail && StateManager.Instance.state != BoardState.Complete; i++)
+        {
+            stillFor = still() ? stillFor + 1 : 0;
+            GameFixture.RunSeconds(0.25f);
+        }
+    }
+
+    /// <summary>
+    /// Plays the level as a player does, dragging a drop onto a neighbour on the board, until it is won or lost:
+    /// the swaps that the game's hints find (and a running tutorial allows), towards the targets (the longest, lowest
+    /// match of a colour still wanted, for the most drops falling after it) or away from them (the highest match of a
+    /// colour no target wants, for the fewest). Power-ups are left alone.
+    /// </summary>
+    private static void PlayLevel(bool towardTargets)
+    {
+        for (int move = 0; move < 40 && StateManager.Instance.state != BoardState.Fail && StateManager.Instance.state != BoardState.Complete; move++)
+        {
+            Func<HintManager.FittedHintTemplate, bool> wanted = h => TargetManager.Instance.CanAdd(h.primaryPos.squareModel.container.drop.type);
+            HintManager.FittedHintTemplate swap = HintManager.Instance.FindAllSwapHints()
+                .Where(h => h.primaryPos.squareModel.HasDrop() && !PowerUpManager.Instance.IsPowerUp(h.primaryPos) && !PowerUpManager.Instance.IsPowerUp(h.mainPos))
+                .Where(h => Match3TutorialManager.Instance.IsSwapActionAllowed(h.primaryPos, h.mainPos))
+                .OrderByDescending(h => wanted(h) == towardTargets)
+                .ThenByDescending(h => towardTargets ? h.template.positions.Count * 10 - h.mainPos.row : h.mainPos.row).FirstOrDefault();
+            // A running swap tutorial allows only the one swap that it shows (which the hints may not list).
+            TutorialModel tutorial = swap != null ? null : GameFixture.Resolve<LevelManager>().currentLevel.tutorials
+                .FirstOrDefault(t => Match3TutorialManager.Instance.IsSwapActionAllowed(t.primaryPosition, t.secondaryPosition));
+            Assert.True(swap != null || tutorial != null);
+            Vector2 from = BoardManager.Instance.SquarePositionToRealGlobalPosition(tutorial?.primaryPosition ?? swap.primaryPos);
+            Vector2 to = BoardManager.Instance.SquarePositionToRealGlobalPosition(tutorial?.secondaryPosition ?? swap.mainPos);
+            GameFixture.Input(FormattableString.Invariant($"drag Board {to.x - from.x} {to.y - from.y} {from.x} {from.y}"));
+            WaitForBoard();
+        }
+    }
+
+    [Fact]
+    public void ALevelStartedFromMainSceneIsLostOutOfMovesThenRetriedAndWon()
+    {
+        UnityEngine.Random.InitState(4);
+        GameFixture.Load("MainScene", 8f);
+        var lives = GameFixture.Resolve<LifeManager>();
+        var score = GameFixture.Resolve<MockScoreManager>();
+        var popups = GameFixture.Resolve<PopupManager>();
+        var results = GameFixture.Resolve<Match3ResultTracker>();
+        int life = lives.GetLife();
+        int level = score.GetLevel();
+
+        GameFixture.Input("tap PlayButton");
+        GameFixture.RunSeconds(1f);
+        Assert.True(popups.IsOpen<LevelEnterPopup>());
+        GameFixture.Input("tap LevelEnterPopup/PlayButton");
+        GameFixture.RunSeconds(5f);
+        Assert.Equal("Match3Scene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(level, GameFixture.Resolve<LevelManager>().currentLevelNo);
+
+        PlayLevel(towardTargets: false);
+        GameFixture.RunSeconds(2f);
+        Assert.Equal(BoardState.Fail, StateManager.Instance.state);
+        Assert.Equal(0, LimitManager.Instance.GetRemainingMoves());
+        Assert.True(popups.IsOpen<LevelOutOfMovesPopup>());
+        Assert.Equal(life - 1, lives.GetLife());
+
+        // Closing the out-of-moves popup records the loss and offers the level again.
+        GameFixture.Input("tap LevelOutOfMovesPopup/CloseButton");
+        GameFixture.RunSeconds(2f);
+        Assert.Equal(Match3ResultType.Lose, results.GetSessionResults().Last().resultType);
+        Assert.True(popups.IsOpen<LevelEnterPopup>());
+        UnityEngine.Random.InitState(1);
+        GameFixture.Input("tap LevelEnterPopup/RetryButton");
+        GameFixture.RunSeconds(5f);
+        Assert.Equal(LimitManager.Instance.GetRemainingMoves(), GameFixture.Resolve<LevelManager>().currentLevelData.moveLimit);
+
+        PlayLevel(towardTargets: true);
+        Assert.Equal(BoardState.Complete, StateManager.Instance.state);
+        Assert.True(TargetManager.Instance.AreAllTargetsComplete());
+        Assert.Equal(Match3ResultType.Win, results.GetSessionResults().Last().resultType);
+        GameFixture.RunSeconds(8f);
+        Assert.True(popups.IsOpen<LevelSuccessPopup>());
+        Assert.Equal(level + 1, score.GetLevel());
+        Assert.Equal(life - 1, lives.GetLife());
+    }
+}
