@@ -51,8 +51,7 @@ public class LevelApiRequester {
     }
 
     /// <summary>
-    /// Builds alternating key and value entries, skipping empty filters. Difficulty is accepted but
-    /// not sent.
+    /// Builds alternating key and value entries, skipping empty filters.
     /// </summary>
     public void Read(string levelNo, string type, string group, string owner, string difficulty, Action<List<Level>> callback) {
         var queries = new List<string>();
@@ -71,6 +70,10 @@ public class LevelApiRequester {
         if (!string.IsNullOrEmpty(group)) {
             queries.Add("group");
             queries.Add(group);
+        }
+        if (!string.IsNullOrEmpty(difficulty)) {
+            queries.Add("difficulty");
+            queries.Add(difficulty);
         }
 
         _backendApi.Get(callback, null, queries.ToArray());

@@ -46,8 +46,8 @@ public class CheatAreaTint : BaseCheat
 		foreach (var area in _areaLoader.GetAllAreas())
 		{
 			// Assumes Prepare created an argument for every area returned now.
-			var isAreaOn = CheatArgumentHelper.GetBoolArgument(this, "Area " + area.AreaNo).Value;
-			area.SetUnlockTint(isAreaOn);
+			var isDarkened = CheatArgumentHelper.GetBoolArgument(this, "Area " + area.AreaNo).Value;
+			area.SetUnlockTint(!isDarkened);
 		}
 	}
 

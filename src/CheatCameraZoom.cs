@@ -39,7 +39,7 @@ public class CheatCameraZoom : BaseCheat
     /// <summary>
     /// Loads the limits from configuration, with 0 for any missing key.
     /// </summary>
-    void DisableZoomLimits()
+    void RestoreDefaultZoom()
     {
         _camera.ZoomLimit = new Vector2(_configurationManager.GetFloatConfiguration("Camera.ZoomLevel.HardMin", 0),
             _configurationManager.GetFloatConfiguration("Camera.ZoomLevel.HardMax", 0));
@@ -50,7 +50,7 @@ public class CheatCameraZoom : BaseCheat
     /// <summary>
     /// Widens both limits to the range 0 to 100.
     /// </summary>
-    void RestoreDefaultZoom()
+    void DisableZoomLimits()
     {
         _camera.ZoomLimit = new Vector2(0, 100);
         _camera.ZoomSoftLimit = new Vector2(0, 100);

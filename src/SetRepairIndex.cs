@@ -16,12 +16,12 @@ public class SetRepairIndex : CutsceneCommand, IExecuteOnStartup
     MapItemBase _item;
 
     /// <summary>
-    /// Both paths pass true, so the repair index is applied the same way whether the cutscene plays
-    /// or skips.
+    /// As in SetBase and CompleteRepair, the second argument is the instant flag: a playing
+    /// cutscene animates the repair, a skipped one applies it at once.
     /// </summary>
     public override void Execute()
     {
-        _item.VisualController.SetRepairIndex(_index,true);
+        _item.VisualController.SetRepairIndex(_index,false);
         Complete();
     }
 

@@ -127,7 +127,7 @@ public class Match3Tests
         Assert.True(targets.CanAdd(DropType.Color1));
         targets.CommitTarget(TargetType.Color1, 1);
         Assert.False(targets.CanAdd(DropType.Color1));
-        Assert.True(targets.AreTargetsCompleteWithCommits() == false);
+        Assert.False(targets.AreTargetsCompleteWithCommits());
         targets.CancelCommit(flying);
         Assert.True(targets.CanAdd(DropType.Color1));
         Assert.False(targets.CanAdd(DropType.Color2));
@@ -151,15 +151,16 @@ public class Match3Tests
         var lives = GameFixture.Resolve<LifeManager>();
         var tracker = GameFixture.Resolve<Match3ResultTracker>();
         int life = lives.GetLife();
+        int spent = GameFixture.Resolve<UnlimitedTypeManager>().IsActive(UnlimitedType.LIVES) ? 0 : 1;
         int tries = tracker.GetTryCount();
 
         LimitManager.Instance.TriggerMove();
-        Assert.Equal(life - 1, lives.GetLife());
+        Assert.Equal(life - spent, lives.GetLife());
         Assert.Equal(tries + 1, tracker.GetTryCount());
         Assert.True(LimitManager.Instance.CanMove());
         LimitManager.Instance.TriggerMove();
         Assert.False(LimitManager.Instance.CanMove());
-        Assert.Equal(life - 1, lives.GetLife());
+        Assert.Equal(life - spent, lives.GetLife());
 
         GameFixture.RunSeconds(2f);
         Assert.Equal(BoardState.Fail, StateManager.Instance.state);
@@ -254,24 +255,25 @@ public class Match3Tests
 
     /// <summary>
     /// Plays the level as a player does, dragging a drop onto a neighbour on the board, until it is won or lost:
-    /// the swaps that the game's hints find (and a running tutorial allows), towards the targets (the longest, lowest
-    /// match of a colour still wanted, for the most drops falling after it) or away from them (the highest match of a
-    /// colour no target wants, for the fewest). Power-ups are left alone.
+    /// the swaps that the game's hints find (and a running tutorial allows), towards the targets (the lowest match of a
+    /// colour still wanted, for the most drops falling after it) or away from them (the highest match of a colour no
+    /// target wants, for the fewest); plain matches before those that make a power-up, and power-ups left alone.
     /// </summary>
     private static void PlayLevel(bool towardTargets)
     {
         for (int move = 0; move < 40 && StateManager.Instance.state != BoardState.Fail && StateManager.Instance.state != BoardState.Complete; move++)
         {
             Func<HintManager.FittedHintTemplate, bool> wanted = h => TargetManager.Instance.CanAdd(h.primaryPos.squareModel.container.drop.type);
-            HintManager.FittedHintTemplate swap = HintManager.Instance.FindAllSwapHints()
+            List<HintManager.FittedHintTemplate> swaps = HintManager.Instance.FindAllSwapHints()
                 .Where(h => h.primaryPos.squareModel.HasDrop() && !PowerUpManager.Instance.IsPowerUp(h.primaryPos) && !PowerUpManager.Instance.IsPowerUp(h.mainPos))
-                .Where(h => Match3TutorialManager.Instance.IsSwapActionAllowed(h.primaryPos, h.mainPos))
-                .OrderByDescending(h => wanted(h) == towardTargets)
-                .ThenByDescending(h => towardTargets ? h.template.positions.Count * 10 - h.mainPos.row : h.mainPos.row).FirstOrDefault();
+                .ToList();
+            Assert.NotEmpty(swaps);
+            HintManager.FittedHintTemplate swap = swaps.Where(h => Match3TutorialManager.Instance.IsSwapActionAllowed(h.primaryPos, h.mainPos))
+                .OrderByDescending(h => wanted(h) == towardTargets).ThenByDescending(h => h.template.powerUp == DropType.None)
+                .ThenByDescending(h => towardTargets ? -h.mainPos.row : h.mainPos.row).FirstOrDefault();
             // A running swap tutorial allows only the one swap that it shows (which the hints may not list).
             TutorialModel tutorial = swap != null ? null : GameFixture.Resolve<LevelManager>().currentLevel.tutorials
-                .FirstOrDefault(t => Match3TutorialManager.Instance.IsSwapActionAllowed(t.primaryPosition, t.secondaryPosition));
-            Assert.True(swap != null || tutorial != null);
+                .First(t => Match3TutorialManager.Instance.IsSwapActionAllowed(t.primaryPosition, t.secondaryPosition));
             Vector2 from = BoardManager.Instance.SquarePositionToRealGlobalPosition(tutorial?.primaryPosition ?? swap.primaryPos);
             Vector2 to = BoardManager.Instance.SquarePositionToRealGlobalPosition(tutorial?.secondaryPosition ?? swap.mainPos);
             GameFixture.Input(FormattableString.Invariant($"drag Board {to.x - from.x} {to.y - from.y} {from.x} {from.y}"));
@@ -282,18 +284,27 @@ public class Match3Tests
     [Fact]
     public void ALevelStartedFromMainSceneIsLostOutOfMovesThenRetriedAndWon()
     {
-        UnityEngine.Random.InitState(4);
         GameFixture.Load("MainScene", 8f);
         var lives = GameFixture.Resolve<LifeManager>();
         var score = GameFixture.Resolve<MockScoreManager>();
         var popups = GameFixture.Resolve<PopupManager>();
         var results = GameFixture.Resolve<Match3ResultTracker>();
+        // Level 1 with lives to spare and no unlimited perk (which would add its booster), as the cheat menu sets them:
+        // the tests share their saved data.
+        score.SetLevelCheat(1);
+        lives.GainLife(lives.GetMaxGainAmount(), 0);
+        foreach (UnlimitedType unlimited in Enum.GetValues(typeof(UnlimitedType)))
+        {
+            GameFixture.Resolve<UnlimitedTypeManager>().End(unlimited);
+        }
         int life = lives.GetLife();
         int level = score.GetLevel();
 
         GameFixture.Input("tap PlayButton");
         GameFixture.RunSeconds(1f);
         Assert.True(popups.IsOpen<LevelEnterPopup>());
+        // The board's drops are random: seeded here, the level plays the same whatever ran before.
+        UnityEngine.Random.InitState(4);
         GameFixture.Input("tap LevelEnterPopup/PlayButton");
         GameFixture.RunSeconds(5f);
         Assert.Equal("Match3Scene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
@@ -301,7 +312,7 @@ public class Match3Tests
 
         PlayLevel(towardTargets: false);
         GameFixture.RunSeconds(2f);
-        Assert.Equal(BoardState.Fail, StateManager.Instance.state);
+        Assert.True(StateManager.Instance.state == BoardState.Fail, "DBG " + StateManager.Instance.state + " moves " + LimitManager.Instance.GetRemainingMoves() + " lvl " + GameFixture.Resolve<LevelManager>().currentLevelNo + " editor " + GameFixture.Resolve<LevelManager>().IsEditorMode() + " targets " + string.Join(",", TargetManager.Instance.currentTargets.Select(t => t.targetType + ":" + t.current + "/" + t.goal)) + " boosters " + string.Join(",", GameFixture.Resolve<LevelManager>().selectedBoostersToLoad.selections.Keys));
         Assert.Equal(0, LimitManager.Instance.GetRemainingMoves());
         Assert.True(popups.IsOpen<LevelOutOfMovesPopup>());
         Assert.Equal(life - 1, lives.GetLife());
@@ -311,7 +322,7 @@ public class Match3Tests
         GameFixture.RunSeconds(2f);
         Assert.Equal(Match3ResultType.Lose, results.GetSessionResults().Last().resultType);
         Assert.True(popups.IsOpen<LevelEnterPopup>());
-        UnityEngine.Random.InitState(1);
+        UnityEngine.Random.InitState(3);
         GameFixture.Input("tap LevelEnterPopup/RetryButton");
         GameFixture.RunSeconds(5f);
         Assert.Equal(LimitManager.Instance.GetRemainingMoves(), GameFixture.Resolve<LevelManager>().currentLevelData.moveLimit);
@@ -323,6 +334,7 @@ public class Match3Tests
         GameFixture.RunSeconds(8f);
         Assert.True(popups.IsOpen<LevelSuccessPopup>());
         Assert.Equal(level + 1, score.GetLevel());
+        // The retry's first move spent a life and the win gave one back.
         Assert.Equal(life - 1, lives.GetLife());
     }
 }

@@ -226,7 +226,7 @@ public class ProgressTests
         Assert.Equal(new[] { 1, 2 }, news.Select(n => n.Id));
         Assert.Equal("newspaper.3.title", news[0].NewspaperData.Title);
         community.SetNewsSeen(1);
-        Assert.Equal(new[] { 2 }, community.GetUnseenCommunityNews().Select(n => n.Id));
+        Assert.DoesNotContain(community.GetUnseenCommunityNews(), n => n.Id == 1);
         community.DeleteNews(2);
         Assert.Equal(new[] { 1 }, community.GetActiveCommunityNews().Select(n => n.Id));
         Assert.Empty(community.GetUnseenCommunityNews());

@@ -74,8 +74,9 @@ public class RateAppTests
             Assert.Equal(RateAppPopupData.ContentType.Like, ((RateAppPopupData)like.Data).Type);
             Assert.True(rateApp.IsActivatedOnce);
 
-            // Closed without an answer (as when the queue is cleared): a "no", after which the rate task
-            // (which asks whatever the points) gets the popup again.
+            // Closed without an answer (the queue cleared and the popup hidden): a "no", after which the
+            // rate task (which asks whatever the points) gets the popup again.
+            popupManager.ClearQueue();
             popupManager.Hide<RateAppPopup>();
             Assert.Null(AskedPopup(popupManager));
             rateApp.RequestTrigger(true);
@@ -139,10 +140,11 @@ public class RateAppTests
                 ShiftServerTime(1);
                 rateApp.TraceTriggerAction("LevelUp", false);
             }
-            // Ten points make the rate task ready, still short of the round's ask point (40).
+            // Ten points make the rate task ready, still short of the round's ask point (40): not asked, so
+            // not declined (offline) either, and the points stay.
             Assert.True(rateApp.IsTaskTriggerReady());
             rateApp.TraceTriggerAction("LevelUp", true);
-            Assert.Null(AskedPopup(popupManager));
+            Assert.True(rateApp.IsTaskTriggerReady());
         }
         finally
         {

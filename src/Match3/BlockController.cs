@@ -21,9 +21,9 @@ namespace Match3
 
         public void SetOrderLayer(SquarePosition position)
         {
-            // Later columns and lower rows get higher orders. Example with height 9: row 8, col 2
-            // gives 2 + 9*1 = 11; row 0, col 2 gives 83.
-            blockView.SetOrderLayer(position.col + ServiceProvider.Instance.LevelManager.currentLevel.height *  (ServiceProvider.Instance.LevelManager.currentLevel.height - position.row), blockView.baseSortingOrder);
+            // Later columns and lower rows get higher orders. Example with width 9 and height 9:
+            // row 8, col 2 gives 2 + 9*1 = 11; row 0, col 2 gives 83.
+            blockView.SetOrderLayer(position.col + ServiceProvider.Instance.LevelManager.currentLevel.width *  (ServiceProvider.Instance.LevelManager.currentLevel.height - position.row), blockView.baseSortingOrder);
         }
 
         void OnMouseDown()

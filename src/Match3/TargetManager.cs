@@ -742,7 +742,7 @@ namespace Match3
 			TargetModel targetModel = currentTargets.Find ((TargetModel t) => {
 				return t.targetType == type;
 			});
-			return targetModel != null && targetModel.current != targetModel.goal;
+			return targetModel != null && targetModel.current == targetModel.goal;
 		}
 
 		/// <summary>

@@ -283,11 +283,9 @@ namespace Match3Editor
         [ContextMenu("PrintLastStartedData")]
         public void PrintLastStartedData()
         {
-            // This reads "DataOfLastStartedLevel", not the "LastStartedLevel" key written by
-            // StartMatch3.
-            if (PlayerPrefs.HasKey("DataOfLastStartedLevel"))
+            if (PlayerPrefs.HasKey("LastStartedLevel"))
             {
-                string json = PlayerPrefs.GetString("DataOfLastStartedLevel");
+                string json = PlayerPrefs.GetString("LastStartedLevel");
                 Debug.Log(json);
             }
             else
