@@ -296,6 +296,16 @@ public static class SceneTable
     /// <summary>How a prefab of a game component is laid out beyond its fields (done once its placeholders are made).</summary>
     public static readonly Dictionary<Type, Action<Component>> PrefabLayouts = new Dictionary<Type, Action<Component>>
     {
+        // The success popup's animator opens it (a clip ending with its OpeningFinished event), then idles.
+        [typeof(LevelSuccessPopup)] = popup =>
+        {
+            var controller = new RuntimeAnimatorController();
+            var opening = ScriptableObject.CreateInstance<ClipEvents>();
+            opening.Events = new[] { "OpeningFinished" };
+            controller.AddState("Opening", 1f, false, null, "Idle", opening);
+            controller.AddState("Idle", loop: true);
+            popup.GetComponent<Animator>().runtimeAnimatorController = controller;
+        },
         // The tasks popup's tab buttons sit in its tab button group (not in the tabs they show), named after their tab.
         [typeof(TasksPopup)] = popup =>
         {
@@ -324,6 +334,7 @@ public static class SceneTable
         [typeof(BankSpecialPackage)] = new[] { typeof(Animator) },
         [typeof(Match3.Match3SoundComponent)] = new[] { typeof(AudioSource) },
         [typeof(Match3.LevelRemainItem)] = new[] { typeof(Match3.TargetItemViewUI) },
+        [typeof(LevelSuccessPopup)] = new[] { typeof(Animator) },
     };
 
     /// <summary>The objects (in GameObject or component fields of a component) that a scene or prefab holds inactive until the code shows them.</summary>

@@ -224,6 +224,51 @@ public class Match3Tests
         }
     }
 
+    /// <summary>
+    /// The shipped levels whose boards hold other obstacle kinds (boxes, chains, barrels and stones; candles and coconuts;
+    /// ice cubes, breadsters, honey and cookie drops; blocks and a table cloth; ice cream, jam and garlands; portals)
+    /// build their boards in Match3Scene, with the targets and move limit of their files and no exception.
+    /// </summary>
+    [Theory]
+    [InlineData(2)]
+    [InlineData(4)]
+    [InlineData(5)]
+    [InlineData(6)]
+    [InlineData(7)]
+    [InlineData(8)]
+    [InlineData(9)]
+    public void AShippedLevelsBoardBuildsWithItsTargetsAndMoveLimit(int levelNo)
+    {
+        if (GameFixture.Project == null)
+        {
+            GameFixture.Load("Match3Scene", 1f);
+        }
+        LevelManager levels = GameFixture.Resolve<LevelManager>();
+        LevelData level = levels.GetLevelData(levelNo);
+        var errors = new List<string>();
+        Application.LogCallback onLog = (message, stack, type) =>
+        {
+            if (type == LogType.Exception || type == LogType.Error)
+            {
+                errors.Add(message + "\n" + stack);
+            }
+        };
+        Application.logMessageReceived += onLog;
+        try
+        {
+            PlayFromEditor(level);
+        }
+        finally
+        {
+            Application.logMessageReceived -= onLog;
+            levels.editorLevelData = null;
+        }
+        Assert.True(errors.Count == 0, string.Join("\n", errors));
+        Assert.Equal(level.moveLimit, LimitManager.Instance.GetRemainingMoves());
+        Assert.Equal(level.targets.Select(t => (t.type, t.goal)), TargetManager.Instance.currentTargets.Select(t => (t.targetType, t.goal)));
+        Assert.Equal(level.squares.Count(s => s.squareType != SquareType.None), levels.currentLevel.squares.Values.Count(s => s.type != SquareType.None));
+    }
+
     /// <summary>Plays the level in Match3Scene as the level editor hands it over (LevelManager.editorLevelData).</summary>
     private static LevelManager PlayFromEditor(LevelData level)
     {
@@ -312,7 +357,7 @@ public class Match3Tests
 
         PlayLevel(towardTargets: false);
         GameFixture.RunSeconds(2f);
-        Assert.True(StateManager.Instance.state == BoardState.Fail, "DBG " + StateManager.Instance.state + " moves " + LimitManager.Instance.GetRemainingMoves() + " lvl " + GameFixture.Resolve<LevelManager>().currentLevelNo + " editor " + GameFixture.Resolve<LevelManager>().IsEditorMode() + " targets " + string.Join(",", TargetManager.Instance.currentTargets.Select(t => t.targetType + ":" + t.current + "/" + t.goal)) + " boosters " + string.Join(",", GameFixture.Resolve<LevelManager>().selectedBoostersToLoad.selections.Keys));
+        Assert.Equal(BoardState.Fail, StateManager.Instance.state);
         Assert.Equal(0, LimitManager.Instance.GetRemainingMoves());
         Assert.True(popups.IsOpen<LevelOutOfMovesPopup>());
         Assert.Equal(life - 1, lives.GetLife());
@@ -336,5 +381,14 @@ public class Match3Tests
         Assert.Equal(level + 1, score.GetLevel());
         // The retry's first move spent a life and the win gave one back.
         Assert.Equal(life - 1, lives.GetLife());
+
+        // Once the success popup has opened, a tap collects the level's reward: 50 coins and a star.
+        var inventory = GameFixture.Resolve<com.calnero.managers.inventoryManager.InventoryManager>();
+        int coins = inventory.GetValue(ExchangeType.Inventory, (int)ScoreType.Coin);
+        int stars = inventory.GetValue(ExchangeType.Inventory, (int)ScoreType.Star);
+        GameFixture.Input("tap LevelSuccessPopup");
+        GameFixture.RunSeconds(1f);
+        Assert.Equal(coins + 50, inventory.GetValue(ExchangeType.Inventory, (int)ScoreType.Coin));
+        Assert.Equal(stars + 1, inventory.GetValue(ExchangeType.Inventory, (int)ScoreType.Star));
     }
 }
