@@ -185,6 +185,27 @@ public static class SceneTable
             controller.Name + ".dropMergeParticle=Prefabs/MergeParticle"));
     }
 
+    /// <summary>An obstacle prefab of Match3Scene: its controller, view, animation events and animator on one object (values: its particles).</summary>
+    private static SceneObject Obstacle(string name, Type controller, Type view, params string[] values)
+    {
+        string path = "Prefabs/" + name;
+        var all = new List<string> { controller.Name + ".obstacleView=" + path, controller.Name + ".animationComponent=" + path, controller.Name + ".animator=" + path };
+        if (view.GetField("animator") != null)
+        {
+            all.Add(view.Name + ".animator=" + path);
+        }
+        all.AddRange(values.Select(v => controller.Name + "." + v));
+        return BoardClips(V(path, new[] { controller, view, typeof(Match3.ObstacleAnimationComponent), typeof(Animator) }, all.ToArray()));
+    }
+
+    /// <summary>A block prefab of Match3Scene (cupcake, smoothie, table cloth, pie): its controller, view, animation component and animator.</summary>
+    private static SceneObject Block(string name, Type controller, Type view, Type animation)
+    {
+        string path = "Prefabs/" + name;
+        return BoardClips(V(path, new[] { controller, view, animation, typeof(Animator) },
+            controller.Name + ".blockView=" + path, controller.Name + ".animator=" + path, controller.Name + ".animationComponent=" + path));
+    }
+
     /// <summary>The object's animator plays the board's clips (drops, obstacles, containers; see ClipEvents).</summary>
     private static SceneObject BoardClips(SceneObject o)
     {
@@ -393,6 +414,23 @@ public static class SceneTable
                 "DropManager.dropBombPrefab=Prefabs/Bomb", "DropManager.dropFireworkPrefab=Prefabs/Firework",
                 "DropManager.dropRainbowPrefab=Prefabs/Rainbow", "DropManager.dropPlanePrefab=Prefabs/Plane",
                 "DropManager.dropDoublePlanePrefab=Prefabs/Plane", "ObstacleManager.boxObstaclePrefab=Prefabs/Box",
+                "DropManager.almondPrefab=Prefabs/Almond", "DropManager.cookieAnimalPrefab=Prefabs/CookieAnimal",
+                "ObstacleManager.boxPowerUpObstaclePrefab=Prefabs/Box", "ObstacleManager.blackBoxObstaclePrefab=Prefabs/BlackBox",
+                "ObstacleManager.chainObstaclePrefab=Prefabs/Chain", "ObstacleManager.barrelObstaclePrefab=Prefabs/Barrel",
+                "ObstacleManager.stoneObstaclePrefab=Prefabs/Stone", "ObstacleManager.candleObstaclePrefab=Prefabs/Candle",
+                "ObstacleManager.coconutObstaclePrefab=Prefabs/Coconut", "ObstacleManager.icecubeObstaclePrefab=Prefabs/IceCube",
+                "ObstacleManager.breadsterDoubleObstaclePrefab=Prefabs/BreadsterDouble", "ObstacleManager.breadsterSingleObstaclePrefab=Prefabs/BreadsterSingle",
+                "ObstacleManager.honeyObstaclePrefab=Prefabs/Honey", "ObstacleManager.iceCreamObstaclePrefab=Prefabs/IceCream",
+                "ObstacleManager.jamObstaclePrefab=Prefabs/Jam", "ObstacleManager.garlandObstaclePrefab=Prefabs/Garland",
+                "ObstacleManager.blockPlaceholderPrefab=Prefabs/BlockPlaceholder",
+                "BlockManager.cupcakeBlockPrefab=Prefabs/Cupcake", "BlockManager.smoothieBlockPrefab=Prefabs/Smoothie",
+                "BlockManager.tableClothBlockPrefab=Prefabs/TableCloth", "BlockManager.pieBlockPrefab=Prefabs/Pie",
+                "GnomeManager.gnomePrefab=Prefabs/Gnome", "GnomeManager.icePrefab=Prefabs/Ice",
+                "SpawnManager.portalPrefab=Prefabs/Portal", "SpawnManager.generatorPrefab=Prefabs/Generator",
+                "ObstacleManager.honeyBordersController.honeyBordersView.borderPrefab=Prefabs/HoneyBorder",
+                "ObstacleManager.jamBordersController.jamBordersView.borderPrefab=Prefabs/JamBorder",
+                "ObstacleManager.garlandBorderController.garlandBorderView.borderPrefab=Prefabs/GarlandBorder",
+                "WallManager.wallPrefab=Prefabs/Wall", "WallManager.wallConnectorsController.view.connectorPrefab=Prefabs/WallConnector",
                 "PowerUpManager.powerUpAnimationHelper.bombAnimationPrefab=Prefabs/BombAnimation",
                 "HintManager.squareHintAnimationPrefab=Prefabs/SquareHint",
                 "PoolManager.poolTuples.keys=" + string.Join(",", Match3Pools.Select(n => "Prefabs/" + n)),
@@ -426,6 +464,46 @@ public static class SceneTable
                 "BoxObstacleController.obstacleView=Prefabs/Box", "BoxObstacleController.animationComponent=Prefabs/Box",
                 "BoxObstacleController.animator=Prefabs/Box", "BoxObstacleController.boxParticlePrefab=Prefabs/BoxParticle",
                 "BoxObstacleView.animator=Prefabs/Box")),
+            Obstacle("BlackBox", typeof(Match3.BlackBoxObstacleController), typeof(Match3.BoxObstacleView), "boxParticlePrefab=Prefabs/BoxParticle"),
+            Obstacle("Chain", typeof(Match3.ChainObstacleController), typeof(Match3.ChainObstacleView), "chainParticlePrefab=Prefabs/ChainParticle"),
+            Obstacle("Barrel", typeof(Match3.BarrelObstacleController), typeof(Match3.BarrelObstacleView)),
+            Obstacle("Stone", typeof(Match3.StoneObstacleController), typeof(Match3.StoneObstacleView)),
+            Obstacle("Candle", typeof(Match3.CandleObstacleController), typeof(Match3.CandleObstacleView)),
+            Obstacle("Coconut", typeof(Match3.CoconutObstacleController), typeof(Match3.CoconutObstacleView), "coconutParticlePrefab=Prefabs/CoconutParticle"),
+            Obstacle("IceCube", typeof(Match3.IceCubeObstacleController), typeof(Match3.IceCubeObstacleView), "iceCubeParticlePrefab=Prefabs/IceParticle"),
+            Obstacle("BreadsterDouble", typeof(Match3.BreadsterObstacleController), typeof(Match3.BreadsterObstacleView)),
+            Obstacle("BreadsterSingle", typeof(Match3.BreadsterObstacleController), typeof(Match3.BreadsterObstacleView)),
+            Obstacle("Honey", typeof(Match3.HoneyObstacleController), typeof(Match3.HoneyObstacleView), "honeyParticlePrefab=Prefabs/HoneyParticle"),
+            Obstacle("IceCream", typeof(Match3.IceCreamObstacleController), typeof(Match3.IceCreamObstacleView), "iceCreamParticlePrefab=Prefabs/IceCreamParticle"),
+            Obstacle("Jam", typeof(Match3.JamObstacleController), typeof(Match3.JamObstacleView), "jamParticlePrefab=Prefabs/JamParticle"),
+            Obstacle("Garland", typeof(Match3.GarlandObstacleController), typeof(Match3.GarlandObstacleView), "garlandParticlePrefab=Prefabs/GarlandParticle"),
+            Obstacle("BlockPlaceholder", typeof(Match3.ObstacleController), typeof(Match3.ObstacleView)),
+            Obstacle("Ice", typeof(Match3.IceObstacleController), typeof(Match3.IceObstacleView), "iceParticlePrefab=Prefabs/IceParticle"),
+            Block("Cupcake", typeof(Match3.CupcakeBlockController), typeof(Match3.CupcakeBlockView), typeof(Match3.CupcakeAnimationComponent)),
+            Block("Smoothie", typeof(Match3.SmoothieBlockController), typeof(Match3.SmoothieBlockView), typeof(Match3.SmoothieAnimationComponent)),
+            Block("TableCloth", typeof(Match3.TableClothBlockController), typeof(Match3.TableClothBlockView), typeof(Match3.TableClothAnimationComponent)),
+            Block("Pie", typeof(Match3.PieBlockController), typeof(Match3.PieBlockView), typeof(Match3.PieBlockAnimationComponent)),
+            Drop("Almond", typeof(Match3.AlmondDropController), typeof(Match3.AlmondDropView)),
+            Drop("CookieAnimal", typeof(Match3.TeacupDropController), typeof(Match3.DropView)),
+            BoardClips(V("Prefabs/Gnome", new[] { typeof(Match3.GnomeController), typeof(Match3.GnomeView), typeof(Match3.GnomeAnimationComponent), typeof(Animator) },
+                "GnomeController.gnomeView=Prefabs/Gnome")),
+            BoardClips(V("Prefabs/Portal", new[] { typeof(Match3.PortalController), typeof(Match3.PortalView), typeof(Animator) },
+                "PortalController.portalView=Prefabs/Portal", "PortalController.animator=Prefabs/Portal")),
+            BoardClips(V("Prefabs/Generator", new[] { typeof(Match3.GeneratorController), typeof(Match3.GeneratorView), typeof(Animator) },
+                "GeneratorController.generatorView=Prefabs/Generator", "GeneratorController.animator=Prefabs/Generator",
+                "GeneratorView.oneItemLayoutPlaceholders=Prefabs/Generator/One1",
+                "GeneratorView.twoItemLayoutPlaceholders=Prefabs/Generator/Two1,Prefabs/Generator/Two2",
+                "GeneratorView.threeItemLayoutPlaceholders=Prefabs/Generator/Three1,Prefabs/Generator/Three2,Prefabs/Generator/Three3")),
+            O("Prefabs/ExitPoint", typeof(Animator)),
+            O("Prefabs/Generator/One1"), O("Prefabs/Generator/Two1"), O("Prefabs/Generator/Two2"),
+            O("Prefabs/Generator/Three1"), O("Prefabs/Generator/Three2"), O("Prefabs/Generator/Three3"),
+            O("Prefabs/HoneyBorder", typeof(SpriteRenderer), typeof(Match3.HoneyBorderView)),
+            O("Prefabs/JamBorder", typeof(SpriteRenderer), typeof(Match3.JamBorderView)),
+            O("Prefabs/GarlandBorder", typeof(SpriteRenderer)),
+            O("Prefabs/WallConnector", typeof(SpriteRenderer), typeof(Match3.WallConnectorView)),
+            BoardClips(V("Prefabs/Wall", new[] { typeof(Match3.WallController), typeof(Match3.WallView), typeof(Match3.WallAnimationComponent), typeof(Animator) },
+                "WallController.wallView=Prefabs/Wall", "WallController.animator=Prefabs/Wall", "WallController.animationComponent=Prefabs/Wall",
+                "WallController.verticalParticlePrefab=Prefabs/WallParticlesVertical", "WallController.horizontalParticlePrefab=Prefabs/WallParticlesHorizontal")),
             Clips(O("Prefabs/BombAnimation", typeof(Match3.BombAnimationComponent), typeof(Animator)), "OnStartWave", "OnStartSelfSquareShine",
                 "OnFirstDestroyPhase", "OnSecondDestroyPhase", "OnThirdPhase", "OnStartFall", "OnAnimationComplete"),
             O("Prefabs/SquareHint", typeof(Animator)),
@@ -434,7 +512,8 @@ public static class SceneTable
             O("Prefabs/GarlandParticle"), O("Prefabs/WallParticlesHorizontal"), O("Prefabs/WallParticlesVertical"),
             V("Board", new[] { typeof(Match3.BoardManager), typeof(Match3.SwapDetector) },
                 "BoardManager.boardBordersController.boardBordersView.borderPrefab=Prefabs/Border",
-                "BoardManager.boardSquaresController.boardSquaresView.squarePrefab=Prefabs/Square"),
+                "BoardManager.boardSquaresController.boardSquaresView.squarePrefab=Prefabs/Square",
+                "BoardManager.boardSquaresController.boardSquaresView.exitPointAnimationPrefab=Prefabs/ExitPoint"),
             O("Background", typeof(Match3.Match3BackgroundComponent)),
             O("MainCanvas", typeof(Canvas)),
             O("MainCanvas/LevelName", typeof(Match3.LevelNameView)),

@@ -1,12 +1,22 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
+using Xunit.Abstractions;
 using Zenject;
 
-// The engine stand-in keeps its state in statics, so the tests run one at a time.
+// The engine stand-in keeps its state in statics, so the tests run one at a time, in one order.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("ByNameOrderer", "Tests")]
+
+public class ByNameOrderer : ITestCollectionOrderer
+{
+    public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections) =>
+        collections.OrderBy(c => c.DisplayName, StringComparer.Ordinal);
+}
 
 /// <summary>
 /// The program as the start boots it: the project container and a scene, through the player's own

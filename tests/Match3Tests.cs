@@ -248,7 +248,7 @@ public class Match3Tests
         var errors = new List<string>();
         Application.LogCallback onLog = (message, stack, type) =>
         {
-            if (type == LogType.Exception || type == LogType.Error)
+            if (type == UnityEngine.LogType.Exception || type == UnityEngine.LogType.Error)
             {
                 errors.Add(message + "\n" + stack);
             }
