@@ -181,7 +181,7 @@ public static class SceneTable
         string path = "Prefabs/" + name;
         return BoardClips(V(path, new[] { controller, view, typeof(Match3.DropAnimationComponent), typeof(Animator) },
             controller.Name + ".view=" + path, controller.Name + ".animationComponent=" + path, controller.Name + ".animator=" + path,
-            controller.Name + ".dropDestroyParticle=Prefabs/DropParticle", controller.Name + ".dropRainbowDestroyParticle=Prefabs/DropParticle",
+            controller.Name + ".dropDestroyParticle=Prefabs/DropParticle", controller.Name + ".dropRainbowDestroyParticle=Prefabs/RainbowDropParticle",
             controller.Name + ".dropMergeParticle=Prefabs/MergeParticle"));
     }
 
@@ -228,6 +228,41 @@ public static class SceneTable
         return o;
     }
 
+    /// <summary>The directions of a plane animation's eight launch paths (its children named after them).</summary>
+    private static readonly (string Name, Vector3 Direction)[] PlanePaths = { ("topLeftPath", new Vector3(-1, 1)), ("topRightPath", new Vector3(1, 1)),
+        ("bottomLeftPath", new Vector3(-1, -1)), ("bottomRightPath", new Vector3(1, -1)), ("topPath", Vector3.up), ("leftPath", Vector3.left),
+        ("rightPath", Vector3.right), ("bottomPath", Vector3.down) };
+
+    /// <summary>
+    /// A plane animation prefab (single plane or plane combo): the plane object with its top sprite, a trail, and the
+    /// eight launch paths (a short curve toward each direction, whose last waypoint the plane sets off from), played on
+    /// its clip with the plane's animation events.
+    /// </summary>
+    private static SceneObject PlaneAnimation(string path)
+    {
+        SceneObject o = V(path, new[] { typeof(Match3.PlaneAnimationComponent), typeof(Animator), typeof(TrailRenderer) },
+            new[] { "PlaneAnimationComponent.planeObject=" + path + "/Plane", "PlaneAnimationComponent.planeTopSpriteRenderer=" + path + "/Plane" }
+                .Concat(PlanePaths.Select(p => "PlaneAnimationComponent." + p.Name + "=" + path + "/" + p.Name)).ToArray());
+        Action<DiContainer, GameObject> before = o.Bind;
+        o.Bind = (container, go) =>
+        {
+            before?.Invoke(container, go);
+            foreach (DG.Tweening.DOTweenPath tweenPath in go.GetComponentsInChildren<DG.Tweening.DOTweenPath>(true))
+            {
+                Vector3 direction = PlanePaths.First(p => p.Name == tweenPath.name).Direction;
+                tweenPath.autoPlay = false;
+                tweenPath.wps = new List<Vector3> { Vector3.zero, direction * 0.5f + Vector3.Cross(direction, Vector3.forward) * 0.25f, direction };
+            }
+        };
+        return Clips(o, "OnStartWave", "OnStartSelfSquareShine", "OnStartDestroy", "OnTakeOff", "OnStartFall", "OnAnimationComplete");
+    }
+
+    /// <summary>A launch path of a plane animation prefab (see PlanePaths), on its own child.</summary>
+    private static SceneObject PlanePath(string path, int index)
+    {
+        return O(path + "/" + PlanePaths[index].Name, typeof(DG.Tweening.DOTweenPath));
+    }
+
     /// <summary>
     /// The container's fall curve: distance fallen (0.25 of a square per key, 81 keys as ContainerController reads)
     /// against time, under a constant acceleration of 40 squares/s².
@@ -272,14 +307,16 @@ public static class SceneTable
             _sent.TryGetValue(animator, out sent);
             while (!stateInfo.loop && sent < Events.Length && stateInfo.normalizedTime >= (sent + 1f) / Events.Length)
             {
-                string name = Events[sent++];
+                // "Name:3" sends the event with an int argument (a firework's phase index).
+                string[] parts = Events[sent++].Split(':');
                 _sent[animator] = sent;
                 foreach (MonoBehaviour behaviour in animator.GetComponents<MonoBehaviour>())
                 {
-                    System.Reflection.MethodInfo method = behaviour.GetType().GetMethod(name);
+                    System.Reflection.MethodInfo method = behaviour.GetType().GetMethod(parts[0]);
                     if (method != null)
                     {
-                        method.Invoke(behaviour, method.GetParameters().Length == 0 ? null : new object[] { null });
+                        method.Invoke(behaviour, method.GetParameters().Length == 0 ? null
+                            : new object[] { parts.Length > 1 ? (object)int.Parse(parts[1]) : null });
                     }
                 }
             }
@@ -312,12 +349,14 @@ public static class SceneTable
     {
         [typeof(TasksPopup)] = ("Tabs", new[] { typeof(TasksTab), typeof(InboxTab), typeof(FriendsTab) }),
         [typeof(BankSpecialPackage)] = ("PackageItems", new[] { typeof(BankPackageItem), typeof(BankPackageItem), typeof(BankPackageItem), typeof(BankPackageItem) }),
+        [typeof(LevelSuccessPopup)] = ("coinAnimationComponents", new[] { typeof(LevelSuccessCoinAnimationComponent), typeof(LevelSuccessCoinAnimationComponent), typeof(LevelSuccessCoinAnimationComponent) }),
     };
 
     /// <summary>How a prefab of a game component is laid out beyond its fields (done once its placeholders are made).</summary>
     public static readonly Dictionary<Type, Action<Component>> PrefabLayouts = new Dictionary<Type, Action<Component>>
     {
-        // The success popup's animator opens it (a clip ending with its OpeningFinished event), then idles.
+        // The success popup's animator opens it (a clip ending with its OpeningFinished event), then idles; its Exit clip
+        // (trigger Exit, on the collect tap) sends the reward tweens' events, which fly the coins, star and event items.
         [typeof(LevelSuccessPopup)] = popup =>
         {
             var controller = new RuntimeAnimatorController();
@@ -325,6 +364,9 @@ public static class SceneTable
             opening.Events = new[] { "OpeningFinished" };
             controller.AddState("Opening", 1f, false, null, "Idle", opening);
             controller.AddState("Idle", loop: true);
+            var exit = ScriptableObject.CreateInstance<ClipEvents>();
+            exit.Events = new[] { "StartCoinTween", "StartStarTween", "StartDeliveryPackageTween", "StartOrangeTween", "StartHardLevelGiftTween" };
+            controller.AddState("Exit", 1f, false, "Exit", "Idle", exit);
             popup.GetComponent<Animator>().runtimeAnimatorController = controller;
         },
         // The tasks popup's tab buttons sit in its tab button group (not in the tabs they show), named after their tab.
@@ -432,6 +474,14 @@ public static class SceneTable
                 "ObstacleManager.garlandBorderController.garlandBorderView.borderPrefab=Prefabs/GarlandBorder",
                 "WallManager.wallPrefab=Prefabs/Wall", "WallManager.wallConnectorsController.view.connectorPrefab=Prefabs/WallConnector",
                 "PowerUpManager.powerUpAnimationHelper.bombAnimationPrefab=Prefabs/BombAnimation",
+                "PowerUpManager.powerUpAnimationHelper.fireworkAnimationPrefab=Prefabs/FireworkAnimation", "PowerUpManager.powerUpAnimationHelper.fireworkPowerUpEffectAnimationPrefab=Prefabs/FireworkEffect",
+                "PowerUpManager.powerUpAnimationHelper.fireworkFailPrefab=Prefabs/FireworkFail", "PowerUpManager.powerUpAnimationHelper.rainbowAnimationPrefab=Prefabs/RainbowAnimation",
+                "PowerUpManager.powerUpAnimationHelper.planeAnimationPrefab=Prefabs/PlaneAnimation", "PowerUpManager.powerUpAnimationHelper.planeTakeOffAnimationPrefab=Prefabs/PlaneTakeOff",
+                "PowerUpManager.powerUpAnimationHelper.planeTargetDestroyAnimationPrefab=Prefabs/PlaneTargetDestroy", "PowerUpManager.powerUpAnimationHelper.planeLandingGlowPrefab=Prefabs/PlaneLandingGlow",
+                "PowerUpManager.powerUpAnimationHelper.comboPlanePlaneAnimaitonPrefab=Prefabs/PlaneAnimation", "PowerUpManager.powerUpAnimationHelper.comboPlanePlaneTakeOffAnimationPrefab=Prefabs/PlaneTakeOff",
+                "PowerUpManager.powerUpAnimationHelper.rainbowTrailPrefab=Prefabs/RainbowTrail", "PowerUpManager.powerUpAnimationHelper.comboBombFireworkAnimationPrefab=Prefabs/BombFireworkAnimation",
+                "PowerUpManager.powerUpAnimationHelper.comboBombBombAnimationPrefab=Prefabs/BombBombAnimation", "PowerUpManager.powerUpAnimationHelper.comboRainbowRainbowAnimationPrefab=Prefabs/RainbowRainbowAnimation",
+                "PowerUpManager.powerUpAnimationHelper.comboFireworkFireworkAnimationPrefab=Prefabs/FireworkFireworkAnimation",
                 "HintManager.squareHintAnimationPrefab=Prefabs/SquareHint",
                 "PoolManager.poolTuples.keys=" + string.Join(",", Match3Pools.Select(n => "Prefabs/" + n)),
                 "PoolManager.poolTuples.values=" + string.Join(",", Match3Pools.Select(n => "initialCount:0")))),
@@ -446,6 +496,7 @@ public static class SceneTable
                 "ContainerController.singleSwapParticlePrefab=Prefabs/SwapParticle"))),
             O("Prefabs/SwapParticle", typeof(Match3.DropSwapParticleComponent)),
             O("Prefabs/DropParticle", typeof(Match3.DropColorParticleComponent)),
+            O("Prefabs/RainbowDropParticle", typeof(Animator)),
             O("Prefabs/MergeParticle", typeof(Match3.DropMergeAnimationComponent)),
             O("Prefabs/Container/Content"),
             Drop("ColorDrop", typeof(Match3.ColorDropController), typeof(Match3.ColorDropView)),
@@ -453,7 +504,7 @@ public static class SceneTable
             Drop("Firework", typeof(Match3.PowerUpDropController), typeof(Match3.PowerUpDropView)),
             Drop("Rainbow", typeof(Match3.PowerUpDropController), typeof(Match3.PowerUpDropView)),
             Drop("Plane", typeof(Match3.PowerUpDropController), typeof(Match3.PowerUpDropView)),
-            O("Prefabs/SquareHighlightAnimation"),
+            O("Prefabs/SquareHighlightAnimation", typeof(SpriteRenderer)),
             O("Prefabs/MaskItem", typeof(SpriteMask)),
             O("Prefabs/Border", typeof(SpriteRenderer), typeof(Match3.BorderSquareView)),
             V("Prefabs/Square", new[] { typeof(BoxCollider), typeof(Match3.SquareView), typeof(Match3.SquareDebugActionComponent) },
@@ -506,6 +557,24 @@ public static class SceneTable
                 "WallController.verticalParticlePrefab=Prefabs/WallParticlesVertical", "WallController.horizontalParticlePrefab=Prefabs/WallParticlesHorizontal")),
             Clips(O("Prefabs/BombAnimation", typeof(Match3.BombAnimationComponent), typeof(Animator)), "OnStartWave", "OnStartSelfSquareShine",
                 "OnFirstDestroyPhase", "OnSecondDestroyPhase", "OnThirdPhase", "OnStartFall", "OnAnimationComplete"),
+            // A firework half's clip: the first phases as it sets off, then the rest run on by themselves (AutoDestroy).
+            Clips(O("Prefabs/FireworkAnimation", typeof(Match3.FireworkAnimationComponent), typeof(Animator)), "OnDestroyPhase:0",
+                "OnGravityCheckPhase:0", "OnDestroyPhase:1", "OnGravityCheckPhase:1", "OnStartAutoDestroy", "OnStartAutoGravityCheck", "OnAnimationComplete"),
+            Clips(O("Prefabs/FireworkEffect", typeof(Match3.AnimationCompleteComponent), typeof(Animator)), "OnAnimationComplete"),
+            O("Prefabs/FireworkFail", typeof(Animator)), O("Prefabs/RainbowAnimation", typeof(Animator)),
+            O("Prefabs/PlaneTakeOff", typeof(Animator)), O("Prefabs/PlaneTargetDestroy", typeof(Animator)), O("Prefabs/PlaneLandingGlow", typeof(Animator)),
+            PlaneAnimation("Prefabs/PlaneAnimation"), O("Prefabs/PlaneAnimation/Plane", typeof(SpriteRenderer)),
+            PlanePath("Prefabs/PlaneAnimation", 0), PlanePath("Prefabs/PlaneAnimation", 1), PlanePath("Prefabs/PlaneAnimation", 2),
+            PlanePath("Prefabs/PlaneAnimation", 3), PlanePath("Prefabs/PlaneAnimation", 4), PlanePath("Prefabs/PlaneAnimation", 5),
+            PlanePath("Prefabs/PlaneAnimation", 6), PlanePath("Prefabs/PlaneAnimation", 7),
+            O("Prefabs/RainbowTrail", typeof(Match3.RainbowTrailAnimationComponent), typeof(TrailRenderer)),
+            Clips(O("Prefabs/BombFireworkAnimation", typeof(Match3.BombFireworkAnimationComponent), typeof(Animator)), "OnStartWave",
+                "OnHorizontalFireworkPrimary", "OnVerticalFireworkPrimary", "OnHorizontalFireworkSecondary", "OnVerticalFireworkSecondary", "OnAnimationComplete"),
+            Clips(O("Prefabs/BombBombAnimation", typeof(Match3.BombBombAnimationComponent), typeof(Match3.BombBombAnimationShakeAwayComponent), typeof(Animator)),
+                "OnStartWaveClose", "OnStartSelfSquareShine", "OnFirstDestroyPhase", "OnStartWaveAway", "OnSecondDestroyPhase", "OnThirdDestroyPhase",
+                "OnFourthShakePhase", "OnStartFall", "OnAnimationComplete"),
+            Clips(O("Prefabs/RainbowRainbowAnimation", typeof(Match3.RainbowRainbowAnimationComponent), typeof(Animator)), "OnDestroyPhase", "OnAnimationComplete"),
+            Clips(O("Prefabs/FireworkFireworkAnimation", typeof(Match3.FireworkFireworkAnimationComponent), typeof(Animator)), "OnStartFireworks", "OnAnimationComplete"),
             O("Prefabs/SquareHint", typeof(Animator)),
             O("Prefabs/IceParticle"), O("Prefabs/BoxParticle", typeof(Animator)), O("Prefabs/ChainParticle"), O("Prefabs/CoconutParticle"),
             O("Prefabs/HoneyParticle"), O("Prefabs/IceCreamParticle"), O("Prefabs/JellyParticle"), O("Prefabs/JamParticle"),

@@ -390,5 +390,78 @@ public class Match3Tests
         GameFixture.RunSeconds(1f);
         Assert.Equal(coins + 50, inventory.GetValue(ExchangeType.Inventory, (int)ScoreType.Coin));
         Assert.Equal(stars + 1, inventory.GetValue(ExchangeType.Inventory, (int)ScoreType.Star));
+
+        // The popup's exit clip flies the coins and the star to their counters, then the game goes back to MainScene.
+        GameFixture.RunSeconds(6f);
+        Assert.False(popups.IsOpen<LevelSuccessPopup>());
+        Assert.Equal("MainScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        ScoreText hudCoin = UnityEngine.Object.FindObjectOfType<Hud>().GetComponentsInChildren<ScoreText>(true).First(t => t.name == "Coin");
+        Assert.Equal((coins + 50).ToString(), hudCoin.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
+    }
+
+    /// <summary>
+    /// Each power-up kind put on a board (P plane, H horizontal firework, R rainbow, X bomb) and set off as a player does
+    /// (a double tap, or a swap onto its neighbour), plays its animation and hits the squares its rule names, with no
+    /// exception: the plane its four neighbours and a target (the box); the firework the red drops of its row; the rainbow
+    /// every drop of the colour it swaps with; a bomb swapped with a firework the red drops of its three rows. The box
+    /// below is left to the plane alone, and the play goes on (every square filled and still).
+    /// </summary>
+    [Theory]
+    [InlineData("plane", "421P412", 0, 0, 3, 1)]
+    [InlineData("firework", "421H412", 0, 0, 3, 2)]
+    [InlineData("rainbow", "421R412", -1, 0, 3, 3)]
+    [InlineData("bomb+firework", "421XH12", -1, 0, 4, 3)]
+    public void APowerUpSetOffClearsWhatItsRuleNames(string kind, string row3, int dx, int dy, int x, int color1Hit)
+    {
+        string[] rows = { "4324454", "4435542", "5242153", row3, "2553542", "445B343", "2325455" };
+        LevelData data = Level(10, new[] { new TargetData(TargetType.Color1, 30), new TargetData(TargetType.Box, 2) },
+            rows.Select(r => new string(r.Select(c => "PHR".IndexOf(c) >= 0 ? '3' : c).ToArray())).ToArray());
+        foreach (SquareData square in data.squares)
+        {
+            int at = "PHR".IndexOf(rows[data.height - 1 - square.y][square.x]);
+            if (at >= 0)
+            {
+                square.drop = new DropData(new[] { DropType.Plane, DropType.FireworkHorizontal, DropType.Rainbow }[at]);
+            }
+        }
+        UnityEngine.Random.InitState(7);
+        LevelManager levels = PlayFromEditor(data);
+        var errors = new List<string>();
+        Application.LogCallback onLog = (message, stack, type) =>
+        {
+            // DOTween's safe mode logs an exception in a tween callback as a warning.
+            if (type == UnityEngine.LogType.Exception || type == UnityEngine.LogType.Error || message.Contains("Exception"))
+            {
+                errors.Add(message + "\n" + stack);
+            }
+        };
+        Application.logMessageReceived += onLog;
+        try
+        {
+            DropModel used = SquarePosition.New(x, 3).squareModel.container.drop;
+            Vector2 from = BoardManager.Instance.SquarePositionToRealGlobalPosition(SquarePosition.New(x, 3));
+            Vector2 to = BoardManager.Instance.SquarePositionToRealGlobalPosition(SquarePosition.New(x + dx, 3 + dy));
+            // A double tap (two drags of no length) or a swap onto the neighbour.
+            GameFixture.Input(FormattableString.Invariant($"drag Board {to.x - from.x} {to.y - from.y} {from.x} {from.y}"));
+            if (dx == 0 && dy == 0)
+            {
+                GameFixture.Input(FormattableString.Invariant($"drag Board 0 0 {from.x} {from.y}"));
+            }
+            WaitForBoard();
+            Assert.True(errors.Count == 0, kind + ": " + string.Join("\n", errors));
+            Assert.Equal(9, LimitManager.Instance.GetRemainingMoves());
+            Assert.InRange(TargetManager.Instance.currentTargets[0].current, color1Hit, 30);
+            // Boxes fall only to matches and neighbours' hits (BoxObstacleModel), so only the plane's landing takes the box.
+            Assert.Equal(kind == "plane" ? 1 : 0, TargetManager.Instance.currentTargets[1].current);
+            Assert.Equal(kind == "plane", !SquarePosition.New(3, 1).squareModel.HasObstacle());
+            Assert.DoesNotContain(levels.currentLevel.squares.Values, square => square.HasDrop() && square.container.drop == used);
+            Assert.All(levels.currentLevel.squares.Values.Where(square => square.type == SquareType.Base),
+                square => Assert.True(square.HasObstacle() || square.HasDrop() && square.container.stable));
+        }
+        finally
+        {
+            Application.logMessageReceived -= onLog;
+            levels.editorLevelData = null;
+        }
     }
 }
