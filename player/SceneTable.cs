@@ -350,6 +350,7 @@ public static class SceneTable
         [typeof(TasksPopup)] = ("Tabs", new[] { typeof(TasksTab), typeof(InboxTab), typeof(FriendsTab) }),
         [typeof(BankSpecialPackage)] = ("PackageItems", new[] { typeof(BankPackageItem), typeof(BankPackageItem), typeof(BankPackageItem), typeof(BankPackageItem) }),
         [typeof(LevelSuccessPopup)] = ("coinAnimationComponents", new[] { typeof(LevelSuccessCoinAnimationComponent), typeof(LevelSuccessCoinAnimationComponent), typeof(LevelSuccessCoinAnimationComponent) }),
+        [typeof(CollectEarningTween)] = ("coinAnimationComponents", new[] { typeof(LevelSuccessCoinAnimationComponent), typeof(LevelSuccessCoinAnimationComponent), typeof(LevelSuccessCoinAnimationComponent) }),
     };
 
     /// <summary>How a prefab of a game component is laid out beyond its fields (done once its placeholders are made).</summary>
@@ -420,6 +421,7 @@ public static class SceneTable
             V("MainCanvas/Hud/StarTerminal", new[] { typeof(DropFloatTerminal) }, "DropFloatTerminal.Type=Star"),
             V("MainCanvas/Hud/LevelTerminal", new[] { typeof(DropFloatTerminal) }, "DropFloatTerminal.Type=Level"),
             V("MainCanvas/Hud/LifeTerminal", new[] { typeof(DropFloatTerminal) }, "DropFloatTerminal.Type=Life"),
+            O("MainCanvas/Hud/CoinRewardTarget"),
             O("MainCanvas/TaskProgressCanvas", typeof(TaskProgressCanvasController)),
             Animated(V("MainCanvas/TaskIntroduceArea", new[] { typeof(TaskIntroduceArea) }, "TaskIntroduceArea.TaskIntroduceItems="
                 + "MainCanvas/TaskIntroduceArea/Item1,MainCanvas/TaskIntroduceArea/Item2,MainCanvas/TaskIntroduceArea/Item3"),

@@ -118,9 +118,7 @@ public class QuestTests : System.IDisposable
         ActiveQuest next = RunningQuest();
         Assert.Contains(quest.Id, next.questInfo.RequiredQuests);
 
-        // The reward was committed at the tap; the task's after-scene (CollectEarning) gives it.
-        Assert.Equal(coins, Coins);
-        AfterCutsceneRewardGiver.Instance.GiveRewards();
+        // The reward was committed at the tap and given by the task's after-scene (CollectEarning).
         Assert.Equal(coins + reward, Coins);
 
         // The next one is timed: its stars start a timer, and once it has run out it is done free.
