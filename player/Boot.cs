@@ -83,6 +83,11 @@ public static class Boot
             {
                 JsonUtility.FromJsonOverwrite(values.text, made.First(c => c.GetType().Assembly == GameAssembly));
             }
+            Action<Component> folderLayout;
+            if (SceneTable.PrefabLayouts.TryGetValue(made.First(c => c.GetType().Assembly == GameAssembly).GetType(), out folderLayout))
+            {
+                folderLayout(made.First(c => c.GetType().Assembly == GameAssembly));
+            }
             return prefab ? asset : asset.GetComponent(type);
         }
         if (prefab && Path.GetDirectoryName(path) == "Prefabs/Rooms")

@@ -159,6 +159,13 @@ public static class SceneTable
         return o;
     }
 
+    /// <summary>The scene's container handed to PopupManager for the scene's popups (a ZenjectBinding on the object, as in Match3Scene).</summary>
+    private static SceneObject PopupScene(SceneObject o)
+    {
+        o.Bind = (container, go) => container.BindInterfacesAndSelfTo<PopupSceneContainer>().AsSingle().NonLazy();
+        return o;
+    }
+
     /// <summary>The prefabs that Match3Scene's PoolManager pools (its poolTuples), by name.</summary>
     private static readonly string[] Match3Pools = { "ColorDrop", "Container", "SquareHighlightAnimation", "IceParticle", "BoxParticle",
         "ChainParticle", "CoconutParticle", "HoneyParticle", "IceCreamParticle", "JellyParticle", "JamParticle", "GarlandParticle",
@@ -356,6 +363,17 @@ public static class SceneTable
     /// <summary>How a prefab of a game component is laid out beyond its fields (done once its placeholders are made).</summary>
     public static readonly Dictionary<Type, Action<Component>> PrefabLayouts = new Dictionary<Type, Action<Component>>
     {
+        // A character's animator idles; its Wave state (trigger Wave, 1.5 s, no props) is the action Character.Wave plays.
+        [typeof(Character)] = character =>
+        {
+            var controller = new RuntimeAnimatorController();
+            controller.AddState("Idle", loop: true);
+            var wave = ScriptableObject.CreateInstance<GenericAnimationStateBehaviour>();
+            wave.EnterParameter = "Wave";
+            wave.RequiredItems = new List<int>();
+            controller.AddState("Wave", 1.5f, false, "Wave", "Idle", wave);
+            character.GetComponent<Animator>().runtimeAnimatorController = controller;
+        },
         // The success popup's animator opens it (a clip ending with its OpeningFinished event), then idles; its Exit clip
         // (trigger Exit, on the collect tap) sends the reward tweens' events, which fly the coins, star and event items.
         [typeof(LevelSuccessPopup)] = popup =>
@@ -379,6 +397,14 @@ public static class SceneTable
                 tab.Toggle.name = tab.name + "Button";
                 tab.Toggle.transform.SetParent(group.transform, false);
                 tab.Toggle.group = group;
+            }
+        },
+        // A booster slot's "unlocks at level" label is a text (the slot writes and fades it).
+        [typeof(LevelEnterPopup)] = popup =>
+        {
+            foreach (LevelEnterBoosterItem item in popup.GetComponentsInChildren<LevelEnterBoosterItem>(true))
+            {
+                item.notUnlockedText.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
             }
         },
     };
@@ -684,12 +710,13 @@ public static class SceneTable
             O("CutsceneEditorSceneLoader", typeof(CutsceneEditorSceneLoader)),
             Events),
         ["LevelTestMapScene"] = Scene(typeof(LevelTestMapSceneInstaller),
-            V("SceneResourceHolder", new[] { typeof(SceneResourceHolder) }, "SceneResourceHolder.Hud="),
+            PopupScene(V("SceneResourceHolder", new[] { typeof(SceneResourceHolder) }, "SceneResourceHolder.Hud=")),
             MainCamera(typeof(com.calnero.puzzlecafe.IsometricCameraController)),
             O("MainCanvas", typeof(Canvas)),
             Button("MainCanvas/PlayButton", typeof(LevelTestPlayButton), "StartLevel"),
             O("Area_1"),
             O("LevelTestMapSceneLoader", typeof(LevelTestMapSceneLoader)),
+            O("TargetSprites", typeof(Match3.TargetSprites)),
             Events),
     };
 }

@@ -138,6 +138,8 @@ public class MainSceneTests : System.IDisposable
             inventory.Process(new ExchangeData(ExchangeType.Booster, (int)booster, -inventory.GetValue(ExchangeType.Booster, (int)booster)));
         }
         Tap("PlayButton");
+        Tap("doublePlaneBoosterItem/button");
+        Assert.True(Find("doublePlaneBoosterItem").GetComponentsInChildren<TextMeshProUGUI>().Any(t => t.name == "notUnlockedText" && t.gameObject.activeSelf));
         Tap("rainbowBoosterItem/button");
         Assert.True(Popups.IsOpen<BoosterShopPopup>());
         int price = int.Parse(Find("priceText").GetComponent<TextMeshProUGUI>().text);
