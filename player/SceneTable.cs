@@ -604,7 +604,7 @@ public static class SceneTable
             Clips(O("Prefabs/RainbowRainbowAnimation", typeof(Match3.RainbowRainbowAnimationComponent), typeof(Animator)), "OnDestroyPhase", "OnAnimationComplete"),
             Clips(O("Prefabs/FireworkFireworkAnimation", typeof(Match3.FireworkFireworkAnimationComponent), typeof(Animator)), "OnStartFireworks", "OnAnimationComplete"),
             O("Prefabs/SquareHint", typeof(Animator)),
-            O("Prefabs/IceParticle"), O("Prefabs/BoxParticle", typeof(Animator)), O("Prefabs/ChainParticle"), O("Prefabs/CoconutParticle"),
+            O("Prefabs/IceParticle", typeof(Animator)), O("Prefabs/BoxParticle", typeof(Animator)), O("Prefabs/ChainParticle", typeof(Animator)), O("Prefabs/CoconutParticle"),
             O("Prefabs/HoneyParticle"), O("Prefabs/IceCreamParticle"), O("Prefabs/JellyParticle"), O("Prefabs/JamParticle"),
             O("Prefabs/GarlandParticle"), O("Prefabs/WallParticlesHorizontal"), O("Prefabs/WallParticlesVertical"),
             V("Board", new[] { typeof(Match3.BoardManager), typeof(Match3.SwapDetector) },

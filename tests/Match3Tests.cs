@@ -400,6 +400,66 @@ public class Match3Tests
     }
 
     /// <summary>
+    /// A shipped level handed over as the level editor does is lost out of moves by play away from its targets, and won
+    /// by play toward them: its power-ups set off first (a double tap, the rainbow swapped onto a neighbour), as level 3's
+    /// targets count them, then the bot's matches.
+    /// </summary>
+    [Theory]
+    [InlineData(3, 1)]
+    public void AShippedLevelIsLostAwayFromItsTargetsAndWonTowardThem(int levelNo, int seed)
+    {
+        if (GameFixture.Project == null)
+        {
+            GameFixture.Load("Match3Scene", 1f);
+        }
+        LevelData level = GameFixture.Resolve<LevelManager>().GetLevelData(levelNo);
+        var popups = GameFixture.Resolve<PopupManager>();
+        try
+        {
+            UnityEngine.Random.InitState(seed);
+            PlayFromEditor(level);
+            PlayLevel(towardTargets: false);
+            Assert.Equal(BoardState.Fail, StateManager.Instance.state);
+            Assert.Equal(0, LimitManager.Instance.GetRemainingMoves());
+            GameFixture.RunSeconds(2f);
+            Assert.True(popups.IsOpen<LevelOutOfMovesPopup>());
+            popups.Hide<LevelOutOfMovesPopup>();
+            GameFixture.RunSeconds(1f);
+
+            UnityEngine.Random.InitState(seed);
+            LevelManager levels = PlayFromEditor(level);
+            for (int i = 0; i < 8 && StateManager.Instance.state != BoardState.Complete; i++)
+            {
+                SquareModel powerUp = levels.currentLevel.squares.Values.FirstOrDefault(q => PowerUpManager.Instance.IsPowerUp(q));
+                if (powerUp == null)
+                {
+                    break;
+                }
+                Vector2 from = BoardManager.Instance.SquarePositionToRealGlobalPosition(powerUp.pos);
+                Vector2 to = powerUp.container.drop.type != DropType.Rainbow ? from
+                    : BoardManager.Instance.SquarePositionToRealGlobalPosition(SquarePosition.New(powerUp.pos.col > 0 ? powerUp.pos.col - 1 : 1, powerUp.pos.row));
+                GameFixture.Input(FormattableString.Invariant($"drag Board {to.x - from.x} {to.y - from.y} {from.x} {from.y}"));
+                if (to == from)
+                {
+                    GameFixture.Input(FormattableString.Invariant($"drag Board 0 0 {from.x} {from.y}"));
+                }
+                WaitForBoard();
+            }
+            PlayLevel(towardTargets: true);
+            Assert.Equal(BoardState.Complete, StateManager.Instance.state);
+            Assert.True(TargetManager.Instance.AreAllTargetsComplete());
+            GameFixture.RunSeconds(8f);
+            Assert.True(popups.IsOpen<LevelSuccessPopup>());
+            popups.Hide<LevelSuccessPopup>();
+            GameFixture.RunSeconds(1f);
+        }
+        finally
+        {
+            GameFixture.Resolve<LevelManager>().editorLevelData = null;
+        }
+    }
+
+    /// <summary>
     /// Each power-up kind put on a board (P plane, H horizontal firework, R rainbow, X bomb) and set off as a player does
     /// (a double tap, or a swap onto its neighbour), plays its animation and hits the squares its rule names, with no
     /// exception: the plane its four neighbours and a target (the box); the firework the red drops of its row; the rainbow
