@@ -199,6 +199,7 @@ public class Match3Tests
     [Fact]
     public void ADoubleTappedBombClearsTwoRingsAroundIt()
     {
+        UnityEngine.Random.InitState(1);
         LevelManager levels = PlayFromEditor(Level(10, new[] { new TargetData(TargetType.Color1, 10), new TargetData(TargetType.Box, 1) },
             "4324454", "4435542", "5242153", "421X412", "2553542", "445B343", "2325455"));
         try
