@@ -326,7 +326,9 @@ public static class Boot
         {
             GameObject go = objects[o.Path];
             linkable.AddRange(o.Components.Where(t => t.Assembly == GameAssembly).Select(go.AddComponent));
-            MonoBehaviour target = go.GetComponents<MonoBehaviour>().LastOrDefault(c => o.Click != null && c.GetType().GetMethod(o.Click) != null);
+            // The button's own component with the method, else the scene's component of its click target type.
+            MonoBehaviour target = go.GetComponents<MonoBehaviour>().LastOrDefault(c => o.Click != null && c.GetType().GetMethod(o.Click) != null)
+                ?? linkable.OfType<MonoBehaviour>().LastOrDefault(c => c.GetType() == o.ClickTarget);
             if (target != null)
             {
                 go.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => target.GetType().GetMethod(o.Click).Invoke(target, null));

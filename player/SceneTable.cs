@@ -18,6 +18,7 @@ public static class SceneTable
         public string Path;
         public string Tag;
         public string Click;
+        public Type ClickTarget;
         public Type[] Components;
         public Action<DiContainer, GameObject> Bind;
         public Action<GameObject> Setup;
@@ -57,6 +58,12 @@ public static class SceneTable
     private static SceneObject Button(string path, Type component, string click)
     {
         return new SceneObject { Path = path, Components = new[] { typeof(UnityEngine.UI.Button), component }, Click = click };
+    }
+
+    /// <summary>A button that calls the method of the scene's component of the target type.</summary>
+    private static SceneObject Button(string path, string click, Type target)
+    {
+        return new SceneObject { Path = path, Components = new[] { typeof(UnityEngine.UI.Button) }, Click = click, ClickTarget = target };
     }
 
     /// <summary>The object with its component T bound in the scene container (under the id when given).</summary>
@@ -475,9 +482,10 @@ public static class SceneTable
                 typeof(Match3.ShuffleManager), typeof(Match3.DropManager), typeof(Match3.PlayerControlManager), typeof(Match3.GnomeManager),
                 typeof(Match3.TargetManager), typeof(Match3.PoolManager), typeof(Match3.MetricsManager), typeof(Match3.AnimationTracker),
                 typeof(Match3.AudioPool), typeof(Match3.Match3SoundManager), typeof(Match3.Match3TutorialManager), typeof(Match3.TargetSprites) },
-                "StateManager.goalsCompletePanel=MainCanvas/GoalsCompletePanel", "StateManager.goalsStartPanel=MainCanvas/GoalsStartPanel",
+                new[] { "StateManager.goalsCompletePanel=MainCanvas/GoalsCompletePanel", "StateManager.goalsStartPanel=MainCanvas/GoalsStartPanel",
                 "TargetManager.targetsView.coinItemPrefab=Prefabs/CoinItem", "TargetManager.targetsView.targetViewPrefab=Prefabs/Target",
                 "Match3SoundManager.audioSourcePrefab=Prefabs/AudioSource",
+                "AutoPlayManager.startButtons=MainCanvas/AutoPlay/StartButtons", "AutoPlayManager.terminateButton=MainCanvas/AutoPlay/TerminateButton",
                 "Match3TutorialManager.tutorialFadeController.maskItemPrefab=Prefabs/MaskItem",
                 "TargetManager.dropTweenUIPrefab=MainCanvas/UIPrefabs/DropTween",
                 "ContainerManager.containerPrefab=Prefabs/Container", "DropManager.dropColorPrefab=Prefabs/ColorDrop",
@@ -512,11 +520,13 @@ public static class SceneTable
                 "PowerUpManager.powerUpAnimationHelper.comboFireworkFireworkAnimationPrefab=Prefabs/FireworkFireworkAnimation",
                 "HintManager.squareHintAnimationPrefab=Prefabs/SquareHint",
                 "PoolManager.poolTuples.keys=" + string.Join(",", Match3Pools.Select(n => "Prefabs/" + n)),
-                "PoolManager.poolTuples.values=" + string.Join(",", Match3Pools.Select(n => "initialCount:0")))),
+                "PoolManager.poolTuples.values=" + string.Join(",", Match3Pools.Select(n => "initialCount:0")) }
+                .Concat(typeof(Match3.AudioPool).GetFields().Where(f => f.FieldType == typeof(GameObject)).Select(f => "AudioPool." + f.Name + "=Prefabs/Sound")).ToArray())),
             Off("Prefabs"),
             O("Prefabs/CoinItem", typeof(Match3.CoinItemView)),
             O("Prefabs/Target", typeof(Match3.TargetView)),
             O("Prefabs/AudioSource", typeof(AudioSource), typeof(Match3.Match3SoundDestroyer)),
+            O("Prefabs/Sound", typeof(Match3.Match3SoundComponent)),
             FallCurve(BoardClips(V("Prefabs/Container", new[] { typeof(Match3.ContainerController), typeof(Match3.ContainerView), typeof(Match3.ContainerAnimationComponent), typeof(Animator) },
                 "ContainerController.containerView=Prefabs/Container", "ContainerController.containerAnimationComponent=Prefabs/Container",
                 "ContainerController.animator=Prefabs/Container", "ContainerController.contentRoot=Prefabs/Container/Content",
@@ -625,6 +635,10 @@ public static class SceneTable
             O("MainCanvas/GoalsStartPanel/Goals", typeof(UnityEngine.UI.GridLayoutGroup)),
             O("MainCanvas/Hammer", typeof(Match3.HammerUIComponent)),
             O("MainCanvas/RainbowHammer", typeof(Match3.RainbowHammerUIComponent)),
+            O("AutoPlayAgents", typeof(Match3.AggressiveAgent), typeof(Match3.WhaleAgent), typeof(Match3.ProfessionalAgent)),
+            O("MainCanvas/AutoPlay"), O("MainCanvas/AutoPlay/StartButtons"),
+            Button("MainCanvas/AutoPlay/StartButtons/AggressiveButton", "StartAggressive", typeof(Match3.AutoPlayManager)), Button("MainCanvas/AutoPlay/StartButtons/WhaleButton", "StartWhale", typeof(Match3.AutoPlayManager)),
+            Button("MainCanvas/AutoPlay/StartButtons/ProfessionalButton", "StartProfessional", typeof(Match3.AutoPlayManager)), Hidden(Button("MainCanvas/AutoPlay/TerminateButton", "Terminate", typeof(Match3.AutoPlayManager))),
             Button("MainCanvas/ReturnButton", typeof(Match3.ReturnButton), "ReturnToMainScene"),
             Button("MainCanvas/ReturnToEditorButton", typeof(Match3.ReturnButton), "ReturnToEditor"),
             O("Match3SceneLoader", typeof(Match3SceneLoader)),

@@ -246,10 +246,19 @@ public class Match3Tests
         }
         LevelManager levels = GameFixture.Resolve<LevelManager>();
         LevelData level = levels.GetLevelData(levelNo);
+        AssertNoError(() => PlayFromEditor(level));
+        Assert.Equal(level.moveLimit, LimitManager.Instance.GetRemainingMoves());
+        Assert.Equal(level.targets.Select(t => (t.type, t.goal)), TargetManager.Instance.currentTargets.Select(t => (t.targetType, t.goal)));
+        Assert.Equal(level.squares.Count(s => s.squareType != SquareType.None), levels.currentLevel.squares.Values.Count(s => s.type != SquareType.None));
+    }
+
+    /// <summary>Runs the play and fails on any error or exception that the game logged meanwhile (a tween's included).</summary>
+    private static void AssertNoError(Action play)
+    {
         var errors = new List<string>();
         Application.LogCallback onLog = (message, stack, type) =>
         {
-            if (type == UnityEngine.LogType.Exception || type == UnityEngine.LogType.Error)
+            if (type != UnityEngine.LogType.Log)
             {
                 errors.Add(message + "\n" + stack);
             }
@@ -257,17 +266,52 @@ public class Match3Tests
         Application.logMessageReceived += onLog;
         try
         {
-            PlayFromEditor(level);
+            play();
         }
         finally
         {
             Application.logMessageReceived -= onLog;
-            levels.editorLevelData = null;
+            GameFixture.Resolve<LevelManager>().editorLevelData = null;
         }
         Assert.True(errors.Count == 0, string.Join("\n", errors));
-        Assert.Equal(level.moveLimit, LimitManager.Instance.GetRemainingMoves());
-        Assert.Equal(level.targets.Select(t => (t.type, t.goal)), TargetManager.Instance.currentTargets.Select(t => (t.targetType, t.goal)));
-        Assert.Equal(level.squares.Count(s => s.squareType != SquareType.None), levels.currentLevel.squares.Values.Count(s => s.type != SquareType.None));
+    }
+
+    /// <summary>
+    /// Each shipped level with obstacles, blocks, gnomes, cookies and almonds to clear is won by the game's own
+    /// auto-player (the professional agent, started by its button in Match3Scene): its moves hit what the targets
+    /// count, with no error on the way, and the success popup opens.
+    /// </summary>
+    [Theory]
+    [InlineData(2, 1)]
+    [InlineData(4, 1)]
+    [InlineData(5, 1)]
+    [InlineData(6, 1)]
+    [InlineData(7, 1)]
+    [InlineData(8, 1)]
+    [InlineData(9, 1)]
+    public void AShippedLevelIsWonByTheAutoPlayer(int levelNo, int seed)
+    {
+        if (GameFixture.Project == null)
+        {
+            GameFixture.Load("Match3Scene", 1f);
+        }
+        LevelData level = GameFixture.Resolve<LevelManager>().GetLevelData(levelNo);
+        AssertNoError(() =>
+        {
+            UnityEngine.Random.InitState(seed);
+            PlayFromEditor(level);
+            GameFixture.Input("tap ProfessionalButton");
+            for (int i = 0; i < 150 && StateManager.Instance.state != BoardState.Complete && StateManager.Instance.state != BoardState.Fail; i++)
+            {
+                GameFixture.RunSeconds(1f);
+            }
+            Assert.True(StateManager.Instance.state == BoardState.Complete, string.Join(" ", TargetManager.Instance.currentTargets
+                .Select(t => $"{t.targetType} {t.current}/{t.goal}")) + $", {LimitManager.Instance.GetRemainingMoves()} moves left");
+            GameFixture.RunSeconds(8f);
+            Assert.True(GameFixture.Resolve<PopupManager>().IsOpen<LevelSuccessPopup>());
+        });
+        GameFixture.Resolve<PopupManager>().Hide<LevelSuccessPopup>();
+        GameFixture.RunSeconds(1f);
     }
 
     /// <summary>Plays the level in Match3Scene as the level editor hands it over (LevelManager.editorLevelData).</summary>
