@@ -145,6 +145,18 @@ public class QuestTests : System.IDisposable
         Assert.Equal(0, Stars);
         Assert.True(task.IsCompleted());
         Assert.True(next.IsCompleted());
+
+        // The third quest's tasks one after the other (its item's art is downloaded at the first tap, under a popup that
+        // the next tap closes): the last pays a booster, given by its after-scene.
+        ActiveQuest third = RunningQuest();
+        int boosters = _inventory.GetValue(ExchangeType.BOOSTER, 3);
+        for (int i = 0; i < 3 && !third.IsCompleted(); i++)
+        {
+            SetStars(CurrentTask(third).TaskInfo.Price.Value);
+            TapTask();
+        }
+        Assert.True(third.IsCompleted());
+        Assert.Equal(boosters + 1, _inventory.GetValue(ExchangeType.BOOSTER, 3));
     }
 
     [Fact]
