@@ -75,7 +75,7 @@ public static class Boot
         if ((SceneTable.Prefabs.TryGetValue(path, out components) || SceneTable.Prefabs.TryGetValue(Path.GetDirectoryName(path) ?? "", out components))
             && (prefab || components.Contains(type)))
         {
-            GameObject asset = GameObject.CreateAsset(name);
+            GameObject asset = GameObject.CreateAsset(name, path.Contains("UI") || path.Contains("Popups/"));
             List<Component> made = components.Select(t => asset.GetComponent(t) ?? asset.AddComponent(t)).ToList();
             FillSceneFields(made);
             TextAsset values = Resources.Load<TextAsset>(path);

@@ -199,6 +199,24 @@ public static class SceneTable
             controller.Name + ".dropMergeParticle=Prefabs/MergeParticle"));
     }
 
+    /// <summary>The almond drop: its collect clip (AlmondDestroy) also sets off its flight to the goal (OnStartTween) from its tween position child.</summary>
+    private static SceneObject Almond(SceneObject o)
+    {
+        o.Components = o.Components.Append(typeof(Match3.AlmondAnimationComponent)).ToArray();
+        o.Values = o.Values.Append("AlmondAnimationComponent.tweenPositionObj=" + o.Path + "/TweenPosition").ToArray();
+        Action<DiContainer, GameObject> before = o.Bind;
+        o.Bind = (container, go) =>
+        {
+            before?.Invoke(container, go);
+            var events = ScriptableObject.CreateInstance<ClipEvents>();
+            events.Events = new[] { "OnStartTween" };
+            RuntimeAnimatorController clips = go.GetComponent<Animator>().runtimeAnimatorController;
+            clips.AddState("Idle", loop: true);
+            clips.AddState("AlmondDestroy", 0.5f, false, null, null, events);
+        };
+        return o;
+    }
+
     /// <summary>An obstacle prefab of Match3Scene: its controller, view, animation events and animator on one object (values: its particles).</summary>
     private static SceneObject Obstacle(string name, Type controller, Type view, params string[] values)
     {
@@ -212,18 +230,106 @@ public static class SceneTable
         return BoardClips(V(path, new[] { controller, view, typeof(Match3.ObstacleAnimationComponent), typeof(Animator) }, all.ToArray()));
     }
 
-    /// <summary>A block prefab of Match3Scene (cupcake, smoothie, table cloth, pie): its controller, view, animation component and animator.</summary>
-    private static SceneObject Block(string name, Type controller, Type view, Type animation)
+    /// <summary>
+    /// A breadster prefab: its idle clips loop (one per type), and a hit clip (named after the type) releases the
+    /// bread from its Bread sprite toward the goal (OnBreadRelease) beside the board clips' events.
+    /// </summary>
+    private static SceneObject Breadster(string name)
+    {
+        SceneObject o = Obstacle(name, typeof(Match3.BreadsterObstacleController), typeof(Match3.BreadsterObstacleView), "breadSprite=Prefabs/" + name + "/Bread");
+        o.Bind = (container, go) =>
+        {
+            var controller = new RuntimeAnimatorController();
+            controller.AddState("Idle", loop: true);
+            foreach (string type in new[] { "BreadsterDouble1", "BreadsterDouble2", "BreadsterSingle" })
+            {
+                controller.AddState(type + "Idle", loop: true);
+            }
+            var clipEvents = ScriptableObject.CreateInstance<ClipEvents>();
+            clipEvents.Events = new[] { "PlayActionAudio", "OnChangeSprite", "OnBreadRelease", "OnStartFall", "OnAnimationComplete" };
+            controller.AddLayerBehaviour(clipEvents);
+            go.GetComponent<Animator>().runtimeAnimatorController = controller;
+        };
+        return o;
+    }
+
+    /// <summary>
+    /// A block prefab of Match3Scene (cupcake, smoothie, table cloth, pie): its controller, view, animation component and
+    /// animator (values: its parts, "field=path" of the controller). Its hit clips (Decrease, Click...) send no event; its
+    /// destroy clip (Destroy, the pie's last "Decrease1-0") hides the base, releases a pie's piece and rainbow, lets the
+    /// drops above fall, and ends.
+    /// </summary>
+    private static SceneObject Block(string name, Type controller, Type view, Type animation, params string[] values)
     {
         string path = "Prefabs/" + name;
-        return BoardClips(V(path, new[] { controller, view, animation, typeof(Animator) },
-            controller.Name + ".blockView=" + path, controller.Name + ".animator=" + path, controller.Name + ".animationComponent=" + path));
+        SceneObject o = V(path, new[] { controller, view, animation, typeof(Animator) },
+            new[] { controller.Name + ".blockView=" + path, controller.Name + ".animator=" + path, controller.Name + ".animationComponent=" + path }
+                .Concat(values.Select(v => controller.Name + "." + v)).ToArray());
+        Action<DiContainer, GameObject> before = o.Bind;
+        o.Bind = (container, go) =>
+        {
+            before?.Invoke(container, go);
+            var clips = new RuntimeAnimatorController();
+            clips.AddState("Idle", loop: true);
+            foreach (string destroy in new[] { "Destroy", "Decrease1-0" })
+            {
+                var events = ScriptableObject.CreateInstance<ClipEvents>();
+                events.Events = new[] { "OnStartHideBase", "OnPieRelease", "OnRainbowRelease", "OnStartFall", "OnAnimationComplete" };
+                clips.AddState(destroy, 1f, false, null, "Idle", events);
+            }
+            go.GetComponent<Animator>().runtimeAnimatorController = clips;
+        };
+        return o;
+    }
+
+    /// <summary>The "path1,path2,..." of a block's numbered children (its items, their flying copies).</summary>
+    private static string Numbered(string path, int count)
+    {
+        return string.Join(",", Enumerable.Range(1, count).Select(i => path + i));
+    }
+
+    /// <summary>The generator's preview prefabs, one per drop/obstacle it can spawn (GeneratorView's fields).</summary>
+    private static readonly string[] GeneratorThumbnails = { "bomb", "fireworkV", "fireworkH", "plane", "rainbow", "coconut1", "coconut2",
+        "coconut3", "teacup", "iceCream1", "iceCream2", "iceCreamSpecial1", "iceCreamSpecial2" };
+
+    /// <summary>A generator preview prefab: its fall/born clips send the start of the fall and the end.</summary>
+    private static SceneObject GeneratorThumbnail(int index)
+    {
+        return Clips(O("Prefabs/GeneratorThumbnail/" + GeneratorThumbnails[index], typeof(Match3.GeneratorThumbnailComponent), typeof(Animator)),
+            "OnStartFall", "OnAnimationComplete");
+    }
+
+    /// <summary>The gnome prefab's sprites, one per gnome type (GnomeView's fields, children named after them).</summary>
+    private static readonly string[] GnomeSprites = { "gnome2x1H", "gnome2x1V", "gnome3x1H", "gnome3x1V", "gnome5x2H", "gnome5x2V" };
+
+    /// <summary>
+    /// A sprite of the gnome prefab (see GnomeSprites): blank art, its animator playing the gnome's flight clip
+    /// ("Horizontal"/"Vertical") that starts the tween to the goal slot (OnStartTween).
+    /// </summary>
+    private static SceneObject GnomeSprite(int index)
+    {
+        SceneObject o = O("Prefabs/Gnome/" + GnomeSprites[index], typeof(SpriteRenderer), typeof(Animator), typeof(Match3.GnomeAnimationComponent));
+        o.Bind = (container, go) => go.GetComponent<SpriteRenderer>().sprite = (Sprite)Resources.Placeholder(typeof(Sprite), GnomeSprites[index]);
+        return Clips(o, "OnStartTween", "OnAnimationComplete");
     }
 
     /// <summary>The object's animator plays the board's clips (drops, obstacles, containers; see ClipEvents).</summary>
     private static SceneObject BoardClips(SceneObject o)
     {
         return Clips(o, "OnStartMove", "OnChangeSprite", "OnStartFall", "OnAnimationComplete");
+    }
+
+    /// <summary>The object's animator plays one clip of this length (its default state) each time the object is shown, with these animation events (see ClipEvents).</summary>
+    private static SceneObject ClipOnShow(SceneObject o, float length, params string[] events)
+    {
+        o = Clips(o, events);
+        Action<DiContainer, GameObject> before = o.Bind;
+        o.Bind = (container, go) =>
+        {
+            before(container, go);
+            go.GetComponent<Animator>().runtimeAnimatorController.AddState("Show", length);
+        };
+        return o;
     }
 
     /// <summary>The object's animator plays clips with these animation events (see ClipEvents).</summary>
@@ -261,14 +367,34 @@ public static class SceneTable
         o.Bind = (container, go) =>
         {
             before?.Invoke(container, go);
-            foreach (DG.Tweening.DOTweenPath tweenPath in go.GetComponentsInChildren<DG.Tweening.DOTweenPath>(true))
-            {
-                Vector3 direction = PlanePaths.First(p => p.Name == tweenPath.name).Direction;
-                tweenPath.autoPlay = false;
-                tweenPath.wps = new List<Vector3> { Vector3.zero, direction * 0.5f + Vector3.Cross(direction, Vector3.forward) * 0.25f, direction };
-            }
+            LaunchPaths(go);
         };
         return Clips(o, "OnStartWave", "OnStartSelfSquareShine", "OnStartDestroy", "OnTakeOff", "OnStartFall", "OnAnimationComplete");
+    }
+
+    /// <summary>The launch paths under the object (children named after PlanePaths): a short curve toward each direction.</summary>
+    private static void LaunchPaths(GameObject go)
+    {
+        foreach (DG.Tweening.DOTweenPath tweenPath in go.GetComponentsInChildren<DG.Tweening.DOTweenPath>(true))
+        {
+            Vector3 direction = PlanePaths.First(p => p.Name == tweenPath.name).Direction;
+            tweenPath.autoPlay = false;
+            tweenPath.wps = new List<Vector3> { Vector3.zero, direction * 0.5f + Vector3.Cross(direction, Vector3.forward) * 0.25f, direction };
+        }
+    }
+
+    /// <summary>The bee that breaking honey sets free: its bee object (Root) and the four corner paths of its flight.</summary>
+    private static SceneObject BeeAnimation(string path)
+    {
+        SceneObject o = V(path, new[] { typeof(Match3.BeeAnimationComponent) }, new[] { "BeeAnimationComponent.beeObject=" + path + "/Root" }
+            .Concat(PlanePaths.Take(4).Select(p => "BeeAnimationComponent." + p.Name + "=" + path + "/" + p.Name)).ToArray());
+        Action<DiContainer, GameObject> before = o.Bind;
+        o.Bind = (container, go) =>
+        {
+            before?.Invoke(container, go);
+            LaunchPaths(go);
+        };
+        return o;
     }
 
     /// <summary>A launch path of a plane animation prefab (see PlanePaths), on its own child.</summary>
@@ -488,6 +614,9 @@ public static class SceneTable
                 "AutoPlayManager.startButtons=MainCanvas/AutoPlay/StartButtons", "AutoPlayManager.terminateButton=MainCanvas/AutoPlay/TerminateButton",
                 "Match3TutorialManager.tutorialFadeController.maskItemPrefab=Prefabs/MaskItem",
                 "TargetManager.dropTweenUIPrefab=MainCanvas/UIPrefabs/DropTween",
+                "TargetManager.cupcakeTweenUIPrefab=MainCanvas/UIPrefabs/CupcakeTween", "TargetManager.smoothieTweenUIPrefab=MainCanvas/UIPrefabs/SmoothieTween",
+                "TargetManager.pieTweenUIPrefab=MainCanvas/UIPrefabs/PieTween", "TargetManager.candleTweenUIPrefab=MainCanvas/UIPrefabs/CandleTween",
+                "TargetManager.breadTweenUIPrefab=MainCanvas/UIPrefabs/BreadTween", "StateManager.orangeEventTweenPrefab=MainCanvas/UIPrefabs/OrangeEventTween",
                 "ContainerManager.containerPrefab=Prefabs/Container", "DropManager.dropColorPrefab=Prefabs/ColorDrop",
                 "DropManager.dropBombPrefab=Prefabs/Bomb", "DropManager.dropFireworkPrefab=Prefabs/Firework",
                 "DropManager.dropRainbowPrefab=Prefabs/Rainbow", "DropManager.dropPlanePrefab=Prefabs/Plane",
@@ -500,7 +629,7 @@ public static class SceneTable
                 "ObstacleManager.breadsterDoubleObstaclePrefab=Prefabs/BreadsterDouble", "ObstacleManager.breadsterSingleObstaclePrefab=Prefabs/BreadsterSingle",
                 "ObstacleManager.honeyObstaclePrefab=Prefabs/Honey", "ObstacleManager.iceCreamObstaclePrefab=Prefabs/IceCream",
                 "ObstacleManager.jamObstaclePrefab=Prefabs/Jam", "ObstacleManager.garlandObstaclePrefab=Prefabs/Garland",
-                "ObstacleManager.blockPlaceholderPrefab=Prefabs/BlockPlaceholder",
+                "ObstacleManager.blockPlaceholderPrefab=Prefabs/BlockPlaceholder", "JamManager.jamActionExpPrefab=Prefabs/JamAction",
                 "BlockManager.cupcakeBlockPrefab=Prefabs/Cupcake", "BlockManager.smoothieBlockPrefab=Prefabs/Smoothie",
                 "BlockManager.tableClothBlockPrefab=Prefabs/TableCloth", "BlockManager.pieBlockPrefab=Prefabs/Pie",
                 "GnomeManager.gnomePrefab=Prefabs/Gnome", "GnomeManager.icePrefab=Prefabs/Ice",
@@ -519,6 +648,8 @@ public static class SceneTable
                 "PowerUpManager.powerUpAnimationHelper.comboBombBombAnimationPrefab=Prefabs/BombBombAnimation", "PowerUpManager.powerUpAnimationHelper.comboRainbowRainbowAnimationPrefab=Prefabs/RainbowRainbowAnimation",
                 "PowerUpManager.powerUpAnimationHelper.comboFireworkFireworkAnimationPrefab=Prefabs/FireworkFireworkAnimation",
                 "HintManager.squareHintAnimationPrefab=Prefabs/SquareHint",
+                "ShuffleManager.colorDropPrefab=Prefabs/ColorDrop", "ShuffleManager.shuffleCanvasAnimator=MainCanvas/ShuffleCanvas",
+                "ShuffleManager.mixerAnimator=MainCanvas/ShuffleCanvas/Mixer", "ShuffleManager.dropAnimationTarget=MainCanvas/ShuffleCanvas/Mixer",
                 "PoolManager.poolTuples.keys=" + string.Join(",", Match3Pools.Select(n => "Prefabs/" + n)),
                 "PoolManager.poolTuples.values=" + string.Join(",", Match3Pools.Select(n => "initialCount:0")) }
                 .Concat(typeof(Match3.AudioPool).GetFields().Where(f => f.FieldType == typeof(GameObject)).Select(f => "AudioPool." + f.Name + "=Prefabs/Sound")).ToArray())),
@@ -560,34 +691,58 @@ public static class SceneTable
             Obstacle("Candle", typeof(Match3.CandleObstacleController), typeof(Match3.CandleObstacleView)),
             Obstacle("Coconut", typeof(Match3.CoconutObstacleController), typeof(Match3.CoconutObstacleView), "coconutParticlePrefab=Prefabs/CoconutParticle"),
             Obstacle("IceCube", typeof(Match3.IceCubeObstacleController), typeof(Match3.IceCubeObstacleView), "iceCubeParticlePrefab=Prefabs/IceParticle"),
-            Obstacle("BreadsterDouble", typeof(Match3.BreadsterObstacleController), typeof(Match3.BreadsterObstacleView)),
-            Obstacle("BreadsterSingle", typeof(Match3.BreadsterObstacleController), typeof(Match3.BreadsterObstacleView)),
-            Obstacle("Honey", typeof(Match3.HoneyObstacleController), typeof(Match3.HoneyObstacleView), "honeyParticlePrefab=Prefabs/HoneyParticle"),
+            Breadster("BreadsterDouble"), O("Prefabs/BreadsterDouble/Bread", typeof(SpriteRenderer)),
+            Breadster("BreadsterSingle"), O("Prefabs/BreadsterSingle/Bread", typeof(SpriteRenderer)),
+            Obstacle("Honey", typeof(Match3.HoneyObstacleController), typeof(Match3.HoneyObstacleView), "honeyParticlePrefab=Prefabs/HoneyParticle", "beePrefab=Prefabs/Bee"),
+            BeeAnimation("Prefabs/Bee"), O("Prefabs/Bee/Root", typeof(SpriteRenderer)), PlanePath("Prefabs/Bee", 0), PlanePath("Prefabs/Bee", 1),
+            PlanePath("Prefabs/Bee", 2), PlanePath("Prefabs/Bee", 3),
             Obstacle("IceCream", typeof(Match3.IceCreamObstacleController), typeof(Match3.IceCreamObstacleView), "iceCreamParticlePrefab=Prefabs/IceCreamParticle"),
             Obstacle("Jam", typeof(Match3.JamObstacleController), typeof(Match3.JamObstacleView), "jamParticlePrefab=Prefabs/JamParticle"),
             Obstacle("Garland", typeof(Match3.GarlandObstacleController), typeof(Match3.GarlandObstacleView), "garlandParticlePrefab=Prefabs/GarlandParticle"),
             Obstacle("BlockPlaceholder", typeof(Match3.ObstacleController), typeof(Match3.ObstacleView)),
             Obstacle("Ice", typeof(Match3.IceObstacleController), typeof(Match3.IceObstacleView), "iceParticlePrefab=Prefabs/IceParticle"),
-            Block("Cupcake", typeof(Match3.CupcakeBlockController), typeof(Match3.CupcakeBlockView), typeof(Match3.CupcakeAnimationComponent)),
-            Block("Smoothie", typeof(Match3.SmoothieBlockController), typeof(Match3.SmoothieBlockView), typeof(Match3.SmoothieAnimationComponent)),
+            // A cupcake tray holds four cupcakes, a smoothie block three drinks, each with its flying copy.
+            Block("Cupcake", typeof(Match3.CupcakeBlockController), typeof(Match3.CupcakeBlockView), typeof(Match3.CupcakeAnimationComponent),
+                "cupcakes=" + Numbered("Prefabs/Cupcake/Cupcake", 4), "cupcakeTweenObjects=" + Numbered("Prefabs/Cupcake/CupcakeTween", 4)),
+            O("Prefabs/Cupcake/Cupcake1"), O("Prefabs/Cupcake/Cupcake2"), O("Prefabs/Cupcake/Cupcake3"), O("Prefabs/Cupcake/Cupcake4"),
+            O("Prefabs/Cupcake/CupcakeTween1"), O("Prefabs/Cupcake/CupcakeTween2"), O("Prefabs/Cupcake/CupcakeTween3"), O("Prefabs/Cupcake/CupcakeTween4"),
+            Block("Smoothie", typeof(Match3.SmoothieBlockController), typeof(Match3.SmoothieBlockView), typeof(Match3.SmoothieAnimationComponent),
+                "smoothies=" + Numbered("Prefabs/Smoothie/Smoothie", 3), "smoothieTweenObjects=" + Numbered("Prefabs/Smoothie/SmoothieTween", 3)),
+            O("Prefabs/Smoothie/Smoothie1", typeof(Match3.SmoothieItem)), O("Prefabs/Smoothie/Smoothie2", typeof(Match3.SmoothieItem)),
+            O("Prefabs/Smoothie/Smoothie3", typeof(Match3.SmoothieItem)), O("Prefabs/Smoothie/SmoothieTween1", typeof(Match3.SmoothieItem)),
+            O("Prefabs/Smoothie/SmoothieTween2", typeof(Match3.SmoothieItem)), O("Prefabs/Smoothie/SmoothieTween3", typeof(Match3.SmoothieItem)),
             Block("TableCloth", typeof(Match3.TableClothBlockController), typeof(Match3.TableClothBlockView), typeof(Match3.TableClothAnimationComponent)),
             Block("Pie", typeof(Match3.PieBlockController), typeof(Match3.PieBlockView), typeof(Match3.PieBlockAnimationComponent)),
-            Drop("Almond", typeof(Match3.AlmondDropController), typeof(Match3.AlmondDropView)),
+            Almond(Drop("Almond", typeof(Match3.AlmondDropController), typeof(Match3.AlmondDropView))), O("Prefabs/Almond/TweenPosition"),
             Drop("CookieAnimal", typeof(Match3.TeacupDropController), typeof(Match3.DropView)),
-            BoardClips(V("Prefabs/Gnome", new[] { typeof(Match3.GnomeController), typeof(Match3.GnomeView), typeof(Match3.GnomeAnimationComponent), typeof(Animator) },
-                "GnomeController.gnomeView=Prefabs/Gnome")),
+            V("Prefabs/Gnome", new[] { typeof(Match3.GnomeController), typeof(Match3.GnomeView) },
+                new[] { "GnomeController.gnomeView=Prefabs/Gnome" }.Concat(GnomeSprites.Select(s => "GnomeView." + s + "=Prefabs/Gnome/" + s)).ToArray()),
+            GnomeSprite(0), GnomeSprite(1), GnomeSprite(2), GnomeSprite(3), GnomeSprite(4), GnomeSprite(5),
             BoardClips(V("Prefabs/Portal", new[] { typeof(Match3.PortalController), typeof(Match3.PortalView), typeof(Animator) },
                 "PortalController.portalView=Prefabs/Portal", "PortalController.animator=Prefabs/Portal")),
             BoardClips(V("Prefabs/Generator", new[] { typeof(Match3.GeneratorController), typeof(Match3.GeneratorView), typeof(Animator) },
-                "GeneratorController.generatorView=Prefabs/Generator", "GeneratorController.animator=Prefabs/Generator",
+                new[] { "GeneratorController.generatorView=Prefabs/Generator", "GeneratorController.animator=Prefabs/Generator",
                 "GeneratorView.oneItemLayoutPlaceholders=Prefabs/Generator/One1",
                 "GeneratorView.twoItemLayoutPlaceholders=Prefabs/Generator/Two1,Prefabs/Generator/Two2",
-                "GeneratorView.threeItemLayoutPlaceholders=Prefabs/Generator/Three1,Prefabs/Generator/Three2,Prefabs/Generator/Three3")),
+                "GeneratorView.threeItemLayoutPlaceholders=Prefabs/Generator/Three1,Prefabs/Generator/Three2,Prefabs/Generator/Three3",
+                "GeneratorView.actionAudio=Prefabs/Generator/ActionAudio" }
+                .Concat(GeneratorThumbnails.Select(t => "GeneratorView." + t + "=Prefabs/GeneratorThumbnail/" + t)).ToArray())),
+            O("Prefabs/Generator/ActionAudio", typeof(Match3.Match3SoundComponent)), O("Prefabs/GeneratorThumbnail"),
+            GeneratorThumbnail(0), GeneratorThumbnail(1), GeneratorThumbnail(2), GeneratorThumbnail(3), GeneratorThumbnail(4), GeneratorThumbnail(5),
+            GeneratorThumbnail(6), GeneratorThumbnail(7), GeneratorThumbnail(8), GeneratorThumbnail(9), GeneratorThumbnail(10), GeneratorThumbnail(11),
+            GeneratorThumbnail(12),
             O("Prefabs/ExitPoint", typeof(Animator)),
             O("Prefabs/Generator/One1"), O("Prefabs/Generator/Two1"), O("Prefabs/Generator/Two2"),
             O("Prefabs/Generator/Three1"), O("Prefabs/Generator/Three2"), O("Prefabs/Generator/Three3"),
             O("Prefabs/HoneyBorder", typeof(SpriteRenderer), typeof(Match3.HoneyBorderView)),
             O("Prefabs/JamBorder", typeof(SpriteRenderer), typeof(Match3.JamBorderView)),
+            // Jam spreading to a square: its four corner borders and the mask it grows from, on its clip's events.
+            Clips(V("Prefabs/JamAction", new[] { typeof(Match3.JamActionController), typeof(Match3.JamActionAnimationComponent), typeof(Animator) },
+                new[] { "topLeft", "topRight", "bottomLeft", "bottomRight" }.Select(c => "JamActionController." + c + "=Prefabs/JamAction/" + c)
+                .Append("JamActionController.maskTransform=Prefabs/JamAction/Mask").ToArray()), "OnHideDrop", "OnCheckBorders", "OnAnimationComplete"),
+            O("Prefabs/JamAction/topLeft", typeof(SpriteRenderer), typeof(Match3.JamBorderView)), O("Prefabs/JamAction/topRight", typeof(SpriteRenderer), typeof(Match3.JamBorderView)),
+            O("Prefabs/JamAction/bottomLeft", typeof(SpriteRenderer), typeof(Match3.JamBorderView)), O("Prefabs/JamAction/bottomRight", typeof(SpriteRenderer), typeof(Match3.JamBorderView)),
+            O("Prefabs/JamAction/Mask", typeof(SpriteMask)),
             O("Prefabs/GarlandBorder", typeof(SpriteRenderer)),
             O("Prefabs/WallConnector", typeof(SpriteRenderer), typeof(Match3.WallConnectorView)),
             BoardClips(V("Prefabs/Wall", new[] { typeof(Match3.WallController), typeof(Match3.WallView), typeof(Match3.WallAnimationComponent), typeof(Animator) },
@@ -614,9 +769,9 @@ public static class SceneTable
             Clips(O("Prefabs/RainbowRainbowAnimation", typeof(Match3.RainbowRainbowAnimationComponent), typeof(Animator)), "OnDestroyPhase", "OnAnimationComplete"),
             Clips(O("Prefabs/FireworkFireworkAnimation", typeof(Match3.FireworkFireworkAnimationComponent), typeof(Animator)), "OnStartFireworks", "OnAnimationComplete"),
             O("Prefabs/SquareHint", typeof(Animator)),
-            O("Prefabs/IceParticle", typeof(Animator)), O("Prefabs/BoxParticle", typeof(Animator)), O("Prefabs/ChainParticle", typeof(Animator)), O("Prefabs/CoconutParticle"),
-            O("Prefabs/HoneyParticle"), O("Prefabs/IceCreamParticle"), O("Prefabs/JellyParticle"), O("Prefabs/JamParticle"),
-            O("Prefabs/GarlandParticle"), O("Prefabs/WallParticlesHorizontal"), O("Prefabs/WallParticlesVertical"),
+            O("Prefabs/IceParticle", typeof(Animator)), O("Prefabs/BoxParticle", typeof(Animator)), O("Prefabs/ChainParticle", typeof(Animator)), O("Prefabs/CoconutParticle", typeof(Animator)),
+            O("Prefabs/HoneyParticle", typeof(Animator)), O("Prefabs/IceCreamParticle", typeof(Animator)), O("Prefabs/JellyParticle"), O("Prefabs/JamParticle"),
+            O("Prefabs/GarlandParticle", typeof(Animator)), O("Prefabs/WallParticlesHorizontal"), O("Prefabs/WallParticlesVertical"),
             V("Board", new[] { typeof(Match3.BoardManager), typeof(Match3.SwapDetector) },
                 "BoardManager.boardBordersController.boardBordersView.borderPrefab=Prefabs/Border",
                 "BoardManager.boardSquaresController.boardSquaresView.squarePrefab=Prefabs/Square",
@@ -627,6 +782,11 @@ public static class SceneTable
             Off("MainCanvas/GoalsCompletePanel"),
             Off("MainCanvas/UIPrefabs"),
             O("MainCanvas/UIPrefabs/DropTween", typeof(Match3.TargetItemViewUI)),
+            O("MainCanvas/UIPrefabs/CupcakeTween", typeof(Match3.CupcakeTweenUIAnimationComponent)),
+            O("MainCanvas/UIPrefabs/SmoothieTween", typeof(Match3.SmoothieTweenItem), typeof(Match3.CupcakeTweenUIAnimationComponent)),
+            O("MainCanvas/UIPrefabs/PieTween"), O("MainCanvas/UIPrefabs/CandleTween"),
+            O("MainCanvas/UIPrefabs/BreadTween", typeof(Match3.BreadTweenUIAnimationComponent)),
+            O("MainCanvas/UIPrefabs/OrangeEventTween", typeof(OrangeEventTweenComponent)),
             O("MainCanvas/tutorialBubbleController", typeof(Match3.TutorialBubbleController)),
             O("MainCanvas/tutorialArrowController", typeof(Match3.TutorialArrowController)),
             O("MainCanvas/tutorialSwapHandController", typeof(Match3.TutorialSwapHandController)),
@@ -635,6 +795,10 @@ public static class SceneTable
             O("MainCanvas/GoalsStartPanel/Goals", typeof(UnityEngine.UI.GridLayoutGroup)),
             O("MainCanvas/Hammer", typeof(Match3.HammerUIComponent)),
             O("MainCanvas/RainbowHammer", typeof(Match3.RainbowHammerUIComponent)),
+            // The shuffle's canvas clip, played each time it is shown: the drops gather, new ones spread, the board is given back.
+            ClipOnShow(Hidden(O("MainCanvas/ShuffleCanvas", typeof(Match3.ShuffleCanvasAnimationComponent), typeof(Animator))), 3f,
+                "OnStartCollect", "OnSpread", "OnAnimationComplete"),
+            O("MainCanvas/ShuffleCanvas/Mixer", typeof(Animator)),
             O("AutoPlayAgents", typeof(Match3.AggressiveAgent), typeof(Match3.WhaleAgent), typeof(Match3.ProfessionalAgent)),
             O("MainCanvas/AutoPlay"), O("MainCanvas/AutoPlay/StartButtons"),
             Button("MainCanvas/AutoPlay/StartButtons/AggressiveButton", "StartAggressive", typeof(Match3.AutoPlayManager)), Button("MainCanvas/AutoPlay/StartButtons/WhaleButton", "StartWhale", typeof(Match3.AutoPlayManager)),

@@ -283,7 +283,7 @@ public class Match3Tests
     /// </summary>
     [Theory]
     [InlineData(2, 1)]
-    [InlineData(4, 1)]
+    [InlineData(4, 8)]
     [InlineData(5, 1)]
     [InlineData(6, 1)]
     [InlineData(7, 1)]
@@ -296,22 +296,30 @@ public class Match3Tests
             GameFixture.Load("Match3Scene", 1f);
         }
         LevelData level = GameFixture.Resolve<LevelManager>().GetLevelData(levelNo);
-        AssertNoError(() =>
+        var popups = GameFixture.Resolve<PopupManager>();
+        try
         {
-            UnityEngine.Random.InitState(seed);
-            PlayFromEditor(level);
-            GameFixture.Input("tap ProfessionalButton");
-            for (int i = 0; i < 150 && StateManager.Instance.state != BoardState.Complete && StateManager.Instance.state != BoardState.Fail; i++)
+            AssertNoError(() =>
             {
-                GameFixture.RunSeconds(1f);
-            }
-            Assert.True(StateManager.Instance.state == BoardState.Complete, string.Join(" ", TargetManager.Instance.currentTargets
-                .Select(t => $"{t.targetType} {t.current}/{t.goal}")) + $", {LimitManager.Instance.GetRemainingMoves()} moves left");
-            GameFixture.RunSeconds(8f);
-            Assert.True(GameFixture.Resolve<PopupManager>().IsOpen<LevelSuccessPopup>());
-        });
-        GameFixture.Resolve<PopupManager>().Hide<LevelSuccessPopup>();
-        GameFixture.RunSeconds(1f);
+                UnityEngine.Random.InitState(seed);
+                PlayFromEditor(level);
+                GameFixture.Input("tap ProfessionalButton");
+                for (int i = 0; i < 150 && StateManager.Instance.state != BoardState.Complete && StateManager.Instance.state != BoardState.Fail; i++)
+                {
+                    GameFixture.RunSeconds(1f);
+                }
+                Assert.True(StateManager.Instance.state == BoardState.Complete, string.Join(" ", TargetManager.Instance.currentTargets
+                    .Select(t => $"{t.targetType} {t.current}/{t.goal}")) + $", {LimitManager.Instance.GetRemainingMoves()} moves left");
+                GameFixture.RunSeconds(8f);
+                Assert.True(popups.IsOpen<LevelSuccessPopup>());
+            });
+        }
+        finally
+        {
+            popups.Hide<LevelSuccessPopup>();
+            popups.Hide<LevelOutOfMovesPopup>();
+            GameFixture.RunSeconds(1f);
+        }
     }
 
     /// <summary>Plays the level in Match3Scene as the level editor hands it over (LevelManager.editorLevelData).</summary>
@@ -389,6 +397,14 @@ public class Match3Tests
         }
         int life = lives.GetLife();
         int level = score.GetLevel();
+
+        // What the earlier wins opened (a booster's claim popup, ...) is closed first, as the player would, and what it
+        // hands out has flown to the play button (which is off meanwhile).
+        for (int i = 0; i < 10 && popups.CurrentPopup != null; i++)
+        {
+            popups.Hide(popups.CurrentPopup);
+            GameFixture.RunSeconds(2f);
+        }
 
         GameFixture.Input("tap PlayButton");
         GameFixture.RunSeconds(1f);

@@ -33,9 +33,9 @@ public class NotificationTests
         GameFixture.RunSeconds(0.1f);
         Assert.Null(Scheduled(1001));
 
-        // The 3 and 7 day reminders are there from the start.
-        Assert.InRange(SecondsToFire(1), 3 * 86400 - 60, 3 * 86400);
-        Assert.InRange(SecondsToFire(2), 7 * 86400 - 60, 7 * 86400);
+        // The 3 and 7 day reminders are there from the program's start (the tests before this one ran since).
+        Assert.InRange(SecondsToFire(1), 3 * 86400 - 600, 3 * 86400);
+        Assert.InRange(SecondsToFire(2), 7 * 86400 - 600, 7 * 86400);
 
         // One life spent: full again in one refill period, with the title and text translated.
         lifeManager.SpendLife(1, 0);

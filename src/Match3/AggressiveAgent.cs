@@ -28,7 +28,7 @@ namespace Match3
         {
             while (LimitManager.Instance.GetRemainingMoves() > 0 &&
                    (StateManager.Instance.state == BoardState.Unlocked ||
-                    StateManager.Instance.state == BoardState.Unlocked))
+                    StateManager.Instance.state == BoardState.Lock))
             {
                 MakeMove();
                 yield return new WaitForSeconds(1f);

@@ -31,7 +31,7 @@ namespace Match3
 		{			
 			// Gnomes are rechecked near the end of the animation, before Clear runs in the
 			// completion callback.
-			Animate(()=> {GnomeManager.Instance.CheckGnomes();}, ()=> {}, ()=> {
+			Animate(()=> {GnomeManager.Instance.CheckGnomes(); TargetManager.Instance.AddToTarget(ObstacleManager.Instance.GetTargetTypeForObstacle(obstacleModel.type), 1);}, ()=> {}, ()=> {
 				Clear();
 
 				var iceObj = GnomeManager.Instance.GetIceObstacleObject(position);

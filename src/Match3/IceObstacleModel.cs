@@ -5,11 +5,11 @@ namespace Match3
 	public class IceObstacleModel : ObstacleModel 
 	{
 		/// <summary>
-		/// Reacts to matches and merges only.
+		/// Reacts to power-ups, matches and merges.
 		/// </summary>
 		public override bool CheckTriggerSource(TriggerSource source)
 		{
-            return source == TriggerSource.Match || source == TriggerSource.Match || source == TriggerSource.Merge;
+            return source == TriggerSource.PowerUp || source == TriggerSource.Match || source == TriggerSource.Merge;
 
         }
     }

@@ -145,9 +145,8 @@ namespace Match3
 
 			string trackerKey = AnimationTracker.Instance.RegisterAnimation(planeAnimation, "Plane" + startPosition);
 
-			SquarePosition relative = targetPosition - startPosition;
-			int relCol = relative.col;
-			int relRow = relative.row;
+			int relCol = targetPosition.col - startPosition.col;
+			int relRow = targetPosition.row - startPosition.row;
 			DOTweenPath path = null;
 			// The eight branches pick a preset curve by the sign of the column and row offsets.
 			// Straight lines are tested first, so the diagonal branches with >= and <= only catch

@@ -34,7 +34,7 @@ namespace Match3
         {
             while (LimitManager.Instance.GetRemainingMoves() > 0 &&
                    (StateManager.Instance.state == BoardState.Unlocked ||
-                    StateManager.Instance.state == BoardState.Unlocked))
+                    StateManager.Instance.state == BoardState.Lock))
             {
                 // Polls every 0.5 s until board animations finish, so moves are scored on a
                 // settled board.

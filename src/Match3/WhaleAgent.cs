@@ -28,7 +28,7 @@ namespace Match3
         {
             // Loops only while moves remain and the board is in an unlocked or idle power-up
             // state; any other state ends play and fires onComplete.
-            while (LimitManager.Instance.GetRemainingMoves() > 0 && (StateManager.Instance.state == BoardState.Unlocked || StateManager.Instance.state == BoardState.Unlocked))
+            while (LimitManager.Instance.GetRemainingMoves() > 0 && (StateManager.Instance.state == BoardState.Unlocked || StateManager.Instance.state == BoardState.Lock))
             {
                 // Waits until every registered animation has finished, so a move is never made on
                 // a board that is still settling.

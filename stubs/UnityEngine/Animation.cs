@@ -165,6 +165,14 @@ namespace UnityEngine
 
         void EnsureStates() { if (m_States == null) _ = States; }
 
+        /// <summary>As in Unity (keepAnimatorStateOnDisable off): shown again, the animator starts over in its default state.</summary>
+        internal void OnBecameInactive()
+        {
+            if (m_States == null || m_Destroyed) return;
+            m_Pending = FindOrMake(m_Controller.defaultState, true);
+            m_PendingTime = 0f;
+        }
+
         public T GetBehaviour<T>() where T : StateMachineBehaviour
         {
             EnsureStates();

@@ -90,6 +90,7 @@ namespace UnityEngine
         {
             foreach (var c in go.m_Components.ToArray())
                 if (c is MonoBehaviour mb && Alive(mb)) mb.OnBecameInactive();
+                else if (c is Animator a) a.OnBecameInactive();
             foreach (var child in go.m_Transform.m_Children.ToArray())
                 if (child.m_GameObject.m_ActiveSelf) DeactivateTree(child.m_GameObject);
         }

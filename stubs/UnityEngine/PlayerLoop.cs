@@ -129,7 +129,8 @@ namespace UnityEngine
             c.m_Stack.Push(routine);
             s_Coroutines.Add(c);
             Advance(c);
-            return c;
+            // As in Unity: a routine that ends on its first step gives no handle.
+            return c.m_Done ? null : c;
         }
 
         internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> match)
