@@ -499,6 +499,13 @@ public static class Boot
                 scroll.viewport = (RectTransform)viewport.transform;
                 scroll.content = (RectTransform)content.transform;
             }
+            foreach (UnityEngine.UI.Slider slider in component.GetComponentsInChildren<UnityEngine.UI.Slider>(true).Where(s => s.fillRect == null))
+            {
+                // A slider as the editor makes it: the fill that shows its value.
+                var fill = new GameObject("Fill", typeof(RectTransform));
+                fill.transform.SetParent(slider.transform, false);
+                slider.fillRect = (RectTransform)fill.transform;
+            }
             foreach (Component made in component.GetComponentsInChildren<Component>(true))
             {
                 if (seen.Add(made) && made.GetType().Assembly == GameAssembly)

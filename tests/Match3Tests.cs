@@ -297,6 +297,11 @@ public class Match3Tests
         }
         LevelData level = GameFixture.Resolve<LevelManager>().GetLevelData(levelNo);
         var popups = GameFixture.Resolve<PopupManager>();
+        // A player past the first levels, in the weekly events (which a win that reaches their level would start only
+        // under the success popup, with no event reward given).
+        var score = GameFixture.Resolve<MockScoreManager>();
+        int playerLevel = score.GetLevel();
+        score.SetLevelCheat(5);
         try
         {
             AssertNoError(() =>
@@ -319,6 +324,7 @@ public class Match3Tests
             popups.Hide<LevelSuccessPopup>();
             popups.Hide<LevelOutOfMovesPopup>();
             GameFixture.RunSeconds(1f);
+            score.SetLevelCheat(playerLevel);
         }
     }
 
