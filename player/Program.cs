@@ -17,7 +17,7 @@ public static class Program
 {
     private const float Frame = 1f / 60f;
 
-    private const string Usage = "commands: tap NAME | tap X Y | drag NAME DX DY [X Y] | key KEY | wait SECONDS | tree [NAME] | quit\n"
+    private const string Usage = "commands: tap NAME | tap X Y | drag NAME DX DY [X Y] | type NAME TEXT | key KEY | wait SECONDS | tree [NAME] | quit\n"
         + "  NAME is an active object's name or the end of its path (Parent/Child), else (or \"quoted\") a text\n"
         + "  shown (its button); the newest match is used. X Y are screen pixels.";
 
@@ -93,6 +93,32 @@ public static class Program
             Input.SetMouse(new Vector3(x, y, 0f), 0, true);
             PlayerLoop.Step(Frame);
             Input.SetMouse(new Vector3(x, y, 0f), 0, false);
+            PlayerLoop.Step(Frame);
+            return;
+        }
+        if (command == "type" && words.Length >= 2)
+        {
+            // Typing into an input field: it is selected, its text becomes TEXT, and leaving it ends the edit.
+            GameObject field = Find(words[1]);
+            var legacy = field == null ? null : field.GetComponent<UnityEngine.UI.InputField>();
+            var tmp = field == null ? null : field.GetComponent<TMPro.TMP_InputField>();
+            if (legacy == null && tmp == null)
+            {
+                Console.WriteLine("[player] no active input field named " + words[1]);
+                return;
+            }
+            var data = new BaseEventData(EventSystem.current);
+            ExecuteEvents.Execute(field, data, ExecuteEvents.selectHandler);
+            string text = string.Join(" ", words.Skip(2));
+            if (legacy != null)
+            {
+                legacy.text = text;
+            }
+            else
+            {
+                tmp.text = text;
+            }
+            ExecuteEvents.Execute(field, data, ExecuteEvents.deselectHandler);
             PlayerLoop.Step(Frame);
             return;
         }

@@ -45,7 +45,7 @@ public class CutsceneTests
         var localization = GameFixture.Resolve<LocalizationManager>();
         Dialog dialog = GameFixture.Resolve<DialogManager>().Dialogs.GetDialogById("dialog_1");
 
-        Find("CutsceneTestCanvas/cutsceneNameEnter").GetComponent<InputField>().text = "IntroDialog";
+        GameFixture.Input("type CutsceneTestCanvas/cutsceneNameEnter IntroDialog");
         GameFixture.Input("tap CutsceneTestCanvas/playLocalCutsceneButton");
         GameFixture.RunSeconds(1.5f);
         Assert.True(manager.IsAnyCutsceneRunning());

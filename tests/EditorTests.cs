@@ -48,7 +48,7 @@ public class EditorTests
     private static void SaveAs(string levelNo)
     {
         GameFixture.Input("tap LevelButtons/Save");
-        Find("ServerLoadPanel/LevelNo").GetComponent<InputField>().text = levelNo;
+        GameFixture.Input("type ServerLoadPanel/LevelNo " + levelNo);
         GameFixture.Input("tap ServerLoadPanel/SaveButton");
         GameFixture.RunSeconds(0.1f);
     }
@@ -61,8 +61,8 @@ public class EditorTests
         GameFixture.Input("tap Square 3,3");
         GameFixture.Input("tap Tools/Obstacles/Box1");
         GameFixture.Input("tap Square 5,2");
-        Find("Targets/LimitInput").GetComponent<InputField>().text = "22";
-        Find("Targets/Target1/InputField").GetComponent<InputField>().text = "30";
+        GameFixture.Input("type Targets/LimitInput 22");
+        GameFixture.Input("type Targets/Target1/InputField 30");
         SaveAs("41");
 
         Level saved = ServerLevels("41").Single();
@@ -79,7 +79,7 @@ public class EditorTests
         // Loaded back through the server panel: the editor reopens with the level (a one-cell border added).
         GameFixture.Input("tap PromtOverlay/Button1");
         GameFixture.Input("tap LevelButtons/Server");
-        Find("ServerLoadPanel/LevelNo").GetComponent<InputField>().text = "41";
+        GameFixture.Input("type ServerLoadPanel/LevelNo 41");
         GameFixture.Input("tap ServerLoadPanel/LoadButton");
         GameFixture.RunSeconds(0.3f);
         Assert.Equal("22", Find("Targets/LimitInput").GetComponent<InputField>().text);
@@ -98,7 +98,7 @@ public class EditorTests
         GameFixture.Input("tap PromtOverlay/Button1");
 
         // A level that has a server id: Save asks to update it, make a copy, or cancel.
-        Find("Targets/LimitInput").GetComponent<InputField>().text = "18";
+        GameFixture.Input("type Targets/LimitInput 18");
         GameFixture.Input("tap LevelButtons/Save");
         Assert.Equal(new[] { "Update", "Create New", "Cancel" }, new[] { 1, 2, 3 }.Select(i => Text("PromtOverlay/Button" + i)));
         GameFixture.Input("tap PromtOverlay/Button1");
@@ -115,7 +115,7 @@ public class EditorTests
 
         GameFixture.Input("tap PromtOverlay/Button1");
         GameFixture.Input("tap LevelButtons/Server");
-        Find("ServerLoadPanel/LevelNo").GetComponent<InputField>().text = "999";
+        GameFixture.Input("type ServerLoadPanel/LevelNo 999");
         GameFixture.Input("tap ServerLoadPanel/LoadButton");
         GameFixture.RunSeconds(0.1f);
         Assert.Equal("999 not found.", Text("PromtOverlay/MessageText"));
