@@ -520,6 +520,10 @@ public static class SceneTable
             exit.Events = new[] { "StartCoinTween", "StartStarTween", "StartDeliveryPackageTween", "StartOrangeTween", "StartHardLevelGiftTween" };
             controller.AddState("Exit", 1f, false, "Exit", "Idle", exit);
             popup.GetComponent<Animator>().runtimeAnimatorController = controller;
+            // The event items that fly from it to their event's bar.
+            var success = (LevelSuccessPopup)popup;
+            success.orangeSliceTweenPrefab = Resources.Load<LevelSuccessOrangeAnimationComponent>("Prefabs/UI/OrangeSliceTween").gameObject;
+            success.deliveryPackageTweenPrefab = Resources.Load<LevelSuccessDeliveryPackageAnimationComponent>("Prefabs/UI/DeliveryPackageTween").gameObject;
         },
         // The tasks popup's tab buttons sit in its tab button group (not in the tabs they show), named after their tab.
         [typeof(TasksPopup)] = popup =>

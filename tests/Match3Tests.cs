@@ -279,7 +279,7 @@ public class Match3Tests
     /// <summary>
     /// Each shipped level with obstacles, blocks, gnomes, cookies and almonds to clear is won by the game's own
     /// auto-player (the professional agent, started by its button in Match3Scene): its moves hit what the targets
-    /// count, with no error on the way, and the success popup opens.
+    /// count, with no error on the way, and the success popup opens and is collected.
     /// </summary>
     [Theory]
     [InlineData(2, 1)]
@@ -317,6 +317,10 @@ public class Match3Tests
                     .Select(t => $"{t.targetType} {t.current}/{t.goal}")) + $", {LimitManager.Instance.GetRemainingMoves()} moves left");
                 GameFixture.RunSeconds(8f);
                 Assert.True(popups.IsOpen<LevelSuccessPopup>());
+                // Collected (the coins, the star, a hard level's gift, the event's items fly), it goes back to the editor.
+                GameFixture.Input("tap LevelSuccessPopup");
+                GameFixture.RunSeconds(8f);
+                Assert.Equal("Match3EditorScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             });
         }
         finally
