@@ -452,7 +452,9 @@ public static class SceneTable
                 _sent[animator] = sent;
                 foreach (MonoBehaviour behaviour in animator.GetComponents<MonoBehaviour>())
                 {
-                    System.Reflection.MethodInfo method = behaviour.GetType().GetMethod(parts[0]);
+                    // As the engine's animation events, a private method is called too.
+                    System.Reflection.MethodInfo method = behaviour.GetType().GetMethod(parts[0],
+                        System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
                     if (method != null)
                     {
                         method.Invoke(behaviour, method.GetParameters().Length == 0 ? null
@@ -517,13 +519,27 @@ public static class SceneTable
             controller.AddState("Opening", 1f, false, null, "Idle", opening);
             controller.AddState("Idle", loop: true);
             var exit = ScriptableObject.CreateInstance<ClipEvents>();
-            exit.Events = new[] { "StartCoinTween", "StartStarTween", "StartDeliveryPackageTween", "StartOrangeTween", "StartHardLevelGiftTween" };
+            exit.Events = new[] { "StartCoinTween", "StartStarTween", "StartDeliveryPackageTween", "StartOrangeTween", "StartHardLevelGiftTween",
+                "OnSuperHardLevelOpeningEnd" };
             controller.AddState("Exit", 1f, false, "Exit", "Idle", exit);
+            // An event's gift, once tapped open, closes in two steps (a tap between them); a super hard level's reward closes
+            // in one; then the game goes on.
+            foreach ((string state, string end) in new[] { ("EventClosing", "OnDeliveryEventClosing1End"), ("EventClosing2", "OnDeliveryRewardExit"),
+                ("SuperHardLevelClosing", "OnSuperHardLevelRewardExit") })
+            {
+                var closing = ScriptableObject.CreateInstance<ClipEvents>();
+                closing.Events = new[] { end };
+                controller.AddState(state, 1f, false, null, "Idle", closing);
+            }
             popup.GetComponent<Animator>().runtimeAnimatorController = controller;
             // The event items that fly from it to their event's bar.
             var success = (LevelSuccessPopup)popup;
             success.orangeSliceTweenPrefab = Resources.Load<LevelSuccessOrangeAnimationComponent>("Prefabs/UI/OrangeSliceTween").gameObject;
             success.deliveryPackageTweenPrefab = Resources.Load<LevelSuccessDeliveryPackageAnimationComponent>("Prefabs/UI/DeliveryPackageTween").gameObject;
+            // The gift box of an event's reward tier: it slides in and plays its exit when opened.
+            GameObject gift = GameObject.CreateAsset("EventGift", true);
+            gift.AddComponent<Animator>();
+            success.eventBronzeGiftPrefab = success.eventSilverGiftPrefab = success.eventGoldGiftPrefab = gift;
         },
         // The tasks popup's tab buttons sit in its tab button group (not in the tabs they show), named after their tab.
         [typeof(TasksPopup)] = popup =>
@@ -613,6 +629,7 @@ public static class SceneTable
                 typeof(Match3.TargetManager), typeof(Match3.PoolManager), typeof(Match3.MetricsManager), typeof(Match3.AnimationTracker),
                 typeof(Match3.AudioPool), typeof(Match3.Match3SoundManager), typeof(Match3.Match3TutorialManager), typeof(Match3.TargetSprites) },
                 new[] { "StateManager.goalsCompletePanel=MainCanvas/GoalsCompletePanel", "StateManager.goalsStartPanel=MainCanvas/GoalsStartPanel",
+                "StateManager.powerUpTrailObject=Prefabs/PowerUpTrail", "StateManager.powerUpTrailStart=MainCanvas/LevelName",
                 "TargetManager.targetsView.coinItemPrefab=Prefabs/CoinItem", "TargetManager.targetsView.targetViewPrefab=Prefabs/Target",
                 "Match3SoundManager.audioSourcePrefab=Prefabs/AudioSource",
                 "AutoPlayManager.startButtons=MainCanvas/AutoPlay/StartButtons", "AutoPlayManager.terminateButton=MainCanvas/AutoPlay/TerminateButton",
@@ -620,7 +637,7 @@ public static class SceneTable
                 "TargetManager.dropTweenUIPrefab=MainCanvas/UIPrefabs/DropTween",
                 "TargetManager.cupcakeTweenUIPrefab=MainCanvas/UIPrefabs/CupcakeTween", "TargetManager.smoothieTweenUIPrefab=MainCanvas/UIPrefabs/SmoothieTween",
                 "TargetManager.pieTweenUIPrefab=MainCanvas/UIPrefabs/PieTween", "TargetManager.candleTweenUIPrefab=MainCanvas/UIPrefabs/CandleTween",
-                "TargetManager.breadTweenUIPrefab=MainCanvas/UIPrefabs/BreadTween", "StateManager.orangeEventTweenPrefab=MainCanvas/UIPrefabs/OrangeEventTween",
+                "TargetManager.breadTweenUIPrefab=MainCanvas/UIPrefabs/BreadTween", "TargetManager.coinTweenUIPrefab=MainCanvas/UIPrefabs/CoinTween", "StateManager.orangeEventTweenPrefab=MainCanvas/UIPrefabs/OrangeEventTween",
                 "ContainerManager.containerPrefab=Prefabs/Container", "DropManager.dropColorPrefab=Prefabs/ColorDrop",
                 "DropManager.dropBombPrefab=Prefabs/Bomb", "DropManager.dropFireworkPrefab=Prefabs/Firework",
                 "DropManager.dropRainbowPrefab=Prefabs/Rainbow", "DropManager.dropPlanePrefab=Prefabs/Plane",
@@ -765,6 +782,8 @@ public static class SceneTable
             PlanePath("Prefabs/PlaneAnimation", 3), PlanePath("Prefabs/PlaneAnimation", 4), PlanePath("Prefabs/PlaneAnimation", 5),
             PlanePath("Prefabs/PlaneAnimation", 6), PlanePath("Prefabs/PlaneAnimation", 7),
             O("Prefabs/RainbowTrail", typeof(Match3.RainbowTrailAnimationComponent), typeof(TrailRenderer)),
+            // The trail that flies each move left at the win to the square it turns into a power-up.
+            V("Prefabs/PowerUpTrail", new[] { typeof(Match3.CreatePowerUpTrailComponent), typeof(TrailRenderer) }, "CreatePowerUpTrailComponent.trailRenderer=Prefabs/PowerUpTrail"),
             Clips(O("Prefabs/BombFireworkAnimation", typeof(Match3.BombFireworkAnimationComponent), typeof(Animator)), "OnStartWave",
                 "OnHorizontalFireworkPrimary", "OnVerticalFireworkPrimary", "OnHorizontalFireworkSecondary", "OnVerticalFireworkSecondary", "OnAnimationComplete"),
             Clips(O("Prefabs/BombBombAnimation", typeof(Match3.BombBombAnimationComponent), typeof(Match3.BombBombAnimationShakeAwayComponent), typeof(Animator)),
@@ -790,6 +809,8 @@ public static class SceneTable
             O("MainCanvas/UIPrefabs/SmoothieTween", typeof(Match3.SmoothieTweenItem), typeof(Match3.CupcakeTweenUIAnimationComponent)),
             O("MainCanvas/UIPrefabs/PieTween"), O("MainCanvas/UIPrefabs/CandleTween"),
             O("MainCanvas/UIPrefabs/BreadTween", typeof(Match3.BreadTweenUIAnimationComponent)),
+            // A coin that a power-up left at the win flies to the coin counter once its clip starts the move.
+            Clips(O("MainCanvas/UIPrefabs/CoinTween", typeof(Match3.CoinTweenUIAnimationComponent), typeof(Animator)), "OnStartMove"),
             O("MainCanvas/UIPrefabs/OrangeEventTween", typeof(OrangeEventTweenComponent)),
             O("MainCanvas/tutorialBubbleController", typeof(Match3.TutorialBubbleController)),
             O("MainCanvas/tutorialArrowController", typeof(Match3.TutorialArrowController)),

@@ -306,21 +306,9 @@ public class Match3Tests
         {
             AssertNoError(() =>
             {
-                UnityEngine.Random.InitState(seed);
-                PlayFromEditor(level);
-                GameFixture.Input("tap ProfessionalButton");
-                for (int i = 0; i < 150 && StateManager.Instance.state != BoardState.Complete && StateManager.Instance.state != BoardState.Fail; i++)
-                {
-                    GameFixture.RunSeconds(1f);
-                }
-                Assert.True(StateManager.Instance.state == BoardState.Complete, string.Join(" ", TargetManager.Instance.currentTargets
-                    .Select(t => $"{t.targetType} {t.current}/{t.goal}")) + $", {LimitManager.Instance.GetRemainingMoves()} moves left");
-                GameFixture.RunSeconds(8f);
-                Assert.True(popups.IsOpen<LevelSuccessPopup>());
+                WinWithTheAutoPlayer(level, seed);
                 // Collected (the coins, the star, a hard level's gift, the event's items fly), it goes back to the editor.
-                GameFixture.Input("tap LevelSuccessPopup");
-                GameFixture.RunSeconds(8f);
-                Assert.Equal("Match3EditorScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+                CollectTheWin();
             });
         }
         finally
@@ -329,6 +317,81 @@ public class Match3Tests
             popups.Hide<LevelOutOfMovesPopup>();
             GameFixture.RunSeconds(1f);
             score.SetLevelCheat(playerLevel);
+        }
+    }
+
+    /// <summary>The level handed over by the editor is won by the professional auto-player; the success popup opens.</summary>
+    private static void WinWithTheAutoPlayer(LevelData level, int seed)
+    {
+        UnityEngine.Random.InitState(seed);
+        PlayFromEditor(level);
+        GameFixture.Input("tap ProfessionalButton");
+        for (int i = 0; i < 150 && StateManager.Instance.state != BoardState.Complete && StateManager.Instance.state != BoardState.Fail; i++)
+        {
+            GameFixture.RunSeconds(1f);
+        }
+        Assert.True(StateManager.Instance.state == BoardState.Complete, string.Join(" ", TargetManager.Instance.currentTargets
+            .Select(t => $"{t.targetType} {t.current}/{t.goal}")) + $", {LimitManager.Instance.GetRemainingMoves()} moves left");
+        // The moves left are set off as power-ups first.
+        for (int i = 0; i < 40 && !GameFixture.Resolve<PopupManager>().IsOpen<LevelSuccessPopup>(); i++)
+        {
+            GameFixture.RunSeconds(1f);
+        }
+        Assert.True(GameFixture.Resolve<PopupManager>().IsOpen<LevelSuccessPopup>());
+    }
+
+    /// <summary>The player taps the success popup on (its rewards, then an event's gift: open, close) until the game goes back to the editor.</summary>
+    private static void CollectTheWin()
+    {
+        for (int i = 0; i < 4 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Match3Scene"; i++)
+        {
+            GameFixture.Input("tap LevelSuccessPopup");
+            GameFixture.RunSeconds(5f);
+        }
+        Assert.Equal("Match3EditorScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
+    /// <summary>
+    /// A win that takes the delivery event's score (a Tuesday, the player past the event's first level) to its bronze
+    /// tier flies the win's packages to the event's bar and brings the tier's gift: taps open and close it, and the game
+    /// goes on (the level's coins paid).
+    /// </summary>
+    [Fact]
+    public void AWinReachingADeliveryEventTierGivesItsGift()
+    {
+        if (GameFixture.Project == null)
+        {
+            GameFixture.Load("Match3Scene", 1f);
+        }
+        var weekly = GameFixture.Resolve<WeeklyEventManager>();
+        var inventory = GameFixture.Resolve<com.calnero.managers.inventoryManager.InventoryManager>();
+        var score = GameFixture.Resolve<MockScoreManager>();
+        int playerLevel = score.GetLevel();
+        try
+        {
+            FluxCore.Adaptors.Timestamp.SetServerTime(new DateTimeOffset(2026, 11, 17, 10, 0, 0, TimeSpan.Zero).ToUnixTimeSeconds());
+            score.SetLevelCheat(5);
+            GameFixture.RunSeconds(1.1f);
+            Assert.True(weekly.IsEventActive(WeeklyEventType.DeliveryEvent));
+            WeeklyEventInfo info = weekly.GetEventInfo(WeeklyEventType.DeliveryEvent);
+            int delivery = inventory.GetValue(ExchangeType.SoftCurrency, (int)ScoreType.Delivery);
+            inventory.Process(new com.calnero.managers.exchangeManager.ExchangeData(ExchangeType.SoftCurrency, (int)ScoreType.Delivery, info.bronzeRewardAt - 1 - delivery), 200004);
+            int coins = inventory.GetValue(ExchangeType.SoftCurrency, (int)ScoreType.Coin);
+
+            AssertNoError(() =>
+            {
+                WinWithTheAutoPlayer(GameFixture.Resolve<LevelManager>().GetLevelData(4), 8);
+                CollectTheWin();
+            });
+            Assert.InRange(inventory.GetValue(ExchangeType.SoftCurrency, (int)ScoreType.Delivery), info.bronzeRewardAt, info.silverRewardAt - 1);
+            Assert.Equal(coins + 50, inventory.GetValue(ExchangeType.SoftCurrency, (int)ScoreType.Coin));
+        }
+        finally
+        {
+            FluxCore.Adaptors.Timestamp.SetServerTime(DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+            score.SetLevelCheat(playerLevel);
+            GameFixture.Resolve<PopupManager>().Hide<LevelSuccessPopup>();
+            GameFixture.RunSeconds(1f);
         }
     }
 
