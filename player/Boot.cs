@@ -72,10 +72,11 @@ public static class Boot
         Type[] components;
         string name = Path.GetFileName(path);
         bool prefab = type == typeof(GameObject) || type == typeof(Object);
+        bool ui = path.Contains("UI") || path.Contains("Popups/");
         if ((SceneTable.Prefabs.TryGetValue(path, out components) || SceneTable.Prefabs.TryGetValue(Path.GetDirectoryName(path) ?? "", out components))
             && (prefab || components.Contains(type)))
         {
-            GameObject asset = GameObject.CreateAsset(name, path.Contains("UI") || path.Contains("Popups/"));
+            GameObject asset = GameObject.CreateAsset(name, ui);
             List<Component> made = components.Select(t => asset.GetComponent(t) ?? asset.AddComponent(t)).ToList();
             FillSceneFields(made);
             TextAsset values = Resources.Load<TextAsset>(path);
@@ -110,7 +111,7 @@ public static class Boot
         {
             return null;
         }
-        GameObject held = PrefabHolding(component, name, path.Contains("UI") || path.Contains("Popups/"));
+        GameObject held = PrefabHolding(component, name, ui);
         Component main = held.GetComponentInChildren(component, true);
         TextAsset json = Resources.Load<TextAsset>(path);
         if (json != null)

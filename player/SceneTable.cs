@@ -204,17 +204,14 @@ public static class SceneTable
     {
         o.Components = o.Components.Append(typeof(Match3.AlmondAnimationComponent)).ToArray();
         o.Values = o.Values.Append("AlmondAnimationComponent.tweenPositionObj=" + o.Path + "/TweenPosition").ToArray();
-        Action<DiContainer, GameObject> before = o.Bind;
-        o.Bind = (container, go) =>
+        return Then(o, go =>
         {
-            before?.Invoke(container, go);
             var events = ScriptableObject.CreateInstance<ClipEvents>();
             events.Events = new[] { "OnStartTween" };
             RuntimeAnimatorController clips = go.GetComponent<Animator>().runtimeAnimatorController;
             clips.AddState("Idle", loop: true);
             clips.AddState("AlmondDestroy", 0.5f, false, null, null, events);
-        };
-        return o;
+        });
     }
 
     /// <summary>An obstacle prefab of Match3Scene: its controller, view, animation events and animator on one object (values: its particles).</summary>
@@ -237,20 +234,17 @@ public static class SceneTable
     private static SceneObject Breadster(string name)
     {
         SceneObject o = Obstacle(name, typeof(Match3.BreadsterObstacleController), typeof(Match3.BreadsterObstacleView), "breadSprite=Prefabs/" + name + "/Bread");
-        o.Bind = (container, go) =>
+        // Its own clips in place of the board's.
+        o.Bind = null;
+        return Then(Clips(o, "PlayActionAudio", "OnChangeSprite", "OnBreadRelease", "OnStartFall", "OnAnimationComplete"), go =>
         {
-            var controller = new RuntimeAnimatorController();
+            RuntimeAnimatorController controller = go.GetComponent<Animator>().runtimeAnimatorController;
             controller.AddState("Idle", loop: true);
             foreach (string type in new[] { "BreadsterDouble1", "BreadsterDouble2", "BreadsterSingle" })
             {
                 controller.AddState(type + "Idle", loop: true);
             }
-            var clipEvents = ScriptableObject.CreateInstance<ClipEvents>();
-            clipEvents.Events = new[] { "PlayActionAudio", "OnChangeSprite", "OnBreadRelease", "OnStartFall", "OnAnimationComplete" };
-            controller.AddLayerBehaviour(clipEvents);
-            go.GetComponent<Animator>().runtimeAnimatorController = controller;
-        };
-        return o;
+        });
     }
 
     /// <summary>
@@ -265,10 +259,8 @@ public static class SceneTable
         SceneObject o = V(path, new[] { controller, view, animation, typeof(Animator) },
             new[] { controller.Name + ".blockView=" + path, controller.Name + ".animator=" + path, controller.Name + ".animationComponent=" + path }
                 .Concat(values.Select(v => controller.Name + "." + v)).ToArray());
-        Action<DiContainer, GameObject> before = o.Bind;
-        o.Bind = (container, go) =>
+        return Then(o, go =>
         {
-            before?.Invoke(container, go);
             var clips = new RuntimeAnimatorController();
             clips.AddState("Idle", loop: true);
             foreach (string destroy in new[] { "Destroy", "Decrease1-0" })
@@ -278,8 +270,7 @@ public static class SceneTable
                 clips.AddState(destroy, 1f, false, null, "Idle", events);
             }
             go.GetComponent<Animator>().runtimeAnimatorController = clips;
-        };
-        return o;
+        });
     }
 
     /// <summary>The "path1,path2,..." of a block's numbered children (its items, their flying copies).</summary>
@@ -322,28 +313,30 @@ public static class SceneTable
     /// <summary>The object's animator plays one clip of this length (its default state) each time the object is shown, with these animation events (see ClipEvents).</summary>
     private static SceneObject ClipOnShow(SceneObject o, float length, params string[] events)
     {
-        o = Clips(o, events);
-        Action<DiContainer, GameObject> before = o.Bind;
-        o.Bind = (container, go) =>
-        {
-            before(container, go);
-            go.GetComponent<Animator>().runtimeAnimatorController.AddState("Show", length);
-        };
-        return o;
+        return Then(Clips(o, events), go => go.GetComponent<Animator>().runtimeAnimatorController.AddState("Show", length));
     }
 
     /// <summary>The object's animator plays clips with these animation events (see ClipEvents).</summary>
     private static SceneObject Clips(SceneObject o, params string[] events)
     {
-        Action<DiContainer, GameObject> before = o.Bind;
-        o.Bind = (container, go) =>
+        return Then(o, go =>
         {
-            before?.Invoke(container, go);
             var controller = new RuntimeAnimatorController();
             var clipEvents = ScriptableObject.CreateInstance<ClipEvents>();
             clipEvents.Events = events;
             controller.AddLayerBehaviour(clipEvents);
             go.GetComponent<Animator>().runtimeAnimatorController = controller;
+        });
+    }
+
+    /// <summary>The object with one more step of its setup when the scene binds it, after the steps it has.</summary>
+    private static SceneObject Then(SceneObject o, Action<GameObject> step)
+    {
+        Action<DiContainer, GameObject> before = o.Bind;
+        o.Bind = (container, go) =>
+        {
+            before?.Invoke(container, go);
+            step(go);
         };
         return o;
     }
@@ -363,13 +356,7 @@ public static class SceneTable
         SceneObject o = V(path, new[] { typeof(Match3.PlaneAnimationComponent), typeof(Animator), typeof(TrailRenderer) },
             new[] { "PlaneAnimationComponent.planeObject=" + path + "/Plane", "PlaneAnimationComponent.planeTopSpriteRenderer=" + path + "/Plane" }
                 .Concat(PlanePaths.Select(p => "PlaneAnimationComponent." + p.Name + "=" + path + "/" + p.Name)).ToArray());
-        Action<DiContainer, GameObject> before = o.Bind;
-        o.Bind = (container, go) =>
-        {
-            before?.Invoke(container, go);
-            LaunchPaths(go);
-        };
-        return Clips(o, "OnStartWave", "OnStartSelfSquareShine", "OnStartDestroy", "OnTakeOff", "OnStartFall", "OnAnimationComplete");
+        return Clips(Then(o, LaunchPaths), "OnStartWave", "OnStartSelfSquareShine", "OnStartDestroy", "OnTakeOff", "OnStartFall", "OnAnimationComplete");
     }
 
     /// <summary>The launch paths under the object (children named after PlanePaths): a short curve toward each direction.</summary>
@@ -388,13 +375,7 @@ public static class SceneTable
     {
         SceneObject o = V(path, new[] { typeof(Match3.BeeAnimationComponent) }, new[] { "BeeAnimationComponent.beeObject=" + path + "/Root" }
             .Concat(PlanePaths.Take(4).Select(p => "BeeAnimationComponent." + p.Name + "=" + path + "/" + p.Name)).ToArray());
-        Action<DiContainer, GameObject> before = o.Bind;
-        o.Bind = (container, go) =>
-        {
-            before?.Invoke(container, go);
-            LaunchPaths(go);
-        };
-        return o;
+        return Then(o, LaunchPaths);
     }
 
     /// <summary>A launch path of a plane animation prefab (see PlanePaths), on its own child.</summary>
@@ -409,18 +390,15 @@ public static class SceneTable
     /// </summary>
     private static SceneObject FallCurve(SceneObject o)
     {
-        Action<DiContainer, GameObject> before = o.Bind;
-        o.Bind = (container, go) =>
+        return Then(o, go =>
         {
-            before?.Invoke(container, go);
             const float acceleration = 40f;
             go.GetComponent<Match3.ContainerController>().fallCurve = new AnimationCurve(Enumerable.Range(0, 81).Select(i =>
             {
                 float time = Mathf.Sqrt(2f * 0.25f * i / acceleration);
                 return new Keyframe(time, 0.25f * i, acceleration * time, acceleration * time);
             }).ToArray());
-        };
-        return o;
+        });
     }
 
     /// <summary>
