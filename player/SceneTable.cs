@@ -538,6 +538,12 @@ public static class SceneTable
                 item.notUnlockedText.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
             }
         },
+        // The settings popup's version and player id labels hold their keys (the code fills in their values).
+        [typeof(SettingsPopup)] = popup =>
+        {
+            popup.transform.Find("Version").GetComponent<com.calnero.localization.ui.LocalizedLabelUI>().localizationKey = "ui.popup.settings.version";
+            popup.transform.Find("PlayerId").GetComponent<com.calnero.localization.ui.LocalizedLabelUI>().localizationKey = "ui.popup.settings.playerid";
+        },
     };
 
     /// <summary>
@@ -556,6 +562,8 @@ public static class SceneTable
         [typeof(Match3.Match3SoundComponent)] = new[] { typeof(AudioSource) },
         [typeof(Match3.LevelRemainItem)] = new[] { typeof(Match3.TargetItemViewUI) },
         [typeof(LevelSuccessPopup)] = new[] { typeof(Animator) },
+        // A localized label is on the text it writes.
+        [typeof(com.calnero.localization.ui.LocalizedLabelUI)] = new[] { typeof(TMPro.TextMeshProUGUI) },
     };
 
     /// <summary>The objects (in GameObject or component fields of a component) that a scene or prefab holds inactive until the code shows them.</summary>
