@@ -217,6 +217,65 @@ public class MainSceneTests : System.IDisposable
         }
     }
 
+    /// <summary>
+    /// The cheat menu's dropdowns, opened and picked by taps: Skin with the second skin for area 1 selects and saves it for
+    /// the area's items; Unlimited with type Rainbow shows the rainbow's time in the level popup, and the level starts with
+    /// a Rainbow that its first move does not spend.
+    /// </summary>
+    [Fact]
+    public void CheatDropdownsPickAnAreaSkinAndAnUnlimitedRainbow()
+    {
+        Load();
+        var score = GameFixture.Resolve<MockScoreManager>();
+        var boosters = GameFixture.Resolve<UnlockManager>().GetUnlocked(UnlockType.Booster).ToList();
+        int level = score.GetLevel();
+        try
+        {
+            TapCells(1, 1, 6, 4);
+            Tap("\"Skin\"");
+            Tap("\"Area 1\"");
+            Tap("\"Skin 2\"");
+            Tap("ApplyButton", 5f);
+            var saved = GameFixture.Resolve<FluxCore.DataGenerator.DataManager>().GetData<FluxSkinData>("Skin").selectionInfo;
+            var items = GameFixture.Resolve<ItemDataManager>().GetAllItems().Where(i => i.skinnable && i.areaNo == 1).ToList();
+            Assert.NotEmpty(items);
+            Assert.All(items, i => Assert.Equal((1, 1), (GameFixture.Resolve<SkinInfoManager>().GetSelectedSkin(i.id), saved[i.id.ToString()])));
+
+            // A level with no tutorial (which would hold the boosters back); what the scene opened on loading is closed
+            // first, and is not this test's.
+            score.SetLevelCheat(5);
+            Load();
+            for (int i = 0; i < 10 && Popups.CurrentPopup != null; i++)
+            {
+                Popups.Hide(Popups.CurrentPopup);
+                GameFixture.RunSeconds(2f);
+            }
+            _errors.Clear();
+            TapCells(1, 1, 6, 4);
+            Tap("\"Unlimited\"");
+            Tap("ArgumentDropdown");
+            Tap("\"Rainbow\"");
+            Tap("ApplyButton");
+            Tap("CloseButton");
+            Tap("PlayButton");
+            Assert.Matches("^00:(29|30):", Find("rainbowBoosterItem").transform.Find("unlimitedRemainingTime").GetComponentInChildren<TextMeshProUGUI>().text);
+            Tap("LevelEnterPopup/PlayButton", 6f);
+            Assert.Contains(GameFixture.Resolve<Match3.LevelManager>().currentLevel.squares.Values,
+                s => s.HasDrop() && s.container.drop.type == Match3.DropType.Rainbow);
+            var inventory = GameFixture.Resolve<InventoryManager>();
+            int rainbows = inventory.GetValue(ExchangeType.BoosterInventory, (int)Match3.BoosterType.Rainbow);
+            Match3.LimitManager.Instance.TriggerMove();
+            Assert.Equal(rainbows, inventory.GetValue(ExchangeType.BoosterInventory, (int)Match3.BoosterType.Rainbow));
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+        finally
+        {
+            GameFixture.Resolve<UnlimitedTypeManager>().End(UnlimitedType.Rainbow);
+            GameFixture.Resolve<UnlockManager>().GetUnlocked(UnlockType.Booster).RemoveAll(id => !boosters.Contains(id));
+            score.SetLevelCheat(level);
+        }
+    }
+
     /// <summary>The cheat gesture: the cells 1, 1, 6, 4 of a 3x2 grid over the screen, counted from the bottom left.</summary>
     private static void TapCells(params int[] cells)
     {
@@ -244,15 +303,15 @@ public class MainSceneTests : System.IDisposable
         try
         {
             // The Scores cheat shows an amount per kind and an action; the player types the coins wanted, picks
-            // "Set" (rather than "Increase") and applies it.
+            // "Set" (rather than "Increase") in the action's list and applies it, which lowers the coins it had.
+            inventory.Process(new ExchangeData(ExchangeType.MATERIAL, (int)ScoreType.COIN, 5000));
             Tap("\"Scores\"");
             var coinField = Find("ArgumentContainer").GetComponentsInChildren<UnityEngine.UI.InputField>().First();
             Assert.Equal("5000", coinField.text);
-            var action = Find("ArgumentContainer").GetComponentInChildren<UnityEngine.UI.Dropdown>();
-            action.value = action.options.FindIndex(o => o.text == "Set");
+            Tap("ArgumentDropdown");
+            Tap("\"Set\"");
             // Typed, then the edit ends (as when the field loses focus).
-            coinField.text = "1234";
-            coinField.onEndEdit.Invoke(coinField.text);
+            GameFixture.Input("type \"COIN\" 1234");
             Tap("ApplyButton");
             Assert.Equal(1234, inventory.GetValue(ExchangeType.MATERIAL, (int)ScoreType.COIN));
             Assert.Equal("1234", Find("Coin").GetComponentInChildren<TextMeshProUGUI>().text);

@@ -1,6 +1,7 @@
 // Stand-in for Unity's Dropdown (UnityEngine.UI): keeps its options and the chosen index, tells
 // onValueChanged of each change and shows the chosen option in its caption. A click opens the
-// list (nothing is drawn); choosing a value closes it.
+// list as Unity's does: an item per option (nothing is drawn); a tap on an item picks it and closes it.
+using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -72,7 +73,12 @@ namespace UnityEngine.UI
             set { m_OnValueChanged = value; }
         }
 
-        public bool IsExpanded { get; private set; }
+        private GameObject m_Dropdown;
+
+        public bool IsExpanded
+        {
+            get { return m_Dropdown != null; }
+        }
 
         /// <summary>
         /// The chosen index, kept within the options.
@@ -82,7 +88,6 @@ namespace UnityEngine.UI
             get { return m_Value; }
             set
             {
-                IsExpanded = false;
                 int newValue = Mathf.Clamp(value, 0, m_Options.Count - 1);
                 if (m_Options.Count == 0 || m_Value == newValue)
                 {
@@ -124,12 +129,66 @@ namespace UnityEngine.UI
             RefreshShownValue();
         }
 
+        /// <summary>
+        /// A click opens the list; with the list open (there is no blocker to tap beside it) it closes it.
+        /// </summary>
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (IsActive() && IsInteractable() && m_Options.Count > 0)
+            if (IsExpanded)
             {
-                IsExpanded = true;
+                Hide();
             }
+            else
+            {
+                Show();
+            }
+        }
+
+        public void Show()
+        {
+            if (IsActive() && IsInteractable() && m_Options.Count > 0 && !IsExpanded)
+            {
+                m_Dropdown = ShowList(this, m_Options.ConvertAll(o => o.text), m_Value, OnSelectItem, (label, text) => label.AddComponent<Text>().text = text);
+            }
+        }
+
+        public void Hide()
+        {
+            if (m_Dropdown != null)
+            {
+                Destroy(m_Dropdown);
+                m_Dropdown = null;
+            }
+        }
+
+        private void OnSelectItem(int index)
+        {
+            value = index;
+            Hide();
+        }
+
+        /// <summary>
+        /// The open list, as Unity's dropdowns make it: "Dropdown List" under the dropdown, with an item per option
+        /// ("Item 0: text", a toggle, on for the chosen one) and its label ("Item Label"); a click on an item picks
+        /// its index.
+        /// </summary>
+        internal static GameObject ShowList(Selectable dropdown, List<string> texts, int chosen, Action<int> pick, Action<GameObject, string> label)
+        {
+            var list = new GameObject("Dropdown List", typeof(RectTransform));
+            list.transform.SetParent(dropdown.transform, false);
+            for (int i = 0; i < texts.Count; i++)
+            {
+                var item = new GameObject("Item " + i + ": " + texts[i], typeof(RectTransform), typeof(Toggle));
+                item.transform.SetParent(list.transform, false);
+                var itemLabel = new GameObject("Item Label", typeof(RectTransform));
+                itemLabel.transform.SetParent(item.transform, false);
+                label(itemLabel, texts[i]);
+                Toggle toggle = item.GetComponent<Toggle>();
+                toggle.SetIsOnWithoutNotify(i == chosen);
+                int index = i;
+                toggle.onValueChanged.AddListener(on => pick(index));
+            }
+            return list;
         }
     }
 }
