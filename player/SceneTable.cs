@@ -530,6 +530,13 @@ public static class SceneTable
                 tab.Toggle.group = group;
             }
         },
+        // A server level row of the level editor holds its label; the panel that lists it is handed to it (Init), none in the prefab.
+        [typeof(Match3Editor.ServerLevelItem)] = item =>
+        {
+            var row = (Match3Editor.ServerLevelItem)item;
+            UnityEngine.Object.DestroyImmediate(row.ServerLoadPanel.gameObject);
+            row.ServerLoadPanel = null;
+        },
         // A booster slot's "unlocks at level" label is a text (the slot writes and fades it).
         [typeof(LevelEnterPopup)] = popup =>
         {
@@ -832,10 +839,15 @@ public static class SceneTable
             Tool("Obstacles/Biscuit1", "TargetLayer=Floor", "ObstacleType=Biscuit1"),
             V("Canvas/Board", new[] { typeof(Match3Editor.Board) }, "Board.Viewport.sizeDelta=2000,2000"),
             O("Canvas/BoardBackground", typeof(Match3Editor.BoardBackground)),
-            V("Canvas/Targets", new[] { typeof(Match3Editor.TargetArea) }, "TargetArea.Dropdowns=Canvas/Targets/Target1,Canvas/Targets/Target2",
-                "TargetArea.Sprites=" + string.Join(",", Enum.GetNames(typeof(Match3.TargetType)).Select(t => "Type:" + t))),
-            O("Canvas/Targets/Target1", typeof(Match3Editor.TargetDropdown)),
-            O("Canvas/Targets/Target2", typeof(Match3Editor.TargetDropdown)),
+            // A target type's option shows its picture; here its name stands for it.
+            Then(V("Canvas/Targets", new[] { typeof(Match3Editor.TargetArea) }, "TargetArea.Dropdowns=Canvas/Targets/Target1,Canvas/Targets/Target2"),
+                go => go.GetComponent<Match3Editor.TargetArea>().Sprites = Enum.GetValues(typeof(Match3.TargetType)).Cast<Match3.TargetType>()
+                    .Select(t => new Match3Editor.TargetSpriteData { Type = t, text = t.ToString() }).ToList()),
+            // Each target slot has its own dropdown of target types.
+            V("Canvas/Targets/Target1", new[] { typeof(Match3Editor.TargetDropdown) }, "TargetDropdown.Dropdown=Canvas/Targets/Target1/Dropdown"),
+            O("Canvas/Targets/Target1/Dropdown", typeof(Match3Editor.ExtendedDropdown)),
+            V("Canvas/Targets/Target2", new[] { typeof(Match3Editor.TargetDropdown) }, "TargetDropdown.Dropdown=Canvas/Targets/Target2/Dropdown"),
+            O("Canvas/Targets/Target2/Dropdown", typeof(Match3Editor.ExtendedDropdown)),
             V("Canvas/DropSets", new[] { typeof(Match3Editor.DropSets) },
                 "DropSets.DropSet.dropTypes=Color1,Color2,Color3,Color4,Color5", "DropSets.DropSet.dropProbabilities=10,10,10,10,10"),
             V("Canvas/DropSets/Color1", new[] { typeof(Match3Editor.DropSetMenu) }, "DropSetMenu.DropType=Color1"),
@@ -851,9 +863,13 @@ public static class SceneTable
                 "ShortcutManager.ToolGroupParents=Canvas/Tools", "ShortcutManager.PointerButtons=Canvas/Pointers"),
             O("Canvas/LevelButtons", typeof(Match3Editor.LevelButtons)),
             Hidden(V("Canvas/ServerLoadPanel", new[] { typeof(Match3Editor.ServerLoadPanel) },
-                "ServerLoadPanel.LevelDifficultyDropdown.options=text:None,text:NormalLevel,text:HardLevel,text:SuperHardLevel")),
+                "ServerLoadPanel.LevelDifficultyDropdown.options=text:None,text:NormalLevel,text:HardLevel,text:SuperHardLevel",
+                "ServerLoadPanel.LevelDifficultyDropdown.captionText=Canvas/ServerLoadPanel/LevelDifficultyDropdown/Label")),
+            O("Canvas/ServerLoadPanel/LevelDifficultyDropdown", typeof(UnityEngine.UI.Dropdown)),
+            O("Canvas/ServerLoadPanel/LevelDifficultyDropdown/Label", typeof(UnityEngine.UI.Text)),
             Hidden(V("Canvas/NewLevelPanel", new[] { typeof(Match3Editor.NewLevelPanel) }, "NewLevelPanel.WidthSlider.maxValue=12",
-                "NewLevelPanel.WidthSlider.value=9", "NewLevelPanel.HeightSlider.maxValue=12", "NewLevelPanel.HeightSlider.value=9")),
+                "NewLevelPanel.WidthSlider.value=9", "NewLevelPanel.HeightSlider.maxValue=12", "NewLevelPanel.HeightSlider.value=9",
+                "NewLevelPanel.WidthSlider.wholeNumbers=true", "NewLevelPanel.HeightSlider.wholeNumbers=true")),
             Off("Canvas/LimitArea", typeof(Match3Editor.LimitArea)),
             Off("Canvas/TutorialPanel", typeof(Match3Editor.TutorialDataEnteryPanel)),
             Off("Canvas/MultiBoardPanel", typeof(Match3Editor.MultiBoardPanel)),

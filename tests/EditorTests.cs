@@ -89,6 +89,64 @@ public class EditorTests
         Assert.Equal(saved.data.squares.Select(s => (s.x, s.y, s.drop.dropType)), again.squares.Select(s => (s.x, s.y, s.drop.dropType)));
     }
 
+    /// <summary>
+    /// Two levels set up through the editor's own controls (board size by its sliders, two targets of different types
+    /// and the difficulty by their dropdowns) are saved; the server panel lists them and loads each back from the list.
+    /// </summary>
+    [Fact]
+    public void LevelsSetUpBySlidersAndDropdownsAreListedAndLoadBackFromTheList()
+    {
+        var levels = new[]
+        {
+            (No: "901", Drag: "-16.67 0", Height: "-8.34 0", Size: (7, 8), Targets: new[] { (TargetType.Color2, 30), (TargetType.Box, 7) }, Difficulty: "HardLevel"),
+            (No: "902", Drag: "-25 0", Height: "8.34 0", Size: (6, 10), Targets: new[] { (TargetType.Rainbow, 5), (TargetType.Chain, 12) }, Difficulty: "SuperHardLevel"),
+        };
+        GameFixture.Load("Match3EditorScene", 0.5f);
+        foreach (var level in levels)
+        {
+            GameFixture.Input("tap LevelButtons/New");
+            GameFixture.Input("tap PromtOverlay/Button1");
+            GameFixture.Input("drag WidthSlider " + level.Drag);
+            GameFixture.Input("drag HeightSlider " + level.Height);
+            Assert.Equal("Create" + level.Size.Item1 + "x" + level.Size.Item2, Text("NewLevelPanel/ButtonText"));
+            GameFixture.Input("tap NewLevelPanel/CreateButton");
+            GameFixture.RunSeconds(0.2f);
+            for (int i = 0; i < 2; i++)
+            {
+                GameFixture.Input("tap Target" + (i + 1) + "/Dropdown");
+                GameFixture.Input("tap \"" + level.Targets[i].Item1 + "\"");
+                GameFixture.Input("type Target" + (i + 1) + "/InputField " + level.Targets[i].Item2);
+            }
+            GameFixture.Input("tap LevelButtons/Save");
+            GameFixture.Input("type ServerLoadPanel/LevelNo " + level.No);
+            GameFixture.Input("tap LevelDifficultyDropdown");
+            GameFixture.Input("tap \"" + level.Difficulty + "\"");
+            GameFixture.Input("tap ServerLoadPanel/SaveButton");
+            GameFixture.RunSeconds(0.1f);
+            Assert.StartsWith(level.No + " saved.", Text("PromtOverlay/MessageText"));
+            GameFixture.Input("tap PromtOverlay/Button1");
+        }
+
+        foreach (var level in levels)
+        {
+            GameFixture.Input("tap LevelButtons/Server");
+            GameFixture.Input("tap ServerLoadPanel/ClearButton");
+            GameFixture.Input("tap ServerLoadPanel/ListButton");
+            GameFixture.RunSeconds(0.1f);
+            Assert.Equal(2, Find("ServerLoadPanel/ContentParent").GetComponentsInChildren<ServerLevelItem>().Count(i => i.name == "901" || i.name == "902"));
+            GameFixture.Input("tap ContentParent/" + level.No);
+            Assert.Equal(level.Difficulty, Text("LevelDifficultyDropdown/Label"));
+            GameFixture.Input("tap ServerLoadPanel/LoadButton");
+            GameFixture.RunSeconds(0.3f);
+            LevelData loaded = ServiceLocator.Instance.EditorLevelManager.GenerateLevel();
+            Assert.Equal(level.Size, (loaded.width, loaded.height));
+            Assert.Equal(level.Targets, loaded.targets.Select(t => (t.type, t.goal)));
+            GameFixture.Input("tap LevelButtons/Server");
+            Assert.Equal(level.Difficulty, Text("LevelDifficultyDropdown/Label"));
+            GameFixture.Input("tap ServerLoadPanel/CancelButton");
+        }
+    }
+
     [Fact]
     public void SavingAgainUpdatesOrCopiesTheServerLevelAndAMissingLevelIsReported()
     {
