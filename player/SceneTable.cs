@@ -538,6 +538,23 @@ public static class SceneTable
                 item.notUnlockedText.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
             }
         },
+        // The sign-in buttons name their vendor (the settings' GCButton, Game Center, shows on no device here).
+        [typeof(SettingsPopup)] = popup =>
+        {
+            popup.transform.Find("FBButton").GetComponent<VendorConnectionButton>().vendor = VendorType.Facebook;
+            popup.transform.Find("GPButton").GetComponent<VendorConnectionButton>().vendor = VendorType.An_Game_Connector;
+        },
+        [typeof(LifeRequestPopup)] = popup => popup.transform.Find("ConnectButton").GetComponent<VendorConnectionButton>().vendor = VendorType.Facebook,
+        // A character gift's row shows the avatars of the two characters that send lives.
+        [typeof(InboxItemNPCLifeReceived)] = item =>
+        {
+            GameObject[] avatars = { new GameObject("Avatar1", typeof(RectTransform)), new GameObject("Avatar2", typeof(RectTransform)) };
+            foreach (GameObject avatar in avatars)
+            {
+                avatar.transform.SetParent(item.transform, false);
+            }
+            typeof(InboxItemNPCLifeReceived).GetField("Avatars", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(item, avatars);
+        },
     };
 
     /// <summary>
@@ -556,6 +573,8 @@ public static class SceneTable
         [typeof(Match3.Match3SoundComponent)] = new[] { typeof(AudioSource) },
         [typeof(Match3.LevelRemainItem)] = new[] { typeof(Match3.TargetItemViewUI) },
         [typeof(LevelSuccessPopup)] = new[] { typeof(Animator) },
+        // A localized label writes its text to the text on its object.
+        [typeof(com.calnero.localization.ui.LocalizedLabelUI)] = new[] { typeof(TMPro.TextMeshProUGUI) },
     };
 
     /// <summary>The objects (in GameObject or component fields of a component) that a scene or prefab holds inactive until the code shows them.</summary>
@@ -579,6 +598,7 @@ public static class SceneTable
             V("MainCanvas/Hud/LevelTerminal", new[] { typeof(DropFloatTerminal) }, "DropFloatTerminal.Type=Level"),
             V("MainCanvas/Hud/LifeTerminal", new[] { typeof(DropFloatTerminal) }, "DropFloatTerminal.Type=Life"),
             O("MainCanvas/Hud/CoinRewardTarget"),
+            O("MainCanvas/Hud/FacebookNotConnectedHudButton", typeof(FacebookNotConnectedHudButton), typeof(UnityEngine.UI.Button)),
             O("MainCanvas/TaskProgressCanvas", typeof(TaskProgressCanvasController)),
             Animated(V("MainCanvas/TaskIntroduceArea", new[] { typeof(TaskIntroduceArea) }, "TaskIntroduceArea.TaskIntroduceItems="
                 + "MainCanvas/TaskIntroduceArea/Item1,MainCanvas/TaskIntroduceArea/Item2,MainCanvas/TaskIntroduceArea/Item3"),

@@ -56,7 +56,7 @@ public class WeeklyEventManager : ZenjectBaseManager<WeeklyEventManager>
         }
 
         _nextCheckTime = Time.realtimeSinceStartup + 1f;
-        CheckEvents();
+        CheckEvents(false);
     }
 
     public WeeklyEventInfo GetEventInfo(WeeklyEventType type)
@@ -151,9 +151,10 @@ public class WeeklyEventManager : ZenjectBaseManager<WeeklyEventManager>
 
     /// <summary>
     /// Notices runs that started or ended since the last check, clears the score of a new run and
-    /// fires the matching signals.
+    /// fires the matching signals; the UI refresh also when asked (a newly loaded HUD starts with
+    /// the event buttons hidden).
     /// </summary>
-    public void CheckEvents()
+    public void CheckEvents(bool refreshUI = true)
     {
         if (eventCollection == null)
         {
@@ -194,7 +195,7 @@ public class WeeklyEventManager : ZenjectBaseManager<WeeklyEventManager>
             }
         }
 
-        if (changed)
+        if (changed || refreshUI)
         {
             _signalBus.Fire(new WeeklyEventRefreshUISignal());
         }

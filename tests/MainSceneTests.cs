@@ -269,4 +269,204 @@ public class MainSceneTests : System.IDisposable
             }
         }
     }
+
+    /// <summary>Sets the player's level as a user does: the cheat gesture, the Level cheat, the typed level, Apply.</summary>
+    private static void CheatLevel(int level)
+    {
+        TapCells(1, 1, 6, 4);
+        Tap("\"Level\"");
+        GameFixture.Input("type InputField " + level);
+        Tap("ApplyButton");
+    }
+
+    /// <summary>Closes what MainScene queued on loading (booster claims, news, ...), as the player would.</summary>
+    private static void CloseQueuedPopups()
+    {
+        for (int i = 0; i < 10 && Popups.CurrentPopup != null; i++)
+        {
+            Popups.Hide(Popups.CurrentPopup);
+            GameFixture.RunSeconds(0.5f);
+        }
+    }
+
+    /// <summary>The HUD's orange event button is shown with its countdown running (text written again each second).</summary>
+    private static void AssertOrangeEventShown()
+    {
+        Assert.NotNull(Find("OrangeEventButton"));
+        var countdown = Find("OrangeEventCountdownUi").GetComponentInChildren<TextMeshProUGUI>();
+        countdown.text = "";
+        GameFixture.RunSeconds(1.1f);
+        Assert.NotEmpty(countdown.text);
+    }
+
+    /// <summary>
+    /// At level 3 with the orange event on (its cheat widens it to the whole week), each new HUD shows the event's
+    /// button and countdown: in MainScene, back from a level, and when MainScene loads afresh as at a restart.
+    /// </summary>
+    [Fact]
+    public void TheOrangeEventsButtonAndCountdownShowOnEachHudWhileItRuns()
+    {
+        Load(1f);
+        var score = GameFixture.Resolve<MockScoreManager>();
+        var weekly = GameFixture.Resolve<WeeklyEventManager>();
+        WeeklyEventInfo info = weekly.GetEventInfo(WeeklyEventType.OrangeEvent);
+        int level = score.GetLevel();
+        var days = new[] { info.startDay, info.endDay };
+        var hours = new[] { info.startHour, info.endHour };
+        try
+        {
+            CheatLevel(3);
+            Tap("\"OrangeEvent\"");
+            Tap("ApplyButton");
+            Tap("CheatPopup/CloseButton");
+            CloseQueuedPopups();
+            AssertOrangeEventShown();
+
+            Tap("PlayButton");
+            Tap("LevelEnterPopup/PlayButton", 5f);
+            Assert.Equal("Match3Scene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Tap("ReturnButton", 8f);
+            Assert.Equal("MainScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            AssertOrangeEventShown();
+
+            Load();
+            AssertOrangeEventShown();
+        }
+        finally
+        {
+            score.SetLevelCheat(level);
+            info.startDay = days[0];
+            info.endDay = days[1];
+            info.startHour = hours[0];
+            info.endHour = hours[1];
+            weekly.CheckEvents();
+            CloseQueuedPopups();
+        }
+    }
+
+    /// <summary>
+    /// The connect buttons (settings: Facebook and Google; the life request popup: Facebook) each ask their vendor's
+    /// sign-in, which answers not signed in: Facebook's failure opens ConnectionFailPopup, Google's the confirmation
+    /// popup that names the vendor.
+    /// </summary>
+    [Fact]
+    public void ConnectButtonsAskTheirVendorsSignInAndTellItFailed()
+    {
+        Load(1f);
+        CloseQueuedPopups();
+        var asked = new System.Collections.Generic.List<string>();
+        Application.LogCallback onLog = (message, stack, type) =>
+        {
+            if (message.StartsWith("[SocialSignIn]"))
+            {
+                asked.Add(message.Split(' ')[1]);
+            }
+        };
+        Application.logMessageReceived += onLog;
+        try
+        {
+            Tap("SettingsButton");
+            Tap("FBButton/ConnectButton");
+            Assert.True(Popups.IsOpen<ConnectionFailPopup>());
+            // A tap outside it quits the game, so it is closed as the game's end would.
+            Popups.Hide<ConnectionFailPopup>();
+            Tap("GPButton/ConnectButton");
+            Assert.True(Popups.IsOpen<ConfirmationPopup>());
+            Tap("OneButtonModeAccept");
+            Tap("SettingsPopup/CloseButton");
+
+            Tap("LifeButton");
+            Tap("AskForLifeButton");
+            Tap("LifeRequestPopup/ConnectButton/ConnectButton");
+            Assert.True(Popups.IsOpen<ConnectionFailPopup>());
+            Popups.Hide<ConnectionFailPopup>();
+            Tap("LifeRequestPopup/CloseButton");
+        }
+        finally
+        {
+            Application.logMessageReceived -= onLog;
+            CloseQueuedPopups();
+        }
+        Assert.Equal(new[] { "Facebook", "An_Game_Connector", "Facebook" }, asked);
+        Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+    }
+
+    /// <summary>From level 3 (Settings.json), a player not signed in to Facebook has the HUD button that opens its popup.</summary>
+    [Fact]
+    public void AtLevel3TheNotConnectedHudButtonOpensItsPopup()
+    {
+        Load(1f);
+        var score = GameFixture.Resolve<MockScoreManager>();
+        int level = score.GetLevel();
+        try
+        {
+            CheatLevel(3);
+            Tap("CheatPopup/CloseButton");
+            // The button decides when MainScene loads (the first time it also queues its popup, closed with the rest).
+            Load();
+            CloseQueuedPopups();
+            _errors.Clear();
+            Tap("FacebookNotConnectedHudButton");
+            Assert.True(Popups.IsOpen<FacebookNotConnectedPopup>());
+            Tap("FacebookNotConnectedPopup/CloseButton");
+            Assert.Null(Popups.CurrentPopup);
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+        finally
+        {
+            score.SetLevelCheat(level);
+            CloseQueuedPopups();
+        }
+    }
+
+    /// <summary>
+    /// Two days on, the characters' gift of two lives waits in the inbox: accepted with room for one life, one comes
+    /// and the row tells of the other; accepted again, the second comes and the row goes.
+    /// </summary>
+    [Fact]
+    public void TheCharactersTwoLifeGiftsAreAcceptedFromTheInboxOneByOne()
+    {
+        Load(1f);
+        CloseQueuedPopups();
+        var score = GameFixture.Resolve<MockScoreManager>();
+        var lives = GameFixture.Resolve<LifeManager>();
+        int level = score.GetLevel();
+        try
+        {
+            score.SetLevelCheat(System.Math.Max(level, 2));
+            // The first look at the inbox starts the gift's clock.
+            Tap("TasksButton", 3f);
+            Tap("InboxTabButton");
+            Tap("TasksPopup/CloseButton");
+            FluxCore.Adaptors.Timestamp.SetServerTime(System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 49 * 3600);
+            GameFixture.RunSeconds(0.1f);
+            lives.GainLife(lives.GetMaxGainAmount(), 0);
+            lives.SpendLife(1, 100020, 1);
+
+            Tap("TasksButton", 3f);
+            Tap("InboxTabButton");
+            var item = Object.FindObjectOfType<InboxItemNPCLifeReceived>();
+            TMP_Text message = Find("MessageLabel").GetComponent<TMP_Text>();
+            Assert.Equal("Sandy and a friend sent you lives!", message.text);
+            Tap("AcceptButton", 3f);
+            Assert.Equal(LifeManager.MaxLife, lives.GetLife());
+            Assert.Equal("Summer sent you a life!", message.text);
+            Assert.Null(Find("Avatar1"));
+            Assert.NotNull(Find("Avatar2"));
+
+            lives.SpendLife(1, 100020, 1);
+            Tap("AcceptButton", 3f);
+            Assert.Equal(LifeManager.MaxLife, lives.GetLife());
+            Assert.True(item == null);
+            Tap("TasksPopup/CloseButton");
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+        finally
+        {
+            FluxCore.Adaptors.Timestamp.SetServerTime(System.DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+            score.SetLevelCheat(level);
+            lives.GainLife(lives.GetMaxGainAmount(), 0);
+            CloseQueuedPopups();
+        }
+    }
 }

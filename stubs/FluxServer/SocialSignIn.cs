@@ -14,6 +14,7 @@ namespace FluxServer
         /// <summary>Calls onFail: nobody can sign in here.</summary>
         public static void Login(string vendor, Action<string> onSuccess, Action<string> onFail)
         {
+            UnityEngine.Debug.Log("[SocialSignIn] " + vendor + " sign-in asked: not signed in (no sign-in service here)");
             if (onFail != null)
             {
                 onFail(vendor + ": not signed in");

@@ -46,6 +46,8 @@ namespace UnityEngine
     {
         readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
         public Material(Shader shader) { this.shader = shader; }
+        // A blank material, the placeholder of a material asset that is not shipped.
+        Material() { }
         public Material(Material source)
         {
             shader = source.shader;
