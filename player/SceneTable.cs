@@ -545,11 +545,25 @@ public static class SceneTable
                 item.notUnlockedText.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
             }
         },
-        // The settings popup's version and player id labels hold their keys (the code fills in their values).
+        // The settings popup's version and player id labels hold their keys (the code fills in their values); its sign-in
+        // buttons name their vendor (the settings' GCButton, Game Center, shows on no device here).
         [typeof(SettingsPopup)] = popup =>
         {
             popup.transform.Find("Version").GetComponent<com.calnero.localization.ui.LocalizedLabelUI>().localizationKey = "ui.popup.settings.version";
             popup.transform.Find("PlayerId").GetComponent<com.calnero.localization.ui.LocalizedLabelUI>().localizationKey = "ui.popup.settings.playerid";
+            popup.transform.Find("FBButton").GetComponent<VendorConnectionButton>().vendor = VendorType.Facebook;
+            popup.transform.Find("GPButton").GetComponent<VendorConnectionButton>().vendor = VendorType.An_Game_Connector;
+        },
+        [typeof(LifeRequestPopup)] = popup => popup.transform.Find("ConnectButton").GetComponent<VendorConnectionButton>().vendor = VendorType.Facebook,
+        // A character gift's row shows the avatars of the two characters that send lives.
+        [typeof(InboxItemNPCLifeReceived)] = item =>
+        {
+            GameObject[] avatars = { new GameObject("Avatar1", typeof(RectTransform)), new GameObject("Avatar2", typeof(RectTransform)) };
+            foreach (GameObject avatar in avatars)
+            {
+                avatar.transform.SetParent(item.transform, false);
+            }
+            typeof(InboxItemNPCLifeReceived).GetField("Avatars", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(item, avatars);
         },
     };
 
@@ -594,6 +608,7 @@ public static class SceneTable
             V("MainCanvas/Hud/LevelTerminal", new[] { typeof(DropFloatTerminal) }, "DropFloatTerminal.Type=Level"),
             V("MainCanvas/Hud/LifeTerminal", new[] { typeof(DropFloatTerminal) }, "DropFloatTerminal.Type=Life"),
             O("MainCanvas/Hud/CoinRewardTarget"),
+            O("MainCanvas/Hud/FacebookNotConnectedHudButton", typeof(FacebookNotConnectedHudButton), typeof(UnityEngine.UI.Button)),
             O("MainCanvas/TaskProgressCanvas", typeof(TaskProgressCanvasController)),
             Animated(V("MainCanvas/TaskIntroduceArea", new[] { typeof(TaskIntroduceArea) }, "TaskIntroduceArea.TaskIntroduceItems="
                 + "MainCanvas/TaskIntroduceArea/Item1,MainCanvas/TaskIntroduceArea/Item2,MainCanvas/TaskIntroduceArea/Item3"),
