@@ -458,6 +458,10 @@ public static class SceneTable
     public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>
     {
         ["Prefabs/Tween/UIBoosterTween"] = new[] { typeof(AutoInjecter), typeof(BoosterTweenComponent) },
+        // A reward of a popup's rewards area, flying off when the popup goes (UITweenHelper.CreateRewardTween).
+        ["Prefabs/Tween/RewardsAreaItemSmallTween"] = new[] { typeof(RewardsAreaItem), typeof(RewardsAreaItemTween) },
+        ["Prefabs/Tween/RewardsAreaItemMediumTween"] = new[] { typeof(RewardsAreaItem), typeof(RewardsAreaItemTween) },
+        ["Prefabs/Tween/RewardsAreaItemLargeTween"] = new[] { typeof(RewardsAreaItem), typeof(RewardsAreaItemTween) },
         ["Characters"] = new[] { typeof(AutoInjecter), typeof(Character), typeof(CharacterAI), typeof(CharacterAnimateOnDialog), typeof(CharacterRendererController), typeof(Animator) },
     };
 
@@ -471,6 +475,10 @@ public static class SceneTable
         [typeof(BankSpecialPackage)] = ("PackageItems", new[] { typeof(BankPackageItem), typeof(BankPackageItem), typeof(BankPackageItem), typeof(BankPackageItem) }),
         [typeof(LevelSuccessPopup)] = ("coinAnimationComponents", new[] { typeof(LevelSuccessCoinAnimationComponent), typeof(LevelSuccessCoinAnimationComponent), typeof(LevelSuccessCoinAnimationComponent) }),
         [typeof(CollectEarningTween)] = ("coinAnimationComponents", new[] { typeof(LevelSuccessCoinAnimationComponent), typeof(LevelSuccessCoinAnimationComponent), typeof(LevelSuccessCoinAnimationComponent) }),
+        // The spin wheel's slices, one per package of SpinPackages.json.
+        [typeof(SpinPopup)] = ("SliceItems", Enumerable.Repeat(typeof(SpinSliceItem), 4).ToArray()),
+        // The jackpot's reward slots, one per reward of the jackpot package.
+        [typeof(JackpotPopup)] = ("SpinRewardItems", Enumerable.Repeat(typeof(SpinRewardItem), 5).ToArray()),
     };
 
     /// <summary>How a prefab of a game component is laid out beyond its fields (done once its placeholders are made).</summary>
@@ -530,6 +538,44 @@ public static class SceneTable
                 tab.Toggle.group = group;
             }
         },
+        // The wheel's bulbs light up when it stops: their win clip ends with the event (to SpinBulbs) that shows the prize.
+        [typeof(SpinPopup)] = popup =>
+        {
+            var controller = new RuntimeAnimatorController();
+            var win = ScriptableObject.CreateInstance<ClipEvents>();
+            win.Events = new[] { "OnWinAnimationFinish" };
+            controller.AddState("Idle", loop: true);
+            controller.AddState("BulbLights_Win", 1f, false, null, "Idle", win);
+            popup.GetComponentInChildren<SpinWheel>(true).GetComponent<Animator>().runtimeAnimatorController = controller;
+        },
+        // The daily gift popup's opening clip ends with its OnEnterAnimationFinish event; its gift box has an animator of its own.
+        [typeof(DailyGiftPopup)] = popup =>
+        {
+            var controller = new RuntimeAnimatorController();
+            controller.AddState("Idle", loop: true);
+            var opening = ScriptableObject.CreateInstance<ClipEvents>();
+            opening.Events = new[] { "OnEnterAnimationFinish" };
+            controller.AddState("Popup_Enter", 0.5f, false, null, "Idle", ScriptableObject.CreateInstance<PopupEnterState>(), opening);
+            controller.AddState("Popup_Exit", 0.5f, false, null, "Idle", ScriptableObject.CreateInstance<PopupExitState>());
+            popup.GetComponent<Animator>().runtimeAnimatorController = controller;
+            var box = new GameObject("GiftBox", typeof(RectTransform), typeof(Animator));
+            box.transform.SetParent(popup.transform, false);
+            ((DailyGiftPopup)popup).giftBoxAnimator = box.GetComponent<Animator>();
+        },
+        // The special offer's booster layout: a grid of four reward cells beside its single cell.
+        [typeof(SpecialOfferPopup)] = popup =>
+        {
+            var layout = popup.GetComponentInChildren<SpecialOfferBoosterLayout>(true);
+            var cells = new SpecialOfferItem[4];
+            for (int i = 0; i < cells.Length; i++)
+            {
+                var cell = new GameObject("SpecialOfferItem" + (i + 1), typeof(RectTransform));
+                cell.transform.SetParent(layout.transform, false);
+                cells[i] = cell.AddComponent<SpecialOfferItem>();
+                SceneObjects.FillPlaceholders(cells[i]);
+            }
+            layout.GetType().GetField("SpecialOfferItems", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(layout, cells);
+        },
         // A booster slot's "unlocks at level" label is a text (the slot writes and fades it).
         [typeof(LevelEnterPopup)] = popup =>
         {
@@ -556,6 +602,11 @@ public static class SceneTable
         [typeof(Match3.Match3SoundComponent)] = new[] { typeof(AudioSource) },
         [typeof(Match3.LevelRemainItem)] = new[] { typeof(Match3.TargetItemViewUI) },
         [typeof(LevelSuccessPopup)] = new[] { typeof(Animator) },
+        // The wheel's object holds its bulbs' animator and the target of their animation event.
+        [typeof(SpinWheel)] = new[] { typeof(Animator), typeof(SpinBulbs) },
+        [typeof(DailyGiftPopup)] = new[] { typeof(Animator) },
+        // A localized label writes to the text beside it.
+        [typeof(com.calnero.localization.ui.LocalizedLabelUI)] = new[] { typeof(TMPro.TextMeshProUGUI) },
     };
 
     /// <summary>The objects (in GameObject or component fields of a component) that a scene or prefab holds inactive until the code shows them.</summary>
@@ -579,6 +630,8 @@ public static class SceneTable
             V("MainCanvas/Hud/LevelTerminal", new[] { typeof(DropFloatTerminal) }, "DropFloatTerminal.Type=Level"),
             V("MainCanvas/Hud/LifeTerminal", new[] { typeof(DropFloatTerminal) }, "DropFloatTerminal.Type=Life"),
             O("MainCanvas/Hud/CoinRewardTarget"),
+            // The HUD's life icon, where the comeback popup's unlimited life flies.
+            O("MainCanvas/Hud/LifeImage", typeof(UnityEngine.UI.Image)),
             O("MainCanvas/TaskProgressCanvas", typeof(TaskProgressCanvasController)),
             Animated(V("MainCanvas/TaskIntroduceArea", new[] { typeof(TaskIntroduceArea) }, "TaskIntroduceArea.TaskIntroduceItems="
                 + "MainCanvas/TaskIntroduceArea/Item1,MainCanvas/TaskIntroduceArea/Item2,MainCanvas/TaskIntroduceArea/Item3"),

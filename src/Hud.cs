@@ -527,7 +527,7 @@ public class Hud : MonoBehaviour
             
         // The shown newspaper leaves the mailbox, so the next tap opens the previous DailyDrift
         // one, and the button hides once none remain.
-        _newspaperManager.MailboxNewspapers.Remove(newspaper);
+        _newspaperManager.RemoveNewspaper(newspaper);
         RefreshNewspaperButton();
     }
 

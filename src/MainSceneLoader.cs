@@ -55,6 +55,7 @@ public class MainSceneLoader : MonoBehaviour
 	[Inject] CommunityNewsManager _communityNewsManager;
 	[Inject] NotificationManager _notificationManager;
 	[Inject] FluxPaymentManager _fluxPaymentManager;
+	[Inject] SpinManager _spinManager;
 
 	public IsometricCameraController isometricCameraController;
 
@@ -206,6 +207,12 @@ public class MainSceneLoader : MonoBehaviour
 				{
 					_popupManager.Queue<CommunityNewsPopup>(200, null, communityNews);
 				}
+			}
+
+			// The wheel of fortune, once ready, opens after the booster claims (800).
+			if (_spinManager.IsSpinReady())
+			{
+				_popupManager.Queue<SpinPopup>(800);
 			}
 
 			CheckTournament();

@@ -5,11 +5,13 @@ using Zenject;
 
 /// <summary>
 /// Shows a newspaper (given as a Newspaper or as its NewspaperData, the first popup parameter):
-/// picture, title and text. A tap or the close button closes it; closing runs the data's callback.
+/// picture, title and text. A tap or the close button closes it; closing pays the newspaper's
+/// rewards (committed when it opens) and runs the data's callback.
 /// </summary>
 public class NewspaperPopup : BasePopup
 {
     [Inject] private NewspaperManager _newspaperManager;
+    [Inject] private com.calnero.managers.exchangeManager.ExchangeManager _exchangeManager;
 
     [SerializeField] private Image ContentImage;
     [SerializeField] private LocalizedLabelUI TitleLabel;
@@ -32,6 +34,7 @@ public class NewspaperPopup : BasePopup
             if (ContentImage != null) ContentImage.sprite = _newspaper.Sprite;
             if (TitleLabel != null) TitleLabel.SetLocalizationTextKey(_newspaper.Title);
             if (ContentLabel != null) ContentLabel.SetLocalizationTextKey(_newspaper.Text);
+            _exchangeManager.CommitExchanges(_newspaper.Rewards, 200007);
         }
 
         if (CloseButton != null)
@@ -48,6 +51,10 @@ public class NewspaperPopup : BasePopup
     public override void OnClose()
     {
         base.OnClose();
+        if (_newspaper != null)
+        {
+            _newspaper.Rewards.ForEach(r => _exchangeManager.SubmitExchange(r, 200007));
+        }
         if (Data.Callback != null)
         {
             Data.Callback();

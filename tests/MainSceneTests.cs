@@ -3,12 +3,13 @@ using com.calnero.managers.exchangeManager;
 using com.calnero.managers.inventoryManager;
 using com.calnero.quests;
 using com.calnero.sounds;
+using FluxCore.Adaptors;
 using TMPro;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The popups that MainScene's Hud and the cheat gesture open, used once each through the user's input
+/// The popups that MainScene's start, its Hud and the cheat gesture open, used once each through the user's input
 /// (taps) as the start takes it, and closed again.
 /// </summary>
 public class MainSceneTests : System.IDisposable
@@ -186,6 +187,7 @@ public class MainSceneTests : System.IDisposable
             // From level 2 on, MainScene activates the next quest when it loads (level 1 plays the opening only).
             score.SetLevelCheat(System.Math.Max(level, 2));
             GiveStars(0);
+            SpunToday();
             Load();
             ActiveQuest quest = GameFixture.Resolve<ExtendedQuestManager>().GetActiveQuests(q => q.IsVisible() && !q.IsCompleted()).First();
 
@@ -267,6 +269,304 @@ public class MainSceneTests : System.IDisposable
             {
                 inventory.Process(new ExchangeData(ExchangeType.MATERIAL, (int)kinds[i], before[i] - inventory.GetValue(ExchangeType.MATERIAL, (int)kinds[i])));
             }
+        }
+    }
+
+    private static int Level
+    {
+        get { return GameFixture.Resolve<MockScoreManager>().GetLevel(); }
+        set { GameFixture.Resolve<MockScoreManager>().SetLevelCheat(value); }
+    }
+
+    /// <summary>The wheel of fortune was spun today, so the start does not offer it.</summary>
+    private static void SpunToday()
+    {
+        if (GameFixture.Resolve<SpinManager>().IsSpinReady())
+        {
+            GameFixture.Resolve<SpinManager>().OnSpin();
+        }
+    }
+
+    /// <summary>A cheat through the cheat gesture: picked, its toggle turned and its field typed when asked, applied; the menu closed.</summary>
+    private static void Cheat(string name, string typed = null, bool toggle = false)
+    {
+        TapCells(1, 1, 6, 4);
+        Tap("\"" + name + "\"");
+        if (toggle)
+        {
+            Tap("ArgumentToggle");
+        }
+        if (typed != null)
+        {
+            GameFixture.Input("type InputField " + typed);
+        }
+        Tap("ApplyButton");
+        if (Popups.IsOpen<CheatPopup>())
+        {
+            Tap("CloseButton");
+        }
+    }
+
+    /// <summary>A restart for a manager that reads its settings once, when the game starts: its start runs again.</summary>
+    private static void StartAgain(object manager)
+    {
+        var start = (System.Collections.IEnumerator)manager.GetType()
+            .GetMethod("InitializeManager", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(manager, null);
+        while (start.MoveNext())
+        {
+        }
+    }
+
+    /// <summary>What the player holds of a reward's kind: coins, boosters of its type, or seconds of unlimited life.</summary>
+    private static int Holding(ExchangeData reward)
+    {
+        if (reward.Type == ExchangeType.UnlimitedType)
+        {
+            return GameFixture.Resolve<UnlimitedTypeManager>().GetRemainingTime((UnlimitedType)reward.SubType);
+        }
+        return GameFixture.Resolve<InventoryManager>().GetValue(reward.Type, reward.SubType);
+    }
+
+    /// <summary>Each reward was paid once: its kind grew by its value (a running timer less a minute at most).</summary>
+    private static void AssertPaid(System.Collections.Generic.List<ExchangeData> rewards, int[] before)
+    {
+        for (int i = 0; i < rewards.Count; i++)
+        {
+            int grown = Holding(rewards[i]) - before[i];
+            Assert.InRange(grown, rewards[i].Type == ExchangeType.UnlimitedType ? rewards[i].Value - 60 : rewards[i].Value, rewards[i].Value);
+        }
+    }
+
+    [Fact]
+    public void ASpecialOfferActivatedByTheCheatIsShownAtTheStartAndItsBuyAnswersUnpaid()
+    {
+        Load(1f);
+        var offers = GameFixture.Resolve<SpecialOfferManager>();
+        bool online = FluxServer.FluxBackend.Current != null;
+        FluxServer.FluxBackend.Start().SetPackages(Resources.Load<TextAsset>("Packages").text);
+        try
+        {
+            GameFixture.RunSeconds(6f);
+            // The catalogue came after the offers were read (this start ran offline): linked as the manager's start links them.
+            var packages = GameFixture.Resolve<FluxCore.FluxPaymentManager>().GetPackages();
+            offers.SpecialOfferCollection.SpecialOffers.ForEach(o => o.PaymentPackage = packages.Find(p => p.referenceId == o.GetReferenceId()));
+            foreach (int id in new[] { 1, 2 })
+            {
+                Cheat("SpecialOfferActivate", id.ToString());
+                Load();
+                Tap("SpecialOfferButton");
+                Assert.True(Popups.IsOpen<SpecialOfferPopup>());
+                Assert.Equal(id, offers.GetActiveSpecialOffer().Id);
+                Assert.StartsWith(offers.GetActiveSpecialOffer().PaymentPackage.price.ToString(System.Globalization.CultureInfo.InvariantCulture),
+                    Find("NewPrice").GetComponent<TextMeshProUGUI>().text);
+                int coins = Coins;
+                Tap("BuyButton", 3f);
+                Assert.Equal(coins, Coins);
+                Assert.True(Popups.IsOpen<PaymentFailPopup>());
+                Tap("PaymentFailPopup");
+                Assert.Null(Popups.CurrentPopup);
+                Assert.True(offers.HaveActiveOffer());
+            }
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+        finally
+        {
+            offers.DeactivateActiveOffer();
+            if (!online)
+            {
+                FluxServer.FluxBackend.Stop();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Ready at the start (never spun, then a day later), the wheel opens, stops where the player stops it on a package of
+    /// SpinPackages.json, pays that package, and does not open again until its cooldown is over.
+    /// </summary>
+    [Fact]
+    public void TheSpinWheelOpensWhenReadyPaysWhereItStopsAndWaitsForItsCooldown()
+    {
+        Load(1f);
+        var spin = GameFixture.Resolve<SpinManager>();
+        int level = Level;
+        try
+        {
+            Level = 2;
+            spin.DeleteTimeEntry();
+            for (int day = 0; day < 2; day++)
+            {
+                Load();
+                Assert.True(Popups.IsOpen<SpinPopup>());
+                GameFixture.RunSeconds(2f);
+                Tap("StopButton", 15f);
+                bool jackpot = Popups.IsOpen<JackpotPopup>();
+                Assert.True(jackpot || Popups.IsOpen<SpinRewardPopup>());
+                string text = jackpot ? null : Find("SpinRewardPopup").GetComponentInChildren<UnityEngine.UI.Text>().text;
+                SpinPackage package = spin.SpinPackageCollection.Packages.Single(p => jackpot ? p.IsJackpot() : p.Text == text);
+                int[] before = package.Rewards.Select(Holding).ToArray();
+                Tap(jackpot ? "JackpotPopup" : "SpinRewardPopup", 2f);
+                Assert.Null(Popups.CurrentPopup);
+                AssertPaid(package.Rewards, before);
+
+                Assert.False(spin.IsSpinReady());
+                Load();
+                Assert.False(Popups.IsOpen<SpinPopup>());
+                // The next day the cooldown is over.
+                Timestamp.SetServerTime(Timestamp.GetServerTimeInSeconds() + spin.GetTimeInterval());
+            }
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+        finally
+        {
+            Timestamp.SetServerTime(System.DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+            Level = level;
+        }
+    }
+
+    [Fact]
+    public void TheDailyGiftOpensFromItsReadyButtonShowsItsRewardAndPaysItWhenClosed()
+    {
+        Load(1f);
+        var gift = GameFixture.Resolve<DailyGiftManager>();
+        int level = Level;
+        try
+        {
+            Level = 2;
+            SpunToday();
+            gift.DeleteTimeEntry();
+            Load();
+            Tap("DailyGiftReadyButton");
+            Assert.True(Popups.IsOpen<DailyGiftPopup>());
+            var rewards = Object.FindObjectsOfType<RewardsAreaItem>().Select(i => i.GetRewardData()).ToList();
+            Assert.NotEmpty(rewards);
+            int[] before = rewards.Select(Holding).ToArray();
+            // The first tap opens the box, the second closes the popup.
+            Tap("DailyGiftPopup", 2f);
+            Tap("DailyGiftPopup", 2f);
+            Assert.False(Popups.IsOpen<DailyGiftPopup>());
+            AssertPaid(rewards, before);
+            Assert.False(gift.IsDailyGiftReady());
+            Assert.Null(Find("DailyGiftReadyButton"));
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+        finally
+        {
+            Level = level;
+        }
+    }
+
+    [Fact]
+    public void AComebackClaimGivesTheUnlimitedLifeThatTheHudShows()
+    {
+        Load(1f);
+        var comeback = GameFixture.Resolve<ComebackManager>();
+        var unlimited = GameFixture.Resolve<UnlimitedTypeManager>();
+        int level = Level;
+        try
+        {
+            Level = 2;
+            SpunToday();
+            Load();
+            // Due at once, for an hour of unlimited life.
+            Cheat("ComebackReward", null, true);
+            StartAgain(comeback);
+            Load();
+            Assert.True(Popups.IsOpen<ComebackPopup>());
+            Tap("ClaimButton", 2f);
+            Assert.False(Popups.IsOpen<ComebackPopup>());
+            Assert.InRange(unlimited.GetRemainingTime(UnlimitedType.Life), 3590, 3600);
+            Assert.Matches(@"^(1:00:00|59:5\d)$", Find("Time").GetComponent<TextMeshProUGUI>().text);
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+        finally
+        {
+            PlayerPrefs.SetInt("ComebackCheat", 0);
+            StartAgain(comeback);
+            unlimited.End(UnlimitedType.Life);
+            Level = level;
+        }
+    }
+
+    [Fact]
+    public void TheUpdateRewardShowsTheReleaseNewsOnceAndPaysItsPack()
+    {
+        Load(1f);
+        int level = Level;
+        try
+        {
+            Level = 2;
+            SpunToday();
+            Load();
+            Cheat("UpdateReward", "1.2.0", true);
+            StartAgain(GameFixture.Resolve<UpdateRewardManager>());
+            Load();
+            Assert.True(Popups.IsOpen<RelaseNewsPopup>());
+            int coins = Coins;
+            Tap("ClaimButton");
+            Assert.False(Popups.IsOpen<RelaseNewsPopup>());
+            Assert.Equal(coins + GameFixture.Resolve<RewardPackManager>().Get("Newspaper-RelaseNews").Rewards[0].Value, Coins);
+            StartAgain(GameFixture.Resolve<UpdateRewardManager>());
+            Load();
+            Assert.Null(Popups.CurrentPopup);
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+        finally
+        {
+            PlayerPrefs.SetInt("UpdateCheat", 0);
+            Level = level;
+        }
+    }
+
+    [Fact]
+    public void NewspapersPayTheirRewardsOnceReadAndCommunityNewsClosesWithItsButton()
+    {
+        Load(1f);
+        int level = Level;
+        try
+        {
+            Level = 3;
+            SpunToday();
+            PlayerPrefs.DeleteKey("CommunityNews.Seen");
+            Load();
+            while (Popups.IsOpen<BoosterClaimPopup>())
+            {
+                Popups.Hide<BoosterClaimPopup>();
+                GameFixture.RunSeconds(1f);
+            }
+            // The two pieces of community news, one after the other, each closed by its button.
+            foreach (string title in new[] { "newspaper.3.title", "newspaper.4.title" })
+            {
+                Assert.True(Popups.IsOpen<CommunityNewsPopup>());
+                Assert.Equal(title, Find("TitleLabel").GetComponent<TextMeshProUGUI>().text);
+                Tap("CloseButton");
+            }
+            Assert.Null(Popups.CurrentPopup);
+
+            // Two newspapers of 100 coins each (in a mailbox emptied first), read one after the other from the HUD's button.
+            var mailbox = GameFixture.Resolve<NewspaperManager>();
+            mailbox.MailboxNewspapers.ToList().ForEach(mailbox.RemoveNewspaper);
+            Cheat("Newspaper", "1");
+            Cheat("Newspaper", "1");
+            for (int i = 0; i < 2; i++)
+            {
+                int coins = Coins;
+                Tap("NewspaperButton");
+                Assert.True(Popups.IsOpen<NewspaperPopup>());
+                Tap("CloseButton");
+                Assert.False(Popups.IsOpen<NewspaperPopup>());
+                Assert.Equal(coins + 100, Coins);
+            }
+            Assert.Null(Find("NewspaperButton"));
+            // Read, they are gone from the saved mailbox that the next start reads; the news is not shown again.
+            PlayerPrefs.Reload();
+            Assert.DoesNotContain("newspaper.1.title", PlayerPrefs.GetString("NewspaperManager.Mailbox", string.Empty));
+            Load();
+            Assert.Null(Popups.CurrentPopup);
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+        finally
+        {
+            Level = level;
         }
     }
 }

@@ -151,8 +151,17 @@ namespace UnityEngine
         {
             if (m_Destroyed) return;
             if (IsLive) DeactivateTree(this);
+            // As in Unity, the whole tree is still there while its components get OnDestroy.
+            SendDestroyTree();
             DestroyTreeInner();
             m_Transform.DetachFromParent();
+        }
+
+        void SendDestroyTree()
+        {
+            foreach (var child in m_Transform.m_Children.ToArray()) child.m_GameObject.SendDestroyTree();
+            foreach (var c in m_Components.ToArray())
+                if (c is MonoBehaviour mb && !mb.m_Destroyed) mb.SendDestroy();
         }
 
         void DestroyTreeInner()

@@ -106,6 +106,7 @@ namespace UnityEngine
                 return c;
             }
             if (type == typeof(Texture2D)) return new Texture2D(4, 4) { name = name };
+            if (type == typeof(Material)) return new Material((Shader)null) { name = name };
             if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(4, 4) { name = name }, new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f), 100f);
             if (typeof(ScriptableObject).IsAssignableFrom(type)) { var so = ScriptableObject.CreateInstance(type); so.name = name; return so; }
             var o = (Object)Activator.CreateInstance(type, true);
