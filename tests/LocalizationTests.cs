@@ -239,6 +239,7 @@ public class LocalizationTests
         var score = GameFixture.Resolve<MockScoreManager>();
         int level = score.GetLevel();
         score.SetLevelCheat(Math.Max(level, 2));
+        MainSceneTests.SpunToday();
         GameFixture.Load("MainScene");
         var lives = GameFixture.Resolve<LifeManager>();
         lives.GainLife(lives.GetMaxGainAmount(), 0);

@@ -538,7 +538,7 @@ public class MainSceneTests : System.IDisposable
     }
 
     /// <summary>The wheel of fortune was spun today, so the start does not offer it.</summary>
-    private static void SpunToday()
+    internal static void SpunToday()
     {
         if (GameFixture.Resolve<SpinManager>().IsSpinReady())
         {
@@ -796,7 +796,7 @@ public class MainSceneTests : System.IDisposable
             foreach (string title in new[] { "newspaper.3.title", "newspaper.4.title" })
             {
                 Assert.True(Popups.IsOpen<CommunityNewsPopup>());
-                Assert.Equal(title, Find("TitleLabel").GetComponent<TextMeshProUGUI>().text);
+                Assert.Equal(GameFixture.Resolve<com.calnero.localization.LocalizationManager>().GetLocalizedString(title), Find("TitleLabel").GetComponent<TextMeshProUGUI>().text);
                 Tap("CloseButton");
             }
             Assert.Null(Popups.CurrentPopup);
