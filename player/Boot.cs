@@ -358,7 +358,8 @@ public static class Boot
         foreach (GameObject root in roots)
         {
             Run(() => container.InjectGameObject(root));
-            root.SetActive(true);
+            // A root that the scene holds inactive (its prefabs) stays so.
+            root.SetActive(!spec.Objects.Any(o => o.Inactive && o.Path == root.name));
         }
         Run(container.ResolveRoots);
         context.AddComponent<ContextKernel>().Container = container;
@@ -422,7 +423,7 @@ public static class Boot
                     if (serialized && typeof(Component).IsAssignableFrom(f.FieldType) && (Object)f.GetValue(component) == null)
                     {
                         // The scene's component of the field's type: the one on an object named after the field, else one
-                        // on an object named after no other field of the component.
+                        // on an object named after no other field of the component and held by no other as its part.
                         List<Component> matches = linkable.Where(c => c != component
                             && (f.FieldType.Assembly == GameAssembly ? f.FieldType.IsInstanceOfType(c)
                                 : f.FieldType == c.GetType() && (c.transform.parent == null || c.name == f.Name))).ToList();
@@ -433,7 +434,7 @@ public static class Boot
                             || f.Name == f.FieldType.Name;
                         Component match = (own ? component.GetComponent(f.FieldType) : null)
                             ?? matches.FirstOrDefault(c => c.name == f.Name)
-                            ?? matches.FirstOrDefault(c => component.GetType().GetField(c.name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null);
+                            ?? matches.FirstOrDefault(c => component.GetType().GetField(c.name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null && !IsPart(c));
                         if (match != null)
                         {
                             f.SetValue(component, match);
@@ -516,6 +517,14 @@ public static class Boot
                 }
             }
         }
+    }
+
+    /// <summary>A part that a component of its parent holds as its own: made for (or set in) that component's field of the object's name.</summary>
+    private static bool IsPart(Component c)
+    {
+        return c.transform.parent != null && c.transform.parent.GetComponents<Component>()
+            .Select(o => o.GetType().GetField(c.name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(o))
+            .Any(held => held == (object)c || held == (object)c.gameObject);
     }
 
     /// <summary>

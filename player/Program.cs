@@ -230,9 +230,20 @@ public static class Program
         data.pointerPress = target;
         Input.SetMouse(at, 0, true);
         ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
-        Send(target, "OnMouseDown");
-        Send(target, "OnMouseOver");
+        Send(UnderMouse(target, at), "OnMouseDown");
+        Send(UnderMouse(target, at), "OnMouseOver");
         PlayerLoop.Step(Frame);
+    }
+
+    /// <summary>
+    /// The object that gets the mouse messages: the tapped one, else, for a world object with no collider (a piece on the
+    /// board), the one whose collider is under the mouse (its square), as the engine sends them.
+    /// </summary>
+    private static GameObject UnderMouse(GameObject target, Vector3 at)
+    {
+        RaycastHit hit;
+        return target.GetComponent<Collider>() != null || target.transform is RectTransform || Camera.main == null
+            || !Physics.Raycast(Camera.main.ScreenPointToRay(at), out hit) ? target : hit.collider.gameObject;
     }
 
     /// <summary>The mouse goes up: pointer-up handlers and OnMouseUp; a click (Button, Toggle, ...) when tapped; then a frame.</summary>
@@ -240,11 +251,11 @@ public static class Program
     {
         Input.SetMouse(data.position, 0, false);
         ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
-        Send(target, "OnMouseUp");
+        Send(UnderMouse(target, data.position), "OnMouseUp");
         if (click)
         {
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
-            Send(target, "OnMouseUpAsButton");
+            Send(UnderMouse(target, data.position), "OnMouseUpAsButton");
         }
         PlayerLoop.Step(Frame);
     }
@@ -269,7 +280,10 @@ public static class Program
         }
     }
 
-    /// <summary>Prints an active object and its active children: name, components and texts.</summary>
+    /// <summary>
+    /// Prints an active object and its active children: name, components, texts, and the sprite that a renderer or
+    /// image draws (a renderer's with where it is, the X Y that drag takes).
+    /// </summary>
     private static void Print(Transform t, int depth)
     {
         var components = t.GetComponents<Component>().Where(c => !(c is Transform)).Select(c => c.GetType().Name);
@@ -277,7 +291,10 @@ public static class Program
             .Concat(t.GetComponents<TMPro.TMP_Text>().Select(c => c.text))
             .Concat(t.GetComponents<UnityEngine.UI.InputField>().Select(c => c.text))
             .Where(s => !string.IsNullOrEmpty(s)).Select(s => " \"" + s + "\"");
-        Console.WriteLine(new string(' ', 2 * depth) + t.name + " [" + string.Join(", ", components) + "]" + string.Concat(texts));
+        var sprites = t.GetComponents<SpriteRenderer>()
+            .Select(r => (r.sprite != null ? " sprite " + r.sprite.name : "") + FormattableString.Invariant($" at {t.position.x:0.##} {t.position.y:0.##}"))
+            .Concat(t.GetComponents<UnityEngine.UI.Image>().Where(i => i.sprite != null).Select(i => " sprite " + i.sprite.name));
+        Console.WriteLine(new string(' ', 2 * depth) + t.name + " [" + string.Join(", ", components) + "]" + string.Concat(texts) + string.Concat(sprites));
         for (int i = 0; i < t.childCount; i++)
         {
             if (t.GetChild(i).gameObject.activeSelf)

@@ -60,10 +60,19 @@ public static class SceneTable
         return new SceneObject { Path = path, Components = new[] { typeof(UnityEngine.UI.Button), component }, Click = click };
     }
 
-    /// <summary>A button that calls the method of the scene's component of the target type.</summary>
-    private static SceneObject Button(string path, string click, Type target)
+    /// <summary>A button (with these components beside it) that calls the method of its own component, else of the scene's component of the target type.</summary>
+    private static SceneObject Button(string path, string click, Type target, params Type[] components)
     {
-        return new SceneObject { Path = path, Components = new[] { typeof(UnityEngine.UI.Button) }, Click = click, ClickTarget = target };
+        return new SceneObject { Path = path, Components = new[] { typeof(UnityEngine.UI.Button) }.Concat(components).ToArray(), Click = click, ClickTarget = target };
+    }
+
+    /// <summary>A hammer button of Match3Scene's left panel: its booster item (the count; a tap picks it, or opens the shop when none is left), typed by its UI component.</summary>
+    private static SceneObject HammerButton(string name, Type ui)
+    {
+        string path = "MainCanvas/LeftPanel/" + name;
+        SceneObject o = Button(path, "OnButtonClick", null, typeof(Match3.Match3BoosterItem), ui);
+        o.Values = new[] { ui.Name + ".boosterItem=" + path };
+        return o;
     }
 
     /// <summary>The object with its component T bound in the scene container (under the id when given).</summary>
@@ -556,6 +565,8 @@ public static class SceneTable
         [typeof(Match3.Match3SoundComponent)] = new[] { typeof(AudioSource) },
         [typeof(Match3.LevelRemainItem)] = new[] { typeof(Match3.TargetItemViewUI) },
         [typeof(LevelSuccessPopup)] = new[] { typeof(Animator) },
+        // A countdown label (the lives popup's Time) writes its text.
+        [typeof(com.calnero.localization.ui.TimeDifferenceUI)] = new[] { typeof(TMPro.TextMeshProUGUI) },
     };
 
     /// <summary>The objects (in GameObject or component fields of a component) that a scene or prefab holds inactive until the code shows them.</summary>
@@ -649,6 +660,14 @@ public static class SceneTable
                 "HintManager.squareHintAnimationPrefab=Prefabs/SquareHint",
                 "ShuffleManager.colorDropPrefab=Prefabs/ColorDrop", "ShuffleManager.shuffleCanvasAnimator=MainCanvas/ShuffleCanvas",
                 "ShuffleManager.mixerAnimator=MainCanvas/ShuffleCanvas/Mixer", "ShuffleManager.dropAnimationTarget=MainCanvas/ShuffleCanvas/Mixer",
+                "BoosterManager.hammerUIitem=MainCanvas/LeftPanel/Hammer", "BoosterManager.rainbowHammerUIitem=MainCanvas/LeftPanel/RainbowHammer",
+                "BoosterManager.leftPanelFade=MainCanvas/LeftPanel/Fade", "BoosterManager.hammerPlaceholder=MainCanvas/LeftPanel/HammerPlaceholder",
+                "BoosterManager.rainbowHammerPlaceholder=MainCanvas/LeftPanel/RainbowHammerPlaceholder",
+                "BoosterManager.hammerAnimation=Prefabs/HammerAnimation", "BoosterManager.rainbowHammerAnimation=Prefabs/RainbowHammerAnimation",
+                "Match3TutorialManager.tutorialFadeController.hudHammerTransform=MainCanvas/LeftPanel/Hammer",
+                "Match3TutorialManager.tutorialFadeController.hudHammerOriginalParent=MainCanvas/LeftPanel",
+                "Match3TutorialManager.tutorialFadeController.hudRainbowHammerTransform=MainCanvas/LeftPanel/RainbowHammer",
+                "Match3TutorialManager.tutorialFadeController.hudRainbowHammerOriginalParent=MainCanvas/LeftPanel",
                 "PoolManager.poolTuples.keys=" + string.Join(",", Match3Pools.Select(n => "Prefabs/" + n)),
                 "PoolManager.poolTuples.values=" + string.Join(",", Match3Pools.Select(n => "initialCount:0")) }
                 .Concat(typeof(Match3.AudioPool).GetFields().Where(f => f.FieldType == typeof(GameObject)).Select(f => "AudioPool." + f.Name + "=Prefabs/Sound")).ToArray())),
@@ -770,6 +789,9 @@ public static class SceneTable
             Clips(O("Prefabs/RainbowRainbowAnimation", typeof(Match3.RainbowRainbowAnimationComponent), typeof(Animator)), "OnDestroyPhase", "OnAnimationComplete"),
             Clips(O("Prefabs/FireworkFireworkAnimation", typeof(Match3.FireworkFireworkAnimationComponent), typeof(Animator)), "OnStartFireworks", "OnAnimationComplete"),
             O("Prefabs/SquareHint", typeof(Animator)),
+            // A hammer's swing, played when it is made: it touches the square, lets go, and ends.
+            ClipOnShow(O("Prefabs/HammerAnimation", typeof(Match3.HammerAnimationComponent), typeof(Animator)), 1f, "OnTriggerTouch", "OnTriggerRelease", "OnAnimationComplete"),
+            ClipOnShow(O("Prefabs/RainbowHammerAnimation", typeof(Match3.HammerAnimationComponent), typeof(Animator)), 1f, "OnTriggerTouch", "OnTriggerRelease", "OnAnimationComplete"),
             O("Prefabs/IceParticle", typeof(Animator)), O("Prefabs/BoxParticle", typeof(Animator)), O("Prefabs/ChainParticle", typeof(Animator)), O("Prefabs/CoconutParticle", typeof(Animator)),
             O("Prefabs/HoneyParticle", typeof(Animator)), O("Prefabs/IceCreamParticle", typeof(Animator)), O("Prefabs/JellyParticle"), O("Prefabs/JamParticle"),
             O("Prefabs/GarlandParticle", typeof(Animator)), O("Prefabs/WallParticlesHorizontal"), O("Prefabs/WallParticlesVertical"),
@@ -796,8 +818,19 @@ public static class SceneTable
             O("MainCanvas/tutorialDoubleClickHandController", typeof(Match3.TutorialDoubleClickHandController)),
             Hidden(V("MainCanvas/GoalsStartPanel", new[] { typeof(LevelGoalsStartPanel) }, "LevelGoalsStartPanel.layout=MainCanvas/GoalsStartPanel/Goals")),
             O("MainCanvas/GoalsStartPanel/Goals", typeof(UnityEngine.UI.GridLayoutGroup)),
-            O("MainCanvas/Hammer", typeof(Match3.HammerUIComponent)),
-            O("MainCanvas/RainbowHammer", typeof(Match3.RainbowHammerUIComponent)),
+            O("MainCanvas/LeftPanel"),
+            HammerButton("Hammer", typeof(Match3.HammerUIComponent)), HammerButton("RainbowHammer", typeof(Match3.RainbowHammerUIComponent)),
+            // The dim behind a picked hammer, which sits above it on its placeholder.
+            Hidden(O("MainCanvas/LeftPanel/Fade", typeof(UnityEngine.UI.Image))),
+            O("MainCanvas/LeftPanel/HammerPlaceholder"), O("MainCanvas/LeftPanel/RainbowHammerPlaceholder"),
+            // The in-level settings: its button opens it; music, sound, and exit (Escape too), which asks to quit once a move is made.
+            O("MainCanvas/SettingsPanel", typeof(SettingsPanel)),
+            Button("MainCanvas/SettingsPanel/SettingsButton", "SettingsButtonClick", typeof(SettingsPanel)),
+            Button("MainCanvas/SettingsPanel/MusicButton", "MusicButtonClick", typeof(SettingsPanel), typeof(UnityEngine.UI.Image), typeof(com.calnero.sounds.MusicButtonComponent)),
+            Button("MainCanvas/SettingsPanel/SoundButton", "SoundButtonClick", typeof(SettingsPanel), typeof(UnityEngine.UI.Image), typeof(SoundButtonComponent)),
+            Button("MainCanvas/SettingsPanel/ExitButton", "Exit", typeof(SettingsPanel)),
+            // The delivery event's first-try note, shown over the goals at a level's first try.
+            Hidden(O("MainCanvas/DeliveryEventFirstTryPanel", typeof(DeliveryEventFirstTryPanel))),
             // The shuffle's canvas clip, played each time it is shown: the drops gather, new ones spread, the board is given back.
             ClipOnShow(Hidden(O("MainCanvas/ShuffleCanvas", typeof(Match3.ShuffleCanvasAnimationComponent), typeof(Animator))), 3f,
                 "OnStartCollect", "OnSpread", "OnAnimationComplete"),

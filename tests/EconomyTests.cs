@@ -104,6 +104,32 @@ public class EconomyTests : IDisposable
         Assert.Equal(LifeManager.MaxLife, _lives.GetLife());
     }
 
+    /// <summary>With a life spent, the lives popup counts down to the next life, second by second.</summary>
+    [Fact]
+    public void TheLivesPopupCountsDownToTheNextLife()
+    {
+        _lives.GainLife(_lives.GetMaxGainAmount(), 0);
+        _lives.SpendLife(1, 100020, 1);
+        GameFixture.Input("tap LifeButton");
+        GameFixture.RunSeconds(1f);
+        var time = GameFixture.Resolve<PopupManager>().GetActivePopup<LivesPopup>().GetComponentInChildren<com.calnero.localization.ui.TimeDifferenceUI>();
+        Func<double> shown = () => TimeSpan.ParseExact(time.GetComponent<TMPro.TMP_Text>().text, @"mm\:ss", null).TotalSeconds;
+        double first = shown();
+        Assert.InRange(first, 1, LifeManager.LifeAddPeriod);
+        try
+        {
+            ServerClockAhead(60);
+            GameFixture.RunSeconds(1f);
+            Assert.InRange(shown(), first - 63, first - 60);
+        }
+        finally
+        {
+            ServerClockAhead(0);
+            GameFixture.Resolve<PopupManager>().Hide<LivesPopup>();
+            GameFixture.RunSeconds(1f);
+        }
+    }
+
     [Fact]
     public void AnExchangeRefusedWhenShortChangesNoBalance()
     {

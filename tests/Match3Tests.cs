@@ -354,7 +354,8 @@ public class Match3Tests
     /// <summary>
     /// A win that takes the delivery event's score (a Tuesday, the player past the event's first level) to its bronze
     /// tier flies the win's packages to the event's bar and brings the tier's gift: taps open and close it, and the game
-    /// goes on (the level's coins paid).
+    /// goes on (the level's coins paid). At the level's first try the event's first-try note comes and goes; the level
+    /// popup shows the event's countdown on its bar, not on a booster's label.
     /// </summary>
     [Fact]
     public void AWinReachingADeliveryEventTierGivesItsGift()
@@ -377,9 +378,21 @@ public class Match3Tests
             int delivery = inventory.GetValue(ExchangeType.SoftCurrency, (int)ScoreType.Delivery);
             inventory.Process(new com.calnero.managers.exchangeManager.ExchangeData(ExchangeType.SoftCurrency, (int)ScoreType.Delivery, info.bronzeRewardAt - 1 - delivery), 200004);
             int coins = inventory.GetValue(ExchangeType.SoftCurrency, (int)ScoreType.Coin);
+            GameFixture.Resolve<Match3ResultTracker>().ResetTryCount();
 
             AssertNoError(() =>
             {
+                // The player's own level (not the editor's), at its first try.
+                GameFixture.Load("Match3Scene", 2f);
+                Assert.True(StateManager.Instance.deliveryEventFirstTryPanel.gameObject.activeSelf);
+                LevelEnterPopup enter = GameFixture.Resolve<PopupManager>().Show<LevelEnterPopup>();
+                enter.Init();
+                GameFixture.RunSeconds(1f);
+                Assert.False(string.IsNullOrEmpty(enter.deliveryEventArea.time.text.text));
+                Assert.True(string.IsNullOrEmpty(enter.rainbowBoosterItem.unlimitedRemainingTime.text.text));
+                GameFixture.Resolve<PopupManager>().Hide<LevelEnterPopup>();
+                GameFixture.RunSeconds(2f);
+                Assert.False(StateManager.Instance.deliveryEventFirstTryPanel.gameObject.activeSelf);
                 WinWithTheAutoPlayer(GameFixture.Resolve<LevelManager>().GetLevelData(4), 8);
                 CollectTheWin();
             });
@@ -430,9 +443,9 @@ public class Match3Tests
     /// colour still wanted, for the most drops falling after it) or away from them (the highest match of a colour no
     /// target wants, for the fewest); plain matches before those that make a power-up, and power-ups left alone.
     /// </summary>
-    private static void PlayLevel(bool towardTargets)
+    private static void PlayLevel(bool towardTargets, int moves = 40)
     {
-        for (int move = 0; move < 40 && StateManager.Instance.state != BoardState.Fail && StateManager.Instance.state != BoardState.Complete; move++)
+        for (int move = 0; move < moves && StateManager.Instance.state != BoardState.Fail && StateManager.Instance.state != BoardState.Complete; move++)
         {
             Func<HintManager.FittedHintTemplate, bool> wanted = h => TargetManager.Instance.CanAdd(h.primaryPos.squareModel.container.drop.type);
             List<HintManager.FittedHintTemplate> swaps = HintManager.Instance.FindAllSwapHints()
@@ -531,6 +544,180 @@ public class Match3Tests
         Assert.Equal("MainScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         ScoreText hudCoin = UnityEngine.Object.FindObjectOfType<Hud>().GetComponentsInChildren<ScoreText>(true).First(t => t.name == "Coin");
         Assert.Equal((coins + 50).ToString(), hudCoin.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
+    }
+
+    /// <summary>
+    /// In a level, after a move: the in-level settings turn the music off and on, and their exit asks to quit; declined,
+    /// the level goes on. Escape asks the same; quitting records it and, through the retry popup's close, goes back to
+    /// MainScene with the life that the move spent.
+    /// </summary>
+    [Fact]
+    public void TheInLevelSettingsAskToQuitAndAQuitCostsTheLifeOfTheMove()
+    {
+        if (GameFixture.Project == null)
+        {
+            GameFixture.Load("Match3Scene", 1f);
+        }
+        var score = GameFixture.Resolve<MockScoreManager>();
+        var lives = GameFixture.Resolve<LifeManager>();
+        var popups = GameFixture.Resolve<PopupManager>();
+        var sound = GameFixture.Resolve<com.calnero.sounds.SoundManager>();
+        int playerLevel = score.GetLevel();
+        // A level with no tutorial (which holds the exit), lives to spare and none unlimited.
+        score.SetLevelCheat(5);
+        lives.GainLife(lives.GetMaxGainAmount(), 0);
+        GameFixture.Resolve<UnlimitedTypeManager>().End(UnlimitedType.Life);
+        try
+        {
+            GameFixture.Load("Match3Scene", 5f);
+            int life = lives.GetLife();
+            PlayLevel(towardTargets: true, moves: 1);
+            Assert.Equal(life - 1, lives.GetLife());
+
+            bool music = sound.MusicEnable;
+            GameFixture.Input("tap SettingsPanel/SettingsButton");
+            GameFixture.Input("tap SettingsPanel/MusicButton");
+            Assert.Equal(!music, sound.MusicEnable);
+            GameFixture.Input("tap SettingsPanel/MusicButton");
+            Assert.Equal(music, sound.MusicEnable);
+            GameFixture.Input("tap SettingsPanel/ExitButton");
+            GameFixture.RunSeconds(1f);
+            Assert.True(popups.IsOpen<LevelQuitPopup>());
+            GameFixture.Input("tap continueButton");
+            GameFixture.RunSeconds(1f);
+            Assert.False(popups.IsOpen<LevelQuitPopup>());
+            Assert.False(StateManager.Instance.IsUserActionsLocked());
+            Assert.Equal(1f, Time.timeScale);
+
+            GameFixture.Input("key Escape");
+            GameFixture.RunSeconds(1f);
+            Assert.True(popups.IsOpen<LevelQuitPopup>());
+            // A running event's one-time warning comes first; quit again past it.
+            for (int i = 0; i < 3 && popups.IsOpen<LevelQuitPopup>(); i++)
+            {
+                GameFixture.Input("tap quitButton");
+                GameFixture.RunSeconds(1f);
+            }
+            Assert.Equal(Match3ResultType.Quit, GameFixture.Resolve<Match3ResultTracker>().GetSessionResults().Last().resultType);
+            Assert.True(popups.IsOpen<LevelEnterPopup>());
+            GameFixture.Input("tap LevelEnterPopup/CloseButton");
+            GameFixture.RunSeconds(6f);
+            Assert.Equal("MainScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal(life - 1, lives.GetLife());
+        }
+        finally
+        {
+            score.SetLevelCheat(playerLevel);
+        }
+    }
+
+    /// <summary>
+    /// Level 2's first entry: its hammer tutorial holds the swaps until the HUD hammer is picked and used on the piece it
+    /// shows, which costs one hammer and breaks the piece (a box); then the tutorial is over and swaps work. The rainbow
+    /// hammer, picked the same, takes the drop it hits; a hammer with none left opens the booster shop.
+    /// </summary>
+    [Fact]
+    public void TheHammerTutorialIsPlayedWithTheHudHammerAndSwapsFollow()
+    {
+        if (GameFixture.Project == null)
+        {
+            GameFixture.Load("Match3Scene", 1f);
+        }
+        var score = GameFixture.Resolve<MockScoreManager>();
+        var inventory = GameFixture.Resolve<com.calnero.managers.inventoryManager.InventoryManager>();
+        var popups = GameFixture.Resolve<PopupManager>();
+        Func<BoosterType, int> count = type => inventory.GetValue(ExchangeType.Booster, (int)type);
+        int playerLevel = score.GetLevel();
+        // A player who has not seen the hammer tutorial, with a hammer of each kind.
+        var seen = (Dictionary<string, int>)typeof(TutorialManager).GetField("_tutorialData", System.Reflection.BindingFlags.Instance
+            | System.Reflection.BindingFlags.NonPublic).GetValue(GameFixture.Resolve<TutorialManager>());
+        seen.Remove(TutorialDataType.HammerTutorial.ToString());
+        foreach (BoosterType type in new[] { BoosterType.Hammer, BoosterType.RainbowHammer })
+        {
+            inventory.Process(new com.calnero.managers.exchangeManager.ExchangeData(ExchangeType.Booster, (int)type, 1 - count(type)), 200004);
+        }
+        score.SetLevelCheat(2);
+        try
+        {
+            GameFixture.Load("Match3Scene", 5f);
+            LevelManager levels = GameFixture.Resolve<LevelManager>();
+            int moves = LimitManager.Instance.GetRemainingMoves();
+            HintManager.FittedHintTemplate swap = HintManager.Instance.FindAllSwapHints().First();
+            Vector2 from = BoardManager.Instance.SquarePositionToRealGlobalPosition(swap.primaryPos);
+            Vector2 to = BoardManager.Instance.SquarePositionToRealGlobalPosition(swap.mainPos);
+            GameFixture.Input(FormattableString.Invariant($"drag Board {to.x - from.x} {to.y - from.y} {from.x} {from.y}"));
+            WaitForBoard();
+            Assert.Equal(moves, LimitManager.Instance.GetRemainingMoves());
+
+            SquareModel box = levels.currentLevel.tutorials.Single().primaryPosition.squareModel;
+            Assert.True(box.HasObstacle());
+            GameFixture.Input("tap Hammer");
+            Assert.True(BoosterManager.Instance.IsHammerSelected());
+            GameFixture.Input("tap Container " + box.container.guid);
+            WaitForBoard();
+            Assert.Equal(0, count(BoosterType.Hammer));
+            Assert.False(box.HasObstacle());
+            Assert.False(Match3TutorialManager.Instance.HasTutorial());
+            PlayLevel(towardTargets: true, moves: 1);
+            Assert.Equal(moves - 1, LimitManager.Instance.GetRemainingMoves());
+
+            SquareModel drop = levels.currentLevel.squares.Values.Where(q => BoosterManager.Instance.CanUseRainbowHammerOn(q.pos))
+                .OrderBy(q => q.pos.row).ThenBy(q => q.pos.col).First();
+            DropModel hit = drop.container.drop;
+            GameFixture.Input("tap RainbowHammer");
+            GameFixture.Input("tap Container " + drop.container.guid);
+            WaitForBoard();
+            Assert.Equal(0, count(BoosterType.RainbowHammer));
+            Assert.DoesNotContain(levels.currentLevel.squares.Values, q => q.HasDrop() && q.container.drop == hit);
+
+            GameFixture.Input("tap Hammer");
+            GameFixture.RunSeconds(1f);
+            Assert.True(popups.IsOpen<BoosterShopPopup>());
+            GameFixture.Input("tap BoosterShopPopup/CloseButton");
+            GameFixture.RunSeconds(1f);
+            Assert.False(popups.IsOpen<BoosterShopPopup>());
+            Assert.False(StateManager.Instance.IsUserActionsLocked());
+        }
+        finally
+        {
+            score.SetLevelCheat(playerLevel);
+        }
+    }
+
+    /// <summary>`tree` shows the colour each piece on the board draws and where: a swap read from it that lines up three is played.</summary>
+    [Fact]
+    public void TheTreeShowsEachPiecesColourAndASwapReadFromItIsPlayed()
+    {
+        LevelManager levels = PlayFromEditor(Level(10, new[] { new TargetData(TargetType.Color1, 10) }, "534425", "552535", "245344", "415234", "131235"));
+        var output = new System.IO.StringWriter();
+        System.IO.TextWriter console = Console.Out;
+        try
+        {
+            Console.SetOut(output);
+            GameFixture.Input("tree containersRoot");
+        }
+        finally
+        {
+            Console.SetOut(console);
+            levels.editorLevelData = null;
+        }
+        var board = System.Text.RegularExpressions.Regex.Matches(output.ToString(), @"sprite color(\d) at (-?[\d.]+) (-?[\d.]+)")
+            .ToDictionary(m => (float.Parse(m.Groups[2].Value, System.Globalization.CultureInfo.InvariantCulture),
+                float.Parse(m.Groups[3].Value, System.Globalization.CultureInfo.InvariantCulture)), m => m.Groups[1].Value);
+        Assert.Equal(30, board.Count);
+        // Three of a colour in a row or column through a square, once two neighbours have changed places.
+        Func<Dictionary<(float, float), string>, (float X, float Y), bool> lined = (b, p) => new[] { (1f, 0f), (0f, 1f) }.Any(d =>
+            Enumerable.Range(-2, 3).Any(start => Enumerable.Range(start, 3).All(i =>
+                b.TryGetValue((p.X + i * d.Item1, p.Y + i * d.Item2), out string c) && c == b[p])));
+        var swap = board.Keys.SelectMany(a => new[] { (a.Item1 + 1, a.Item2), (a.Item1, a.Item2 + 1) }.Where(board.ContainsKey).Select(b => (A: a, B: b)))
+            .First(s =>
+            {
+                var swapped = new Dictionary<(float, float), string>(board) { [s.A] = board[s.B], [s.B] = board[s.A] };
+                return lined(swapped, s.A) || lined(swapped, s.B);
+            });
+        GameFixture.Input(FormattableString.Invariant($"drag Board {swap.B.Item1 - swap.A.Item1} {swap.B.Item2 - swap.A.Item2} {swap.A.Item1} {swap.A.Item2}"));
+        WaitForBoard();
+        Assert.Equal(9, LimitManager.Instance.GetRemainingMoves());
     }
 
     /// <summary>
