@@ -787,9 +787,9 @@ public class MainSceneTests : System.IDisposable
             SpunToday();
             PlayerPrefs.DeleteKey("CommunityNews.Seen");
             Load();
-            while (Popups.IsOpen<BoosterClaimPopup>())
+            while (Popups.IsOpen<BoosterClaimPopup>() || Popups.IsOpen<FacebookNotConnectedPopup>())
             {
-                Popups.Hide<BoosterClaimPopup>();
+                Popups.Hide(Popups.CurrentPopup);
                 GameFixture.RunSeconds(1f);
             }
             // The two pieces of community news, one after the other, each closed by its button.
