@@ -458,6 +458,9 @@ public static class SceneTable
     public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>
     {
         ["Prefabs/Tween/UIBoosterTween"] = new[] { typeof(AutoInjecter), typeof(BoosterTweenComponent) },
+        ["Prefabs/Tween/RewardsAreaItemSmallTween"] = new[] { typeof(RewardsAreaItem), typeof(RewardsAreaItemTween) },
+        ["Prefabs/Tween/RewardsAreaItemMediumTween"] = new[] { typeof(RewardsAreaItem), typeof(RewardsAreaItemTween) },
+        ["Prefabs/Tween/RewardsAreaItemLargeTween"] = new[] { typeof(RewardsAreaItem), typeof(RewardsAreaItemTween) },
         ["Characters"] = new[] { typeof(AutoInjecter), typeof(Character), typeof(CharacterAI), typeof(CharacterAnimateOnDialog), typeof(CharacterRendererController), typeof(Animator) },
     };
 
@@ -529,6 +532,32 @@ public static class SceneTable
                 tab.Toggle.transform.SetParent(group.transform, false);
                 tab.Toggle.group = group;
             }
+            // The episode bar counts percent; its gifts sit at 25% and 75% of it.
+            popup.GetComponentInChildren<TasksTab>(true).GetComponentInChildren<UnityEngine.UI.Slider>(true).maxValue = 100;
+            foreach (TaskProgressReward gift in popup.GetComponentsInChildren<TaskProgressReward>(true))
+            {
+                typeof(TaskProgressReward).GetField("RequiredPercentage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .SetValue(gift, gift.name.EndsWith("25") ? 25 : 75);
+            }
+        },
+        // The episode gift popup's enter clip ends with its OnEnterAnimationFinish event, after which taps open the gift
+        // and close the popup.
+        [typeof(TaskProgressRewardPopup)] = popup =>
+        {
+            var controller = new RuntimeAnimatorController();
+            controller.AddState("Idle", loop: true);
+            var entered = ScriptableObject.CreateInstance<AnimationEvents>();
+            entered.AtEnd = "OnEnterAnimationFinish";
+            controller.AddState("Popup_Enter", 0.5f, false, null, "Idle", entered, ScriptableObject.CreateInstance<PopupEnterState>());
+            controller.AddState("Popup_Exit", 0.5f, false, null, "Idle", ScriptableObject.CreateInstance<PopupExitState>());
+            popup.GetComponent<Animator>().runtimeAnimatorController = controller;
+        },
+        // The timed task popup's time left is a text that its TimeSpanUI writes; its price text holds the fixed finish-now
+        // price (the popup's code never writes it).
+        [typeof(TimedTaskPopup)] = popup =>
+        {
+            popup.GetComponentInChildren<com.calnero.localization.ui.TimeSpanUI>(true).gameObject.AddComponent<TMPro.TextMeshProUGUI>();
+            popup.transform.Find("PriceText").GetComponent<TMPro.TextMeshProUGUI>().text = "2000";
         },
         // A booster slot's "unlocks at level" label is a text (the slot writes and fades it).
         [typeof(LevelEnterPopup)] = popup =>
@@ -556,6 +585,7 @@ public static class SceneTable
         [typeof(Match3.Match3SoundComponent)] = new[] { typeof(AudioSource) },
         [typeof(Match3.LevelRemainItem)] = new[] { typeof(Match3.TargetItemViewUI) },
         [typeof(LevelSuccessPopup)] = new[] { typeof(Animator) },
+        [typeof(TaskProgressRewardPopup)] = new[] { typeof(Animator) },
     };
 
     /// <summary>The objects (in GameObject or component fields of a component) that a scene or prefab holds inactive until the code shows them.</summary>
@@ -587,6 +617,7 @@ public static class SceneTable
             O("MainCanvas/TaskIntroduceArea/Item2", typeof(TaskIntroduceItem)),
             O("MainCanvas/TaskIntroduceArea/Item3", typeof(TaskIntroduceItem)),
             O("MainCanvas/AfterCutsceneRewardGiver", typeof(AfterCutsceneRewardGiver)),
+            O("MainCanvas/CutsceneSkipButton", typeof(UnityEngine.UI.Button), typeof(CanvasGroup), typeof(CutsceneSkipButton)),
             O("MainCanvas/AutoPlayer", typeof(AutoPlayer)),
             Bound<SafeAreaManager>(O("MainCanvas/SafeAreaManager", typeof(SafeAreaManager))),
             O("MainCanvas/LeftPanel"),
@@ -870,8 +901,10 @@ public static class SceneTable
             Bound<Canvas>(O("MainCanvas", typeof(Canvas)), "MainUI"),
             Bound<HudController>(O("MainCanvas/Hud", typeof(HudController), typeof(Hud), typeof(CanvasGroup))),
             O("MainCanvas/Hud/Time", typeof(TMPro.TextMeshProUGUI), typeof(com.calnero.localization.ui.TimeDifferenceUI), typeof(com.calnero.localization.ui.LocalizedLabelUI)),
+            O("MainCanvas/Hud/CoinRewardTarget"),
             O("MainCanvas/CutsceneTestCanvas", typeof(CutsceneTestCanvasController)),
             O("MainCanvas/ItemHint", typeof(CutsceneTestSceneItemHint)),
+            O("MainCanvas/AfterCutsceneRewardGiver", typeof(AfterCutsceneRewardGiver)),
             O("WorldCanvas", typeof(Canvas)),
             O("Area_1"),
             O("CutsceneTestSceneLoader", typeof(CutsceneTestSceneLoader)),

@@ -189,7 +189,8 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, IQuestSub
         }
 
         // Area and episode follow the first running quest; the percentage is the sum of the story
-        // task percentages of the ended quests in that episode.
+        // task percentages of the finished quests in that episode (counted at their completion, as
+        // QuestRefreshed does, whether or not the tasks popup has accepted them yet).
         var activeQuestRuning = _questManager.activeQuestCollection.ActiveQuestList.Find(q => q.IsRunning());
         if (activeQuestRuning != null)
         {
@@ -203,7 +204,7 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, IQuestSub
                 var activeQuest = _questManager.activeQuestCollection.FindQuestById(kv.Key);
                 if (activeQuest != null)
                 {
-                    if (activeQuest.IsEndedCompletely())
+                    if (activeQuest.IsCompleted() || activeQuest.IsEndedCompletely())
                     {
                         foreach (Task task in activeQuest.questInfo.Tasks)
                         {

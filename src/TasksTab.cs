@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using com.calnero;
 using com.calnero.localization.ui;
 using com.calnero.quests;
@@ -74,9 +75,12 @@ public class TasksTab : BaseTab
 		}
 
 		EpisodeData episode = _extendedQuestManager.GetEpisodeByNo(_extendedQuestManager.ActiveEpisodeNo);
-		DayProgressSlider.value = _extendedQuestManager.EpisodeCompletePercentage;
-		TaskProgressReward25.Init(_extendedQuestManager.EpisodeCompletePercentage, episode.quarterRewards, 200224);
-		TaskProgressReward75.Init(_extendedQuestManager.EpisodeCompletePercentage, episode.thirdQuarterRewards, 200225);
+		// The bar starts where it stood before the finished quests, accepted below, were counted (at their completion).
+		int shownPercentage = _extendedQuestManager.EpisodeCompletePercentage - finishedQuests.SelectMany(q => q.ActiveTaskList)
+			.Sum(t => _extendedQuestManager.StoryTasks.getStoryTaskByTaskId(t.TaskId).Percentage);
+		DayProgressSlider.value = shownPercentage;
+		TaskProgressReward25.Init(shownPercentage, episode.quarterRewards, 200224);
+		TaskProgressReward75.Init(shownPercentage, episode.thirdQuarterRewards, 200225);
 		
 		SliderValueText.text = "%" + (int)DayProgressSlider.value;
 		DayText.SetLocalizationTextKey(episode.name);

@@ -144,6 +144,45 @@ public class CutsceneTests
     }
 
     [Fact]
+    public void TheAfterScenesOfTwoQuestsPlayToTheirEndInTheTestScene()
+    {
+        GameFixture.Load("CutsceneTestScene", 1f);
+        var manager = GameFixture.Resolve<CutsceneManager>();
+        var errors = new List<string>();
+        Application.LogCallback onLog = (message, trace, type) =>
+        {
+            if (type == LogType.Exception)
+            {
+                errors.Add(message);
+            }
+        };
+        Application.logMessageReceived += onLog;
+        try
+        {
+            // The shipped cutscenes, not the content server's.
+            GameFixture.Input("tap CutsceneTestCanvas/workLocalToggle");
+            Assert.True(Find("CutsceneTestCanvas/workLocalToggle").GetComponent<Toggle>().isOn);
+            foreach (int quest in new[] { 1, 2 })
+            {
+                GameFixture.Input("type CutsceneTestCanvas/questId " + quest);
+                GameFixture.Input("tap CutsceneTestCanvas/progressGetPost");
+                GameFixture.RunSeconds(0.2f);
+                Cutscene cutscene = manager.currentCutscene;
+                Assert.Equal("Task" + quest + "01Post", cutscene.CutsceneName);
+                Assert.Contains(cutscene.commandList, c => c is CollectEarning);
+                GameFixture.RunSeconds(4f);
+                Assert.Equal(Cutscene.State.Completed, cutscene.CurrentState);
+                Assert.True(Find("CutsceneTestCanvas/playLocalCutsceneButton").GetComponent<Button>().interactable);
+            }
+        }
+        finally
+        {
+            Application.logMessageReceived -= onLog;
+        }
+        Assert.Empty(errors);
+    }
+
+    [Fact]
     public void CutsceneEditorSceneLoadsEveryCafeArea()
     {
         GameFixture.Load("CutsceneEditorSceneFixed", 2f);

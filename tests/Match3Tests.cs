@@ -354,7 +354,7 @@ public class Match3Tests
     /// <summary>
     /// A win that takes the delivery event's score (a Tuesday, the player past the event's first level) to its bronze
     /// tier flies the win's packages to the event's bar and brings the tier's gift: taps open and close it, and the game
-    /// goes on (the level's coins paid).
+    /// goes on (the level's coins paid, and the gift's: EventBronze's 100).
     /// </summary>
     [Fact]
     public void AWinReachingADeliveryEventTierGivesItsGift()
@@ -384,7 +384,7 @@ public class Match3Tests
                 CollectTheWin();
             });
             Assert.InRange(inventory.GetValue(ExchangeType.SoftCurrency, (int)ScoreType.Delivery), info.bronzeRewardAt, info.silverRewardAt - 1);
-            Assert.Equal(coins + 50, inventory.GetValue(ExchangeType.SoftCurrency, (int)ScoreType.Coin));
+            Assert.Equal(coins + 50 + 100, inventory.GetValue(ExchangeType.SoftCurrency, (int)ScoreType.Coin));
         }
         finally
         {

@@ -40,6 +40,8 @@ public class QuestTests : System.IDisposable
         {
             questManager.DeactivateQuest(reached.Id);
         }
+        // As a start with no finished quest works it out.
+        GameFixture.Resolve<ExtendedQuestManager>().EpisodeCompletePercentage = 0;
     }
 
     /// <summary>The tests that follow in this process find the story and the level as they were.</summary>
@@ -79,9 +81,46 @@ public class QuestTests : System.IDisposable
         }
         GameFixture.Input("tap TasksButton");
         GameFixture.RunSeconds(3f);
+        // An episode gift that the bar reached comes up first: the player opens it, closes it and opens the tasks again.
+        if (OpenAndCloseGift())
+        {
+            GameFixture.Input("tap TasksButton");
+            GameFixture.RunSeconds(3f);
+        }
         Assert.True(GameFixture.Resolve<PopupManager>().IsOpen<TasksPopup>());
         GameFixture.Input("tap TaskButton");
         GameFixture.RunSeconds(5f);
+    }
+
+    /// <summary>When the episode bar's gift popup is up: a tap opens the gift, the next closes it (paying its rewards).</summary>
+    private static bool OpenAndCloseGift()
+    {
+        if (!GameFixture.Resolve<PopupManager>().IsOpen<TaskProgressRewardPopup>())
+        {
+            return false;
+        }
+        GameFixture.Input("tap TaskProgressRewardPopup");
+        GameFixture.RunSeconds(1.5f);
+        GameFixture.Input("tap TaskProgressRewardPopup");
+        GameFixture.RunSeconds(2f);
+        Assert.False(GameFixture.Resolve<PopupManager>().IsOpen<TaskProgressRewardPopup>());
+        return true;
+    }
+
+    private static string Text(string name) => UnityEngine.Object.FindObjectsOfType<TMPro.TextMeshProUGUI>().Last(t => t.name == name).text;
+
+    /// <summary>The timed task (quest 2's) started with its stars: its popup opens with the countdown running.</summary>
+    private ActiveTask StartTheTimedTask()
+    {
+        SetStars(CurrentTask(RunningQuest()).TaskInfo.Price.Value);
+        TapTask();
+        ActiveTask task = CurrentTask(RunningQuest());
+        Assert.Equal(TaskType.STAY_X_MINUTE, (TaskType)task.TaskInfo.Type);
+        SetStars(task.TaskInfo.Price.Value);
+        TapTask();
+        Assert.Equal(TaskState.Countdown, task.State);
+        Assert.True(GameFixture.Resolve<PopupManager>().IsOpen<TimedTaskPopup>());
+        return task;
     }
 
     private ActiveTask CurrentTask(ActiveQuest quest) => _quests.GetActiveTask(quest);
@@ -189,5 +228,197 @@ public class QuestTests : System.IDisposable
         {
             running.QuestState = state;
         }
+    }
+    /// <summary>The errors and exceptions that the game logs while the action runs.</summary>
+    private static System.Collections.Generic.List<string> Errors(System.Action action)
+    {
+        var errors = new System.Collections.Generic.List<string>();
+        UnityEngine.Application.LogCallback onLog = (message, trace, type) =>
+        {
+            if (type == UnityEngine.LogType.Error || type == UnityEngine.LogType.Exception)
+            {
+                errors.Add(message);
+            }
+        };
+        UnityEngine.Application.logMessageReceived += onLog;
+        try
+        {
+            action();
+        }
+        finally
+        {
+            UnityEngine.Application.logMessageReceived -= onLog;
+        }
+        return errors;
+    }
+
+    [Fact]
+    public void BackFromAWonLevel_ATasksAfterSceneRunsWithNoErrorAndPaysTheLiveHud()
+    {
+        var popups = GameFixture.Resolve<PopupManager>();
+        // Level 5: no tutorial holds the auto-player's moves. Lives to play it.
+        GameFixture.Resolve<MockScoreManager>().SetLevelCheat(5);
+        var lives = GameFixture.Resolve<LifeManager>();
+        lives.GainLife(lives.GetMaxGainAmount(), 0);
+        for (int i = 0; i < 10 && popups.CurrentPopup != null; i++)
+        {
+            popups.Hide(popups.CurrentPopup);
+            GameFixture.RunSeconds(1f);
+        }
+        GameFixture.Input("tap PlayButton");
+        GameFixture.RunSeconds(1f);
+        GameFixture.Input("tap LevelEnterPopup/PlayButton");
+        GameFixture.RunSeconds(5f);
+        Assert.Equal("Match3Scene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        // The aggressive auto-player ends the level as won once it is about to run out of moves.
+        GameFixture.Input("tap AggressiveButton");
+        for (int i = 0; i < 120 && !popups.IsOpen<LevelSuccessPopup>(); i++)
+        {
+            GameFixture.RunSeconds(1f);
+        }
+        for (int i = 0; i < 4 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Match3Scene"; i++)
+        {
+            GameFixture.Input("tap LevelSuccessPopup");
+            GameFixture.RunSeconds(5f);
+        }
+        Assert.Equal("MainScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        // What the win opened at MainScene's start (boosters unlocked, news) is closed first.
+        for (int i = 0; i < 10 && popups.CurrentPopup != null; i++)
+        {
+            popups.Hide(popups.CurrentPopup);
+            GameFixture.RunSeconds(1f);
+        }
+
+        ActiveQuest quest = RunningQuest();
+        ActiveTask task = CurrentTask(quest);
+        int coins = Coins + task.TaskInfo.Rewards.Where(r => r.Type == ExchangeType.SCORE && r.SubType == (int)ScoreType.COIN).Sum(r => r.Value);
+        SetStars(task.TaskInfo.Price.Value);
+        Assert.Empty(Errors(() =>
+        {
+            TapTask();
+            GameFixture.RunSeconds(2f);
+        }));
+        Assert.True(task.IsCompleted());
+        Assert.Equal(coins, Coins);
+        Assert.Equal(coins.ToString(), UnityEngine.Object.FindObjectOfType<Hud>().GetComponentsInChildren<ScoreText>(true).First(t => t.name == "Coin")
+            .GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
+    }
+
+    [Fact]
+    public void TheEpisodeBarShowsItsPercentAndPaysItsQuarterAndThreeQuarterGiftsOnceEach()
+    {
+        // Episode 1: quest 1 takes it to 30% (past its quarter gift), the timed quest 2 to 80% (past its three-quarter gift).
+        var popups = GameFixture.Resolve<PopupManager>();
+        EpisodeData episode = _quests.GetEpisodeByNo(_quests.ActiveEpisodeNo);
+        ExchangeData quarter = episode.quarterRewards.Single(), threeQuarters = episode.thirdQuarterRewards.Single();
+        Assert.Equal(ScoreType.COIN, (ScoreType)quarter.SubType);
+        int boosters = _inventory.GetValue(threeQuarters.Type, threeQuarters.SubType);
+        ActiveTask task = CurrentTask(RunningQuest());
+        int coins = Coins + task.TaskInfo.Rewards.Sum(r => r.Value);
+        SetStars(task.TaskInfo.Price.Value);
+        TapTask();
+        Assert.Equal(30, _quests.EpisodeCompletePercentage);
+
+        // The bar moves from 0 to 30% as the finished quest is taken: the quarter gift comes up and pays once.
+        GameFixture.Input("tap TasksButton");
+        GameFixture.RunSeconds(3f);
+        Assert.True(OpenAndCloseGift());
+        Assert.Equal(coins + quarter.Value, Coins);
+        GameFixture.Input("tap TasksButton");
+        GameFixture.RunSeconds(3f);
+        Assert.True(popups.IsOpen<TasksPopup>());
+        Assert.Equal("%30", Text("SliderValueText"));
+        popups.Hide<TasksPopup>();
+        GameFixture.RunSeconds(1f);
+
+        task = CurrentTask(RunningQuest());
+        SetStars(task.TaskInfo.Price.Value);
+        TapTask();
+        popups.Hide<TimedTaskPopup>();
+        GameFixture.RunSeconds(1f);
+        try
+        {
+            FluxCore.Adaptors.Timestamp.SetServerTime(System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 60 * 60);
+            GameFixture.RunSeconds(1f);
+            TapTask();
+        }
+        finally
+        {
+            FluxCore.Adaptors.Timestamp.SetServerTime(System.DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+        }
+        Assert.True(task.IsCompleted());
+        GameFixture.Input("tap TasksButton");
+        GameFixture.RunSeconds(3f);
+        Assert.True(OpenAndCloseGift());
+        Assert.Equal(boosters + threeQuarters.Value, _inventory.GetValue(threeQuarters.Type, threeQuarters.SubType));
+        GameFixture.Input("tap TasksButton");
+        GameFixture.RunSeconds(3f);
+        Assert.True(popups.IsOpen<TasksPopup>());
+        Assert.Equal("%80", Text("SliderValueText"));
+        Assert.Equal(boosters + threeQuarters.Value, _inventory.GetValue(threeQuarters.Type, threeQuarters.SubType));
+        popups.Hide<TasksPopup>();
+        GameFixture.RunSeconds(1f);
+    }
+
+    [Fact]
+    public void TheTimedTasksPopupCountsDownShowsItsPriceAndSendsAPlayerShortOfCoinsToTheBank()
+    {
+        var popups = GameFixture.Resolve<PopupManager>();
+        ActiveTask task = StartTheTimedTask();
+        string left = Text("TimeLeft");
+        GameFixture.RunSeconds(2f);
+        Assert.NotEqual(left, Text("TimeLeft"));
+        Assert.EndsWith("seconds", Text("TimeLeft"));
+        Assert.Equal("2000", Text("PriceText"));
+
+        // Finishing now costs 2000 coins: one short, the bank opens and the task goes on.
+        int coins = Coins;
+        _inventory.Process(new ExchangeData(ExchangeType.SCORE, (int)ScoreType.COIN, 1999 - coins), 200004);
+        try
+        {
+            GameFixture.Input("tap FinishNowButton");
+            GameFixture.RunSeconds(1f);
+            Assert.True(popups.IsOpen<BankPopup>());
+            Assert.Equal(TaskState.Countdown, task.State);
+        }
+        finally
+        {
+            _inventory.Process(new ExchangeData(ExchangeType.SCORE, (int)ScoreType.COIN, coins - Coins), 200004);
+            popups.Hide<BankPopup>();
+            popups.Hide<TimedTaskPopup>();
+            GameFixture.RunSeconds(1f);
+        }
+    }
+
+    [Fact]
+    public void TheSkipButtonSkipsATasksAfterSceneWhoseRewardIsStillPaid()
+    {
+        // Cutscenes can be skipped past level 2.
+        GameFixture.Resolve<MockScoreManager>().SetLevelCheat(3);
+        var cutscenes = GameFixture.Resolve<CutsceneManager>();
+        ActiveTask task = CurrentTask(RunningQuest());
+        int coins = Coins + task.TaskInfo.Rewards.Sum(r => r.Value);
+        SetStars(task.TaskInfo.Price.Value);
+        GameFixture.Input("tap TasksButton");
+        GameFixture.RunSeconds(3f);
+        GameFixture.Input("tap TaskButton");
+        // The after-scene starts once the spent stars have flown; the skip button shows with it.
+        for (int i = 0; i < 50 && !cutscenes.IsAnyCutsceneRunning(); i++)
+        {
+            GameFixture.RunSeconds(0.1f);
+        }
+        Cutscene cutscene = cutscenes.currentCutscene;
+        Assert.Equal("Task101Post", cutscene.CutsceneName);
+        Assert.False(cutscene.commandList[0].IsCompleted);
+        GameFixture.RunSeconds(0.1f);
+        GameFixture.Input("tap CutsceneSkipButton");
+
+        Assert.True(cutscene.commandList[0].IsCompleted);
+
+        // Collecting the earnings is not skipped: it plays and pays, then the cutscene ends and the button goes.
+        GameFixture.RunSeconds(3f);
+        Assert.Equal(Cutscene.State.Completed, cutscene.CurrentState);
+        Assert.Equal(coins, Coins);
+        Assert.False(cutscenes.cutsceneSkipButton.gameObject.activeSelf);
     }
 }

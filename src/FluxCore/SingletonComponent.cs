@@ -12,6 +12,7 @@ namespace FluxCore
     {
         private static T _instance;
         private static T _injectedInstance;
+        private static DiContainer _injectedBy;
 
         public static T Instance
         {
@@ -40,14 +41,16 @@ namespace FluxCore
         }
 
         /// <summary>
-        /// For FromMethod: the shared instance, injected once by the asking container.
+        /// For FromMethod: the shared instance, injected once by each container that asks for it (a
+        /// persistent one gets the bindings of each new scene).
         /// </summary>
         public static T Inject(InjectContext context)
         {
             var instance = Instance;
-            if (_injectedInstance != instance)
+            if (_injectedInstance != instance || _injectedBy != context.Container)
             {
                 _injectedInstance = instance;
+                _injectedBy = context.Container;
                 context.Container.Inject(instance);
             }
             return instance;

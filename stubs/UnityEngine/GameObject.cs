@@ -155,14 +155,15 @@ namespace UnityEngine
             m_Transform.DetachFromParent();
         }
 
+        // As in the engine, a parent's components get OnDestroy while its children are still there.
         void DestroyTreeInner()
         {
-            foreach (var child in m_Transform.m_Children.ToArray()) child.m_GameObject.DestroyTreeInner();
             foreach (var c in m_Components.ToArray())
             {
                 if (c is MonoBehaviour mb) mb.OnRemoved();
                 c.m_Destroyed = true;
             }
+            foreach (var child in m_Transform.m_Children.ToArray()) child.m_GameObject.DestroyTreeInner();
             m_Destroyed = true;
             s_All.Remove(this);
         }

@@ -4,7 +4,8 @@ using UnityEngine;
 namespace com.calnero.localization.ui
 {
     /// <summary>
-    /// Shows a length of time in words of the active language ("3 hours", "2 days", "30 minutes").
+    /// Shows a length of time in words of the active language ("3 hours", "2 days", "30 minutes",
+    /// "45 seconds" under a minute).
     /// With a LocalizedLabelUI on the same GameObject the value fills its "[[Time]]" placeholder,
     /// otherwise it is written to the text itself. Redrawn when the language changes.
     /// </summary>
@@ -78,7 +79,12 @@ namespace com.calnero.localization.ui
             {
                 return (int)timeSpan.TotalHours + " " + localization.GetLocalizedString("ui.time.hour.plural");
             }
-            return (int)Math.Ceiling(Math.Max(0, timeSpan.TotalMinutes)) + " " + localization.GetLocalizedString("ui.time.single.minute.plural");
+            if (timeSpan.TotalMinutes >= 1)
+            {
+                return (int)Math.Ceiling(timeSpan.TotalMinutes) + " " + localization.GetLocalizedString("ui.time.single.minute.plural");
+            }
+            // The last minute of a countdown (TimedTaskPopup's, redrawn every second) is shown in seconds.
+            return (int)Math.Ceiling(Math.Max(0, timeSpan.TotalSeconds)) + " " + localization.GetLocalizedString("ui.time.second.plural");
         }
 
         protected void Show(string value)
