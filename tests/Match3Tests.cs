@@ -354,8 +354,8 @@ public class Match3Tests
     /// <summary>
     /// A win that takes the delivery event's score (a Tuesday, the player past the event's first level) to its bronze
     /// tier flies the win's packages to the event's bar and brings the tier's gift: taps open and close it, and the game
-    /// goes on (the level's coins paid). At the level's first try the event's first-try note comes and goes; the level
-    /// popup shows the event's countdown on its bar, not on a booster's label.
+    /// goes on (the level's coins paid, and the gift's: EventBronze's 100). At the level's first try the event's first-try
+    /// note comes and goes; the level popup shows the event's countdown on its bar, not on a booster's label.
     /// </summary>
     [Fact]
     public void AWinReachingADeliveryEventTierGivesItsGift()
@@ -397,7 +397,7 @@ public class Match3Tests
                 CollectTheWin();
             });
             Assert.InRange(inventory.GetValue(ExchangeType.SoftCurrency, (int)ScoreType.Delivery), info.bronzeRewardAt, info.silverRewardAt - 1);
-            Assert.Equal(coins + 50, inventory.GetValue(ExchangeType.SoftCurrency, (int)ScoreType.Coin));
+            Assert.Equal(coins + 50 + 100, inventory.GetValue(ExchangeType.SoftCurrency, (int)ScoreType.Coin));
         }
         finally
         {

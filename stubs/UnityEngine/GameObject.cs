@@ -157,21 +157,22 @@ namespace UnityEngine
             m_Transform.DetachFromParent();
         }
 
+        // As in the engine, a parent's components get OnDestroy first, and the whole tree is still there while they do.
         void SendDestroyTree()
         {
-            foreach (var child in m_Transform.m_Children.ToArray()) child.m_GameObject.SendDestroyTree();
             foreach (var c in m_Components.ToArray())
                 if (c is MonoBehaviour mb && !mb.m_Destroyed) mb.SendDestroy();
+            foreach (var child in m_Transform.m_Children.ToArray()) child.m_GameObject.SendDestroyTree();
         }
 
         void DestroyTreeInner()
         {
-            foreach (var child in m_Transform.m_Children.ToArray()) child.m_GameObject.DestroyTreeInner();
             foreach (var c in m_Components.ToArray())
             {
                 if (c is MonoBehaviour mb) mb.OnRemoved();
                 c.m_Destroyed = true;
             }
+            foreach (var child in m_Transform.m_Children.ToArray()) child.m_GameObject.DestroyTreeInner();
             m_Destroyed = true;
             s_All.Remove(this);
         }
