@@ -96,21 +96,11 @@ namespace UnityEngine
         internal void OnRemoved()
         {
             if (m_Destroyed) return;
-            SendDestroy();
-            m_Destroyed = true;
-        }
-
-        bool m_DestroySent;
-
-        // OnDestroy, once; the object is still there while it runs.
-        internal void SendDestroy()
-        {
-            if (m_DestroySent) return;
-            m_DestroySent = true;
             SendDisable();
             PlayerLoop.StopCoroutines(this, null);
             PlayerLoop.CancelInvokes(this, null);
             if (m_Awoken) PlayerLoop.SendMessage(this, "OnDestroy");
+            m_Destroyed = true;
         }
 
         // --- coroutines ---

@@ -151,20 +151,11 @@ namespace UnityEngine
         {
             if (m_Destroyed) return;
             if (IsLive) DeactivateTree(this);
-            // As in Unity, the whole tree is still there while its components get OnDestroy.
-            SendDestroyTree();
             DestroyTreeInner();
             m_Transform.DetachFromParent();
         }
 
-        // As in the engine, a parent's components get OnDestroy first, and the whole tree is still there while they do.
-        void SendDestroyTree()
-        {
-            foreach (var c in m_Components.ToArray())
-                if (c is MonoBehaviour mb && !mb.m_Destroyed) mb.SendDestroy();
-            foreach (var child in m_Transform.m_Children.ToArray()) child.m_GameObject.SendDestroyTree();
-        }
-
+        // As in the engine, a parent's components get OnDestroy while its children are still there.
         void DestroyTreeInner()
         {
             foreach (var c in m_Components.ToArray())
