@@ -6,6 +6,8 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using ContentServer;
+using FluxServer;
+using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Zenject;
@@ -40,9 +42,13 @@ public static class Boot
     public static DiContainer Scene { get; private set; }
     public static LocalContentServer ContentServer { get; private set; }
 
+    /// <summary>Set (to anything), it keeps the game's backend stand-in off, so the game runs offline.</summary>
+    public const string BackendOffVariable = "FLUX_BACKEND_OFF";
+
     /// <summary>
     /// Loads the named scene now; the first call also starts the content server stand-in when
-    /// CONTENT_SERVER_URL is not set, and points that variable at it.
+    /// CONTENT_SERVER_URL is not set, and points that variable at it. The game's backend stand-in is
+    /// started first when it is not running, unless FLUX_BACKEND_OFF is set.
     /// </summary>
     public static void Start(string sceneName)
     {
@@ -56,8 +62,40 @@ public static class Boot
             SceneManager.SceneBuilder = BuildScene;
             Resources.AssetProvider = Resources.AssetProvider ?? Prefab;
         }
+        if (FluxBackend.Current == null && string.IsNullOrEmpty(Environment.GetEnvironmentVariable(BackendOffVariable)))
+        {
+            StartBackend();
+        }
         SceneManager.LoadScene(sceneName);
         SceneManager.FinishPendingLoads();
+    }
+
+    /// <summary>What an operator puts on a new server (Resources/FluxOperator): its settings, and how long the first tournament runs.</summary>
+    private class OperatorData
+    {
+        public Dictionary<string, string> Settings;
+        public int TournamentDays;
+    }
+
+    /// <summary>
+    /// Starts the backend stand-in with its store in the persistent data folder; a new store gets the operator's
+    /// data: the shop catalogue (Resources/Packages), the settings, and a tournament event that runs from now.
+    /// </summary>
+    private static void StartBackend()
+    {
+        string store = Path.Combine(Application.persistentDataPath, "flux.json");
+        bool fresh = !File.Exists(store);
+        FluxBackend backend = FluxBackend.Start(store);
+        if (fresh)
+        {
+            var operatorData = JsonConvert.DeserializeObject<OperatorData>(Resources.Load<TextAsset>("FluxOperator").text);
+            backend.SetPackages(Resources.Load<TextAsset>("Packages").text);
+            foreach (KeyValuePair<string, string> setting in operatorData.Settings)
+            {
+                backend.SetSetting(setting.Key, setting.Value);
+            }
+            backend.CreateEvent(FluxBackend.Now(), FluxBackend.Now() + operatorData.TournamentDays * 24 * 3600L);
+        }
     }
 
     /// <summary>

@@ -538,6 +538,9 @@ public static class SceneTable
                 item.notUnlockedText.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
             }
         },
+        // A tournament lane's user icons: one for each of the detail popup's ten colours.
+        [typeof(TournamentPlayerItem)] = item => ((TournamentPlayerItem)item).userIcons =
+            Enumerable.Range(1, 10).Select(i => (Sprite)Resources.Placeholder(typeof(Sprite), "UserIcon" + i)).ToList(),
     };
 
     /// <summary>

@@ -175,6 +175,13 @@ public class CheatTests
             // The player says no to the asked rating, which ends the asking.
             GameFixture.Input("tap NoButton");
         }
+        // A cutscene that the cheat started (a skin's) plays to its end: cut off by the next scene load, it would keep its hold on
+        // the saved-data conflict popup.
+        var cutscenes = GameFixture.Resolve<CutsceneManager>();
+        for (int i = 0; i < 60 && cutscenes.IsAnyCutsceneRunning(); i++)
+        {
+            GameFixture.RunSeconds(1f);
+        }
         if (UnityEngine.Object.FindObjectOfType<AutoPlayer>() != null)
         {
             GameFixture.Input("tap StopButton");

@@ -54,4 +54,17 @@ public static class GameFixture
     public static void Input(string line) => Program.Execute(line);
 
     public static T Resolve<T>() => (Scene ?? Project).Resolve<T>();
+
+    /// <summary>
+    /// The start's setting that keeps the game's backend off, for a test of the offline game: set, the running backend
+    /// stops and no load starts it; cleared, the next load starts it again (from its store).
+    /// </summary>
+    public static void KeepBackendOff(bool off)
+    {
+        Environment.SetEnvironmentVariable(Boot.BackendOffVariable, off ? "1" : null);
+        if (off)
+        {
+            FluxServer.FluxBackend.Stop();
+        }
+    }
 }

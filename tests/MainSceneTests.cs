@@ -89,12 +89,9 @@ public class MainSceneTests : System.IDisposable
     {
         Load(1f);
         var inventory = GameFixture.Resolve<InventoryManager>();
-        bool online = FluxServer.FluxBackend.Current != null;
-        FluxServer.FluxBackend.Start().SetPackages(Resources.Load<TextAsset>("Packages").text);
         try
         {
-            // The shop's catalogue comes from the game's server, found at the next connection check.
-            GameFixture.RunSeconds(6f);
+            // The shop's catalogue comes from the game's server, which the start runs with the operator's catalogue.
             Tap("CoinButton");
             Assert.True(Popups.IsOpen<BankPopup>());
             int coins = Coins;
@@ -116,10 +113,6 @@ public class MainSceneTests : System.IDisposable
         finally
         {
             FluxServer.FluxStore.PaysForTests = false;
-            if (!online)
-            {
-                FluxServer.FluxBackend.Stop();
-            }
         }
 
         // An unlocked booster that the player has none of opens the booster shop from the level popup.

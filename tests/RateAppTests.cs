@@ -12,16 +12,12 @@ using Xunit;
 /// </summary>
 public class RateAppTests
 {
-    /// <summary>The rate flow as on a fresh install (its saved state forgotten), with the game's server there or not.</summary>
+    /// <summary>The rate flow as on a fresh install (its saved state forgotten), with the game's server there (as the start runs it) or kept off.</summary>
     private static RateAppManager FreshRateFlow(bool online)
     {
-        if (online)
+        if (!online)
         {
-            FluxServer.FluxBackend.Start();
-        }
-        else
-        {
-            FluxServer.FluxBackend.Stop();
+            GameFixture.KeepBackendOff(true);
         }
         // The connection is checked every 5 s.
         GameFixture.Load("MainScene", 6f);
@@ -101,13 +97,10 @@ public class RateAppTests
         finally
         {
             Application.logMessageReceived -= onLog;
-            FluxServer.FluxBackend.Stop();
             if (level > 0)
             {
                 GameFixture.Resolve<MockScoreManager>().SetLevelCheat(level);
             }
-            // The game notices the server gone at its next check.
-            GameFixture.RunSeconds(6f);
         }
     }
 
@@ -149,6 +142,9 @@ public class RateAppTests
         finally
         {
             Timestamp.SetServerTime(DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+            // The start's backend is back, and the game has found it at its next check.
+            GameFixture.KeepBackendOff(false);
+            GameFixture.Load("MainScene", 6f);
         }
     }
 }

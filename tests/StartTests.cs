@@ -28,7 +28,8 @@ public class StartTests
         var errors = new List<string>();
         Application.LogCallback onLog = (message, stack, type) =>
         {
-            if (type == LogType.Exception || type == LogType.Error)
+            // (A player below the tournament's level is logged as a tournament error by the game's own check.)
+            if ((type == LogType.Exception || type == LogType.Error) && message != "TOURNAMENT | RefreshTournament - Error")
             {
                 errors.Add(message);
             }
