@@ -274,39 +274,27 @@ public class LocalizationTests
     [Fact]
     public void SettingsShowVersionAndPlayerIdAndTheQuitConfirmationItsTexts()
     {
-        bool online = FluxServer.FluxBackend.Current != null;
-        FluxServer.FluxBackend.Start();
         var popups = GameFixture.Resolve<PopupManager>();
-        try
-        {
-            // Signed in to the game's server at the connection check.
-            GameFixture.Load("MainScene", 6f);
-            string playerId = GameFixture.Resolve<FluxCore.FluxManager>().GetFluxAppUID();
-            Assert.False(string.IsNullOrEmpty(playerId));
-            GameFixture.Input("tap SettingsButton");
-            GameFixture.RunSeconds(1f);
-            Assert.StartsWith("Version " + FluxCore.BuildMetaInfo.LoadInfo().GeneratedVersion + "-", Texts("SettingsPopup/Version").Single());
-            Assert.Equal("Player ID: " + playerId, Texts("SettingsPopup/PlayerId").Single());
-            popups.Hide<SettingsPopup>();
-            GameFixture.RunSeconds(1f);
+        // Signed in, at the connection check, to the game's server that the start runs.
+        GameFixture.Load("MainScene", 6f);
+        string playerId = GameFixture.Resolve<FluxCore.FluxManager>().GetFluxAppUID();
+        Assert.False(string.IsNullOrEmpty(playerId));
+        GameFixture.Input("tap SettingsButton");
+        GameFixture.RunSeconds(1f);
+        Assert.StartsWith("Version " + FluxCore.BuildMetaInfo.LoadInfo().GeneratedVersion + "-", Texts("SettingsPopup/Version").Single());
+        Assert.Equal("Player ID: " + playerId, Texts("SettingsPopup/PlayerId").Single());
+        popups.Hide<SettingsPopup>();
+        GameFixture.RunSeconds(1f);
 
-            // Back on the main screen, the back key asks whether to quit.
-            GameFixture.Input("key Escape");
-            GameFixture.RunSeconds(1f);
-            Assert.Equal("Quit game", Texts("ConfirmationPopup/TitleLabel").Single());
-            Assert.Equal("Do you want to leave the game?", Texts("ConfirmationPopup/InformationLabel").Single());
-            Assert.Equal("Cancel", Texts("ConfirmationPopup/TwoButtonModeAcceptLabel").Single());
-            Assert.Equal("Quit", Texts("ConfirmationPopup/TwoButtonModeDeclineLabel").Single());
-            GameFixture.Input("tap TwoButtonModeAccept");
-            GameFixture.RunSeconds(1f);
-            Assert.False(popups.IsOpen<ConfirmationPopup>());
-        }
-        finally
-        {
-            if (!online)
-            {
-                FluxServer.FluxBackend.Stop();
-            }
-        }
+        // Back on the main screen, the back key asks whether to quit.
+        GameFixture.Input("key Escape");
+        GameFixture.RunSeconds(1f);
+        Assert.Equal("Quit game", Texts("ConfirmationPopup/TitleLabel").Single());
+        Assert.Equal("Do you want to leave the game?", Texts("ConfirmationPopup/InformationLabel").Single());
+        Assert.Equal("Cancel", Texts("ConfirmationPopup/TwoButtonModeAcceptLabel").Single());
+        Assert.Equal("Quit", Texts("ConfirmationPopup/TwoButtonModeDeclineLabel").Single());
+        GameFixture.Input("tap TwoButtonModeAccept");
+        GameFixture.RunSeconds(1f);
+        Assert.False(popups.IsOpen<ConfirmationPopup>());
     }
 }

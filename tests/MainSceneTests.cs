@@ -594,14 +594,8 @@ public class MainSceneTests : System.IDisposable
     {
         Load(1f);
         var offers = GameFixture.Resolve<SpecialOfferManager>();
-        bool online = FluxServer.FluxBackend.Current != null;
-        FluxServer.FluxBackend.Start().SetPackages(Resources.Load<TextAsset>("Packages").text);
         try
         {
-            GameFixture.RunSeconds(6f);
-            // The catalogue came after the offers were read (this start ran offline): linked as the manager's start links them.
-            var packages = GameFixture.Resolve<FluxCore.FluxPaymentManager>().GetPackages();
-            offers.SpecialOfferCollection.SpecialOffers.ForEach(o => o.PaymentPackage = packages.Find(p => p.referenceId == o.GetReferenceId()));
             foreach (int id in new[] { 1, 2 })
             {
                 Cheat("SpecialOfferActivate", id.ToString());
@@ -624,10 +618,6 @@ public class MainSceneTests : System.IDisposable
         finally
         {
             offers.DeactivateActiveOffer();
-            if (!online)
-            {
-                FluxServer.FluxBackend.Stop();
-            }
         }
     }
 
