@@ -97,11 +97,7 @@ public static class Boot
         }
         if (prefab && Path.GetDirectoryName(path) == "Prefabs/Rooms/Locators")
         {
-            // An area's locators: the cutscene locators (none that the data names) and the locator groups.
-            GameObject locators = GameObject.CreateAsset(name);
-            new GameObject("CutsceneLocators").transform.SetParent(locators.transform, false);
-            locators.AddComponent<MapAreaLocatorController>();
-            return locators;
+            return LocatorPrefab(name);
         }
         if (!prefab && type.Assembly == GameAssembly && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
         {
@@ -123,10 +119,12 @@ public static class Boot
     }
 
     /// <summary>
-    /// An area's prefab (Prefabs/Rooms/Cafe_processed), made from the game's area and item data as the project's
-    /// processed prefab was: the area, and for each of its items an object named after the item's template with
-    /// the item's visual and base look under it, wired by the items' own edit-time PreProcess; injected when made
-    /// (as by Zenject's auto-injecter on the prefab).
+    /// An area's prefab (Prefabs/Rooms/Cafe_processed), made from the game's area, item, skin and seat data as the
+    /// project's processed prefab was: the area, and for each of its items an object named after the item's template
+    /// (at its place, see ItemPosition) with its visual controller and its looks under it: the base (shown), two repair
+    /// stages and, for a skinnable item, one look per skin of its group (hidden until the story shows them); wired by
+    /// the items' own edit-time PreProcess. A table of the area's seat data (SeatItemsCollection) holds its chair's
+    /// seats, and the area its tables. Injected when made (as by Zenject's auto-injecter on the prefab).
     /// </summary>
     private static GameObject AreaPrefab(string name)
     {
@@ -135,22 +133,139 @@ public static class Boot
         asset.AddComponent<AutoInjecter>();
         var area = asset.AddComponent<MapAreaComponent>();
         area.AreaNo = data.areaNo;
+        area.Tables = new List<Table>();
+        List<TableData> seats = Seats(data.areaNo);
         var items = new List<MapItemBase>();
         foreach (ItemData item in Scene.Resolve<ItemDataManager>().GetAllItems().Where(i => i.areaNo == data.areaNo))
         {
-            var itemObject = new GameObject(item.templateName, typeof(MapItemBase));
-            var visual = new GameObject("Visual", typeof(MapItemVisualController));
-            var look = new GameObject("Base", typeof(MapItemBaseVisualController));
-            itemObject.transform.SetParent(asset.transform, false);
-            visual.transform.SetParent(itemObject.transform, false);
-            look.transform.SetParent(visual.transform, false);
+            bool chair = seats.Any(s => s.ChairTemplateName == item.templateName);
+            bool table = seats.Any(s => s.TableTemplateName == item.templateName);
+            GameObject itemObject = Part(asset.transform, item.templateName, ItemPosition(item), typeof(MapItemBase));
+            Transform visual = Part(itemObject.transform, "Visual", Vector3.zero, typeof(MapItemVisualController)).transform;
+            var looks = new List<GameObject> { Part(visual, "Base", Vector3.zero, typeof(MapItemBaseVisualController)) };
+            Transform repair = Part(visual, "Repair", Vector3.zero, typeof(MapItemRepairController)).transform;
+            looks.Add(Part(repair, "Stage1", Vector3.zero, typeof(MapItemRepairComponent)));
+            looks.Add(Part(repair, "Stage2", Vector3.zero, typeof(MapItemRepairComponent)));
+            SkinGroup skins = item.skinnable ? Scene.Resolve<SkinInfoManager>().GetSkinGroup(item.id) : null;
+            if (skins != null)
+            {
+                Transform skin = Part(visual, "Skin", Vector3.zero, typeof(MapItemSkinController)).transform;
+                looks.AddRange(skins.skinList.Select(s => Part(skin, "Skin" + (s.index + 1), Vector3.zero, typeof(MapItemSkinComponent))));
+            }
+            foreach (GameObject look in looks)
+            {
+                Look(look.transform, chair, table);
+                look.SetActive(look.name == "Base");
+            }
+            foreach (ItemVisualBase look in itemObject.GetComponentsInChildren<ItemVisualBase>(true))
+            {
+                look.PreProcess();
+            }
             items.Add(itemObject.GetComponent<MapItemBase>());
             items.Last().PreProcess();
+        }
+        foreach (TableData seat in seats)
+        {
+            var table = items.First(i => i.name == seat.TableTemplateName).gameObject.AddComponent<Table>();
+            table.ChairGroup = items.First(i => i.name == seat.ChairTemplateName).gameObject.AddComponent<ChairGroup>();
+            area.Tables.Add(table);
         }
         SetField(area, "_items", items);
         SetField(area, "_itemNames", items.Select(i => i.name).ToList());
         area.OnAfterDeserialize();
         return asset;
+    }
+
+    /// <summary>How far a chair's seats are from the middle of its table, either side.</summary>
+    private const float SeatOffset = 1.2f;
+
+    /// <summary>
+    /// An item's look: a blank sprite visual with a collider, or for a chair one per seat (either side of its table), each
+    /// with the locator group that a customer reserves: where to stand before sitting, and the seat; a table's look has a
+    /// dish locator beside each seat.
+    /// </summary>
+    private static void Look(Transform look, bool chair, bool table)
+    {
+        foreach (float x in chair ? new[] { 0f, 2f * SeatOffset } : new[] { 0f })
+        {
+            Transform visual = Part(look, chair ? "Seat" + (x > 0f ? 2 : 1) : "Look", new Vector3(x, 0f, 0f), typeof(SpriteItemVisual)).transform;
+            Part(visual, "Sprite", Vector3.zero, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().sprite = (Sprite)Resources.Placeholder(typeof(Sprite), look.name);
+            Part(visual, "Collider", Vector3.zero, typeof(BoxCollider));
+            if (chair)
+            {
+                Transform group = Part(visual, "SitLocators", Vector3.zero, typeof(MapLocatorGroupComponent)).transform;
+                Part(group, "PreSit", new Vector3(0f, 0f, -1.5f), typeof(ItemPreSitMapLocator));
+                Part(group, "Sit", Vector3.zero, typeof(ItemSitMapLocator));
+            }
+            foreach (float side in table ? new[] { -1f, 1f } : new float[0])
+            {
+                GameObject dish = Part(visual, side < 0f ? "Dish1" : "Dish2", new Vector3(side * (SeatOffset - 0.8f), 0f, 0f), typeof(BoxCollider), typeof(SpriteRenderer), typeof(ItemDishLocator));
+                dish.GetComponent<BoxCollider>().size = 0.3f * Vector3.one;
+            }
+        }
+    }
+
+    /// <summary>
+    /// An area's locators (Prefabs/Rooms/Locators/Cafe_processed_Locators): the cutscene locators (the Door, and one in front
+    /// of each item, named after it) and the spawn points, where customers come in and go out.
+    /// </summary>
+    private static GameObject LocatorPrefab(string name)
+    {
+        AreaData data = Scene.Resolve<AreaDataManager>().GetAreaByTemplateName(name.Substring(0, name.IndexOf('_')));
+        GameObject asset = GameObject.CreateAsset(name);
+        Vector3 start = new Vector3(16f * (data.areaNo - 1), 0f, 0f);
+        Transform cutscene = Part(asset.transform, "CutsceneLocators", Vector3.zero).transform;
+        Part(cutscene, "Door", start + new Vector3(-8f, 0f, 3f), typeof(MapLocator));
+        foreach (ItemData item in Scene.Resolve<ItemDataManager>().GetAllItems().Where(i => i.areaNo == data.areaNo))
+        {
+            Part(cutscene, item.templateName, ItemPosition(item) + new Vector3(0f, 0f, -2f), typeof(MapLocator));
+        }
+        Transform spawns = Part(asset.transform, LocatorTypeDefinitions.LocatorGroupTypes.AISpawnLocators.ToString(), Vector3.zero).transform;
+        foreach (float x in new[] { -8f, 8f })
+        {
+            Transform spawn = Part(spawns, x < 0f ? "Spawn1" : "Spawn2", start + new Vector3(x, 0f, 1f), typeof(MapLocatorGroupComponent)).transform;
+            Part(spawn, "Point", Vector3.zero, typeof(MapLocator));
+        }
+        asset.AddComponent<MapAreaLocatorController>();
+        return asset;
+    }
+
+    /// <summary>The tables of an area and their chairs (by template name), as the project's seat data holds them.</summary>
+    private static List<TableData> Seats(int areaNo)
+    {
+        SeatItemsCollection seats = Resources.Load<SeatItemsCollection>("SeatItemsCollection");
+        return seats == null ? new List<TableData>() : seats.GetTableDataOf(areaNo);
+    }
+
+    /// <summary>
+    /// Where an item stands (no art, so only apart from the others, five units in front of the camera): an area's items in
+    /// a row four units apart, the areas' rows side by side; a chair of the seat data at its table, its first seat on the
+    /// table's left.
+    /// </summary>
+    private static Vector3 ItemPosition(ItemData item)
+    {
+        ItemDataManager manager = Scene.Resolve<ItemDataManager>();
+        List<TableData> seats = Seats(item.areaNo);
+        TableData seat = seats.FirstOrDefault(s => s.ChairTemplateName == item.templateName);
+        if (seat != null)
+        {
+            return ItemPosition(manager.GetItemByTemplateName(seat.TableTemplateName, item.areaNo)) + Vector3.left * SeatOffset;
+        }
+        List<ItemData> row = manager.GetAllItems().Where(i => i.areaNo == item.areaNo && seats.All(s => s.ChairTemplateName != i.templateName)).ToList();
+        return new Vector3(16f * (item.areaNo - 1) + 4f * row.IndexOf(item) - 2f * (row.Count - 1), 0f, 5f);
+    }
+
+    /// <summary>A part of a prefab: a child at the local position, its components added (not woken: the prefab is an asset).</summary>
+    private static GameObject Part(Transform parent, string name, Vector3 position, params Type[] components)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        go.transform.localPosition = position;
+        foreach (Type component in components)
+        {
+            go.AddComponent(component);
+        }
+        return go;
     }
 
     private static void SetField(object target, string field, object value)

@@ -277,7 +277,9 @@ public static class Program
             .Concat(t.GetComponents<TMPro.TMP_Text>().Select(c => c.text))
             .Concat(t.GetComponents<UnityEngine.UI.InputField>().Select(c => c.text))
             .Where(s => !string.IsNullOrEmpty(s)).Select(s => " \"" + s + "\"");
-        Console.WriteLine(new string(' ', 2 * depth) + t.name + " [" + string.Join(", ", components) + "]" + string.Concat(texts));
+        // The sprite that a shown world sprite draws (a dish on a table, ...).
+        var sprites = t.GetComponents<SpriteRenderer>().Where(r => r.enabled && r.sprite != null).Select(r => " (" + r.sprite.name + ")");
+        Console.WriteLine(new string(' ', 2 * depth) + t.name + " [" + string.Join(", ", components) + "]" + string.Concat(texts) + string.Concat(sprites));
         for (int i = 0; i < t.childCount; i++)
         {
             if (t.GetChild(i).gameObject.activeSelf)

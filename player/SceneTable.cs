@@ -458,7 +458,10 @@ public static class SceneTable
     public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>
     {
         ["Prefabs/Tween/UIBoosterTween"] = new[] { typeof(AutoInjecter), typeof(BoosterTweenComponent) },
-        ["Characters"] = new[] { typeof(AutoInjecter), typeof(Character), typeof(CharacterAI), typeof(CharacterAnimateOnDialog), typeof(CharacterRendererController), typeof(Animator) },
+        // A story character's AI plays its idle cutscenes; a customer's (Characters.json IsCustomer) finds a seat.
+        ["Characters"] = new[] { typeof(AutoInjecter), typeof(Character), typeof(CutsceneAI), typeof(CharacterAnimateOnDialog), typeof(CharacterRendererController), typeof(Animator) },
+        ["Characters/Lily"] = new[] { typeof(AutoInjecter), typeof(Character), typeof(CustomerAI), typeof(CharacterAnimateOnDialog), typeof(CharacterRendererController), typeof(Animator) },
+        ["Characters/Max"] = new[] { typeof(AutoInjecter), typeof(Character), typeof(CustomerAI), typeof(CharacterAnimateOnDialog), typeof(CharacterRendererController), typeof(Animator) },
     };
 
     /// <summary>
@@ -476,11 +479,16 @@ public static class SceneTable
     /// <summary>How a prefab of a game component is laid out beyond its fields (done once its placeholders are made).</summary>
     public static readonly Dictionary<Type, Action<Component>> PrefabLayouts = new Dictionary<Type, Action<Component>>
     {
-        // A character's animator idles; its Wave state (trigger Wave, 1.5 s, no props) is the action Character.Wave plays.
+        // A character's animator idles (and goes back to it when a walk stops); its Wave state (trigger Wave, 1.5 s, no props)
+        // is the action Character.Wave plays; it walks (trigger StartWalk: the agent moves until there) and sits.
         [typeof(Character)] = character =>
         {
             var controller = new RuntimeAnimatorController();
-            controller.AddState("Idle", loop: true);
+            controller.AddState("Idle", 0.5f, true, "StopWalk");
+            var walk = ScriptableObject.CreateInstance<WalkState>();
+            walk.RequiredItems = new List<int>();
+            controller.AddState("Walk", 0.5f, true, "StartWalk", null, walk);
+            controller.AddState("Sit", loop: true);
             var wave = ScriptableObject.CreateInstance<GenericAnimationStateBehaviour>();
             wave.EnterParameter = "Wave";
             wave.RequiredItems = new List<int>();

@@ -157,6 +157,12 @@ public class QuestTests : System.IDisposable
         }
         Assert.True(third.IsCompleted());
         Assert.Equal(boosters + 1, _inventory.GetValue(ExchangeType.BOOSTER, 3));
+        // Then it unlocks the cafe's first dish (that customers are served) in the tasks popup, once the player closes it.
+        Assert.True(GameFixture.Resolve<PopupManager>().IsOpen<TasksPopup>());
+        GameFixture.Input("tap CloseButton");
+        GameFixture.RunSeconds(2f);
+        Assert.True(GameFixture.Resolve<FoodManager>().IsUnlocked(1));
+        Assert.False(GameFixture.Resolve<CutsceneManager>().IsAnyCutsceneRunning());
     }
 
     [Fact]
