@@ -18,6 +18,7 @@ public class InteractionItemRegister : MonoBehaviour
 	public ItemVisualBase lastActiveVisual;
 	public MapItemVisualController mainController; // The main controller of the interactionItem
 
+	[SerializeField]
 	private List<ItemVisualBase> itemList = new List<ItemVisualBase>();
 
 	// Add the collider to the register object.
