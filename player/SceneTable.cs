@@ -474,6 +474,8 @@ public static class SceneTable
         [typeof(BankSpecialPackage)] = ("PackageItems", new[] { typeof(BankPackageItem), typeof(BankPackageItem), typeof(BankPackageItem), typeof(BankPackageItem) }),
         [typeof(LevelSuccessPopup)] = ("coinAnimationComponents", new[] { typeof(LevelSuccessCoinAnimationComponent), typeof(LevelSuccessCoinAnimationComponent), typeof(LevelSuccessCoinAnimationComponent) }),
         [typeof(CollectEarningTween)] = ("coinAnimationComponents", new[] { typeof(LevelSuccessCoinAnimationComponent), typeof(LevelSuccessCoinAnimationComponent), typeof(LevelSuccessCoinAnimationComponent) }),
+        // The skin choice offers an item's three skins (SkinGroups.json), one tile each.
+        [typeof(SkinSelectionUIController)] = ("skinItemControllerList", new[] { typeof(SkinSelectionSkinItemUIController), typeof(SkinSelectionSkinItemUIController), typeof(SkinSelectionSkinItemUIController) }),
     };
 
     /// <summary>How a prefab of a game component is laid out beyond its fields (done once its placeholders are made).</summary>
