@@ -277,8 +277,8 @@ public static class Program
             .Concat(t.GetComponents<TMPro.TMP_Text>().Select(c => c.text))
             .Concat(t.GetComponents<UnityEngine.UI.InputField>().Select(c => c.text))
             .Where(s => !string.IsNullOrEmpty(s)).Select(s => " \"" + s + "\"");
-        // The sprite that a shown world sprite draws (a dish on a table, ...).
-        var sprites = t.GetComponents<SpriteRenderer>().Where(r => r.enabled && r.sprite != null).Select(r => " (" + r.sprite.name + ")");
+        // The sprite that a shown world sprite draws (a dish on a table, an item's look, ...).
+        var sprites = t.GetComponents<SpriteRenderer>().Where(r => r.enabled && r.sprite != null && r.color.a > 0f).Select(r => " (" + r.sprite.name + ")");
         Console.WriteLine(new string(' ', 2 * depth) + t.name + " [" + string.Join(", ", components) + "]" + string.Concat(texts) + string.Concat(sprites));
         for (int i = 0; i < t.childCount; i++)
         {

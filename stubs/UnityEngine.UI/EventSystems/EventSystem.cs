@@ -61,7 +61,10 @@ namespace UnityEngine.EventSystems
 
         public bool IsPointerOverGameObject(int pointerId)
         {
-            return m_Pointers.TryGetValue(pointerId, out PointerEventData data) && data.pointerEnter != null;
+            // The start's taps are the mouse pointer (-1), which is the screen's first touch (0) when no finger is down.
+            PointerEventData data;
+            return (m_Pointers.TryGetValue(pointerId, out data) || (pointerId == 0 && Input.touchCount == 0 && m_Pointers.TryGetValue(-1, out data)))
+                && data.pointerEnter != null;
         }
 
         internal void SetPointer(PointerEventData data)
