@@ -60,10 +60,19 @@ public static class SceneTable
         return new SceneObject { Path = path, Components = new[] { typeof(UnityEngine.UI.Button), component }, Click = click };
     }
 
-    /// <summary>A button that calls the method of the scene's component of the target type.</summary>
-    private static SceneObject Button(string path, string click, Type target)
+    /// <summary>A button (with these components beside it) that calls the method of its own component, else of the scene's component of the target type.</summary>
+    private static SceneObject Button(string path, string click, Type target, params Type[] components)
     {
-        return new SceneObject { Path = path, Components = new[] { typeof(UnityEngine.UI.Button) }, Click = click, ClickTarget = target };
+        return new SceneObject { Path = path, Components = new[] { typeof(UnityEngine.UI.Button) }.Concat(components).ToArray(), Click = click, ClickTarget = target };
+    }
+
+    /// <summary>A hammer button of Match3Scene's left panel: its booster item (the count; a tap picks it, or opens the shop when none is left), typed by its UI component.</summary>
+    private static SceneObject HammerButton(string name, Type ui)
+    {
+        string path = "MainCanvas/LeftPanel/" + name;
+        SceneObject o = Button(path, "OnButtonClick", null, typeof(Match3.Match3BoosterItem), ui);
+        o.Values = new[] { ui.Name + ".boosterItem=" + path };
+        return o;
     }
 
     /// <summary>The object with its component T bound in the scene container (under the id when given).</summary>
@@ -458,6 +467,10 @@ public static class SceneTable
     public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>
     {
         ["Prefabs/Tween/UIBoosterTween"] = new[] { typeof(AutoInjecter), typeof(BoosterTweenComponent) },
+        // A reward of a popup's rewards area, flying off when the popup goes (UITweenHelper.CreateRewardTween).
+        ["Prefabs/Tween/RewardsAreaItemSmallTween"] = new[] { typeof(RewardsAreaItem), typeof(RewardsAreaItemTween) },
+        ["Prefabs/Tween/RewardsAreaItemMediumTween"] = new[] { typeof(RewardsAreaItem), typeof(RewardsAreaItemTween) },
+        ["Prefabs/Tween/RewardsAreaItemLargeTween"] = new[] { typeof(RewardsAreaItem), typeof(RewardsAreaItemTween) },
         // A story character's AI plays its idle cutscenes; a customer's (Characters.json IsCustomer) finds a seat.
         ["Characters"] = new[] { typeof(AutoInjecter), typeof(Character), typeof(CutsceneAI), typeof(CharacterAnimateOnDialog), typeof(CharacterRendererController), typeof(Animator) },
         ["Characters/Lily"] = new[] { typeof(AutoInjecter), typeof(Character), typeof(CustomerAI), typeof(CharacterAnimateOnDialog), typeof(CharacterRendererController), typeof(Animator) },
@@ -474,6 +487,10 @@ public static class SceneTable
         [typeof(BankSpecialPackage)] = ("PackageItems", new[] { typeof(BankPackageItem), typeof(BankPackageItem), typeof(BankPackageItem), typeof(BankPackageItem) }),
         [typeof(LevelSuccessPopup)] = ("coinAnimationComponents", new[] { typeof(LevelSuccessCoinAnimationComponent), typeof(LevelSuccessCoinAnimationComponent), typeof(LevelSuccessCoinAnimationComponent) }),
         [typeof(CollectEarningTween)] = ("coinAnimationComponents", new[] { typeof(LevelSuccessCoinAnimationComponent), typeof(LevelSuccessCoinAnimationComponent), typeof(LevelSuccessCoinAnimationComponent) }),
+        // The spin wheel's slices, one per package of SpinPackages.json.
+        [typeof(SpinPopup)] = ("SliceItems", Enumerable.Repeat(typeof(SpinSliceItem), 4).ToArray()),
+        // The jackpot's reward slots, one per reward of the jackpot package.
+        [typeof(JackpotPopup)] = ("SpinRewardItems", Enumerable.Repeat(typeof(SpinRewardItem), 5).ToArray()),
         // The skin choice offers an item's three skins (SkinGroups.json), one tile each.
         [typeof(SkinSelectionUIController)] = ("skinItemControllerList", new[] { typeof(SkinSelectionSkinItemUIController), typeof(SkinSelectionSkinItemUIController), typeof(SkinSelectionSkinItemUIController) }),
     };
@@ -539,6 +556,77 @@ public static class SceneTable
                 tab.Toggle.transform.SetParent(group.transform, false);
                 tab.Toggle.group = group;
             }
+            // The episode bar counts percent; its gifts sit at 25% and 75% of it.
+            popup.GetComponentInChildren<TasksTab>(true).GetComponentInChildren<UnityEngine.UI.Slider>(true).maxValue = 100;
+            foreach (TaskProgressReward gift in popup.GetComponentsInChildren<TaskProgressReward>(true))
+            {
+                typeof(TaskProgressReward).GetField("RequiredPercentage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .SetValue(gift, gift.name.EndsWith("25") ? 25 : 75);
+            }
+        },
+        // The episode gift popup's enter clip ends with its OnEnterAnimationFinish event, after which taps open the gift
+        // and close the popup.
+        [typeof(TaskProgressRewardPopup)] = popup =>
+        {
+            var controller = new RuntimeAnimatorController();
+            controller.AddState("Idle", loop: true);
+            var entered = ScriptableObject.CreateInstance<AnimationEvents>();
+            entered.AtEnd = "OnEnterAnimationFinish";
+            controller.AddState("Popup_Enter", 0.5f, false, null, "Idle", entered, ScriptableObject.CreateInstance<PopupEnterState>());
+            controller.AddState("Popup_Exit", 0.5f, false, null, "Idle", ScriptableObject.CreateInstance<PopupExitState>());
+            popup.GetComponent<Animator>().runtimeAnimatorController = controller;
+        },
+        // The timed task popup's time left is a text that its TimeSpanUI writes; its price text holds the fixed finish-now
+        // price (the popup's code never writes it).
+        [typeof(TimedTaskPopup)] = popup =>
+        {
+            popup.GetComponentInChildren<com.calnero.localization.ui.TimeSpanUI>(true).gameObject.AddComponent<TMPro.TextMeshProUGUI>();
+            popup.transform.Find("PriceText").GetComponent<TMPro.TextMeshProUGUI>().text = "2000";
+        },
+        // A server level row of the level editor holds its label; the panel that lists it is handed to it (Init), none in the prefab.
+        [typeof(Match3Editor.ServerLevelItem)] = item =>
+        {
+            var row = (Match3Editor.ServerLevelItem)item;
+            UnityEngine.Object.DestroyImmediate(row.ServerLoadPanel.gameObject);
+            row.ServerLoadPanel = null;
+        },
+        // The wheel's bulbs light up when it stops: their win clip ends with the event (to SpinBulbs) that shows the prize.
+        [typeof(SpinPopup)] = popup =>
+        {
+            var controller = new RuntimeAnimatorController();
+            var win = ScriptableObject.CreateInstance<ClipEvents>();
+            win.Events = new[] { "OnWinAnimationFinish" };
+            controller.AddState("Idle", loop: true);
+            controller.AddState("BulbLights_Win", 1f, false, null, "Idle", win);
+            popup.GetComponentInChildren<SpinWheel>(true).GetComponent<Animator>().runtimeAnimatorController = controller;
+        },
+        // The daily gift popup's opening clip ends with its OnEnterAnimationFinish event; its gift box has an animator of its own.
+        [typeof(DailyGiftPopup)] = popup =>
+        {
+            var controller = new RuntimeAnimatorController();
+            controller.AddState("Idle", loop: true);
+            var opening = ScriptableObject.CreateInstance<ClipEvents>();
+            opening.Events = new[] { "OnEnterAnimationFinish" };
+            controller.AddState("Popup_Enter", 0.5f, false, null, "Idle", ScriptableObject.CreateInstance<PopupEnterState>(), opening);
+            controller.AddState("Popup_Exit", 0.5f, false, null, "Idle", ScriptableObject.CreateInstance<PopupExitState>());
+            popup.GetComponent<Animator>().runtimeAnimatorController = controller;
+            var box = new GameObject("GiftBox", typeof(RectTransform), typeof(Animator));
+            box.transform.SetParent(popup.transform, false);
+            ((DailyGiftPopup)popup).giftBoxAnimator = box.GetComponent<Animator>();
+        },
+        // The special offer's booster layout: a grid of four reward cells beside its single cell.
+        [typeof(SpecialOfferPopup)] = popup =>
+        {
+            var layout = popup.GetComponentInChildren<SpecialOfferBoosterLayout>(true);
+            var cells = new SpecialOfferItem[4];
+            for (int i = 0; i < cells.Length; i++)
+            {
+                var cell = new GameObject("SpecialOfferItem" + (i + 1), typeof(RectTransform));
+                cell.transform.SetParent(layout.transform, false);
+                cells[i] = cell.AddComponent<SpecialOfferItem>();
+                SceneObjects.FillPlaceholders(cells[i]);
+            }
+            layout.GetType().GetField("SpecialOfferItems", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(layout, cells);
         },
         // A booster slot's "unlocks at level" label is a text (the slot writes and fades it).
         [typeof(LevelEnterPopup)] = popup =>
@@ -547,6 +635,26 @@ public static class SceneTable
             {
                 item.notUnlockedText.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
             }
+        },
+        // The settings popup's version and player id labels hold their keys (the code fills in their values); its sign-in
+        // buttons name their vendor (the settings' GCButton, Game Center, shows on no device here).
+        [typeof(SettingsPopup)] = popup =>
+        {
+            popup.transform.Find("Version").GetComponent<com.calnero.localization.ui.LocalizedLabelUI>().localizationKey = "ui.popup.settings.version";
+            popup.transform.Find("PlayerId").GetComponent<com.calnero.localization.ui.LocalizedLabelUI>().localizationKey = "ui.popup.settings.playerid";
+            popup.transform.Find("FBButton").GetComponent<VendorConnectionButton>().vendor = VendorType.Facebook;
+            popup.transform.Find("GPButton").GetComponent<VendorConnectionButton>().vendor = VendorType.An_Game_Connector;
+        },
+        [typeof(LifeRequestPopup)] = popup => popup.transform.Find("ConnectButton").GetComponent<VendorConnectionButton>().vendor = VendorType.Facebook,
+        // A character gift's row shows the avatars of the two characters that send lives.
+        [typeof(InboxItemNPCLifeReceived)] = item =>
+        {
+            GameObject[] avatars = { new GameObject("Avatar1", typeof(RectTransform)), new GameObject("Avatar2", typeof(RectTransform)) };
+            foreach (GameObject avatar in avatars)
+            {
+                avatar.transform.SetParent(item.transform, false);
+            }
+            typeof(InboxItemNPCLifeReceived).GetField("Avatars", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(item, avatars);
         },
     };
 
@@ -566,6 +674,14 @@ public static class SceneTable
         [typeof(Match3.Match3SoundComponent)] = new[] { typeof(AudioSource) },
         [typeof(Match3.LevelRemainItem)] = new[] { typeof(Match3.TargetItemViewUI) },
         [typeof(LevelSuccessPopup)] = new[] { typeof(Animator) },
+        // The wheel's object holds its bulbs' animator and the target of their animation event.
+        [typeof(SpinWheel)] = new[] { typeof(Animator), typeof(SpinBulbs) },
+        [typeof(DailyGiftPopup)] = new[] { typeof(Animator) },
+        // A localized label is on the text it writes.
+        [typeof(com.calnero.localization.ui.LocalizedLabelUI)] = new[] { typeof(TMPro.TextMeshProUGUI) },
+        // A countdown label (the lives popup's Time) writes its text.
+        [typeof(com.calnero.localization.ui.TimeDifferenceUI)] = new[] { typeof(TMPro.TextMeshProUGUI) },
+        [typeof(TaskProgressRewardPopup)] = new[] { typeof(Animator) },
     };
 
     /// <summary>The objects (in GameObject or component fields of a component) that a scene or prefab holds inactive until the code shows them.</summary>
@@ -589,6 +705,9 @@ public static class SceneTable
             V("MainCanvas/Hud/LevelTerminal", new[] { typeof(DropFloatTerminal) }, "DropFloatTerminal.Type=Level"),
             V("MainCanvas/Hud/LifeTerminal", new[] { typeof(DropFloatTerminal) }, "DropFloatTerminal.Type=Life"),
             O("MainCanvas/Hud/CoinRewardTarget"),
+            O("MainCanvas/Hud/FacebookNotConnectedHudButton", typeof(FacebookNotConnectedHudButton), typeof(UnityEngine.UI.Button)),
+            // The HUD's life icon, where the comeback popup's unlimited life flies.
+            O("MainCanvas/Hud/LifeImage", typeof(UnityEngine.UI.Image)),
             O("MainCanvas/TaskProgressCanvas", typeof(TaskProgressCanvasController)),
             Animated(V("MainCanvas/TaskIntroduceArea", new[] { typeof(TaskIntroduceArea) }, "TaskIntroduceArea.TaskIntroduceItems="
                 + "MainCanvas/TaskIntroduceArea/Item1,MainCanvas/TaskIntroduceArea/Item2,MainCanvas/TaskIntroduceArea/Item3"),
@@ -597,6 +716,7 @@ public static class SceneTable
             O("MainCanvas/TaskIntroduceArea/Item2", typeof(TaskIntroduceItem)),
             O("MainCanvas/TaskIntroduceArea/Item3", typeof(TaskIntroduceItem)),
             O("MainCanvas/AfterCutsceneRewardGiver", typeof(AfterCutsceneRewardGiver)),
+            O("MainCanvas/CutsceneSkipButton", typeof(UnityEngine.UI.Button), typeof(CanvasGroup), typeof(CutsceneSkipButton)),
             O("MainCanvas/AutoPlayer", typeof(AutoPlayer)),
             Bound<SafeAreaManager>(O("MainCanvas/SafeAreaManager", typeof(SafeAreaManager))),
             O("MainCanvas/LeftPanel"),
@@ -659,6 +779,14 @@ public static class SceneTable
                 "HintManager.squareHintAnimationPrefab=Prefabs/SquareHint",
                 "ShuffleManager.colorDropPrefab=Prefabs/ColorDrop", "ShuffleManager.shuffleCanvasAnimator=MainCanvas/ShuffleCanvas",
                 "ShuffleManager.mixerAnimator=MainCanvas/ShuffleCanvas/Mixer", "ShuffleManager.dropAnimationTarget=MainCanvas/ShuffleCanvas/Mixer",
+                "BoosterManager.hammerUIitem=MainCanvas/LeftPanel/Hammer", "BoosterManager.rainbowHammerUIitem=MainCanvas/LeftPanel/RainbowHammer",
+                "BoosterManager.leftPanelFade=MainCanvas/LeftPanel/Fade", "BoosterManager.hammerPlaceholder=MainCanvas/LeftPanel/HammerPlaceholder",
+                "BoosterManager.rainbowHammerPlaceholder=MainCanvas/LeftPanel/RainbowHammerPlaceholder",
+                "BoosterManager.hammerAnimation=Prefabs/HammerAnimation", "BoosterManager.rainbowHammerAnimation=Prefabs/RainbowHammerAnimation",
+                "Match3TutorialManager.tutorialFadeController.hudHammerTransform=MainCanvas/LeftPanel/Hammer",
+                "Match3TutorialManager.tutorialFadeController.hudHammerOriginalParent=MainCanvas/LeftPanel",
+                "Match3TutorialManager.tutorialFadeController.hudRainbowHammerTransform=MainCanvas/LeftPanel/RainbowHammer",
+                "Match3TutorialManager.tutorialFadeController.hudRainbowHammerOriginalParent=MainCanvas/LeftPanel",
                 "PoolManager.poolTuples.keys=" + string.Join(",", Match3Pools.Select(n => "Prefabs/" + n)),
                 "PoolManager.poolTuples.values=" + string.Join(",", Match3Pools.Select(n => "initialCount:0")) }
                 .Concat(typeof(Match3.AudioPool).GetFields().Where(f => f.FieldType == typeof(GameObject)).Select(f => "AudioPool." + f.Name + "=Prefabs/Sound")).ToArray())),
@@ -780,6 +908,9 @@ public static class SceneTable
             Clips(O("Prefabs/RainbowRainbowAnimation", typeof(Match3.RainbowRainbowAnimationComponent), typeof(Animator)), "OnDestroyPhase", "OnAnimationComplete"),
             Clips(O("Prefabs/FireworkFireworkAnimation", typeof(Match3.FireworkFireworkAnimationComponent), typeof(Animator)), "OnStartFireworks", "OnAnimationComplete"),
             O("Prefabs/SquareHint", typeof(Animator)),
+            // A hammer's swing, played when it is made: it touches the square, lets go, and ends.
+            ClipOnShow(O("Prefabs/HammerAnimation", typeof(Match3.HammerAnimationComponent), typeof(Animator)), 1f, "OnTriggerTouch", "OnTriggerRelease", "OnAnimationComplete"),
+            ClipOnShow(O("Prefabs/RainbowHammerAnimation", typeof(Match3.HammerAnimationComponent), typeof(Animator)), 1f, "OnTriggerTouch", "OnTriggerRelease", "OnAnimationComplete"),
             O("Prefabs/IceParticle", typeof(Animator)), O("Prefabs/BoxParticle", typeof(Animator)), O("Prefabs/ChainParticle", typeof(Animator)), O("Prefabs/CoconutParticle", typeof(Animator)),
             O("Prefabs/HoneyParticle", typeof(Animator)), O("Prefabs/IceCreamParticle", typeof(Animator)), O("Prefabs/JellyParticle"), O("Prefabs/JamParticle"),
             O("Prefabs/GarlandParticle", typeof(Animator)), O("Prefabs/WallParticlesHorizontal"), O("Prefabs/WallParticlesVertical"),
@@ -806,8 +937,19 @@ public static class SceneTable
             O("MainCanvas/tutorialDoubleClickHandController", typeof(Match3.TutorialDoubleClickHandController)),
             Hidden(V("MainCanvas/GoalsStartPanel", new[] { typeof(LevelGoalsStartPanel) }, "LevelGoalsStartPanel.layout=MainCanvas/GoalsStartPanel/Goals")),
             O("MainCanvas/GoalsStartPanel/Goals", typeof(UnityEngine.UI.GridLayoutGroup)),
-            O("MainCanvas/Hammer", typeof(Match3.HammerUIComponent)),
-            O("MainCanvas/RainbowHammer", typeof(Match3.RainbowHammerUIComponent)),
+            O("MainCanvas/LeftPanel"),
+            HammerButton("Hammer", typeof(Match3.HammerUIComponent)), HammerButton("RainbowHammer", typeof(Match3.RainbowHammerUIComponent)),
+            // The dim behind a picked hammer, which sits above it on its placeholder.
+            Hidden(O("MainCanvas/LeftPanel/Fade", typeof(UnityEngine.UI.Image))),
+            O("MainCanvas/LeftPanel/HammerPlaceholder"), O("MainCanvas/LeftPanel/RainbowHammerPlaceholder"),
+            // The in-level settings: its button opens it; music, sound, and exit (Escape too), which asks to quit once a move is made.
+            O("MainCanvas/SettingsPanel", typeof(SettingsPanel)),
+            Button("MainCanvas/SettingsPanel/SettingsButton", "SettingsButtonClick", typeof(SettingsPanel)),
+            Button("MainCanvas/SettingsPanel/MusicButton", "MusicButtonClick", typeof(SettingsPanel), typeof(UnityEngine.UI.Image), typeof(com.calnero.sounds.MusicButtonComponent)),
+            Button("MainCanvas/SettingsPanel/SoundButton", "SoundButtonClick", typeof(SettingsPanel), typeof(UnityEngine.UI.Image), typeof(SoundButtonComponent)),
+            Button("MainCanvas/SettingsPanel/ExitButton", "Exit", typeof(SettingsPanel)),
+            // The delivery event's first-try note, shown over the goals at a level's first try.
+            Hidden(O("MainCanvas/DeliveryEventFirstTryPanel", typeof(DeliveryEventFirstTryPanel))),
             // The shuffle's canvas clip, played each time it is shown: the drops gather, new ones spread, the board is given back.
             ClipOnShow(Hidden(O("MainCanvas/ShuffleCanvas", typeof(Match3.ShuffleCanvasAnimationComponent), typeof(Animator))), 3f,
                 "OnStartCollect", "OnSpread", "OnAnimationComplete"),
@@ -842,10 +984,15 @@ public static class SceneTable
             Tool("Obstacles/Biscuit1", "TargetLayer=Floor", "ObstacleType=Biscuit1"),
             V("Canvas/Board", new[] { typeof(Match3Editor.Board) }, "Board.Viewport.sizeDelta=2000,2000"),
             O("Canvas/BoardBackground", typeof(Match3Editor.BoardBackground)),
-            V("Canvas/Targets", new[] { typeof(Match3Editor.TargetArea) }, "TargetArea.Dropdowns=Canvas/Targets/Target1,Canvas/Targets/Target2",
-                "TargetArea.Sprites=" + string.Join(",", Enum.GetNames(typeof(Match3.TargetType)).Select(t => "Type:" + t))),
-            O("Canvas/Targets/Target1", typeof(Match3Editor.TargetDropdown)),
-            O("Canvas/Targets/Target2", typeof(Match3Editor.TargetDropdown)),
+            // A target type's option shows its picture; here its name stands for it.
+            Then(V("Canvas/Targets", new[] { typeof(Match3Editor.TargetArea) }, "TargetArea.Dropdowns=Canvas/Targets/Target1,Canvas/Targets/Target2"),
+                go => go.GetComponent<Match3Editor.TargetArea>().Sprites = Enum.GetValues(typeof(Match3.TargetType)).Cast<Match3.TargetType>()
+                    .Select(t => new Match3Editor.TargetSpriteData { Type = t, text = t.ToString() }).ToList()),
+            // Each target slot has its own dropdown of target types.
+            V("Canvas/Targets/Target1", new[] { typeof(Match3Editor.TargetDropdown) }, "TargetDropdown.Dropdown=Canvas/Targets/Target1/Dropdown"),
+            O("Canvas/Targets/Target1/Dropdown", typeof(Match3Editor.ExtendedDropdown)),
+            V("Canvas/Targets/Target2", new[] { typeof(Match3Editor.TargetDropdown) }, "TargetDropdown.Dropdown=Canvas/Targets/Target2/Dropdown"),
+            O("Canvas/Targets/Target2/Dropdown", typeof(Match3Editor.ExtendedDropdown)),
             V("Canvas/DropSets", new[] { typeof(Match3Editor.DropSets) },
                 "DropSets.DropSet.dropTypes=Color1,Color2,Color3,Color4,Color5", "DropSets.DropSet.dropProbabilities=10,10,10,10,10"),
             V("Canvas/DropSets/Color1", new[] { typeof(Match3Editor.DropSetMenu) }, "DropSetMenu.DropType=Color1"),
@@ -861,9 +1008,13 @@ public static class SceneTable
                 "ShortcutManager.ToolGroupParents=Canvas/Tools", "ShortcutManager.PointerButtons=Canvas/Pointers"),
             O("Canvas/LevelButtons", typeof(Match3Editor.LevelButtons)),
             Hidden(V("Canvas/ServerLoadPanel", new[] { typeof(Match3Editor.ServerLoadPanel) },
-                "ServerLoadPanel.LevelDifficultyDropdown.options=text:None,text:NormalLevel,text:HardLevel,text:SuperHardLevel")),
+                "ServerLoadPanel.LevelDifficultyDropdown.options=text:None,text:NormalLevel,text:HardLevel,text:SuperHardLevel",
+                "ServerLoadPanel.LevelDifficultyDropdown.captionText=Canvas/ServerLoadPanel/LevelDifficultyDropdown/Label")),
+            O("Canvas/ServerLoadPanel/LevelDifficultyDropdown", typeof(UnityEngine.UI.Dropdown)),
+            O("Canvas/ServerLoadPanel/LevelDifficultyDropdown/Label", typeof(UnityEngine.UI.Text)),
             Hidden(V("Canvas/NewLevelPanel", new[] { typeof(Match3Editor.NewLevelPanel) }, "NewLevelPanel.WidthSlider.maxValue=12",
-                "NewLevelPanel.WidthSlider.value=9", "NewLevelPanel.HeightSlider.maxValue=12", "NewLevelPanel.HeightSlider.value=9")),
+                "NewLevelPanel.WidthSlider.value=9", "NewLevelPanel.HeightSlider.maxValue=12", "NewLevelPanel.HeightSlider.value=9",
+                "NewLevelPanel.WidthSlider.wholeNumbers=true", "NewLevelPanel.HeightSlider.wholeNumbers=true")),
             Off("Canvas/LimitArea", typeof(Match3Editor.LimitArea)),
             Off("Canvas/TutorialPanel", typeof(Match3Editor.TutorialDataEnteryPanel)),
             Off("Canvas/MultiBoardPanel", typeof(Match3Editor.MultiBoardPanel)),
@@ -880,8 +1031,10 @@ public static class SceneTable
             Bound<Canvas>(O("MainCanvas", typeof(Canvas)), "MainUI"),
             Bound<HudController>(O("MainCanvas/Hud", typeof(HudController), typeof(Hud), typeof(CanvasGroup))),
             O("MainCanvas/Hud/Time", typeof(TMPro.TextMeshProUGUI), typeof(com.calnero.localization.ui.TimeDifferenceUI), typeof(com.calnero.localization.ui.LocalizedLabelUI)),
+            O("MainCanvas/Hud/CoinRewardTarget"),
             O("MainCanvas/CutsceneTestCanvas", typeof(CutsceneTestCanvasController)),
             O("MainCanvas/ItemHint", typeof(CutsceneTestSceneItemHint)),
+            O("MainCanvas/AfterCutsceneRewardGiver", typeof(AfterCutsceneRewardGiver)),
             O("WorldCanvas", typeof(Canvas)),
             O("Area_1"),
             O("CutsceneTestSceneLoader", typeof(CutsceneTestSceneLoader)),

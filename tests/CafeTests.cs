@@ -80,15 +80,10 @@ public class CafeTests : System.IDisposable
         Object.Destroy(view.gameObject);
     }
 
-    /// <summary>
-    /// MainScene loaded as the start does (what the previous scene logged as it went is not this test's). The story's quest
-    /// manager outlives the scenes and keeps the first one's cutscene manager: it is handed this scene's, for its tasks'
-    /// after-scenes to play here.
-    /// </summary>
+    /// <summary>MainScene loaded as the start does (what the previous scene logged as it went is not this test's).</summary>
     private void Load(float seconds)
     {
         GameFixture.Load("MainScene", seconds);
-        GameFixture.Scene.Inject(GameFixture.Resolve<ExtendedQuestManager>());
         _errors.Clear();
     }
 
