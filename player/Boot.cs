@@ -548,7 +548,7 @@ public static class Boot
                             && t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Count(g => g.FieldType == f.FieldType) == 1
                             || f.Name == f.FieldType.Name;
                         Component match = (own ? component.GetComponent(f.FieldType) : null)
-                            ?? matches.FirstOrDefault(c => c.name == f.Name)
+                            ?? matches.FirstOrDefault(c => c.name == f.Name && !InAnother(c, component))
                             ?? matches.FirstOrDefault(c => component.GetType().GetField(c.name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null && !IsPart(c));
                         if (match != null)
                         {
@@ -632,6 +632,20 @@ public static class Boot
                 }
             }
         }
+    }
+
+    /// <summary>Whether the part is under another component of the owner's type (the next tile of a list, ...), so not the owner's.</summary>
+    private static bool InAnother(Component part, Component owner)
+    {
+        for (Transform t = part.transform.parent; t != null; t = t.parent)
+        {
+            Component holder = t.GetComponent(owner.GetType());
+            if (holder != null)
+            {
+                return holder != owner;
+            }
+        }
+        return false;
     }
 
     /// <summary>A part that a component of its parent holds as its own: made for (or set in) that component's field of the object's name.</summary>
