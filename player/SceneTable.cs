@@ -656,6 +656,9 @@ public static class SceneTable
             }
             typeof(InboxItemNPCLifeReceived).GetField("Avatars", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(item, avatars);
         },
+        // A tournament lane's user icons: one for each of the detail popup's ten colours.
+        [typeof(TournamentPlayerItem)] = item => ((TournamentPlayerItem)item).userIcons =
+            Enumerable.Range(1, 10).Select(i => (Sprite)Resources.Placeholder(typeof(Sprite), "UserIcon" + i)).ToList(),
     };
 
     /// <summary>
