@@ -292,7 +292,8 @@ public static class Program
             .Concat(t.GetComponents<UnityEngine.UI.InputField>().Select(c => c.text))
             .Where(s => !string.IsNullOrEmpty(s)).Select(s => " \"" + s + "\"");
         var sprites = t.GetComponents<SpriteRenderer>()
-            .Select(r => (r.sprite != null ? " sprite " + r.sprite.name : "") + FormattableString.Invariant($" at {t.position.x:0.##} {t.position.y:0.##}"))
+            // A sprite is named while it is shown (not switched off or faded out: a served dish, an item's look).
+            .Select(r => (r.sprite != null && r.enabled && r.color.a > 0f ? " sprite " + r.sprite.name : "") + FormattableString.Invariant($" at {t.position.x:0.##} {t.position.y:0.##}"))
             .Concat(t.GetComponents<UnityEngine.UI.Image>().Where(i => i.sprite != null).Select(i => " sprite " + i.sprite.name));
         Console.WriteLine(new string(' ', 2 * depth) + t.name + " [" + string.Join(", ", components) + "]" + string.Concat(texts) + string.Concat(sprites));
         for (int i = 0; i < t.childCount; i++)
