@@ -467,6 +467,9 @@ public static class SceneTable
     public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>
     {
         ["Prefabs/Tween/UIBoosterTween"] = new[] { typeof(AutoInjecter), typeof(BoosterTweenComponent) },
+        // The texts that rise over an item: a skin's price as it is bought (with its coin image), a note on an item with no skins.
+        ["Prefabs/Tween/UISkinPurchaseTween"] = new[] { typeof(TextTweenComponent), typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Image) },
+        ["Prefabs/Tween/UINotSkinnableItemTextTween"] = new[] { typeof(TextTweenComponent), typeof(UnityEngine.UI.Text) },
         // A reward of a popup's rewards area, flying off when the popup goes (UITweenHelper.CreateRewardTween).
         ["Prefabs/Tween/RewardsAreaItemSmallTween"] = new[] { typeof(RewardsAreaItem), typeof(RewardsAreaItemTween) },
         ["Prefabs/Tween/RewardsAreaItemMediumTween"] = new[] { typeof(RewardsAreaItem), typeof(RewardsAreaItemTween) },

@@ -260,21 +260,40 @@ public class CafeTests : System.IDisposable
         Assert.Equal("Skin2", ShownLook("Bench"));
     }
 
+    /// <summary>
+    /// Task 501's after-scene, past level 2 where cutscenes can be skipped: the skip button takes the dialog first, then the
+    /// rest of the scene, which ends at once with the fountain repaired and the task's coins paid; a restart keeps the repair.
+    /// </summary>
     [Fact]
-    public void TaskAfterSceneRepairIsKeptAcrossARestart()
+    public void TaskAfterSceneWithADialogIsSkipped_ItsRepairAndRewardAreKeptAcrossARestart()
     {
         JumpPastQuest(4);
         Assert.Equal("Base", ShownLook("Fountain"));
+        GameFixture.Resolve<MockScoreManager>().SetLevelCheat(3);
+        // (Level 3 brings the community news, closed as the player would.)
+        GameFixture.RunSeconds(1f);
+        var popups = GameFixture.Resolve<PopupManager>();
+        while (popups.CurrentPopup != null)
+        {
+            popups.Hide(popups.CurrentPopup);
+            GameFixture.RunSeconds(0.5f);
+        }
+        var inventory = GameFixture.Resolve<InventoryManager>();
+        int coins = inventory.GetValue(ExchangeType.SCORE, ScoreType.COIN);
         ActiveQuest quest = DoTask();
         Assert.True(quest.IsCompleted());
-        // Meg walks to the fountain, it goes through its repair stages.
         var cutscenes = GameFixture.Resolve<CutsceneManager>();
-        for (int i = 0; i < 30 && cutscenes.IsAnyCutsceneRunning(); i++)
-        {
-            GameFixture.RunSeconds(1f);
-        }
+        Assert.Equal("Task501Post", cutscenes.currentCutscene.CutsceneName);
+        Assert.NotNull(Find("DialogWindow(Clone)/Speech/text"));
+        GameFixture.Input("tap CutsceneSkipButton");
+        GameFixture.RunSeconds(0.6f);
+        Assert.Null(Find("DialogWindow(Clone)/Speech/text"));
+        GameFixture.Input("tap CutsceneSkipButton");
+        // Collecting the earnings is not skipped: it plays and pays, then the scene ends.
+        GameFixture.RunSeconds(3f);
         Assert.False(cutscenes.IsAnyCutsceneRunning());
         Assert.Equal("Stage2", ShownLook("Fountain"));
+        Assert.Equal(coins + quest.ActiveTaskList.Single().TaskInfo.Rewards.Single().Value, inventory.GetValue(ExchangeType.SCORE, ScoreType.COIN));
         AssertNoError();
 
         Load(5f);
