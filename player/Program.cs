@@ -230,8 +230,9 @@ public static class Program
         data.pointerPress = target;
         Input.SetMouse(at, 0, true);
         ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
-        Send(UnderMouse(target, at), "OnMouseDown");
-        Send(UnderMouse(target, at), "OnMouseOver");
+        GameObject under = UnderMouse(target, at);
+        Send(under, "OnMouseDown");
+        Send(under, "OnMouseOver");
         PlayerLoop.Step(Frame);
     }
 
@@ -251,11 +252,12 @@ public static class Program
     {
         Input.SetMouse(data.position, 0, false);
         ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
-        Send(UnderMouse(target, data.position), "OnMouseUp");
+        GameObject under = UnderMouse(target, data.position);
+        Send(under, "OnMouseUp");
         if (click)
         {
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
-            Send(UnderMouse(target, data.position), "OnMouseUpAsButton");
+            Send(under, "OnMouseUpAsButton");
         }
         PlayerLoop.Step(Frame);
     }

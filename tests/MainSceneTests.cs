@@ -324,15 +324,6 @@ public class MainSceneTests : System.IDisposable
         }
     }
 
-    /// <summary>Sets the player's level as a user does: the cheat gesture, the Level cheat, the typed level, Apply.</summary>
-    private static void CheatLevel(int level)
-    {
-        TapCells(1, 1, 6, 4);
-        Tap("\"Level\"");
-        GameFixture.Input("type InputField " + level);
-        Tap("ApplyButton");
-    }
-
     /// <summary>Closes what MainScene queued on loading (booster claims, news, ...), as the player would.</summary>
     private static void CloseQueuedPopups()
     {
@@ -369,10 +360,8 @@ public class MainSceneTests : System.IDisposable
         var hours = new[] { info.startHour, info.endHour };
         try
         {
-            CheatLevel(3);
-            Tap("\"OrangeEvent\"");
-            Tap("ApplyButton");
-            Tap("CheatPopup/CloseButton");
+            Cheat("Level", "3");
+            Cheat("OrangeEvent");
             CloseQueuedPopups();
             AssertOrangeEventShown();
 
@@ -454,8 +443,7 @@ public class MainSceneTests : System.IDisposable
         int level = score.GetLevel();
         try
         {
-            CheatLevel(3);
-            Tap("CheatPopup/CloseButton");
+            Cheat("Level", "3");
             // The button decides when MainScene loads (the first time it also queues its popup, closed with the rest).
             Load();
             CloseQueuedPopups();
