@@ -208,6 +208,14 @@ public static class SceneTable
             controller.Name + ".dropMergeParticle=Prefabs/MergeParticle"));
     }
 
+    /// <summary>A power-up drop prefab: its sprite (named after it) drawn on the root that its view turns, as a colour drop draws its colour.</summary>
+    private static SceneObject PowerUp(string name)
+    {
+        SceneObject o = Drop(name, typeof(Match3.PowerUpDropController), typeof(Match3.PowerUpDropView));
+        o.Setup = go => go.GetComponent<Match3.PowerUpDropView>().rotationRoot.gameObject.AddComponent<SpriteRenderer>().sprite = (Sprite)Resources.Placeholder(typeof(Sprite), name);
+        return o;
+    }
+
     /// <summary>The almond drop: its collect clip (AlmondDestroy) also sets off its flight to the goal (OnStartTween) from its tween position child.</summary>
     private static SceneObject Almond(SceneObject o)
     {
@@ -789,6 +797,7 @@ public static class SceneTable
                 "BoosterManager.leftPanelFade=MainCanvas/LeftPanel/Fade", "BoosterManager.hammerPlaceholder=MainCanvas/LeftPanel/HammerPlaceholder",
                 "BoosterManager.rainbowHammerPlaceholder=MainCanvas/LeftPanel/RainbowHammerPlaceholder",
                 "BoosterManager.hammerAnimation=Prefabs/HammerAnimation", "BoosterManager.rainbowHammerAnimation=Prefabs/RainbowHammerAnimation",
+                "BoosterManager.doublePlaneAnimation=Prefabs/DoublePlaneAnimation",
                 "Match3TutorialManager.tutorialFadeController.hudHammerTransform=MainCanvas/LeftPanel/Hammer",
                 "Match3TutorialManager.tutorialFadeController.hudHammerOriginalParent=MainCanvas/LeftPanel",
                 "Match3TutorialManager.tutorialFadeController.hudRainbowHammerTransform=MainCanvas/LeftPanel/RainbowHammer",
@@ -812,16 +821,17 @@ public static class SceneTable
             O("Prefabs/MergeParticle", typeof(Match3.DropMergeAnimationComponent)),
             O("Prefabs/Container/Content"),
             Drop("ColorDrop", typeof(Match3.ColorDropController), typeof(Match3.ColorDropView)),
-            Drop("Bomb", typeof(Match3.PowerUpDropController), typeof(Match3.PowerUpDropView)),
-            Drop("Firework", typeof(Match3.PowerUpDropController), typeof(Match3.PowerUpDropView)),
-            Drop("Rainbow", typeof(Match3.PowerUpDropController), typeof(Match3.PowerUpDropView)),
-            Drop("Plane", typeof(Match3.PowerUpDropController), typeof(Match3.PowerUpDropView)),
+            PowerUp("Bomb"),
+            PowerUp("Firework"),
+            PowerUp("Rainbow"),
+            PowerUp("Plane"),
             O("Prefabs/SquareHighlightAnimation", typeof(SpriteRenderer)),
             O("Prefabs/MaskItem", typeof(SpriteMask)),
             O("Prefabs/Border", typeof(SpriteRenderer), typeof(Match3.BorderSquareView)),
             V("Prefabs/Square", new[] { typeof(BoxCollider), typeof(Match3.SquareView), typeof(Match3.SquareDebugActionComponent) },
                 "SquareView.squareDebugView=Prefabs/Square/Debug", "SquareView.boxCollider=Prefabs/Square",
-                "SquareView.highlightAnimationPrefab=Prefabs/SquareHighlightAnimation"),
+                // Its collider is off until a hammer is picked, so that the board's collider takes the taps and swipes.
+                "SquareView.highlightAnimationPrefab=Prefabs/SquareHighlightAnimation", "BoxCollider.enabled=false"),
             O("Prefabs/Square/Debug", typeof(Match3.SquareDebugView)),
             BoardClips(V("Prefabs/Box", new[] { typeof(Match3.BoxObstacleController), typeof(Match3.BoxObstacleView), typeof(Match3.ObstacleAnimationComponent), typeof(Animator) },
                 "BoxObstacleController.obstacleView=Prefabs/Box", "BoxObstacleController.animationComponent=Prefabs/Box",
@@ -917,13 +927,20 @@ public static class SceneTable
             // A hammer's swing, played when it is made: it touches the square, lets go, and ends.
             ClipOnShow(O("Prefabs/HammerAnimation", typeof(Match3.HammerAnimationComponent), typeof(Animator)), 1f, "OnTriggerTouch", "OnTriggerRelease", "OnAnimationComplete"),
             ClipOnShow(O("Prefabs/RainbowHammerAnimation", typeof(Match3.HammerAnimationComponent), typeof(Animator)), 1f, "OnTriggerTouch", "OnTriggerRelease", "OnAnimationComplete"),
+            // The double planes booster's two planes (drawn as one sprite), that BoosterManager flies across the screen at the level's
+            // start: its clip sets both planes' animators idling.
+            Then(ClipOnShow(O("Prefabs/DoublePlaneAnimation", typeof(Match3.DoublePlaneAnimationComponent), typeof(DoublePlaneAnimationComponent),
+                typeof(Animator), typeof(SpriteRenderer)), 0.5f, "OnIdle"), go => go.GetComponent<SpriteRenderer>().sprite = (Sprite)Resources.Placeholder(typeof(Sprite), "DoublePlanes")),
             O("Prefabs/IceParticle", typeof(Animator)), O("Prefabs/BoxParticle", typeof(Animator)), O("Prefabs/ChainParticle", typeof(Animator)), O("Prefabs/CoconutParticle", typeof(Animator)),
             O("Prefabs/HoneyParticle", typeof(Animator)), O("Prefabs/IceCreamParticle", typeof(Animator)), O("Prefabs/JellyParticle"), O("Prefabs/JamParticle"),
             O("Prefabs/GarlandParticle", typeof(Animator)), O("Prefabs/WallParticlesHorizontal"), O("Prefabs/WallParticlesVertical"),
-            V("Board", new[] { typeof(Match3.BoardManager), typeof(Match3.SwapDetector) },
+            // The board's collider takes the swipes and taps anywhere on a board (9 by 9 at most), behind the squares, whose
+            // colliders (on while a hammer is picked) take their taps first.
+            Then(V("Board", new[] { typeof(Match3.BoardManager), typeof(Match3.SwapDetector) },
                 "BoardManager.boardBordersController.boardBordersView.borderPrefab=Prefabs/Border",
                 "BoardManager.boardSquaresController.boardSquaresView.squarePrefab=Prefabs/Square",
                 "BoardManager.boardSquaresController.boardSquaresView.exitPointAnimationPrefab=Prefabs/ExitPoint"),
+                go => { go.GetComponent<BoxCollider>().size = new Vector3(10, 10, 1); go.GetComponent<BoxCollider>().center = Vector3.forward; }),
             O("Background", typeof(Match3.Match3BackgroundComponent)),
             O("MainCanvas", typeof(Canvas)),
             O("MainCanvas/LevelName", typeof(Match3.LevelNameView)),
