@@ -845,4 +845,52 @@ public class Match3Tests
             levels.editorLevelData = null;
         }
     }
+
+    /// <summary>
+    /// Level 5 with the double planes booster picked: at its start the booster's planes fly across the board, then the
+    /// board opens for play; the first move spends the booster, and the level goes on.
+    /// </summary>
+    [Fact]
+    public void TheDoublePlanesBoosterFliesItsPlanesAndTheLevelGoesOn()
+    {
+        if (GameFixture.Project == null)
+        {
+            GameFixture.Load("Match3Scene", 1f);
+        }
+        var score = GameFixture.Resolve<MockScoreManager>();
+        var inventory = GameFixture.Resolve<com.calnero.managers.inventoryManager.InventoryManager>();
+        LevelManager levels = GameFixture.Resolve<LevelManager>();
+        int playerLevel = score.GetLevel();
+        int planes = inventory.GetValue(ExchangeType.Booster, (int)BoosterType.DoublePlanes);
+        inventory.Process(new com.calnero.managers.exchangeManager.ExchangeData(ExchangeType.Booster, (int)BoosterType.DoublePlanes, 1 - planes), 200004);
+        score.SetLevelCheat(5);
+        levels.selectedBoostersToLoad.Add(BoosterType.DoublePlanes, false);
+        try
+        {
+            AssertNoError(() =>
+            {
+                GameFixture.Load("Match3Scene", 2f);
+                Match3.DoublePlaneAnimationComponent flight = null;
+                for (int i = 0; i < 20 && flight == null; i++)
+                {
+                    GameFixture.RunSeconds(0.25f);
+                    flight = UnityEngine.Object.FindObjectOfType<Match3.DoublePlaneAnimationComponent>();
+                }
+                Assert.NotNull(flight);
+                Vector3 from = flight.transform.position;
+                GameFixture.RunSeconds(0.5f);
+                Assert.True(flight.transform.position.x > from.x && flight.transform.position.y > from.y);
+                WaitForBoard();
+                Assert.False(StateManager.Instance.IsUserActionsLocked());
+                PlayLevel(towardTargets: true, moves: 1);
+                Assert.Equal(0, inventory.GetValue(ExchangeType.Booster, (int)BoosterType.DoublePlanes));
+                Assert.Equal(levels.currentLevelData.moveLimit - 1, LimitManager.Instance.GetRemainingMoves());
+            });
+        }
+        finally
+        {
+            levels.selectedBoostersToLoad.Clear();
+            score.SetLevelCheat(playerLevel);
+        }
+    }
 }
