@@ -102,12 +102,17 @@ public static class Boot
     /// A prefab resource in a folder of SceneTable.Prefabs holds the components that the table names; one loaded as a
     /// game component, or named after one (Prefabs/Popups/SettingsPopup, ...), holds that component (with the values
     /// of its JSON file when there is one); their serialized fields blank placeholders, as the project's prefab would.
-    /// Null for any other asset.
+    /// An asset of SceneTable.Assets is made by it. Null for any other asset.
     /// </summary>
     private static Object Prefab(string path, Type type)
     {
         Type component;
         Type[] components;
+        Func<Object> make;
+        if (SceneTable.Assets.TryGetValue(path, out make))
+        {
+            return make();
+        }
         string name = Path.GetFileName(path);
         bool prefab = type == typeof(GameObject) || type == typeof(Object);
         bool ui = path.Contains("UI") || path.Contains("Popups/");

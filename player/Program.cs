@@ -17,7 +17,7 @@ public static class Program
 {
     private const float Frame = 1f / 60f;
 
-    private const string Usage = "commands: tap NAME | tap X Y | drag NAME DX DY [X Y] | type NAME TEXT | key KEY | wait SECONDS | tree [NAME] | quit\n"
+    private const string Usage = "commands: tap NAME | tap X Y | drag NAME DX DY [X Y] | hold NAME SECONDS | type NAME TEXT | key KEY | wait SECONDS | tree [NAME] | quit\n"
         + "  NAME is an active object's name or the end of its path (Parent/Child), else (or \"quoted\") a text\n"
         + "  shown (its button); the newest match is used. X Y are screen pixels.";
 
@@ -122,9 +122,9 @@ public static class Program
             PlayerLoop.Step(Frame);
             return;
         }
-        bool named = words.Length > 1 && (command == "tap" || command == "drag" || command == "tree");
+        bool named = words.Length > 1 && (command == "tap" || command == "drag" || command == "hold" || command == "tree");
         // A name with spaces ("Square 3,3") is the rest of a tap or tree line.
-        string name = named && command != "drag" ? string.Join(" ", words.Skip(1)) : named ? words[1] : null;
+        string name = named && command != "drag" && command != "hold" ? string.Join(" ", words.Skip(1)) : named ? words[1] : null;
         GameObject target = named ? Find(name) : null;
         if (named && target == null)
         {
@@ -156,6 +156,14 @@ public static class Program
             }
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.endDragHandler);
             Release(target, data, false);
+        }
+        else if (command == "hold" && target != null && words.Length == 3)
+        {
+            // A press kept on the object for the seconds given, then released.
+            var data = new PointerEventData(EventSystem.current);
+            Press(target, Screen(target.transform.position), data);
+            PlayerLoop.RunSeconds(Number(words[2]), Frame);
+            Release(target, data, true);
         }
         else if (command == "key" && words.Length == 2)
         {

@@ -452,6 +452,43 @@ public static class SceneTable
         }
     }
 
+    /// <summary>The assets at a Resources path that are neither a file nor a prefab (an animator controller), made at their first load.</summary>
+    public static readonly Dictionary<string, Func<UnityEngine.Object>> Assets = new Dictionary<string, Func<UnityEngine.Object>>
+    {
+        // An item's look animator (SpriteItemVisualAnimationHelper): its appear and disappear clips fade the look's colour
+        // in and out (SpriteColorSetter copies it to the sprites), its tip keeps it; each ends with AnimationCompleteEvent.
+        ["Animations/MapItemAnimations/itemAnimController"] = () =>
+        {
+            var controller = new RuntimeAnimatorController();
+            controller.AddState("Idle", loop: true);
+            foreach ((string state, float from, float to) in new[] { ("AppearAnimation", 0f, 1f), ("DisappearAnimation", 1f, 0f), ("TipAnimation", 1f, 1f) })
+            {
+                var colour = ScriptableObject.CreateInstance<LookColour>();
+                colour.Alpha = new AnimationCurve(new Keyframe(0f, from), new Keyframe(0.8f, to));
+                var end = ScriptableObject.CreateInstance<ClipEvents>();
+                end.Events = new[] { "AnimationCompleteEvent" };
+                controller.AddState(state, 0.5f, false, null, "Idle", colour, end);
+            }
+            return controller;
+        },
+    };
+
+    /// <summary>A clip's curve of the look's colour (white, its alpha against the clip's normalized time) on the animator's SpriteItemVisualAnimationComponent.</summary>
+    public class LookColour : StateMachineBehaviour
+    {
+        public AnimationCurve Alpha;
+
+        public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+            OnStateUpdate(animator, stateInfo, layerIndex);
+        }
+
+        public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+            animator.GetComponent<SpriteItemVisualAnimationComponent>().color = new Color(1f, 1f, 1f, Alpha.Evaluate(stateInfo.normalizedTime));
+        }
+    }
+
     private static SceneSpec Scene(Type installer, params SceneObject[] objects)
     {
         return new SceneSpec { Installer = installer, Objects = objects };

@@ -245,7 +245,9 @@ public class CafeTests : System.IDisposable
         }
         Assert.True(Vector3.Distance(Find("Meg").transform.position, Find("CutsceneLocators/Bench").transform.position) < 0.5f);
         Assert.Equal(3, Object.FindObjectOfType<SkinSelectionUIController>().skinItemControllerList.Count);
-        Assert.Equal("Skin1", ShownLook("Bench"));
+        // The first skin shows (its appear clip fades it in).
+        GameFixture.RunSeconds(1f);
+        Assert.Equal(("Skin1", 1f), (ShownLook("Bench"), Find("Bench/Visual/Skin/Skin1").GetComponentInChildren<SpriteRenderer>().color.a));
         GameFixture.Input("tap SkinSelectionSkinItemUIController2/baseButton");
         GameFixture.RunSeconds(1f);
         GameFixture.Input("tap confirmButton");
@@ -258,6 +260,21 @@ public class CafeTests : System.IDisposable
 
         Load(5f);
         Assert.Equal("Skin2", ShownLook("Bench"));
+
+        // Held, the bench offers its skins again: the third, bought with the player's coins, shows at once and stays.
+        var inventory = GameFixture.Resolve<InventoryManager>();
+        inventory.Process(new ExchangeData(ExchangeType.SCORE, (int)ScoreType.COIN, 200), 200004);
+        int coins = inventory.GetValue(ExchangeType.SCORE, ScoreType.COIN);
+        GameFixture.Input("hold Garden/Bench 1");
+        GameFixture.RunSeconds(1f);
+        GameFixture.Input("tap SkinSelectionSkinItemUIController3/baseButton");
+        GameFixture.RunSeconds(1f);
+        GameFixture.Input("tap confirmButton");
+        GameFixture.RunSeconds(3f);
+        Assert.Equal(("Skin3", coins - 200), (ShownLook("Bench"), inventory.GetValue(ExchangeType.SCORE, ScoreType.COIN)));
+        AssertNoError();
+        Load(5f);
+        Assert.Equal("Skin3", ShownLook("Bench"));
     }
 
     /// <summary>
