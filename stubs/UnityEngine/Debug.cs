@@ -53,7 +53,7 @@ namespace UnityEngine
                 if (s_Persistent == null)
                 {
                     string p = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-                    if (string.IsNullOrEmpty(p)) p = Path.Combine(Path.GetTempPath(), "PuzzleCafeData");
+                    if (string.IsNullOrEmpty(p)) p = Path.Combine(Path.GetTempPath(), "GameData");
                     Directory.CreateDirectory(p);
                     s_Persistent = p;
                 }
