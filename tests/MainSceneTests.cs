@@ -632,7 +632,7 @@ public class MainSceneTests : System.IDisposable
                 bool jackpot = Popups.IsOpen<JackpotPopup>();
                 Assert.True(jackpot || Popups.IsOpen<SpinRewardPopup>());
                 string text = jackpot ? null : Find("SpinRewardPopup").GetComponentInChildren<UnityEngine.UI.Text>().text;
-                SpinPackage package = spin.SpinPackageCollection.Packages.Single(p => jackpot ? p.IsJackpot() : p.Text == text);
+                SpinPackage package = spin.SpinPackageCollection.Packages.Single(p => jackpot ? p.IsJackpot() : p.Text.Replace("[[minutes]]", "minutes") == text);
                 int[] before = package.Rewards.Select(Holding).ToArray();
                 Tap(jackpot ? "JackpotPopup" : "SpinRewardPopup", 2f);
                 Assert.Null(Popups.CurrentPopup);
