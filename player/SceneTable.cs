@@ -628,9 +628,22 @@ public static class SceneTable
                 cell.transform.SetParent(layout.transform, false);
                 cells[i] = cell.AddComponent<SpecialOfferItem>();
                 SceneObjects.FillPlaceholders(cells[i]);
+                // Its label is on the text it writes.
+                cells[i].GetComponentInChildren<com.calnero.localization.ui.LocalizedLabelUI>(true).gameObject.AddComponent<TMPro.TextMeshProUGUI>();
+                DurationOnLabel(cells[i]);
             }
             layout.GetType().GetField("SpecialOfferItems", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(layout, cells);
+            foreach (SpecialOfferCoinAndLifeLayout single in popup.GetComponentsInChildren<SpecialOfferCoinAndLifeLayout>(true))
+            {
+                DurationOnLabel(single);
+            }
+            // Its saving: a sentence that the popup fills with the off amount.
+            popup.transform.Find("OffAmount").GetComponent<com.calnero.localization.ui.LocalizedLabelUI>().localizationKey = "ui.popup.specialoffer.offamount";
         },
+        [typeof(RewardsAreaItem)] = DurationOnLabel,
+        [typeof(SupportRewardItem)] = DurationOnLabel,
+        // The comeback popup's unlimited life length is a text that its TimeSpanUI writes.
+        [typeof(ComebackPopup)] = popup => popup.GetComponentInChildren<com.calnero.localization.ui.TimeSpanUI>(true).gameObject.AddComponent<TMPro.TextMeshProUGUI>(),
         // A booster slot's "unlocks at level" label is a text (the slot writes and fades it).
         [typeof(LevelEnterPopup)] = popup =>
         {
@@ -663,6 +676,19 @@ public static class SceneTable
         [typeof(TournamentPlayerItem)] = item => ((TournamentPlayerItem)item).userIcons =
             Enumerable.Range(1, 10).Select(i => (Sprite)Resources.Placeholder(typeof(Sprite), "UserIcon" + i)).ToList(),
     };
+
+    /// <summary>
+    /// A reward's duration (its TimeSpanUI field) sits on the label that shows it (its LocalizedLabelUI field), filling the
+    /// label's [[timespan]]: moved there from its own placeholder.
+    /// </summary>
+    private static void DurationOnLabel(Component owner)
+    {
+        System.Reflection.FieldInfo[] fields = owner.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        System.Reflection.FieldInfo duration = fields.Single(f => f.FieldType == typeof(com.calnero.localization.ui.TimeSpanUI));
+        UnityEngine.Object.DestroyImmediate(((Component)duration.GetValue(owner)).gameObject);
+        var label = (Component)fields.Single(f => f.FieldType == typeof(com.calnero.localization.ui.LocalizedLabelUI)).GetValue(owner);
+        duration.SetValue(owner, label.gameObject.AddComponent<com.calnero.localization.ui.TimeSpanUI>());
+    }
 
     /// <summary>
     /// The components of the root of a game component's prefab, which holds the game component on a child (a speech

@@ -1,3 +1,4 @@
+using System;
 using com.calnero.localization.ui;
 using com.calnero.managers.exchangeManager;
 using UnityEngine;
@@ -13,6 +14,7 @@ public class RewardsAreaItem : MonoBehaviour
 
     [SerializeField] private Image RewardImage;
     [SerializeField] private LocalizedLabelUI ValueLabel;
+    [SerializeField] private TimeSpanUI ValueTimeSpan;
 
     private ExchangeData _rewardData;
 
@@ -21,6 +23,7 @@ public class RewardsAreaItem : MonoBehaviour
         _rewardData = rewardData;
         if (RewardImage != null) RewardImage.sprite = rewardData.GetSprite();
         if (ValueLabel != null) ValueLabel.SetLocalizationTextKey(rewardData.GetValueAsLocalizedKey());
+        if (ValueTimeSpan != null && rewardData.IsTimeSpanValue()) ValueTimeSpan.SetTimeSpan(TimeSpan.FromSeconds(rewardData.Value));
     }
 
     public ExchangeData GetRewardData()

@@ -207,7 +207,7 @@ public class LocalizationTests
         return root.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).Concat(root.GetComponentsInChildren<Text>().Select(t => t.text)).ToList();
     }
 
-    /// <summary>What the HUD and the level, tasks and settings popups show, each popup opened from the HUD and closed.</summary>
+    /// <summary>What the HUD and the level, tasks and settings popups show, each popup opened from the HUD and closed; then the rewards' popups.</summary>
     private static List<string> ShownTexts()
     {
         var popups = GameFixture.Resolve<PopupManager>();
@@ -228,7 +228,44 @@ public class LocalizationTests
         shown.AddRange(Texts("SettingsPopup"));
         popups.Hide<SettingsPopup>();
         GameFixture.RunSeconds(1f);
+
+        // The rewards' popups: the spin wheel; the daily gift, shown until it gives its pack with unlimited life (closed by
+        // its taps); the active special offer's saving and its life cell; the comeback popup's unlimited life.
+        popups.Show<SpinPopup>();
+        GameFixture.RunSeconds(1f);
+        shown.AddRange(Texts("SpinPopup"));
+        popups.Hide<SpinPopup>();
+        popups.Show<DailyGiftPopup>();
+        GameFixture.RunSeconds(1f);
+        while (!GameObject.Find("DailyGiftPopup").GetComponentsInChildren<RewardsAreaItem>().Any(i => i.GetRewardData().IsTimeSpanValue()))
+        {
+            CloseDailyGift();
+            popups.Show<DailyGiftPopup>();
+            GameFixture.RunSeconds(1f);
+        }
+        shown.AddRange(Texts("DailyGiftPopup"));
+        CloseDailyGift();
+        // Its unlimited life used up, the HUD shows the lives again.
+        GameFixture.Resolve<UnlimitedTypeManager>().End(UnlimitedType.Life);
+        popups.Show<SpecialOfferPopup>();
+        GameFixture.RunSeconds(1f);
+        shown.AddRange(new[] { "OffAmount", "SpecialOfferCoinAndLifeLayoutDouble1" }.SelectMany(Texts));
+        popups.Hide<SpecialOfferPopup>();
+        popups.Show<ComebackPopup>();
+        GameFixture.RunSeconds(1f);
+        shown.AddRange(Texts("ComebackPopup"));
+        popups.Hide<ComebackPopup>();
+        GameFixture.RunSeconds(1f);
         return shown;
+    }
+
+    /// <summary>The daily gift popup closed by the player's two taps (the first opens its box).</summary>
+    private static void CloseDailyGift()
+    {
+        GameFixture.Input("tap DailyGiftPopup");
+        GameFixture.RunSeconds(2f);
+        GameFixture.Input("tap DailyGiftPopup");
+        GameFixture.RunSeconds(2f);
     }
 
     [Fact]
@@ -244,12 +281,17 @@ public class LocalizationTests
         var lives = GameFixture.Resolve<LifeManager>();
         lives.GainLife(lives.GetMaxGainAmount(), 0);
         var localization = GameFixture.Resolve<LocalizationManager>();
+        var offers = GameFixture.Resolve<SpecialOfferManager>();
+        // Boosters and an hour of unlimited life.
+        offers.ActivateSpecialOffer(offers.SpecialOfferCollection.SpecialOffers.Single(o => o.Id == 2));
         try
         {
             var keyShaped = new Regex("^[A-Za-z]\\w*([._]\\w+)+$");
             HashSet<string> keys = NamedKeys();
             List<string> english = ShownTexts();
             Assert.DoesNotContain(english, t => keyShaped.IsMatch(t) || keys.Contains(t));
+            // Durations in words (the daily gift's and comeback's half hour, the offer's hour), the offer's saving in a sentence.
+            Assert.Subset(english.ToHashSet(), new HashSet<string> { "Lives: 15 minutes", "30 minutes", "1 hour", "You save 30% with this offer!" });
 
             GameFixture.Input("tap SettingsButton");
             GameFixture.Input("tap TranslationButton");
@@ -260,12 +302,15 @@ public class LocalizationTests
             GameFixture.RunSeconds(1f);
             List<string> turkish = ShownTexts();
             Assert.DoesNotContain(turkish, t => keyShaped.IsMatch(t) || keys.Contains(t));
-            // The same labels, each with words now in Turkish (numbers stay).
+            // The same labels, each with words now in Turkish (numbers stay; the spin wheel's slices show their words as
+            // SpinPackages.json writes them, but for the minutes).
             Assert.Equal(english.Count, turkish.Count);
-            Assert.All(english.Zip(turkish).Where(p => p.First.Any(char.IsLetter)), p => Assert.NotEqual(p.First, p.Second));
+            var asWritten = GameFixture.Resolve<SpinManager>().SpinPackageCollection.Packages.Select(p => p.Text).ToList();
+            Assert.All(english.Zip(turkish).Where(p => p.First.Any(char.IsLetter) && !asWritten.Contains(p.First)), p => Assert.NotEqual(p.First, p.Second));
         }
         finally
         {
+            offers.DeactivateActiveOffer();
             localization.ChangeLanguage("en");
             score.SetLevelCheat(level);
         }

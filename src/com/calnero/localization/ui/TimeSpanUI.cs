@@ -4,10 +4,11 @@ using UnityEngine;
 namespace com.calnero.localization.ui
 {
     /// <summary>
-    /// Shows a length of time in words of the active language ("3 hours", "2 days", "30 minutes",
+    /// Shows a length of time in words of the active language ("1 hour", "2 days", "30 minutes",
     /// "45 seconds" under a minute).
-    /// With a LocalizedLabelUI on the same GameObject the value fills its "[[Time]]" placeholder,
-    /// otherwise it is written to the text itself. Redrawn when the language changes.
+    /// With a LocalizedLabelUI on the same GameObject the value fills its "[[Time]]" (a countdown's)
+    /// and "[[timespan]]" (a time reward's) placeholders, otherwise it is written to the text itself.
+    /// Redrawn when the language changes.
     /// </summary>
     public class TimeSpanUI : MonoBehaviour, ILocalizationSubscriber
     {
@@ -70,21 +71,26 @@ namespace com.calnero.localization.ui
 
         protected static string FormatSpan(TimeSpan timeSpan)
         {
-            var localization = LocalizationManager.Instance;
             if (timeSpan.TotalDays >= 1)
             {
-                return (int)timeSpan.TotalDays + " " + localization.GetLocalizedString("ui.time.day.plural");
+                return Words((int)timeSpan.TotalDays, "ui.time.day.singular", "ui.time.day.plural");
             }
             if (timeSpan.TotalHours >= 1)
             {
-                return (int)timeSpan.TotalHours + " " + localization.GetLocalizedString("ui.time.hour.plural");
+                return Words((int)timeSpan.TotalHours, "ui.time.hour.singular", "ui.time.hour.plural");
             }
             if (timeSpan.TotalMinutes >= 1)
             {
-                return (int)Math.Ceiling(timeSpan.TotalMinutes) + " " + localization.GetLocalizedString("ui.time.single.minute.plural");
+                return Words((int)Math.Ceiling(timeSpan.TotalMinutes), "ui.time.single.minute.singular", "ui.time.single.minute.plural");
             }
             // The last minute of a countdown (TimedTaskPopup's, redrawn every second) is shown in seconds.
-            return (int)Math.Ceiling(Math.Max(0, timeSpan.TotalSeconds)) + " " + localization.GetLocalizedString("ui.time.second.plural");
+            return Words((int)Math.Ceiling(Math.Max(0, timeSpan.TotalSeconds)), "ui.time.second.singular", "ui.time.second.plural");
+        }
+
+        /// <summary>The count and its unit's word in the active language: "1 hour", "3 hours".</summary>
+        private static string Words(int count, string singular, string plural)
+        {
+            return count + " " + LocalizationManager.Instance.GetLocalizedString(count == 1 ? singular : plural);
         }
 
         protected void Show(string value)
@@ -92,7 +98,7 @@ namespace com.calnero.localization.ui
             var label = GetComponent<LocalizedLabelUI>();
             if (label != null)
             {
-                label.SetReplacementList("Time", value);
+                label.SetReplacementList("Time", value, "timespan", value);
                 return;
             }
             LocalizedLabelUI.WriteText(this, value);
