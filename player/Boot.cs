@@ -576,7 +576,8 @@ public static class Boot
                     if (serialized && typeof(Component).IsAssignableFrom(f.FieldType) && (Object)f.GetValue(component) == null)
                     {
                         // The scene's component of the field's type: the one on an object named after the field, else one
-                        // on an object named after no other field of the component and held by no other as its part.
+                        // on an object named after no other field of the component and held by no other as its part, else
+                        // the one that holds the component (a bio's contacts tab).
                         List<Component> matches = linkable.Where(c => c != component
                             && (f.FieldType.Assembly == GameAssembly ? f.FieldType.IsInstanceOfType(c)
                                 : f.FieldType == c.GetType() && (c.transform.parent == null || c.name == f.Name))).ToList();
@@ -587,7 +588,8 @@ public static class Boot
                             || f.Name == f.FieldType.Name;
                         Component match = (own ? component.GetComponent(f.FieldType) : null)
                             ?? matches.FirstOrDefault(c => c.name == f.Name && !InAnother(c, component))
-                            ?? matches.FirstOrDefault(c => component.GetType().GetField(c.name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null && !IsPart(c));
+                            ?? matches.FirstOrDefault(c => component.GetType().GetField(c.name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null && !IsPart(c))
+                            ?? matches.FirstOrDefault(c => component.GetComponentsInParent<Component>(true).Contains(c));
                         if (match != null)
                         {
                             f.SetValue(component, match);

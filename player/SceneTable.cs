@@ -452,6 +452,22 @@ public static class SceneTable
         }
     }
 
+    /// <summary>A clip that shows a child of the animator's object while it plays (a dish's name once unlocked).</summary>
+    public class Shows : StateMachineBehaviour
+    {
+        public string Child;
+
+        public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+            animator.transform.Find(Child).gameObject.SetActive(true);
+        }
+
+        public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+            animator.transform.Find(Child).gameObject.SetActive(false);
+        }
+    }
+
     private static SceneSpec Scene(Type installer, params SceneObject[] objects)
     {
         return new SceneSpec { Installer = installer, Objects = objects };
@@ -486,7 +502,7 @@ public static class SceneTable
     /// </summary>
     public static readonly Dictionary<Type, (string Field, Type[] Items)> PrefabLists = new Dictionary<Type, (string, Type[])>
     {
-        [typeof(TasksPopup)] = ("Tabs", new[] { typeof(TasksTab), typeof(InboxTab), typeof(FriendsTab) }),
+        [typeof(TasksPopup)] = ("Tabs", new[] { typeof(TasksTab), typeof(InboxTab), typeof(FriendsTab), typeof(AssetTab) }),
         [typeof(BankSpecialPackage)] = ("PackageItems", new[] { typeof(BankPackageItem), typeof(BankPackageItem), typeof(BankPackageItem), typeof(BankPackageItem) }),
         [typeof(LevelSuccessPopup)] = ("coinAnimationComponents", new[] { typeof(LevelSuccessCoinAnimationComponent), typeof(LevelSuccessCoinAnimationComponent), typeof(LevelSuccessCoinAnimationComponent) }),
         [typeof(CollectEarningTween)] = ("coinAnimationComponents", new[] { typeof(LevelSuccessCoinAnimationComponent), typeof(LevelSuccessCoinAnimationComponent), typeof(LevelSuccessCoinAnimationComponent) }),
@@ -566,6 +582,9 @@ public static class SceneTable
                 typeof(TaskProgressReward).GetField("RequiredPercentage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                     .SetValue(gift, gift.name.EndsWith("25") ? 25 : 75);
             }
+            // A dish's tip lists its tips after its description, in its tips' scroll view.
+            Transform tip = popup.GetComponentInChildren<CookbookTip>(true).transform;
+            tip.Find("FoodDescriptionKey").SetParent(tip.Find("TipsScrollRect/Viewport/Content"), false);
         },
         // The episode gift popup's enter clip ends with its OnEnterAnimationFinish event, after which taps open the gift
         // and close the popup.
@@ -578,6 +597,33 @@ public static class SceneTable
             controller.AddState("Popup_Enter", 0.5f, false, null, "Idle", entered, ScriptableObject.CreateInstance<PopupEnterState>());
             controller.AddState("Popup_Exit", 0.5f, false, null, "Idle", ScriptableObject.CreateInstance<PopupExitState>());
             popup.GetComponent<Animator>().runtimeAnimatorController = controller;
+        },
+        // The area complete and tournament reward popups' enter clips end the same way.
+        [typeof(EpisodeCompletePopup)] = popup => PrefabLayouts[typeof(TaskProgressRewardPopup)](popup),
+        [typeof(TournamentRewardPopup)] = popup => PrefabLayouts[typeof(TaskProgressRewardPopup)](popup),
+        // A dish's unlock overlay plays its clip once made: its photo flies to the dish (OnAnimationStep), then it ends.
+        [typeof(FoodUnlockAnimation)] = overlay =>
+        {
+            var controller = new RuntimeAnimatorController();
+            var clip = ScriptableObject.CreateInstance<ClipEvents>();
+            clip.Events = new[] { "OnAnimationStep", "OnAnimationEnd" };
+            controller.AddState("FoodUnlock", 2f, false, null, null, clip);
+            overlay.GetComponent<Animator>().runtimeAnimatorController = controller;
+        },
+        // A met contact shows its name (in its name container).
+        [typeof(ContactItem)] = item => item.transform.Find("NameLabel").SetParent(item.transform.Find("NameContainer"), false),
+        // A dish's animator: locked (its name area hidden) until its unlocked clip, or the unlock clip (held until its
+        // photo lands), shows its name area.
+        [typeof(CookbookItem)] = item =>
+        {
+            item.transform.Find("LocalizedLabel").SetParent(item.transform.Find("NameArea"), false);
+            var controller = new RuntimeAnimatorController();
+            controller.AddState("Cookbook_Item_Locked", loop: true);
+            var unlocked = ScriptableObject.CreateInstance<Shows>();
+            unlocked.Child = "NameArea";
+            controller.AddState("Cookbook_Item_Unlocked", 0.5f, true, null, null, unlocked);
+            controller.AddState("Cookbook_Item_Animation", 1f, false, null, "Cookbook_Item_Unlocked");
+            item.GetComponent<Animator>().runtimeAnimatorController = controller;
         },
         // The timed task popup's time left is a text that its TimeSpanUI writes; its price text holds the fixed finish-now
         // price (the popup's code never writes it).
@@ -688,6 +734,12 @@ public static class SceneTable
         // A countdown label (the lives popup's Time) writes its text.
         [typeof(com.calnero.localization.ui.TimeDifferenceUI)] = new[] { typeof(TMPro.TextMeshProUGUI) },
         [typeof(TaskProgressRewardPopup)] = new[] { typeof(Animator) },
+        [typeof(EpisodeCompletePopup)] = new[] { typeof(Animator) },
+        [typeof(TournamentRewardPopup)] = new[] { typeof(Animator) },
+        [typeof(FoodUnlockAnimation)] = new[] { typeof(Animator) },
+        // A contact's or dish's button is the whole item.
+        [typeof(ContactItem)] = new[] { typeof(UnityEngine.UI.Button) },
+        [typeof(CookbookItem)] = new[] { typeof(UnityEngine.UI.Button), typeof(Animator) },
     };
 
     /// <summary>The objects (in GameObject or component fields of a component) that a scene or prefab holds inactive until the code shows them.</summary>
@@ -695,6 +747,10 @@ public static class SceneTable
     {
         [typeof(TasksTab)] = new[] { "SliderParticles" },
         [typeof(AutoPlayer)] = new[] { "StopButton" },
+        // The asset tab opens on its contacts list (its cookbook and a contact's bio hidden).
+        [typeof(AssetTab)] = new[] { "CookbookArea" },
+        [typeof(ContactsTab)] = new[] { "ContactsBio" },
+        [typeof(CookbookItem)] = new[] { "NameArea" },
     };
 
     public static readonly Dictionary<string, SceneSpec> Scenes = new Dictionary<string, SceneSpec>
