@@ -196,10 +196,10 @@ public class QuestTests : System.IDisposable
         }
         Assert.True(third.IsCompleted());
         Assert.Equal(boosters + 1, _inventory.GetValue(ExchangeType.BOOSTER, 3));
-        // Then it unlocks the cafe's first dish (that customers are served) in the tasks popup, once the player closes it.
+        // Then it unlocks the cafe's first dish (that customers are served) in the tasks popup's cookbook, which closes once
+        // the dish is shown.
         Assert.True(GameFixture.Resolve<PopupManager>().IsOpen<TasksPopup>());
-        GameFixture.Input("tap CloseButton");
-        GameFixture.RunSeconds(2f);
+        GameFixture.RunSeconds(5f);
         Assert.True(GameFixture.Resolve<FoodManager>().IsUnlocked(1));
         Assert.False(GameFixture.Resolve<CutsceneManager>().IsAnyCutsceneRunning());
     }
@@ -426,5 +426,86 @@ public class QuestTests : System.IDisposable
         Assert.Equal(Cutscene.State.Completed, cutscene.CurrentState);
         Assert.Equal(coins, Coins);
         Assert.False(cutscenes.cutsceneSkipButton.gameObject.activeSelf);
+    }
+    [Fact]
+    public void TheAssetTabListsTheContactsMetWithTheirBiosAndTheCookbooksDishesWithTheirTips()
+    {
+        // The first task's after-scene meets Ben; the first dish is unlocked (as task 302's after-scene does).
+        SetStars(CurrentTask(RunningQuest()).TaskInfo.Price.Value);
+        TapTask();
+        var foods = GameFixture.Resolve<FoodManager>();
+        if (!foods.IsUnlocked(1))
+        {
+            foods.AddTaskUnlockedFood(1, true);
+        }
+        GameFixture.Input("tap TasksButton");
+        GameFixture.RunSeconds(3f);
+        if (OpenAndCloseGift())
+        {
+            GameFixture.Input("tap TasksButton");
+            GameFixture.RunSeconds(3f);
+        }
+        GameFixture.Input("tap AssetTabButton");
+        GameFixture.RunSeconds(1f);
+
+        // The unlockable characters are listed; only the met one shows its name, and its bio opens and closes.
+        Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<ContactItem>().Length);
+        Assert.Equal(new[] { "Ben" }, UnityEngine.Object.FindObjectsOfType<ContactItem>().Select(c => c.GetComponentInChildren<TMPro.TextMeshProUGUI>()?.text).Where(t => t != null));
+        GameFixture.Input("tap Ben");
+        GameFixture.RunSeconds(1f);
+        Assert.Equal("Carpenter", Text("CharacterJobKey"));
+        GameFixture.Input("tap BackButton");
+        GameFixture.RunSeconds(1f);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<ContactBio>());
+
+        // The cookbook lists the dishes, the unlocked one with its name shown; its tip opens.
+        GameFixture.Input("tap CookbookButton");
+        GameFixture.RunSeconds(1f);
+        CookbookItem[] dishes = UnityEngine.Object.FindObjectsOfType<CookbookItem>();
+        Assert.Equal(3, dishes.Length);
+        Assert.Equal(new[] { "Coffee" }, dishes.Where(d => d.Unlocked).Select(d => d.GetComponentInChildren<TMPro.TextMeshProUGUI>().text));
+        GameFixture.Input("tap Coffee");
+        GameFixture.RunSeconds(1f);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<CookbookTipItem>());
+        GameFixture.Resolve<PopupManager>().Hide<TasksPopup>();
+        GameFixture.RunSeconds(1f);
+    }
+
+    [Fact]
+    public void TheEpisodesEndShowsItsRewardWhichATapCloses_ThenTheNextQuestsTasksOpen()
+    {
+        // Quests 1 and 2 done, as the cheat menu's quest jump takes them: the episode's last quest runs.
+        for (int i = 0; i < 2; i++)
+        {
+            _quests.AcceptQuest(RunningQuest());
+            _quests.ActivateNextQuest();
+        }
+        ActiveQuest last = RunningQuest();
+        for (int i = 0; i < 3 && !last.IsCompleted(); i++)
+        {
+            SetStars(CurrentTask(last).TaskInfo.Price.Value);
+            TapTask();
+        }
+        Assert.True(last.IsCompleted());
+        var popups = GameFixture.Resolve<PopupManager>();
+        int coins = Coins;
+        for (int i = 0; i < 20 && !popups.IsOpen<EpisodeCompletePopup>(); i++)
+        {
+            GameFixture.RunSeconds(1f);
+        }
+        Assert.Equal("Area complete!", Text("completeTextLocalizedLabelUI"));
+
+        // A tap, once it has come in, closes it and its reward flies in.
+        GameFixture.RunSeconds(1f);
+        GameFixture.Input("tap EpisodeCompletePopup");
+        GameFixture.RunSeconds(2f);
+        Assert.False(popups.IsOpen<EpisodeCompletePopup>());
+        Assert.Equal(coins + 300, Coins);
+        GameFixture.Input("tap TasksButton");
+        GameFixture.RunSeconds(3f);
+        Assert.True(popups.IsOpen<TasksPopup>());
+        Assert.Equal("Day 2: The garden", Text("DayText"));
+        popups.Hide<TasksPopup>();
+        GameFixture.RunSeconds(1f);
     }
 }
