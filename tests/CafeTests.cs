@@ -279,7 +279,8 @@ public class CafeTests : System.IDisposable
 
     /// <summary>
     /// Task 501's after-scene, past level 2 where cutscenes can be skipped: the skip button takes the dialog first, then the
-    /// rest of the scene, which ends at once with the fountain repaired and the task's coins paid; a restart keeps the repair.
+    /// rest of the scene up to the fountain's skin choice; confirmed, the scene ends with the fountain's skin shown and the
+    /// task's coins paid; a restart keeps the skin.
     /// </summary>
     [Fact]
     public void TaskAfterSceneWithADialogIsSkipped_ItsRepairAndRewardAreKeptAcrossARestart()
@@ -306,14 +307,18 @@ public class CafeTests : System.IDisposable
         GameFixture.RunSeconds(0.6f);
         Assert.Null(Find("DialogWindow(Clone)/Speech/text"));
         GameFixture.Input("tap CutsceneSkipButton");
-        // Collecting the earnings is not skipped: it plays and pays, then the scene ends.
+        // The skin choice is not skipped: the player confirms it. Nor is collecting the earnings: it plays and pays, then
+        // the scene ends.
+        GameFixture.RunSeconds(1f);
+        Assert.NotNull(Object.FindObjectOfType<SkinSelectionUIController>());
+        GameFixture.Input("tap confirmButton");
         GameFixture.RunSeconds(3f);
         Assert.False(cutscenes.IsAnyCutsceneRunning());
-        Assert.Equal("Stage2", ShownLook("Fountain"));
+        Assert.Equal("Skin1", ShownLook("Fountain"));
         Assert.Equal(coins + quest.ActiveTaskList.Single().TaskInfo.Rewards.Single().Value, inventory.GetValue(ExchangeType.SCORE, ScoreType.COIN));
         AssertNoError();
 
         Load(5f);
-        Assert.Equal("Stage2", ShownLook("Fountain"));
+        Assert.Equal("Skin1", ShownLook("Fountain"));
     }
 }
