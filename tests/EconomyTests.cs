@@ -222,9 +222,12 @@ public class EconomyTests : IDisposable
 
         foreach (BoosterType type in new[] { BoosterType.BombAndFirework, BoosterType.DoublePlanes, BoosterType.Rainbow })
         {
-            _inventory.Process(new ExchangeData(ExchangeType.BOOSTER, (int)type, 98 - Boosters(type)));
+            int held = Boosters(type);
+            _inventory.Process(new ExchangeData(ExchangeType.BOOSTER, (int)type, 98 - held));
             Assert.True(_exchange.SubmitExchange(new ExchangeData(ExchangeType.Booster, (int)type, 5)));
             Assert.Equal(99, Boosters(type));
+            // Back to what the player held, so that a later test's booster reward is not lost at the cap.
+            _inventory.Process(new ExchangeData(ExchangeType.BOOSTER, (int)type, held - 99));
         }
 
         SetScore(ScoreType.STAR, 2);
