@@ -79,6 +79,14 @@ public class QuestTests : System.IDisposable
             popups.Hide(popups.CurrentPopup);
             GameFixture.RunSeconds(0.5f);
         }
+        OpenTasks();
+        GameFixture.Input("tap TaskButton");
+        GameFixture.RunSeconds(5f);
+    }
+
+    /// <summary>The player opens the tasks popup from the HUD.</summary>
+    private static void OpenTasks()
+    {
         GameFixture.Input("tap TasksButton");
         GameFixture.RunSeconds(3f);
         // An episode gift that the bar reached comes up first: the player opens it, closes it and opens the tasks again.
@@ -88,8 +96,6 @@ public class QuestTests : System.IDisposable
             GameFixture.RunSeconds(3f);
         }
         Assert.True(GameFixture.Resolve<PopupManager>().IsOpen<TasksPopup>());
-        GameFixture.Input("tap TaskButton");
-        GameFixture.RunSeconds(5f);
     }
 
     /// <summary>When the episode bar's gift popup is up: a tap opens the gift, the next closes it (paying its rewards).</summary>
@@ -427,6 +433,7 @@ public class QuestTests : System.IDisposable
         Assert.Equal(coins, Coins);
         Assert.False(cutscenes.cutsceneSkipButton.gameObject.activeSelf);
     }
+
     [Fact]
     public void TheAssetTabListsTheContactsMetWithTheirBiosAndTheCookbooksDishesWithTheirTips()
     {
@@ -438,13 +445,7 @@ public class QuestTests : System.IDisposable
         {
             foods.AddTaskUnlockedFood(1, true);
         }
-        GameFixture.Input("tap TasksButton");
-        GameFixture.RunSeconds(3f);
-        if (OpenAndCloseGift())
-        {
-            GameFixture.Input("tap TasksButton");
-            GameFixture.RunSeconds(3f);
-        }
+        OpenTasks();
         GameFixture.Input("tap AssetTabButton");
         GameFixture.RunSeconds(1f);
 
