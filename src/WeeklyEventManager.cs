@@ -6,6 +6,7 @@ using com.calnero.managers.exchangeManager;
 using com.calnero.managers.inventoryManager;
 using FluxCore.Adaptors;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Zenject;
 
 /// <summary>
@@ -29,6 +30,7 @@ public class WeeklyEventManager : ZenjectBaseManager<WeeklyEventManager>
 
     private readonly Dictionary<WeeklyEventType, bool> _wasActive = new Dictionary<WeeklyEventType, bool>();
     private float _nextCheckTime;
+    private int _sceneLevel;
 
     protected override bool CanInitialize()
     {
@@ -43,6 +45,8 @@ public class WeeklyEventManager : ZenjectBaseManager<WeeklyEventManager>
 
     protected override IEnumerator InitializeManager()
     {
+        _sceneLevel = _mockScoreManager.GetLevel();
+        SceneManager.sceneLoaded += (scene, mode) => _sceneLevel = _mockScoreManager.GetLevel();
         SetManagerReady();
         CheckEvents();
         yield break;
@@ -73,7 +77,7 @@ public class WeeklyEventManager : ZenjectBaseManager<WeeklyEventManager>
     public bool IsEventActive(WeeklyEventType type)
     {
         var info = GetEventInfo(type);
-        if (info == null || _mockScoreManager.GetLevel() < info.minLevel)
+        if (info == null || PlayerLevel() < info.minLevel)
         {
             return false;
         }
@@ -81,6 +85,15 @@ public class WeeklyEventManager : ZenjectBaseManager<WeeklyEventManager>
         var now = Timestamp.GetServerDateTime();
         var start = CalculateStartDateTime(info);
         return start <= now && now < CalculateEndDateTime(info) && !IsCompleted(info, start);
+    }
+
+    /// <summary>
+    /// The player's level; in a level's play the one it was loaded at, so its win's success popup gets the play's answer
+    /// and the level that the win reaches counts from the next scene.
+    /// </summary>
+    private int PlayerLevel()
+    {
+        return SceneManager.GetActiveScene().name == LoadingManager.Match3SceneName ? _sceneLevel : _mockScoreManager.GetLevel();
     }
 
     /// <summary>

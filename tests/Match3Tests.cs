@@ -372,7 +372,8 @@ public class Match3Tests
         {
             FluxCore.Adaptors.Timestamp.SetServerTime(new DateTimeOffset(2026, 11, 17, 10, 0, 0, TimeSpan.Zero).ToUnixTimeSeconds());
             score.SetLevelCheat(5);
-            GameFixture.RunSeconds(1.1f);
+            // The event starts for the player in the next scene.
+            GameFixture.Load("Match3Scene", 1.1f);
             Assert.True(weekly.IsEventActive(WeeklyEventType.DeliveryEvent));
             WeeklyEventInfo info = weekly.GetEventInfo(WeeklyEventType.DeliveryEvent);
             int delivery = inventory.GetValue(ExchangeType.SoftCurrency, (int)ScoreType.Delivery);
@@ -405,6 +406,47 @@ public class Match3Tests
             score.SetLevelCheat(playerLevel);
             GameFixture.Resolve<PopupManager>().Hide<LevelSuccessPopup>();
             GameFixture.RunSeconds(1f);
+        }
+    }
+
+    /// <summary>
+    /// The win that takes the player from level 2 to the delivery event's first level (3) while the event runs: its
+    /// popup opens whole, as a win without the event (its title, no event area), and closes; the event starts for the
+    /// player in the next scene.
+    /// </summary>
+    [Fact]
+    public void AWinUpToTheDeliveryEventsFirstLevelShowsNoEventUntilTheNextScene()
+    {
+        if (GameFixture.Project == null)
+        {
+            GameFixture.Load("Match3Scene", 1f);
+        }
+        var weekly = GameFixture.Resolve<WeeklyEventManager>();
+        var score = GameFixture.Resolve<MockScoreManager>();
+        WeeklyEventInfo info = weekly.GetEventInfo(WeeklyEventType.DeliveryEvent);
+        var window = (info.startDay, info.startHour, info.endDay, info.endHour);
+        int playerLevel = score.GetLevel();
+        try
+        {
+            // The event's window takes in the present, as cheat DeliveryEvent sets it: the whole week.
+            (info.startDay, info.startHour, info.endDay, info.endHour) = (DayOfWeek.Monday, 0, DayOfWeek.Monday, 0);
+            weekly.ResetEvent(WeeklyEventType.DeliveryEvent);
+            score.SetLevelCheat(2);
+            AssertNoError(() =>
+            {
+                WinWithTheAutoPlayer(GameFixture.Resolve<LevelManager>().GetLevelData(4), 8);
+                LevelSuccessPopup popup = GameFixture.Resolve<PopupManager>().GetActivePopup<LevelSuccessPopup>();
+                Assert.Equal("Well done!", popup.GoodJobText.text);
+                Assert.False(popup.deliveryEventArea.gameObject.activeSelf);
+                CollectTheWin();
+            });
+            Assert.True(weekly.IsEventActive(WeeklyEventType.DeliveryEvent));
+        }
+        finally
+        {
+            (info.startDay, info.startHour, info.endDay, info.endHour) = window;
+            weekly.ResetEvent(WeeklyEventType.DeliveryEvent);
+            score.SetLevelCheat(playerLevel);
         }
     }
 
