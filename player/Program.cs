@@ -60,6 +60,8 @@ public static class Program
             }
         }
         PlayerLoop.Broadcast("OnApplicationQuit");
+        // The engine's exit ends the scene's context, then the project's: each kernel disposes its container (IDisposables).
+        Object.FindObjectsOfType<ContextKernel>().Reverse().ToList().ForEach(Object.DestroyImmediate);
         PlayerPrefs.Save();
         Boot.ContentServer?.Dispose();
         return 0;

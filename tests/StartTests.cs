@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
 using com.calnero.puzzlecafe;
 using UnityEngine;
 using Xunit;
@@ -60,6 +63,34 @@ public class StartTests
             Application.logMessageReceived -= onLog;
             signalBus?.TryUnsubscribe<SceneReadySignal>(ready);
             signalBus?.TryUnsubscribe<MainSceneLoaderCompleteSignal>(complete);
+        }
+    }
+
+    /// <summary>
+    /// The player's quit ends the contexts as the engine's exit does, so the comeback manager saves when the game was left:
+    /// the next start past the comeback's interval (1 s, by its cheat, at level 2) opens the comeback popup.
+    /// </summary>
+    [Fact]
+    public void AStartPastTheComebackIntervalAfterTheQuitOpensTheComebackPopup()
+    {
+        string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        string cheat = "tap 180 480\ntap 180 480\ntap 900 1440\ntap 180 1440\nwait 1\n";
+        Play(data, "wait 3\n" + cheat + "tap \"Level\"\ntype InputField 2\ntap ApplyButton\nwait 1\n" + cheat
+            + "tap \"ComebackReward\"\ntap ArgumentToggle\ntype StringArgumentPrefab(Clone)/InputField 1\ntap ApplyButton\nquit\n");
+        Thread.Sleep(1500);
+        Assert.Contains("ComebackPopup [", Play(data, "wait 3\ntree ComebackPopup\nquit\n"));
+    }
+
+    /// <summary>The start (`dotnet Player.dll`) on a data folder, given its input lines; what it printed.</summary>
+    private static string Play(string data, string input)
+    {
+        var start = new ProcessStartInfo("dotnet", typeof(Program).Assembly.Location) { RedirectStandardInput = true, RedirectStandardOutput = true };
+        start.Environment["UNITY_PERSISTENT_DATA_PATH"] = data;
+        using (Process player = Process.Start(start))
+        {
+            player.StandardInput.Write(input);
+            player.StandardInput.Close();
+            return player.StandardOutput.ReadToEnd();
         }
     }
 }

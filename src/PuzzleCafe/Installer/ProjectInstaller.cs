@@ -63,7 +63,7 @@ namespace PuzzleCafe.Installer
             Container.Bind<PaymentListener>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
             Container.Bind<SessionCounter>().AsSingle().NonLazy();
             Container.Bind<CharacterInfoManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
-            Container.Bind<ComebackManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+            Container.BindInterfacesAndSelfTo<ComebackManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
             Container.Bind<NewspaperManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
             Container.Bind<CommunityNewsManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
             Container.Bind<UpdateRewardManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
