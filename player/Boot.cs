@@ -396,8 +396,8 @@ public static class Boot
 
     /// <summary>
     /// The listeners that a prefab's buttons hold (set in the editor, so not in the code): a public method
-    /// [On]NameButtonClick[ed] of a component with no field NameButton is called by its button field of that name in
-    /// another case (button), else by a new button NameButton under it.
+    /// [On]NameButtonClick[ed] of a component with no field NameButton is called by its button (or its object) field of that
+    /// name in another case (button), else by a new button NameButton under it.
     /// </summary>
     private static void AddButtonListeners(GameObject asset)
     {
@@ -413,13 +413,17 @@ public static class Boot
                 {
                     continue;
                 }
-                // The component's button field of that name in another case (button for OnButtonClick), else a new button.
-                var field = behaviour.GetType().GetField(button, fields | BindingFlags.IgnoreCase);
-                GameObject go = (field?.GetValue(behaviour) as UnityEngine.UI.Button)?.gameObject;
+                // The component's button (or its object) field of that name in another case (button for OnButtonClick), else a new button.
+                object held = behaviour.GetType().GetField(button, fields | BindingFlags.IgnoreCase)?.GetValue(behaviour);
+                GameObject go = (held as UnityEngine.UI.Button)?.gameObject ?? held as GameObject;
                 if (go == null)
                 {
-                    go = new GameObject(button, typeof(RectTransform), typeof(UnityEngine.UI.Button));
+                    go = new GameObject(button, typeof(RectTransform));
                     go.transform.SetParent(behaviour.transform, false);
+                }
+                if (go.GetComponent<UnityEngine.UI.Button>() == null)
+                {
+                    go.AddComponent<UnityEngine.UI.Button>();
                 }
                 go.AddComponent<ButtonListener>();
                 go.GetComponent<ButtonListener>().Target = behaviour;
@@ -852,7 +856,16 @@ public class ButtonListener : MonoBehaviour
 
     private void Awake()
     {
-        GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => Target.GetType().GetMethod(Method).Invoke(Target, null));
+        var onClick = GetComponent<UnityEngine.UI.Button>().onClick;
+        var listeners = (List<Delegate>)typeof(UnityEngine.Events.UnityEventBase).GetField("m_Listeners", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(onClick);
+        // Not when the component's own code added the method to the button too (in its Awake or Start): a tap runs it once.
+        onClick.AddListener(() =>
+        {
+            if (!listeners.Any(l => l.Target == (object)Target && l.Method.Name == Method))
+            {
+                Target.GetType().GetMethod(Method).Invoke(Target, null);
+            }
+        });
     }
 }
 
