@@ -822,6 +822,8 @@ public static class SceneTable
         [typeof(AssetTab)] = new[] { "CookbookArea" },
         [typeof(ContactsTab)] = new[] { "ContactsBio" },
         [typeof(CookbookItem)] = new[] { "NameArea" },
+        // A jackpot reward shows its icon only: its count text is hidden (as its OnValidate, run in the editor, left it).
+        [typeof(SpinRewardItem)] = new[] { "Text" },
     };
 
     public static readonly Dictionary<string, SceneSpec> Scenes = new Dictionary<string, SceneSpec>
