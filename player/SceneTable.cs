@@ -497,6 +497,17 @@ public static class SceneTable
         }
     }
 
+    /// <summary>The replacements ("Name", value pairs) that a static label of a prefab fills its text with, handed to its LocalizedLabelUI as it wakes.</summary>
+    public class LabelReplacements : MonoBehaviour
+    {
+        public string[] List;
+
+        private void Awake()
+        {
+            GetComponent<com.calnero.localization.ui.LocalizedLabelUI>().SetReplacementList(List);
+        }
+    }
+
     /// <summary>A clip that shows a child of the animator's object while it plays (a dish's name once unlocked).</summary>
     public class Shows : StateMachineBehaviour
     {
@@ -753,6 +764,19 @@ public static class SceneTable
             popup.transform.Find("GPButton").GetComponent<VendorConnectionButton>().vendor = VendorType.An_Game_Connector;
         },
         [typeof(LifeRequestPopup)] = popup => popup.transform.Find("ConnectButton").GetComponent<VendorConnectionButton>().vendor = VendorType.Facebook,
+        // Facebook's connection failure: its static labels, the title and the sentence that names Facebook (the keys of the
+        // other vendors' confirmation popup).
+        [typeof(ConnectionFailPopup)] = popup =>
+        {
+            foreach ((string name, string key) in new[] { ("Title", "title"), ("Definition", "definition") })
+            {
+                var label = new GameObject(name, typeof(RectTransform));
+                label.transform.SetParent(popup.transform, false);
+                label.AddComponent<TMPro.TextMeshProUGUI>();
+                label.AddComponent<com.calnero.localization.ui.LocalizedLabelUI>().localizationKey = "ui.popup.confirmation.vendor.connection.fail." + key;
+            }
+            popup.transform.Find("Definition").gameObject.AddComponent<LabelReplacements>().List = new[] { "VendorType", "VendorType.Facebook" };
+        },
         // A character gift's row shows the avatars of the two characters that send lives.
         [typeof(InboxItemNPCLifeReceived)] = item =>
         {
