@@ -29,8 +29,16 @@ public class AreaUnlockListener : MonoBehaviour, IInitializable, IDisposable
             }
         }
 
-        _extendedQuestManager.GetActiveAreaList();
-        _extendedQuestManager.ActiveAreaNo.ToString();
+        while (!_unlockManager.IsReady())
+        {
+            yield return null;
+        }
+
+        var activeAreaNo = _extendedQuestManager.ActiveAreaNo;
+        if (!_unlockManager.IsUnlocked(UnlockType.Area, activeAreaNo))
+        {
+            _unlockManager.Unlock(UnlockType.Area, activeAreaNo);
+        }
 
         Debug.Log("<color=green><b>Starting areas unlocked!</b></color>");
     }
