@@ -10,7 +10,7 @@ public class BackgroundBlocker : MonoBehaviour, IPointerDownHandler
 {
     [SerializeField] private Image Blocker;
 
-    private const float DefaultBlockerAlpha = 140f;
+    private const float DefaultBlockerAlpha = 140f / 255f;
     private PopupManager _popupManager;
 
     /// <summary>
