@@ -47,7 +47,7 @@ public class LevelApiRequester {
     /// </summary>
     public void Create(string levelNo, string type, string group, string owner, string difficulty, LevelData data, Action<Level> callback) {
         var level = new Level(int.Parse(levelNo), owner, "level" + levelNo, type, group, 1, difficulty, data);
-        _backendApi.Post(level, callback, null);
+        _backendApi.Post(level, callback, error => Debug.LogError(error));
     }
 
     /// <summary>
@@ -84,7 +84,7 @@ public class LevelApiRequester {
     }
 
     public void Update(int id, Level data, Action<Level> callback) {
-        _backendApi.Put(id, data, callback, null);
+        _backendApi.Put(id, data, callback, error => Debug.LogError(error));
     }
 }
 
