@@ -19,10 +19,9 @@ public class CharacterManager
     {
         if (_characters.ContainsKey(characterName))
         {
-            // Destroy is deferred to frame end, and the entry is removed only once the character
-            // reports its destruction, so the Add in CreateCharacter may hit the old key and
-            // throw.
-            DestroyCharacter(characterName);
+            // The entry is removed only once the character reports its destruction, so destroy
+            // immediately to free the key before the Add in CreateCharacter.
+            GameObject.DestroyImmediate(_characters[characterName].gameObject);
         }
 
         var character = CreateCharacter(characterName);
