@@ -24,7 +24,9 @@ public class CharacterManualController : MonoBehaviour
     {
         if (Input.GetMouseButtonDown(0))
         {
-            Vector3 position = _camera.ScreenToWorldPoint(Input.mousePosition);
+            Vector3 screenPoint = Input.mousePosition;
+            screenPoint.z = _camera.WorldToScreenPoint(transform.position).z;
+            Vector3 position = _camera.ScreenToWorldPoint(screenPoint);
             Character.MoveToCustomAnimation(position, WalkAnimationName, Speed);
         }
     }
