@@ -17,8 +17,8 @@ public class CharacterPutDish : CutsceneCommand
         Character character = _characterManager.CreateOrGetCharacter(_characterName);
         CharacterAI characterAi = character.GetComponent<CharacterAI>();
 
-        // Only acts when the character holds a locator that has a stand point; otherwise Complete
-        // is never called here.
+        // Only acts when the character holds a locator that has a stand point; otherwise the step
+        // completes at once.
         if (characterAi.GetCurrentLocator() != null && characterAi.GetCurrentLocator().HasStandLocator())
         {
             FoodInfo food = _foodManager.GetFood(_foodId);
@@ -27,6 +27,10 @@ public class CharacterPutDish : CutsceneCommand
             // Passing null as duration leaves the length to PlayAction; the step ends on its
             // callback.
             character.PlayAction("SitEat", null, () => { Complete(); });
+        }
+        else
+        {
+            Complete();
         }
     }
 
