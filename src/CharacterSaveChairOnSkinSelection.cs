@@ -47,6 +47,7 @@ public class CharacterSaveChairOnSkinSelection : MonoBehaviour
     public void OnSkinSelectionBegin()
     {
         _character.Hide();
+        _itemCache = null;
         MapLocatorGroupComponent current = _ai.GetCurrentLocator();
         if (current!=null && current.HasSitLocator())
         {
