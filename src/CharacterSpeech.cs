@@ -39,7 +39,7 @@ public class CharacterSpeech : CutsceneCommand
     void SpeechBalloon()
     {
         // While the cutscene is paused the chain stops here; nothing in this class resumes it.
-        if (cutscene.CurrentState == Cutscene.State.Paused)
+        if (_skiped || cutscene.CurrentState == Cutscene.State.Paused)
         {
             return;
         }
