@@ -145,7 +145,7 @@ public static class CheatArgumentHelper
     {
         if (!self.argumentDictionary.ContainsKey(PrefixDropdown + key))
         {
-            self.argumentDictionary[PrefixDropdown + key] = new CheatArgumentDropdown() { Key = key, Options = options, Default = defaultValue };
+            self.argumentDictionary[PrefixDropdown + key] = new CheatArgumentDropdown() { Key = key, Options = options, Default = defaultValue, Selected = defaultValue };
         }
         else
         {
