@@ -78,9 +78,10 @@ public class CustomerManager : MonoBehaviour
             int possibleCustomerCount = CalculateCustomerLimit(customerCount, true);
             if (possibleCustomerCount > 0)
             {
-                // Int Random.Range excludes the max, so the largest possible group is never asked
-                // for here; with a limit of 1 it always asks for 1.
-                var customerGroup = _customerGroupManager.GetAvailabeRandomGroupFor(Random.Range(1, possibleCustomerCount));
+                // Int Random.Range excludes the max, so one is added to let the largest possible group
+                // be asked for; with a limit of 1 it always asks for 1.
+                var customerGroup = _customerGroupManager.GetAvailabeRandomGroupFor(Random.Range(1, possibleCustomerCount + 1))
+                    ?? _customerGroupManager.GetAvailabeRandomGroupFor(possibleCustomerCount);
                 customerCount -= customerGroup.Customers.Count;
                 SpawnCustomerGroup(customerGroup, true);
                 continue;
