@@ -88,10 +88,11 @@ public class CutsceneAI : CharacterAI
         _idleManager.TryFindUserClickCutscene(Character.CharacterPanelId, out data);
         if (data != null)
         {
+            _cutscene.Pause();
             _cutscene = _cutsceneManager.GetCutscene(data.CutsceneName);
             _cutscene.ExecutionMode = ExecutionMode.Idle;
             IdleHistory.Add(data);
-            _cutscene.Start();
+            _cutscene.Start().Then(() => { Work(); });
         }
         else
         {
