@@ -9,8 +9,8 @@ public class CutsceneWait : CutsceneCommand
 
     public override void Execute()
     {
-        // A duration of zero or less, including a missing parameter, starts no timer and never
-        // completes in Execute.
+        // A duration of zero or less, including a missing parameter, starts no timer and
+        // completes immediately in Execute.
         if (_duration > 0)
         {
             DOTween.Sequence().AppendInterval(_duration)
@@ -18,6 +18,10 @@ public class CutsceneWait : CutsceneCommand
                 {
                     Complete();
                 });
+        }
+        else
+        {
+            Complete();
         }
     }
 
