@@ -31,9 +31,9 @@ public partial class DataConflictController : IDataConflictController
             if (episodicQuest1.ActiveAreaNo < episodicQuest2.ActiveAreaNo)
                 return true;
 
-            // The episode is compared even when the local area is higher. For example, local area
-            // 3, episode 1 against cloud area 2, episode 4 still reports a conflict.
-            if (episodicQuest1.ActiveEpisodeNo < episodicQuest2.ActiveEpisodeNo)
+            // The episode is compared only when both areas are equal. For example, local area
+            // 3, episode 1 against cloud area 2, episode 4 reports no conflict.
+            if ((episodicQuest1.ActiveAreaNo == episodicQuest2.ActiveAreaNo) && (episodicQuest1.ActiveEpisodeNo < episodicQuest2.ActiveEpisodeNo))
                 return true;
         }
 
