@@ -20,6 +20,8 @@ public class DiskFullListener : MonoBehaviour
     {
         if (!DiskUtils.AllocateBufferFile())
         {
+            _dataManager.EnableLocalSync = false;
+            JsonSupport.EnableWrite = false;
             ShowErrorPopup(DiskFullPopupData.Type.AllocationError);
         }
         DiskUtils.OnNumberOfBlockChanged += DiskUtilsOnOnNumberOfBlockChanged;
