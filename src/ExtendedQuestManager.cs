@@ -6,6 +6,7 @@ using Zenject;
 using FluxCore.DataGenerator;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 
 using com.calnero.utils;
 using com.calnero.quests;
@@ -425,9 +426,9 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, IQuestSub
     public void StartQuestTimer(ActiveTask activeTask, Action afterTimeStartScene)
     {
         StoryTask storyTask = StoryTasks.getStoryTaskByTaskId(activeTask.TaskInfo.Id);
-        // float.Parse uses the current culture, so the stored value must match its decimal
+        // The stored value is parsed with the invariant culture, so a point is its decimal
         // separator.
-        double num = (double)float.Parse(activeTask.TaskInfo.TaskParameters.Find(taskParameter => taskParameter.Key == PayXStarWaitYMinute.YParameterName).Value);
+        double num = (double)float.Parse(activeTask.TaskInfo.TaskParameters.Find(taskParameter => taskParameter.Key == PayXStarWaitYMinute.YParameterName).Value, CultureInfo.InvariantCulture);
         _timeManager.startTimeEntry(this.gameObject, TimedTaskPrefix + activeTask.TaskId, (float)num * 60f, false);
         SetTaskState(activeTask, TaskState.Countdown);
         if (!String.IsNullOrEmpty(storyTask.TimeStartSceneId))
@@ -542,7 +543,7 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, IQuestSub
                 // began, and the time-up scene only once the task reached Countup.
                 if (activeTask.TaskInfo.Type == 2)
                 {
-                    if (activeTask.State == TaskState.Countdown || activeTask.State == TaskState.Completed)
+                    if (activeTask.State == TaskState.Countdown)
                     {
                         if (!String.IsNullOrEmpty(storyTask.TimeStartSceneId))
                         {
