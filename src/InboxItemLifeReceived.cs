@@ -89,6 +89,7 @@ public class InboxItemLifeReceived : MonoBehaviour
     public IEnumerator PlayAnimation()
     {
         int remainingGift = _exchanges.Count;
+        int acceptedCount = _exchanges.Count;
 
         // The loop walks backwards so that RemoveAt in completion callbacks does not shift the
         // indices of exchanges still pending.
@@ -98,7 +99,7 @@ public class InboxItemLifeReceived : MonoBehaviour
             var index = i;
             // This is the count left after this gift. For example, with 5 gifts and 3 exchanges,
             // index 2 shows 4 and index 0 shows 2.
-            remainingGift = _giftMessages.Count - (_exchanges.Count - index);
+            remainingGift = _giftMessages.Count - (acceptedCount - index);
             CountLabel.text = remainingGift.ToString();
             // The avatar of the gift at the same index disappears as its life flies.
             Destroy(_socialFiendAvatars[_giftMessages[index]].gameObject);
@@ -114,6 +115,9 @@ public class InboxItemLifeReceived : MonoBehaviour
 
         // Waiting one tween duration lets the last tween land before the row decides its state.
         yield return new WaitForSeconds(TweenDuration);
+
+        // Accepted gifts are dropped so that a later accept starts from the ones left over.
+        _giftMessages = _giftMessages.Skip(acceptedCount).ToList();
 
         // If gifts are left over, the row stays and the button is re-enabled. Otherwise the row is
         // removed.
