@@ -55,8 +55,9 @@ public class InboxItemLifeRequest : MonoBehaviour
         this._giftFriendInfos = _giftRequestMessages.Select(g => FriendManager.Instance.GetFriend(g.senderId)).Where(f => f != null).ToList();
 
         CountLabel.text = _giftRequestMessages.Count.ToString();
-        // This needs at least one known friend, or it throws.
-        MessageLabel.SetData(_giftFriendInfos[0]);
+        // The name is only set when at least one sender is a known friend.
+        if (_giftFriendInfos.Count > 0)
+            MessageLabel.SetData(_giftFriendInfos[0]);
         MessageLabel.SetTranslationKey(_giftFriendInfos.Count == 1 ? "ui.popup.tasks.tab.inbox.request.label.singular" : "ui.popup.tasks.tab.inbox.request.label.plural");
 
         // At most DisplayAvatarCount avatars are shown.
