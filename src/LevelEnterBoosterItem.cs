@@ -199,7 +199,7 @@ public class LevelEnterBoosterItem : MonoBehaviour {
     }
 
     public void RefreshAfterBuy() {
-        ChangeState(LevelEnterBoosterItemState.Enabled);
+        ChangeState(state);
         // Stops any running count so two purchases in a row do not interleave text updates.
         StopAllCoroutines();
         StartCoroutine(AnimateIncrease());
@@ -213,7 +213,7 @@ public class LevelEnterBoosterItem : MonoBehaviour {
         amount = newValue;
         if (oldValue != newValue) {
             amountAnimator.Play("ShowAmount", -1, 0);
-            ChangeState(LevelEnterBoosterItemState.Enabled);
+            ChangeState(state);
             boosterCountText.text = oldValue.ToString();
             yield return new WaitForSeconds(0.25f);
             // Counts up one per 0.25 s with a sound each step, e.g. 2 to 5 plays three ticks after
