@@ -145,8 +145,8 @@ public class LifeRequestPopup : BasePopup
 
         _characterManager.ShowCharacters(Data.Name);
 
-        // _popupData is null when Data was not a LifeRequestPopupData, and this line then throws.
-        if (_popupData.Callback != null)
+        // _popupData is null when Data was not a LifeRequestPopupData, so there is no callback then.
+        if (_popupData != null && _popupData.Callback != null)
         {
             _popupData.Callback();
         }
@@ -228,8 +228,9 @@ public class LifeRequestPopup : BasePopup
             FriendListContainer.SetActive(true);
 
             // Setting the toggle selects every item through OnSelectAllToggleChanged; if it was
-            // already on, no change event fires.
+            // already on, no change event fires, so the items are selected directly too.
             SelectAllToggle.isOn = true;
+            OnSelectAllToggleChanged(true);
         }
         else
         {
