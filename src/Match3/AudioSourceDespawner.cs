@@ -17,6 +17,7 @@ namespace Match3
 		void OnEnable()
 		{
 			audioSource = GetComponent<AudioSource>();
+			m_EarlyStop = false;
 			StartCoroutine(Check());
 		}
 
