@@ -508,6 +508,13 @@ namespace Match3
 
         public void Clear()
         {
+            if (boardMoveCoroutine != null)
+            {
+                StopCoroutine(boardMoveCoroutine);
+                Match3Roots.transform.DOKill();
+                boardMoveCoroutine = null;
+            }
+
             activeBoardAreaIndex = 0;
 
             boardBordersController.Clear();
