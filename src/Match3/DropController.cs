@@ -52,15 +52,19 @@ namespace Match3
             view.gameObject.SetActive(false);
             // The callback clears itself first, so a second call through PrepareAnimation or Clear
             // finds it null and does not repeat onComplete.
-            immediateCompleteAnimation = () =>
+            Action complete = () =>
             {
                 immediateCompleteAnimation = null;
                 AnimationTracker.Instance.UnregisterAnimation(trackerKey);
                 onComplete();
             };
+            immediateCompleteAnimation = complete;
             DOTween.Sequence().AppendInterval(0.5f).OnComplete(() =>
             {
-                immediateCompleteAnimation();
+                if (immediateCompleteAnimation == complete)
+                {
+                    complete();
+                }
             });
         }
 
@@ -551,6 +555,8 @@ namespace Match3
             {
                 immediateCompleteAnimation = null;
                 AnimationTracker.Instance.UnregisterAnimation(trackerKey);
+                transform.DOKill();
+                particleComponent.transform.DOKill();
                 TrashMan.despawn(particleComponent.gameObject);
 
                 onComplete();
