@@ -186,9 +186,15 @@ namespace Match3
         {
             int completeCount = 0;
             int nearEndCount = 0;
-            // Target counts every position, so if one has no container the callbacks never reach
-            // it and nearEnd and onComplete never fire.
+            // Target counts every position; those without a container count as done right away,
+            // and an empty list fires nearEnd and onComplete at once.
             int targetCount = positions.Count;
+            if (targetCount == 0)
+            {
+                nearEnd();
+                onComplete();
+                return;
+            }
 
             foreach (var position in positions)
             {
@@ -210,6 +216,19 @@ namespace Match3
                             onComplete();
                         }
                     }, true);
+                }
+                else
+                {
+                    nearEndCount++;
+                    if (nearEndCount == targetCount)
+                    {
+                        nearEnd();
+                    }
+                    completeCount++;
+                    if (completeCount == targetCount)
+                    {
+                        onComplete();
+                    }
                 }
             }
         }
@@ -257,7 +276,7 @@ namespace Match3
         {
             int completeCount = 0;
             // Positions without a container count as done right away, so the total still reaches
-            // the list size; if none have one, onComplete never fires.
+            // the list size; if none have one, onComplete fires at once.
             int targetCount = fromPositions.Count;
 
             foreach (var fromPosition in fromPositions)
@@ -277,6 +296,10 @@ namespace Match3
                 {
                     completeCount++;
                 }
+            }
+            if (completeCount == targetCount)
+            {
+                onComplete();
             }
         }
 
