@@ -144,12 +144,12 @@ namespace Match3 {
 							if (!((index < 0 && failLeft) || (index > 0 && failRight))) {
 								WallManager.Instance.DecreaseWallBetween(leftRightPos, previousLeftRightPos);
 								if (index == 0) {
-									// At the origin, previousLeftRightPos - dir * 2 is the cell on
-									// the opposite side. Example: dir Right and direction -1 gives
-									// index -1 for the previous cell, and subtracting two steps
-									// gives index +1. Both walls around the origin are therefore
-									// hit once.
-									WallManager.Instance.DecreaseWallBetween(leftRightPos, previousLeftRightPos - dir * 2);
+									// At the origin, previousLeftRightPos - dir * (direction * 2) is
+									// the cell on the opposite side. Example: dir Right and direction
+									// -1 gives index -1 for the previous cell, and subtracting
+									// direction * 2 steps gives index +1. Both walls around the
+									// origin are therefore hit once.
+									WallManager.Instance.DecreaseWallBetween(leftRightPos, previousLeftRightPos - dir * (direction * 2));
 								}
 							}
 						}
