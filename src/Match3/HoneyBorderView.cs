@@ -25,8 +25,8 @@ namespace Match3
 		}
 
 		/// <summary>
-		/// Samples the squares at pos, above, right and top-right. Several honey obstacles in one
-		/// square each raise the count.
+		/// Samples the squares at pos, above, right and top-right. Each square holding honey raises
+		/// the count once.
 		/// </summary>
 		public void SetBorder()
 		{
@@ -42,6 +42,7 @@ namespace Match3
                     {
 						leftCount = true;
 						count++;
+						break;
 					}
 				}
 			}
@@ -56,6 +57,7 @@ namespace Match3
                     {
 						leftTop = true;
 						count++;
+						break;
 					}
 				}
 			}
@@ -70,6 +72,7 @@ namespace Match3
                     {
 						topRight = true;
 						count++;
+						break;
 					}
 				}
 			}
@@ -84,6 +87,7 @@ namespace Match3
                     {
 						diagInside = true;
 						count++;
+						break;
 					}
 				}
 			}
@@ -163,7 +167,7 @@ namespace Match3
 			}
 			else
 			{
-				// No honey around the corner hides the piece; a count above 4 also lands here.
+				// No honey around the corner hides the piece.
 				SpriteRef.sprite = null;
 			}
 		}
