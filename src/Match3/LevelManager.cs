@@ -211,7 +211,9 @@ namespace Match3
                 
                 availableLevels.Shuffle();
                 // If every level in the range is already in the history, or the range is empty,
-                // availableLevels is empty and indexing it throws.
+                // a level is picked from the range the same way GetRandomLevelNo does.
+                if (availableLevels.Count == 0)
+                    availableLevels.Add(UnityEngine.Random.Range(minLevelCount, maxLevelCount + 1));
                 randomLevelNumbers.Add(availableLevels[0]);
                 
                 Save();
