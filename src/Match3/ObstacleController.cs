@@ -309,8 +309,9 @@ namespace Match3
         {
             if (immediateCompleteAnimation != null)
             {
-                immediateCompleteAnimation();
+                var pendingAnimation = immediateCompleteAnimation;
                 immediateCompleteAnimation = null;
+                pendingAnimation();
             }
         }
 
