@@ -372,24 +372,24 @@ namespace Match3
             else if (firstDropType == DropType.Plane &&
                      (secondDropType == DropType.FireworkHorizontal || secondDropType == DropType.FireworkVertical))
             {
-                planeConsumer.GetPlaneTriggerPositions(secondaryPosition);
+                positions = planeConsumer.GetPlaneTriggerPositions(secondaryPosition);
             }
             else if (secondDropType == DropType.Plane &&
                      (firstDropType == DropType.FireworkHorizontal || firstDropType == DropType.FireworkVertical))
             {
-                planeConsumer.GetPlaneTriggerPositions(secondaryPosition);
+                positions = planeConsumer.GetPlaneTriggerPositions(secondaryPosition);
             }
             else if (firstDropType == DropType.Plane && secondDropType == DropType.Bomb)
             {
-                planeConsumer.GetPlaneTriggerPositions(secondaryPosition);
+                positions = planeConsumer.GetPlaneTriggerPositions(secondaryPosition);
             }
             else if (secondDropType == DropType.Plane && firstDropType == DropType.Bomb)
             {
-                planeConsumer.GetPlaneTriggerPositions(secondaryPosition);
+                positions = planeConsumer.GetPlaneTriggerPositions(secondaryPosition);
             }
             else if (firstDropType == DropType.Plane && secondDropType == DropType.Plane)
             {
-                planeConsumer.GetPlanePlaneTriggerPositions(secondaryPosition);
+                positions = planeConsumer.GetPlanePlaneTriggerPositions(secondaryPosition);
             }
             else if (firstDropType == DropType.Rainbow && secondDropType == DropType.Plane)
             {
