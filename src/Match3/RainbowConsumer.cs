@@ -182,6 +182,10 @@ namespace Match3
 
                                                     ContainerManager.Instance.GetContainerController(modelToDestroy.pos).dropController.ResetAnimation();
                                                 }
+                                                else
+                                                {
+                                                    BoardManager.Instance.UnlockSquare(modelToDestroy.pos, id);
+                                                }
                                             }
                                             else
                                             {
@@ -395,9 +399,8 @@ namespace Match3
                                 {
                                     foreach (var modelToDestroy in finishedTrails)
                                     {
-                                            // Every square is unlocked first, unlike
-                                            // ConsumeRainbow, so a square whose obstacle has no
-                                            // priority is still released.
+                                            // Every square is unlocked first, so a square whose
+                                            // obstacle has no priority is still released.
                                             BoardManager.Instance.UnlockSquare(modelToDestroy.pos, id);
 
                                             if (modelToDestroy.HasDrop())
