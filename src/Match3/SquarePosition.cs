@@ -144,12 +144,12 @@ namespace Match3
 
         public override int GetHashCode()
         {
-            return hash;
+            return col + allocationOffset + ((row + allocationOffset) * allocationWidth);
         }
 
         /// <summary>
-        /// Equality compares coordinates, while GetHashCode uses the table index, which is only set
-        /// on table instances.
+        /// Equality compares coordinates, and GetHashCode derives the table index from them, so
+        /// standalone instances hash the same as table instances.
         /// </summary>
         public override bool Equals(object obj)
         {
