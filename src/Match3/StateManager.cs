@@ -70,6 +70,8 @@ namespace Match3
 
 		private int useAdditionalDropAfter = 5;
 
+		private Coroutine failPopupCoroutine;
+
 		/// <summary>
 		/// A later Awake replaces the static instance with the newest object.
 		/// </summary>
@@ -112,6 +114,10 @@ namespace Match3
 		public void CompleteLevel() {
 			// This guard makes a second call pay no rewards twice.
 			if (state != BoardState.Complete) {
+				if (failPopupCoroutine != null) {
+					StopCoroutine(failPopupCoroutine);
+					failPopupCoroutine = null;
+				}
 				state = BoardState.Complete;
 
 				HintManager.Instance.Clear();
@@ -133,6 +139,11 @@ namespace Match3
 				} else {
 					coinExchangeData = new ExchangeData(ExchangeType.SoftCurrency, (int) ScoreType.Coin, 50);
 				}
+
+				deliveryEventExchangeData = null;
+				deliveryRewards = null;
+				orangeEventExchangeData = null;
+				orangeRewards = null;
 
 				// Only one weekly event pays per win. The delivery event takes priority, and the
 				// orange branch runs only when delivery is not active.
@@ -192,7 +203,7 @@ namespace Match3
 					var rewardAmount = Mathf.Clamp(clampedTarget - deliveryValue, 0, orangeLimitPerGold);
 
 					// When the clamped amount is zero, nothing is assigned here, so the field
-					// keeps whatever value it held before.
+					// stays null.
 					if (rewardAmount > 0) {
 						orangeEventExchangeData = new ExchangeData(ExchangeType.SoftCurrency, (int) ScoreType.Orange, rewardAmount);
 					}
@@ -298,7 +309,7 @@ namespace Match3
 			// Fail is ignored after Complete, so a level that is already won is not also failed.
 			if (state != BoardState.Fail && state != BoardState.Complete) {
 				state = BoardState.Fail;
-				StartCoroutine(ShowFailPopup());
+				failPopupCoroutine = StartCoroutine(ShowFailPopup());
 				HintManager.Instance.Clear();
 				Match3SoundManager.Instance.PlayMegFailSound();
 				MetricsManager.Instance.SendLevelLogs();
@@ -548,9 +559,9 @@ namespace Match3
 
 		protected IEnumerator UseRemainingMoves() {
 			var moves = LimitManager.Instance.GetRemainingMoves();
+			var randomSquares = RandomPowerUpPositions();
 
-			if (moves > 0) {
-				var randomSquares = RandomPowerUpPositions();
+			if (moves > 0 && randomSquares.Count > 10) {
 				var positions = new List<SquarePosition>();
 				// Up to ten candidate squares are always left unconverted. For example, 5 moves
 				// with 30 candidates converts 5 squares, while 5 moves with 12 candidates converts
@@ -601,7 +612,7 @@ namespace Match3
 				}
 
 				// New power-ups can chain into more rainbows or power-ups, so the board is scanned
-				// again. Extra coins are paid only once the moves run out.
+				// again. Extra coins are paid once the moves run out or no square can be converted.
 				StartCoroutine(UseRemainingPowerUps());
 			} else {
 				extraCoinExchangeData = new ExchangeData(ExchangeType.SoftCurrency, (int) ScoreType.Coin, TargetManager.Instance.targetsView.extraCoinAmount);
@@ -630,8 +641,7 @@ namespace Match3
 				yield return new WaitForSeconds(0.25f);
 			}
 
-			// The state is checked after waiting, because CompleteLevel can run during the wait
-			// and turn this into a win.
+			// The state is checked after waiting, because the state can change during the wait.
 			if (state == BoardState.Fail) {
 				yield return new WaitForSeconds(0.5f);
 				_popupManager.Show<LevelOutOfMovesPopup>().Init();
