@@ -152,7 +152,7 @@ namespace Match3
             }
 
             // These blocks are placed at fixed columns 1, 4 and 7 on row 3 whatever the board
-            // size. A 5-wide board puts one outside the board.
+            // size. A pie block is two columns wide, so one that would reach past the board is left out.
             BlockData blockData = new BlockData();
             blockData.blockType = BlockType.PieBlock;
             blockData.x = 1;
@@ -165,14 +165,14 @@ namespace Match3
             blockData2.x = 4;
             blockData2.y = 3;
             blockData2.itemAmount = 3;
-            levelData.blocks.Add(blockData2);
+            if (blockData2.x + 1 < levelData.width) levelData.blocks.Add(blockData2);
 
             BlockData blockData3 = new BlockData();
             blockData3.blockType = BlockType.PieBlock;
             blockData3.x = 7;
             blockData3.y = 3;
             blockData3.itemAmount = 1;
-            levelData.blocks.Add(blockData3);
+            if (blockData3.x + 1 < levelData.width) levelData.blocks.Add(blockData3);
 
             return levelData;
         }
