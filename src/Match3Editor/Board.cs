@@ -194,13 +194,17 @@ namespace Match3Editor {
 
         /// <summary>
         /// Portals are renumbered by list order, so the exported dictionary keys are not kept. A
-        /// portal with a side left at -1 would index out of range.
+        /// portal with a side left at -1 has only its placed side set.
         /// </summary>
         public void SetPortals(List<PortalData> portals) {
             var index = 0;
             foreach (var portal in portals) {
-                _squareTable[portal.inX, portal.inY].SetPortalData(index, true);
-                _squareTable[portal.outX, portal.outY].SetPortalData(index, false);
+                if (portal.inX >= 0 && portal.inY >= 0) {
+                    _squareTable[portal.inX, portal.inY].SetPortalData(index, true);
+                }
+                if (portal.outX >= 0 && portal.outY >= 0) {
+                    _squareTable[portal.outX, portal.outY].SetPortalData(index, false);
+                }
                 index++;
             }
         }
