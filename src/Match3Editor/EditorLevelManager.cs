@@ -27,7 +27,7 @@ namespace Match3Editor
         static bool IsLoadStaticData;
         /// <summary>
         /// Starts true so the first editor load restores the last played level; New(Level, bool)
-        /// clears it for one reload and the else branch in Start sets it back.
+        /// clears it for one reload and Start sets it back.
         /// </summary>
         static bool IsLoadLast = true;
         static Level _level;
@@ -52,6 +52,7 @@ namespace Match3Editor
 
                 GenerateBoard(_level.data);
                 IsLoadStaticData = false;
+                IsLoadLast = true;
             }
             else if (IsLoadLast)
             {
