@@ -62,8 +62,9 @@ namespace Match3Editor
 
         public void Init()
         {
-            // This adds a listener without removing existing ones, so a Save handler bound earlier
-            // by Init(Level) stays active.
+            // Existing listeners are removed first, so a Save handler bound earlier by Init(Level)
+            // does not stay active.
+            SaveButton.onClick.RemoveAllListeners();
             SaveButton.onClick.AddListener(() => Debug.Log("No level to save."));
             ServiceLocator.Instance.ShortcutManager.enabled = false;
             ServiceLocator.Instance.ToolManager.TurnOff();
