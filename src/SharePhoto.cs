@@ -21,6 +21,7 @@ public class SharePhoto : MonoBehaviour
 	[SerializeField] private Image CancelBackground;
 	[SerializeField] private Image Screenshot;
 	private NativeShare nativeShare;
+	private Sprite capturedSprite;
 
 	private const string ShareText = "ui.popup.sharephoto.description";
 	private const string Subject = "ui.popup.sharephoto.subject";
@@ -59,6 +60,20 @@ public class SharePhoto : MonoBehaviour
 		Destroy(gameObject);
 	}
 
+	private void OnDestroy()
+	{
+		ReleaseCapture();
+	}
+
+	private void ReleaseCapture()
+	{
+		if (capturedSprite == null) return;
+		Texture2D texture = capturedSprite.texture;
+		Destroy(capturedSprite);
+		if (texture != null) Destroy(texture);
+		capturedSprite = null;
+	}
+
 	private void OnTakaScreenshotClicked()
 	{
 		// The frame and controls are hidden first so they are left out of the captured image.
@@ -75,12 +90,14 @@ public class SharePhoto : MonoBehaviour
 		// have cleared from the screen.
 		yield return new WaitForEndOfFrame();
 
+		ReleaseCapture();
 		Texture2D ScreenShotTexture2D =
 			UnityEngine.ScreenCapture.CaptureScreenshotAsTexture();
         // The sprite covers the whole capture, with its pivot at the centre.
-        Screenshot.sprite = Sprite.Create(ScreenShotTexture2D,
+        capturedSprite = Sprite.Create(ScreenShotTexture2D,
             new Rect(0, 0, ScreenShotTexture2D.width, ScreenShotTexture2D.height),
 			new Vector2(0.5f, 0.5f));
+		Screenshot.sprite = capturedSprite;
 
 		Screenshot.gameObject.SetActive(true);
 		FinalAction.SetActive(true);
