@@ -22,6 +22,7 @@ public class SitState : GenericAnimationStateBehaviour
 
         if (_customerAi != null)
         {
+            _sitVariationTriggers.Clear();
 
             if (_customerAi.HasDish())
             {
