@@ -47,6 +47,8 @@ public class SkinSelectionUIController : MonoBehaviour
     private SkinSetData _skinSetData;
     private MapItemSkinController _skinController;
     private List<MapItemSkinController> _skinControllerList;
+    private List<int> _skinControllerSelectedIndexList; //active skins of the set before make changes
+    private bool _isHiding;
     private bool _isTutorialShown;
     private bool _isInitialized;
 
@@ -104,7 +106,10 @@ public class SkinSelectionUIController : MonoBehaviour
     {
         if (interactionData.itemRegister.mainController != null && !interactionData.itemRegister.mainController.IsSkinnedItem())
         {
-            _skinController.SetSkin(_skinControllerSelectedIndex, true);
+            if (!_isInMultipleSkinSetMode)
+                _skinController.SetSkin(_skinControllerSelectedIndex, true);
+            else
+                RestoreSkins(0, true);
             StartHideSequence();
         }
     }
@@ -147,6 +152,14 @@ public class SkinSelectionUIController : MonoBehaviour
         return Promise.All(_skinControllerList.Select(skinController => skinController.SetSkin(index, isInstant)));
     }
 
+    private void RestoreSkins(int fromIndex, bool isInstant)
+    {
+        for (int i = fromIndex; i < _skinControllerList.Count; i++)
+        {
+            _skinControllerList[i].SetSkin(_skinControllerSelectedIndexList[i], isInstant);
+        }
+    }
+
     private void OnConfirmButtonClick()
     {
         foreach (var skin in skinItemControllerList)
@@ -166,6 +179,8 @@ public class SkinSelectionUIController : MonoBehaviour
             foreach (var skinController in _skinControllerList)
             {
                 ConfirmSkin(skinController, _selectedIndex);
+                if (_isHiding)
+                    return;
             }
         }
         
@@ -210,6 +225,8 @@ public class SkinSelectionUIController : MonoBehaviour
                 }
                 else
                 {
+                    if (_isInMultipleSkinSetMode)
+                        RestoreSkins(_skinControllerList.IndexOf(controller), false);
                     OnCancelButtonClick();
                     return;
                 }
@@ -304,6 +321,7 @@ public class SkinSelectionUIController : MonoBehaviour
     private void StartHideSequence()
     {
         CheckTutorialEnd();
+        _isHiding = true;
         _itemInteractionManager.interactionSignal -= OnItemInteraction;
 
         foreach (var skinItemUI in skinItemControllerList)
@@ -357,11 +375,12 @@ public class SkinSelectionUIController : MonoBehaviour
                 _skinInfoManager.GetSkinSprite(skinItemControllerList[i].thumbnail, areaData, _skinController.ItemData, i);
             }
 
-            // With no active skin the first tile is shown selected, but _selectedIndex keeps its
-            // value.
+            // With no active skin the first tile is shown selected and becomes the current
+            // selection.
             if (_skinControllerSelectedIndex < 0)
             {
                 _skinControllerSelectedIndex = 0;
+                _selectedIndex = 0;
             }
 
             skinItemControllerList[_skinControllerSelectedIndex].SetSelectionMode(true);
@@ -393,6 +412,7 @@ public class SkinSelectionUIController : MonoBehaviour
         _isInMultipleSkinSetMode = true;
         _skinSetData = skinSetData;
         _skinControllerList = skinControllerList;
+        _skinControllerSelectedIndexList = skinControllerList.Select(c => c.ActiveSkinIndex).ToList();
 
         // Set mode always starts on the first skin.
         _selectedIndex = 0;
