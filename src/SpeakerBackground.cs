@@ -126,6 +126,7 @@ public class SpeakerBackground : BaseDialogElement
         // not invoked.
         if (!isEntered)
         {
+            image.transform.DOKill();
             gameObject.SetActive(false);
             return;
         }
