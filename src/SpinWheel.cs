@@ -28,6 +28,7 @@ public class SpinWheel : MonoBehaviour {
 		_onComplete = onComplete;
 
 		_phase = Phase.SpeedUp;
+		_stopOnConstantSpeed = false;
 		_targetRotation = targetRotation;
 		enabled = true;
 	}
@@ -51,6 +52,7 @@ public class SpinWheel : MonoBehaviour {
 			
 			// Whole turns are added until the slowdown lasts at least MinimumSlowDownDuration;
 			// with uniform deceleration, time = 2 * distance / speed.
+			_slowDownDuration = 0;
 			while (_slowDownDuration < MinimumSlowDownDuration)
 			{
 				distance += 360;
