@@ -39,12 +39,15 @@ public class SupportMessageRewardItem : MonoBehaviour
 
 	public ExchangeData GetReward()
 	{
-		// int.Parse throws on empty or non-numeric text, so IsValid does not catch that case.
+		// int.Parse throws on empty or non-numeric text, so IsValid checks that case first.
 		return new ExchangeData(_rewards[RewardTypeDropdown.value].Type, _rewards[RewardTypeDropdown.value].SubType, int.Parse(Value.text));
 	}
 
 	public bool IsValid()
 	{
+		int amount;
+		if (!int.TryParse(Value.text, out amount))
+			return false;
 		ExchangeData data = GetReward();
 		// Zero and negative amounts are rejected.
 		return data.Value>0;
