@@ -1,6 +1,7 @@
 using FluxCore.Adaptors;
 using System;
 using System.Linq;
+using System.Globalization;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;
@@ -159,7 +160,7 @@ public class TaskItem : MonoBehaviour
                         // The parameter is given in minutes and converted to seconds, so 2.5
                         // becomes 150 seconds. float.Parse throws if the parameter is missing or
                         // not numeric.
-                        var minute = 60 * float.Parse(ActiveTask.TaskInfo.TaskParameters.Find(taskParameter => taskParameter.Key == PayXStarWaitYMinute.YParameterName).Value);
+                        var minute = 60 * float.Parse(ActiveTask.TaskInfo.TaskParameters.Find(taskParameter => taskParameter.Key == PayXStarWaitYMinute.YParameterName).Value, CultureInfo.InvariantCulture);
                         Timer.SetTimeSpan(TimeSpan.FromSeconds(minute));
                     }
                     else if (ActiveTask.State == TaskState.RUNNING)
