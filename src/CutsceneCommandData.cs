@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Serialized data for one cutscene step: id, command name, required step ids and string
@@ -38,7 +39,7 @@ public class CutsceneCommandData
     public string GetParam(string key) => parameters[key];
     public bool GetBoolParam(string key) => bool.Parse(parameters[key]);
     public int GetIntParam(string key) => int.Parse(parameters[key]);
-    public float GetFloatParam(string key) => float.Parse(parameters[key]);
+    public float GetFloatParam(string key) => float.Parse(parameters[key], CultureInfo.InvariantCulture);
 
     /// <summary>
     /// Optional getters return the default only when the key is absent; a present but malformed
@@ -47,7 +48,7 @@ public class CutsceneCommandData
     public string GetOptionalParam(string key, string defaultValue = "") => HasParam(key) ? parameters[key] : defaultValue;
     public bool GetOptionalBoolParam(string key, bool defaultValue = false) => HasParam(key) ? bool.Parse(parameters[key]) : defaultValue;
     public int GetOptionalIntParam(string key, int defaultValue = 0) => HasParam(key) ? int.Parse(parameters[key]) : defaultValue;
-    public float GetOptionalFloatParam(string key, float defaultValue = 0f) => HasParam(key) ? float.Parse(parameters[key]) : defaultValue;
+    public float GetOptionalFloatParam(string key, float defaultValue = 0f) => HasParam(key) ? float.Parse(parameters[key], CultureInfo.InvariantCulture) : defaultValue;
     
     /// <summary>
     /// Add throws if the key already exists.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using com.calnero.managers;
 using FluxCore;
 using Match3;
@@ -46,10 +47,9 @@ public sealed class GameConfigurationManager : ZenjectBaseManager<GameConfigurat
     }
 
     public float GetFloatConfiguration(string name, float defaultValue = 0) {
-        var stringValue = GetStringConfiguration(name, defaultValue.ToString());
-        // float.TryParse uses the current culture, so a decimal separator in settings may parse
-        // differently by locale.
-        if (float.TryParse(stringValue, out var floatValue)) {
+        var stringValue = GetStringConfiguration(name, defaultValue.ToString(CultureInfo.InvariantCulture));
+        // Settings are parsed with the invariant culture, so a point is their decimal separator.
+        if (float.TryParse(stringValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var floatValue)) {
             return floatValue;
         }
 
