@@ -111,6 +111,20 @@ public class CutsceneTests
     }
 
     [Fact]
+    public void AWaitOfNoDurationAndADishForACharacterWithNoSeatCompleteAtOnce()
+    {
+        GameFixture.Load("CutsceneTestScene", 1f);
+        var manager = GameFixture.Resolve<CutsceneManager>();
+        var dish = Command(2, "CharacterPutDish", "CharacterName", "Ben", 1);
+        dish.parameters.Add("FoodId", "1");
+        bool done = false;
+        manager.PlayCutSceneByData(Data("NoWait", Command(1, "CutsceneWait", "Duration", "0"), dish)).Then(() => done = true);
+        GameFixture.RunSeconds(0.5f);
+        Assert.True(done);
+        Assert.Null(manager.currentCutscene);
+    }
+
+    [Fact]
     public void SkippingFinishesWaitsAtOnceButADialogStillWaitsForTheUser()
     {
         GameFixture.Load("CutsceneTestScene", 1f);

@@ -143,6 +143,9 @@ public class MainSceneTests : System.IDisposable
         Assert.Equal(3, inventory.GetValue(ExchangeType.Booster, (int)Match3.BoosterType.Rainbow));
         Assert.False(Popups.IsOpen<BoosterShopPopup>());
         Assert.Equal("3", Find("rainbowBoosterItem").GetComponentsInChildren<TextMeshProUGUI>().First(t => t.name == "boosterCountText").text);
+        // The buy leaves the locked booster locked: a tap on it opens no shop.
+        Tap("doublePlaneBoosterItem/button");
+        Assert.False(Popups.IsOpen<BoosterShopPopup>());
 
         // Without the coins the bank opens instead, and nothing is spent.
         Tap("bombFireworkBoosterItem/button");

@@ -197,6 +197,38 @@ public class Match3Tests
     }
 
     [Fact]
+    public void AWinWithMovesLeftOnABoardTooSmallForLeftoverPowerUpsOpensTheSuccessPopup()
+    {
+        LevelManager levels = PlayFromEditor(Level(10, new[] { new TargetData(TargetType.Color1, 3) }, "232", "313", "121"));
+        var popups = GameFixture.Resolve<PopupManager>();
+        var score = GameFixture.Resolve<MockScoreManager>();
+        int playerLevel = score.GetLevel();
+        int levelNo = levels.currentLevelNo;
+        try
+        {
+            // Past level 1, whose win skips the moves left.
+            levels.currentLevelNo = 2;
+            Vector2 from = BoardManager.Instance.SquarePositionToRealGlobalPosition(SquarePosition.New(1, 1));
+            Vector2 to = BoardManager.Instance.SquarePositionToRealGlobalPosition(SquarePosition.New(1, 0));
+            GameFixture.Input(FormattableString.Invariant($"drag Board {to.x - from.x} {to.y - from.y} {from.x} {from.y}"));
+            for (int i = 0; i < 40 && !popups.IsOpen<LevelSuccessPopup>(); i++)
+            {
+                GameFixture.RunSeconds(1f);
+            }
+            Assert.Equal(BoardState.Complete, StateManager.Instance.state);
+            Assert.True(popups.IsOpen<LevelSuccessPopup>());
+        }
+        finally
+        {
+            popups.Hide<LevelSuccessPopup>();
+            GameFixture.RunSeconds(1f);
+            levels.currentLevelNo = levelNo;
+            levels.editorLevelData = null;
+            score.SetLevelCheat(playerLevel);
+        }
+    }
+
+    [Fact]
     public void ADoubleTappedBombClearsTwoRingsAroundIt()
     {
         UnityEngine.Random.InitState(1);
