@@ -693,7 +693,7 @@ namespace Match3
 		}
 
 		private void CreateRandomPowerUpAt(SquarePosition position) {
-			var particleObject = Instantiate(powerUpCreateParticle, BoardManager.Instance.SquarePositionToRealGlobalPosition(position), Quaternion.identity) as GameObject;
+			var particleObject = Instantiate(powerUpCreateParticle, BoardManager.Instance.SquarePositionToRealGlobalPosition(position), Quaternion.identity);
 			particleObject.transform.SetParent(BoardManager.Instance.animationsRoot);
 
 			var sq = BoardManager.Instance.GetSquare(position);

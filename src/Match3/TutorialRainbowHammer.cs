@@ -112,8 +112,8 @@ namespace Match3
 			tutorialArrowController.SetRotation(tutorialModel.arrowAngle);
 			tutorialArrowController.ShowArrow();
 
-			// The Vector2 cast drops z, so the bubble always sits at z 0.
-			Vector3 tmp = (Vector2) tutorialModel.bubblePosition;
+			// bubblePosition is a Vector2, so the bubble always sits at z 0.
+			Vector3 tmp = tutorialModel.bubblePosition;
 			tutorialBubbleController.SetPosition(tmp);
 			tutorialBubbleController.SetText(_localizationManager.GetLocalizedString(tutorialModel.bubbleTranslationKey));
 			tutorialBubbleController.ShowBubble();

@@ -58,7 +58,7 @@ namespace Match3
 			tutorialSwapHandController.SetRotation(tutorialModel.arrowAngle);
 			tutorialSwapHandController.ShowSwapHand();
 
-			Vector3 tmp = (Vector2) tutorialModel.bubblePosition;
+			Vector3 tmp = tutorialModel.bubblePosition;
 			tutorialBubbleController.SetPosition(tmp);
 			tutorialBubbleController.SetText(_localizationManager.GetLocalizedString(tutorialModel.bubbleTranslationKey));
 			tutorialBubbleController.ShowBubble();
