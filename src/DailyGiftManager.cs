@@ -80,7 +80,7 @@ public class DailyGiftManager : ZenjectBaseManager<DailyGiftManager>, ITimeRegis
         }
 
         // Rebind DailyGift
-        _timeManager.startTimeEntry(gameObject, TimeKey, (float)GetTimeInterval(), false);
+        _timeManager.startTimeEntry(gameObject, TimeKey, GetTimeInterval(), false);
 
         // Return claimed reward pack
         _signalBus.Fire(new DailyGiftClaimedSignal());

@@ -352,7 +352,7 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>, IQuestSub
         }
 
         ActiveTimeEntry activeTimeEntry = _timeManager.getActiveEntry(this.gameObject, TimedTaskPrefix + activeTask.TaskId);
-        return activeTimeEntry.beginDate.AddSeconds((double)activeTimeEntry.durationSeconds);
+        return activeTimeEntry.beginDate.AddSeconds(activeTimeEntry.durationSeconds);
     }
 
     public bool IsAnyTimedTaskRunning()

@@ -67,7 +67,7 @@ public class LifeManager : ZenjectBaseManager<LifeManager>, ITimeRegister
         else if (_inventoryManager.GetValue(ExchangeType.SCORE, ScoreType.LIFE) < MaxLife)
         {
             _lastKnownTimerStart = Timestamp.GetServerDateTime();
-            _timeManager.startTimeEntry(gameObject, TimerKey, (float)LifeAddPeriod);
+            _timeManager.startTimeEntry(gameObject, TimerKey, LifeAddPeriod);
         }
 
         // Listeners are raised only after the manager is marked ready, so they can read life
@@ -107,7 +107,7 @@ public class LifeManager : ZenjectBaseManager<LifeManager>, ITimeRegister
             // Moves the start forward by whole periods only, so the 600 s remainder in that
             // example keeps counting toward the next life.
             _lastKnownTimerStart = _lastKnownTimerStart.AddSeconds(elapsed * LifeAddPeriod);
-            _timeManager.updateAndReboundTimeEntry(gameObject, TimerKey, _lastKnownTimerStart.AddSeconds((double)LifeAddPeriod), _lastKnownTimerStart);
+            _timeManager.updateAndReboundTimeEntry(gameObject, TimerKey, _lastKnownTimerStart.AddSeconds(LifeAddPeriod), _lastKnownTimerStart);
         }
         else if (withDelete)
         {
@@ -144,7 +144,7 @@ public class LifeManager : ZenjectBaseManager<LifeManager>, ITimeRegister
                 if (!_timeManager.activeEntryExists(gameObject, TimerKey))
                 {
                     _lastKnownTimerStart = Timestamp.GetServerDateTime();
-                    _timeManager.startTimeEntry(gameObject, TimerKey, (float)LifeAddPeriod);
+                    _timeManager.startTimeEntry(gameObject, TimerKey, LifeAddPeriod);
                 }
                 _inventoryManager.Process(new ExchangeData(ExchangeType.SCORE, (int)ScoreType.LIFE, -1 * amount), reasonId, reasonItemId);
             }

@@ -36,7 +36,7 @@ namespace Match3
                 var main = particle.main;
                 // startRotation is in radians, so 90 degrees becomes about 1.571. It affects
                 // particles emitted afterwards.
-                main.startRotation = ((float)angle * Mathf.PI / 180);
+                main.startRotation = (angle * Mathf.PI / 180);
             }
         }
     }

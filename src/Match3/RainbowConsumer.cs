@@ -580,7 +580,7 @@ namespace Match3
         /// </summary>
         public float Magnitude(int col, int row)
 		{
-			return Mathf.Sqrt((float) (col * col + row * row));
+			return Mathf.Sqrt(col * col + row * row);
 		}
 
         public void Clear()

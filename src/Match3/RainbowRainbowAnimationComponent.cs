@@ -53,7 +53,7 @@ namespace Match3
             {
                 var main = particle.main;
                 // Radians, applied to particles emitted afterwards; 180 becomes about 3.142.
-                main.startRotation = ((float)angle * Mathf.PI / 180);
+                main.startRotation = (angle * Mathf.PI / 180);
             }
         }
 
