@@ -16,8 +16,7 @@ public class CharacterRendererController : MonoBehaviour
         MainRenderer = GetComponentsInChildren<SkinnedMeshRenderer>().ToList().Find(
             renderer =>
             {
-                bool isTrue = true;
-                return renderer.enabled == isTrue;
+                return renderer.enabled;
             });
     }
 

@@ -472,8 +472,7 @@ namespace Match3
                     Add(SquarePosition.Up));
 
             var fittedTemplate = FitTemplates(position, templates, false);
-            var p = fittedTemplate == null;
-            return !p;
+            return fittedTemplate != null;
         }
 
         /// <summary>
