@@ -135,8 +135,8 @@ public class SpriteItemVisualAnimationHelper : MonoBehaviour
     {
         if(container == null)
         {
-            SpriteRenderer a = GetSpriteItemVisual().SpriteRenderers[0];
-            containerParent = a.transform.parent;
+            SpriteRenderer firstRenderer = GetSpriteItemVisual().SpriteRenderers[0];
+            containerParent = firstRenderer.transform.parent;
             GameObject containerGo = new GameObject();
             containerGo.transform.SetParent(this.transform);
             containerGo.transform.localPosition = Vector3.zero;
