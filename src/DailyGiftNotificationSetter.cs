@@ -73,7 +73,7 @@ public class DailyGiftNotificationSetter : UnityEngine.MonoBehaviour
         }
         else
         {
-            _notificationManager.EndNotification(1007);
+            _notificationManager.EndNotification(Constants.NotificationIdDailyGiftReady);
         }
         
         // While the gift sits unclaimed, a forgotten reminder goes out after _reminderInterval
@@ -84,7 +84,7 @@ public class DailyGiftNotificationSetter : UnityEngine.MonoBehaviour
         }
         else
         {
-            _notificationManager.EndNotification(1008);
+            _notificationManager.EndNotification(Constants.NotificationIdDailyGiftForgotten);
         }
     }
 }

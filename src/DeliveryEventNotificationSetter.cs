@@ -77,7 +77,7 @@ public class DeliveryEventNotificationSetter : UnityEngine.MonoBehaviour
             // finish notice is left as is.
             if (remaining >= _intervalBeforeFinish)
             {
-                _notificationManager.EndNotification(1012);
+                _notificationManager.EndNotification(Constants.NotificationIdDeliveryEventFinish);
                 // Example: 36000 s remaining minus 28800 lead schedules the warning 7200 s from
                 // now.
                 _notificationManager.AddNotification(new NotificationDataDeliveryEventFinish(remaining - _intervalBeforeFinish, _seasonalEventManager.IsEventActive()));
@@ -95,10 +95,10 @@ public class DeliveryEventNotificationSetter : UnityEngine.MonoBehaviour
             
             // Each notice is ended before it is re-added, so repeated updates leave a single
             // pending instance per id.
-            _notificationManager.EndNotification(1012);
+            _notificationManager.EndNotification(Constants.NotificationIdDeliveryEventFinish);
             _notificationManager.AddNotification(new NotificationDataDeliveryEventFinish(remainingFinish - _intervalBeforeFinish, _seasonalEventManager.IsEventActive()));
             
-            _notificationManager.EndNotification(1010);
+            _notificationManager.EndNotification(Constants.NotificationIdDeliveryEventStart);
             _notificationManager.AddNotification(new NotificationDataDeliveryEventStart(remainingStart, _seasonalEventManager.IsEventActive()));
         }
     }

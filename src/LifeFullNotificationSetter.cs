@@ -30,7 +30,7 @@ public class LifeFullNotificationSetter : UnityEngine.MonoBehaviour
         var gainAmount = _lifeManager.GetMaxGainAmount();
         if (gainAmount == 0)
         {
-            _notificationManager.EndNotification(1001);
+            _notificationManager.EndNotification(Constants.NotificationIdLifeFull);
             return;
         }
 

@@ -6,7 +6,7 @@ public class NotificationDataCheat : com.calnero.notification.NotificationData
 {
     public NotificationDataCheat(string title, string body, int delay)
     {
-        Id = 1000;
+        Id = Constants.NotificationIdCheat;
         Profile = "support";
         Delay = delay;
         TitleText = title;

@@ -5,7 +5,7 @@ public class NotificationDataComeback : com.calnero.notification.NotificationDat
     /// </summary>
     public NotificationDataComeback(int delay)
     {
-        Id = 1006;
+        Id = Constants.NotificationIdComeback;
         Profile = "offer_rewards";
         Delay = delay;
         TitleText = "localnotification.periodic.comeback.title";

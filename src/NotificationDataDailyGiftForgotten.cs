@@ -5,7 +5,7 @@ public class NotificationDataDailyGiftForgotten : com.calnero.notification.Notif
     /// </summary>
     public NotificationDataDailyGiftForgotten(int delay)
     {
-        Id = 1008;
+        Id = Constants.NotificationIdDailyGiftForgotten;
         Profile = "daily_gift";
         Delay = delay;
         TitleText = "localnotification.ingame.dailygiftforgotten.title";

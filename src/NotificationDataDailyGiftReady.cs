@@ -6,7 +6,7 @@ public class NotificationDataDailyGiftReady : com.calnero.notification.Notificat
     /// </summary>
     public NotificationDataDailyGiftReady(int delay)
     {
-        Id = 1007;
+        Id = Constants.NotificationIdDailyGiftReady;
         Profile = "daily_gift";
         Delay = delay;
         TitleText = "localnotification.ingame.dailygiftready.title";

@@ -5,7 +5,7 @@ public class NotificationDataDeliveryEventStart : com.calnero.notification.Notif
     /// </summary>
     public NotificationDataDeliveryEventStart(int delay, bool isSeasonal)
     {
-        Id = 1010;
+        Id = Constants.NotificationIdDeliveryEventStart;
         Profile = "events_updates";
         Delay = delay;
         TitleText = "localnotification.ingame.deliveryeventstart.title";

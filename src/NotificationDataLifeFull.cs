@@ -5,7 +5,7 @@ public class NotificationDataLifeFull : com.calnero.notification.NotificationDat
     /// </summary>
     public NotificationDataLifeFull(int delay)
     {
-        Id = 1001;
+        Id = Constants.NotificationIdLifeFull;
         Profile = "lives";
         Delay = delay;
         TitleText = "localnotification.ingame.lifefull.title";

@@ -5,7 +5,7 @@ public class NotificationDataNextTournament : com.calnero.notification.Notificat
     /// </summary>
     public NotificationDataNextTournament(int delay)
     {
-        Id = 1014;
+        Id = Constants.NotificationIdNextTournament;
         Profile = "events_updates";
         Delay = delay;
         TitleText = "localnotification.ingame.nexttournament.title";

@@ -6,7 +6,7 @@ public class NotificationDataOrangeEventFinish : com.calnero.notification.Notifi
     /// </summary>
     public NotificationDataOrangeEventFinish(int delay)
     {
-        Id = 1011;
+        Id = Constants.NotificationIdOrangeEventFinish;
         Profile = "events_updates";
         Delay = delay;
         TitleText = "localnotification.ingame.orangeeventfinish.title";

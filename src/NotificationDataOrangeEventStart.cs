@@ -5,7 +5,7 @@ public class NotificationDataOrangeEventStart : com.calnero.notification.Notific
     /// </summary>
     public NotificationDataOrangeEventStart(int delay)
     {
-        Id = 1009;
+        Id = Constants.NotificationIdOrangeEventStart;
         Profile = "events_updates";
         Delay = delay;
         TitleText = "localnotification.ingame.orangeeventstart.title";

@@ -5,7 +5,7 @@ public class NotificationDataPeriodicDay3 : com.calnero.notification.Notificatio
     /// </summary>
     public NotificationDataPeriodicDay3()
     {
-        Id = 1;
+        Id = Constants.NotificationIdPeriodicDay3;
         Profile = "events_updates";
         Delay = (int)(new System.TimeSpan(3, 0, 0, 0)).TotalSeconds;
         TitleText = "localnotification.periodic.day3.title";

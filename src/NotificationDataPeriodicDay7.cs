@@ -5,7 +5,7 @@ public class NotificationDataPeriodicDay7 : com.calnero.notification.Notificatio
     /// </summary>
     public NotificationDataPeriodicDay7()
     {
-        Id = 2;
+        Id = Constants.NotificationIdPeriodicDay7;
         Profile = "events_updates";
         Delay = (int)(new System.TimeSpan(7, 0, 0, 0)).TotalSeconds;
         TitleText = "localnotification.periodic.day7.title";

@@ -5,7 +5,7 @@ public class NotificationDataSpecialOfferReminder : com.calnero.notification.Not
     /// </summary>
     public NotificationDataSpecialOfferReminder(int delay)
     {
-        Id = 1004;
+        Id = Constants.NotificationIdSpecialOfferReminder;
         Profile = "offer_rewards";
         Delay = delay;
         TitleText = "localnotification.ingame.specialofferreminder.title";

@@ -5,7 +5,7 @@ public class NotificationDataSpinForgotten : com.calnero.notification.Notificati
     /// </summary>
     public NotificationDataSpinForgotten(int delay)
     {
-        Id = 1003;
+        Id = Constants.NotificationIdSpinForgotten;
         Profile = "daily_gift";
         Delay = delay;
         TitleText = "localnotification.ingame.spinforgotten.title";

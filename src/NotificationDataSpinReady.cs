@@ -5,7 +5,7 @@ public class NotificationDataSpinReady : com.calnero.notification.NotificationDa
     /// </summary>
     public NotificationDataSpinReady(int delay)
     {
-        Id = 1002;
+        Id = Constants.NotificationIdSpinReady;
         Profile = "daily_gift";
         Delay = delay;
         TitleText = "localnotification.ingame.spinready.title";

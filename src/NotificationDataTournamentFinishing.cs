@@ -5,7 +5,7 @@ public class NotificationDataTournamentFinishing : com.calnero.notification.Noti
     /// </summary>
     public NotificationDataTournamentFinishing(int delay)
     {
-        Id = 1013;
+        Id = Constants.NotificationIdTournamentFinishing;
         Profile = "events_updates";
         Delay = delay;
         TitleText = "localnotification.ingame.tournamentfinishing.title";

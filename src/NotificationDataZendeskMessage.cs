@@ -5,7 +5,7 @@ public class NotificationDataZendeskMessage : com.calnero.notification.Notificat
     /// </summary>
     public NotificationDataZendeskMessage(int delay)
     {
-        Id = 1005;
+        Id = Constants.NotificationIdZendeskMessage;
         Profile = "support";
         Delay = delay;
         TitleText = "localnotification.ingame.zendesk.title";
