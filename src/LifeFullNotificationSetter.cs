@@ -39,7 +39,7 @@ public class LifeFullNotificationSetter : UnityEngine.MonoBehaviour
         {
             // Each extra life adds 1200 s (20 min); e.g. 3 lives missing with 300 s to the next
             // gives 300 + 2 * 1200 = 2700 s.
-            remaining += (gainAmount - 1) * 1200;
+            remaining += (gainAmount - 1) * LifeManager.LifeAddPeriod;
         }
         
         _notificationManager.AddNotification(new NotificationDataLifeFull(remaining));

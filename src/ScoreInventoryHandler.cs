@@ -27,8 +27,8 @@ class ScoreInventoryHandler : IInventoryHandler
         switch ((ScoreType)exchange.SubType)
         {
             case ScoreType.LIFE:
-                // Life is capped at 5, matching LifeManager.MaxLife; 4 + 3 stores 5.
-                result = Mathf.Clamp(amount + exchange.Value, 0, 5);
+                // Life is capped at LifeManager.MaxLife (5); 4 + 3 stores 5.
+                result = Mathf.Clamp(amount + exchange.Value, 0, LifeManager.MaxLife);
                 break;
             default:
                 result = amount + exchange.Value;
