@@ -51,7 +51,7 @@ public class LevelTestMapSceneLoader : MonoBehaviour
         // Static flag, so the state is logged once per app run rather than once per scene load.
         if (!_isStateLogged)
         {
-            _logManager.logState(300000, null);
+            _logManager.logState(LogConstants.AppStarted, null);
             _isStateLogged = true;
         }
 

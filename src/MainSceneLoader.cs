@@ -147,7 +147,7 @@ public class MainSceneLoader : MonoBehaviour
 		// of this scene.
 		if (!_isStateLogged)
 		{
-			_logManager.logState(300000, null, 0, string.Empty, LogPriority.IMMEDIATE);
+			_logManager.logState(LogConstants.AppStarted, null, 0, string.Empty, LogPriority.IMMEDIATE);
 			_isStateLogged = true;
 		}
 		

@@ -188,7 +188,7 @@ namespace Match3
         /// </summary>
         public void SendLevelCompleteLogs()
         {
-            _logManager.logAction(100001, ServiceProvider.Instance.LevelManager.currentLevelNo,
+            _logManager.logAction(LogConstants.LevelComplete, ServiceProvider.Instance.LevelManager.currentLevelNo,
                 GenerateLogExtras(), gwcResourceEntityID: 0);
 
             _logManager.logState(100021, null, gwcResourceEntityID: 0);
