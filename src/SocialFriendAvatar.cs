@@ -87,7 +87,7 @@ public class SocialFriendAvatar : MonoBehaviour, IFriendVendorSubscriber
         {
             // The rect is a fixed 130 by 130 from the bottom-left corner, so the picture must be
             // at least that size in both directions.
-            Avatar.sprite = Sprite.Create(_friendInfo.Picture, new Rect(0, 0, 130, 130), Vector2.one / 2);
+            Avatar.sprite = Sprite.Create(_friendInfo.Picture, new Rect(0, 0, Constants.FacebookAvatarSize, Constants.FacebookAvatarSize), Vector2.one / 2);
         }
     }
 }
