@@ -196,39 +196,33 @@ namespace Match3
                 return;
             }
 
+            System.Action countNearEnd = () =>
+            {
+                nearEndCount++;
+                if (nearEndCount == targetCount)
+                {
+                    nearEnd();
+                }
+            };
+            System.Action countComplete = () =>
+            {
+                completeCount++;
+                if (completeCount == targetCount)
+                {
+                    onComplete();
+                }
+            };
+
             foreach (var position in positions)
             {
                 if (ContainerManager.Instance.HasContainerAt(position))
                 {
-                    RemoveDrop(position, () =>
-                    {
-                        nearEndCount++;
-                        if (nearEndCount == targetCount)
-                        {
-                            nearEnd();
-                        }
-                    },
-                    () =>
-                    {
-                        completeCount++;
-                        if (completeCount == targetCount)
-                        {
-                            onComplete();
-                        }
-                    }, true);
+                    RemoveDrop(position, countNearEnd, countComplete, true);
                 }
                 else
                 {
-                    nearEndCount++;
-                    if (nearEndCount == targetCount)
-                    {
-                        nearEnd();
-                    }
-                    completeCount++;
-                    if (completeCount == targetCount)
-                    {
-                        onComplete();
-                    }
+                    countNearEnd();
+                    countComplete();
                 }
             }
         }
