@@ -128,6 +128,11 @@ public class Match3Tests
         targets.CommitTarget(TargetType.Color1, 1);
         Assert.False(targets.CanAdd(DropType.Color1));
         Assert.False(targets.AreTargetsCompleteWithCommits());
+        // A table cloth of the colour takes what the full panel can't: only the pieces flying to it use its room.
+        targets.RegisterTableClothTarget(TargetType.Color1, new BlockModel { durability = 1 });
+        Assert.True(targets.CanAdd(DropType.Color1));
+        targets.CommitTarget(TargetType.Color1, 1, true);
+        Assert.False(targets.CanAdd(DropType.Color1));
         targets.CancelCommit(flying);
         Assert.True(targets.CanAdd(DropType.Color1));
         Assert.False(targets.CanAdd(DropType.Color2));

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using DG.Tweening;
 using UnityEngine;
 
@@ -70,8 +71,10 @@ namespace Match3
 			// loses durability only on arrival.
 			Action completeAction = () => {
 			};
+			bool isMainTarget = false;
 			if (CanAddMainTarget (currentType)) {
 				targetTransform = targetItemView.transform;
+				isMainTarget = true;
 			} else if (CanAddTableClothTarget (currentType)) {
 				var modelForTableClothTarget = tableClothTargets [currentType];
 				var blockController = BlockManager.Instance.GetBlockController (modelForTableClothTarget);
@@ -88,7 +91,7 @@ namespace Match3
 			if (targetTransform != null) {
 				// Reserve the count now so CanAdd sees it before the piece arrives. It is credited
 				// in PushTarget when the X tween completes.
-				int guid = CommitTarget (currentType, 1);
+				int guid = CommitTarget (currentType, 1, !isMainTarget);
 				var targetPos = targetTransform.position + new Vector3 (0f, -0.5f, 0f);
 				Vector3 startPos = BoardManager.Instance.SquarePositionToRealGlobalPosition (position);
 				GameObject tweenObj = TrashMan.spawn (dropTweenUIPrefab, startPos, Quaternion.identity);
@@ -256,8 +259,10 @@ namespace Match3
 			Transform targetTransform = null;
 			Action completeAction = () => {
 			};
+			bool isMainTarget = false;
 			if (CanAddMainTarget (TargetType.Almond)) {
 				targetTransform = targetView.transform;
+				isMainTarget = true;
 			} else if (CanAddTableClothTarget (TargetType.Almond)) {
 				var modelForTableClothTarget = tableClothTargets [TargetType.Almond];
 				var blockController = BlockManager.Instance.GetBlockController (modelForTableClothTarget);
@@ -270,7 +275,7 @@ namespace Match3
 				};
 			}
 			if (targetTransform != null) {
-				int guid = CommitTarget (TargetType.Almond, 1);
+				int guid = CommitTarget (TargetType.Almond, 1, !isMainTarget);
 				Vector3 startPos = almondObj.transform.position;
 				var targetPos = targetTransform.position + new Vector3 (0f, -0.5f, 0f);
 				GameObject tweenObj = TrashMan.spawn (dropTweenUIPrefab, startPos, Quaternion.identity);
@@ -318,7 +323,7 @@ namespace Match3
 				};
 			}
 			if (targetTransform != null) {
-				int guid = CommitTarget (TargetType.Breadster, 1);
+				int guid = CommitTarget (TargetType.Breadster, 1, !isMainTarget);
 				GameObject tweenObj = TrashMan.spawn (breadTweenUIPrefab, breadSprite.transform.position, Quaternion.identity);
 				tweenObj.transform.SetParent (dropTweenContainer);
 				tweenObj.transform.position = breadSprite.transform.position;
@@ -374,7 +379,7 @@ namespace Match3
 				};
 			}
 			if (targetTransform != null) {
-				int guid = CommitTarget (TargetType.Cupcake, 1);
+				int guid = CommitTarget (TargetType.Cupcake, 1, !isMainTarget);
 				string trackerKey = AnimationTracker.Instance.RegisterAnimation (cupcakeObject, "CupcakeTween");
 				// SetRelative makes the 1 a rise by one unit rather than a move to y = 1.
 				cupcakeObject.transform.DOMoveY (1f, 0.15f).SetRelative ().SetEase (DG.Tweening.Ease.InSine).OnComplete (() => {
@@ -463,7 +468,7 @@ namespace Match3
 				};
 			}
 			if (targetTransform != null) {
-				int guid = CommitTarget (TargetType.Smoothie, 1);
+				int guid = CommitTarget (TargetType.Smoothie, 1, !isMainTarget);
 				string trackerKey = AnimationTracker.Instance.RegisterAnimation (smoothieItem.gameObject, "SmoothieTween");
 				smoothieItem.transform.DOMoveY (1f, 0.15f).SetRelative ().SetEase (DG.Tweening.Ease.InSine).OnComplete (() => {
 					var tweenObj = TrashMan.spawn (smoothieTweenUIPrefab, smoothieItem.transform.position, Quaternion.identity);
@@ -500,10 +505,10 @@ namespace Match3
 		 *  
 		 */
 
-		public int CommitTarget (TargetType type, int amount)
+		public int CommitTarget (TargetType type, int amount, bool tableCloth = false)
 		{
 			int guid = IdGenerator.GetNewId ();
-			commits.Add (guid, new TargetCommitTuple (type, amount));
+			commits.Add (guid, new TargetCommitTuple (type, amount) { tableCloth = tableCloth });
 			return guid;
 		}
 
@@ -597,14 +602,15 @@ namespace Match3
 
 		/// <summary>
 		/// Same room check for a registered table-cloth block. Its durability is the room left.
-		/// Example: durability 3 with 2 pieces in flight leaves 3 - 2 = 1, so one more may go.
+		/// Example: durability 3 with 2 pieces in flight to it leaves 3 - 2 = 1, so one more may go.
+		/// Pieces flying to the goal panel take none of its room.
 		/// </summary>
 		private bool CanAddTableClothTarget (TargetType type)
 		{
 			TargetType currentType = CheckAnyType (type);
 			if (StateManager.Instance.state != BoardState.Fail && StateManager.Instance.state != BoardState.Complete) {
 				var commitAmounts = new Dictionary<TargetType, int> ();
-				foreach (var tuple in commits.Values) {
+				foreach (var tuple in commits.Values.Where (c => c.tableCloth)) {
 					if (!commitAmounts.ContainsKey (tuple.type)) {
 						commitAmounts.Add (tuple.type, 0);
 					}

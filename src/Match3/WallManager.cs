@@ -10,6 +10,7 @@ namespace Match3
     {
         public TargetType type;
         public int amount;
+        public bool tableCloth;
 
         public TargetCommitTuple(TargetType type, int amount)
         {
