@@ -63,6 +63,15 @@ public class EditorTests
         GameFixture.Input("tap Square 5,2");
         GameFixture.Input("type Targets/LimitInput 22");
         GameFixture.Input("type Targets/Target1/InputField 30");
+        // Two tutorial steps; the first, selected again and edited, keeps its edit when the second is deleted.
+        GameFixture.Input("tap LevelButtons/Tutorial");
+        GameFixture.Input("tap TutorialPanel/AddDataButton");
+        GameFixture.Input("tap TutorialPanel/AddDataButton");
+        TutorialDataItem[] steps = Object.FindObjectsOfType<TutorialDataItem>();
+        steps[0].SelectButton.onClick.Invoke();
+        GameFixture.Input("type InputGroup/Key edited");
+        steps[1].DestoryButton.onClick.Invoke();
+        GameFixture.Input("tap TutorialPanel/CloseButton");
         SaveAs("41");
 
         Level saved = ServerLevels("41").Single();
@@ -75,6 +84,7 @@ public class EditorTests
         Assert.Equal(DropType.Color2, squares[(3, 3)].drop.dropType);
         Assert.Equal(ObstacleType.Box1, squares[(5, 2)].obstacles.Single().obstacleType);
         Assert.Equal(2, saved.data.squares.Count(s => s.drop.dropType != DropType.None || s.obstacles.Count > 0));
+        Assert.Equal("edited", saved.data.tutorials.Single().bubbleTranslationKey);
 
         // Loaded back through the server panel: the editor reopens with the level (a one-cell border added).
         GameFixture.Input("tap PromtOverlay/Button1");

@@ -49,6 +49,12 @@ namespace Match3Editor
         }
         public void Deselect()
         {
+            // The form is saved to the step it shows before it is hidden, as when another step is
+            // selected.
+            if (this._selectedItem != null)
+            {
+                this._selectedItem.SetData(this.InputGroup.GetData());
+            }
             this._selectedItem = null;
             this.InputGroup.gameObject.SetActive(false);
         }
@@ -62,8 +68,9 @@ namespace Match3Editor
         public List<TutorialData> GetTutorialData()
         {
             var list = new List<TutorialData>();
-            // The result follows child order, so the Up and Down buttons set the step order.
-            foreach (var item in this.DataScrollRect.content.GetComponentsInChildren<TutorialDataItem>())
+            // The result follows child order, so the Up and Down buttons set the step order. The
+            // steps are read while the panel is closed too.
+            foreach (var item in this.DataScrollRect.content.GetComponentsInChildren<TutorialDataItem>(true))
             {
                 list.Add(item.GetData());
             }

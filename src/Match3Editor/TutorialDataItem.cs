@@ -67,7 +67,8 @@ namespace Match3Editor
             this.Panel.Deselect();
         }
         /// <summary>
-        /// The panel is deselected even when another step was the one selected.
+        /// The panel is deselected even when another step was the one selected; that step keeps its
+        /// edits.
         /// </summary>
         private void DestroySelf()
         {
